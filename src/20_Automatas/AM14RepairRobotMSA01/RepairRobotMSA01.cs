@@ -1,0 +1,4 @@
+// 维修机器人MSA01
+public class RepairRobotMSA01 : RepairRobot
+{
+}

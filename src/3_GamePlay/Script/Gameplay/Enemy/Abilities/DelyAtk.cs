@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace EnemyAbility
+{
+    public class DelyAtk : EnemyNormalAtk
+    {
+        
+    }
+}

@@ -1,0 +1,7 @@
+using BehaviorDesigner.Runtime;
+using UnityEngine;
+
+public class MechanicE : Enemy
+{
+    
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+namespace Projectile
+{
+    /// <summary>
+    /// Lens-手雷
+    /// </summary>
+    public class ProjectileOfGrenaderLauncher : BasicProjectile
+    {
+
+    }
+}

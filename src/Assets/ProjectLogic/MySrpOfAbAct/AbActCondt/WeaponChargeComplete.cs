@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace AbActCondt
+{
+    public class WeaponChargeComplete : AbActCondition
+    {
+        public override void CheckCondition()
+        {
+
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+using Sirenix.OdinInspector;
+
+public class AbActPreventOHSelfDmg : BasicAbAction
+{
+
+
+
+    protected override void ExecuteAction()
+    {
+        MyPlayer.AddNewElementToPreventOHDmg(RelativePAb);
+    }
+
+    public override void FailureAction()
+    {
+        MyPlayer.RemoveElementOfPreventOHDmg(RelativePAb);
+
+    }
+
+
+
+
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class AbActSpawnGizArroundTarget : MonoBehaviour {
+	void Start(){
+
+	}
+
+	void Update(){
+
+	}
+}

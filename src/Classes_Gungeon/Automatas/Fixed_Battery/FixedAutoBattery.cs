@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class FixedAutoBattery : FixedBattery
+{
+    #region Methods
+
+    #endregion
+}

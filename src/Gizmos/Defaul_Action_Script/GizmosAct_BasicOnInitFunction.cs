@@ -1,0 +1,10 @@
+using UnityEngine;
+using SettingForGod;
+
+public class GizmosAct_BasicOnInitFunction : BasicGizmosAction
+{
+    public virtual void OnInit<T>(T CallingSource)
+    {
+        
+    }
+}

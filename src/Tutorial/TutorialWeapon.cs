@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class TutorialWeapon : Weapon.BasicWeapon
+{
+    protected override void FuncOnEnterOverHeat()
+    {
+        base.FuncOnEnterOverHeat();
+    }
+
+    public override void ExitOpenAnimation()
+    {
+        base.ExitOpenAnimation();
+    }
+}

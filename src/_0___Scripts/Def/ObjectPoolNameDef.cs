@@ -1,0 +1,7 @@
+namespace Defination
+{
+    public class ObjectPoolNameDef
+    {
+        public const string Bullet = "Bullet";
+    }
+}
