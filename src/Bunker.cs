@@ -16,7 +16,7 @@ public class Bunker : BreakAbleGizmos {
             //*****针对特定子弹的block效果
             Projectile.BasicProjectile tempPro = other.GetComponent<Projectile.BasicProjectile> ();
 
-            if (tempPro.gameObject.activeInHierarchy && tempPro.ProjectileType == Projectile.BasicProjectile.TypeOfPro.Spear && !tempPro.CanThrough && !tempPro.ThroughPermitByOutside) {
+            if (tempPro.gameObject.activeInHierarchy && tempPro.ProjectileType == Projectile.BasicProjectile.TypeOfProjectile.Bullet && !tempPro.CanThrough && !tempPro.ThroughPermitByOutside) {
                 tempPro.EnterTheEndOfPro (Projectile.BasicProjectile.TypeOfProEndLife.Naturally);
             }
         }

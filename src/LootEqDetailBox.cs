@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using MachineLabUI;
+using static MachineLabUI;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -832,7 +832,7 @@ public class DungeonRoom : MonoBehaviour
                 OpenRoomAllDoors();
             }
 
-            if (URPortal != null && URPortal.PortalOwnerType == UnderRoomPortal.TypeOfOwner.Normal && URPortal.IfSetInUse == true)
+            if (URPortal != null && URPortal.PortalOwnerType == UnderRoomPortal.OwnerOfPortal.NormalRoom && URPortal.IfSetInUse == true)
             {
                 URPortal.OpenThePortal();
                 LittleMapManager.ChangeMapIcon(this, LittleMapManager.RoomIconType.UnderRoom, LittleMapManager.ActionType.Add);
@@ -1191,7 +1191,7 @@ public class DungeonRoom : MonoBehaviour
             tempPlayer.CheckBuffAndAdd(BuffPrefabBase.Instance.m_SpawnedOutBattleSpdBuff);
         }
 
-        if (URPortal != null && URPortal.PortalOwnerType == UnderRoomPortal.TypeOfOwner.Normal && URPortal.IfSetInUse == true) {
+        if (URPortal != null && URPortal.PortalOwnerType == UnderRoomPortal.OwnerOfPortal.NormalRoom && URPortal.IfSetInUse == true) {
             URPortal.OpenThePortal();
             LittleMapManager.ChangeMapIcon(this, LittleMapManager.RoomIconType.UnderRoom, LittleMapManager.ActionType.Add);
 

@@ -24,7 +24,7 @@ public class TemplateFilterMachine : InteractiveObj
 
 
         //上前强制玩家进入互动
-        if (RelativePlayer.PlayerMoveState == Player.StateOfPlayerMove.Stand || 
+        if (RelativePlayer.PlayerMoveState == Player.StateOfPlayerMove.Idle || 
             RelativePlayer.PlayerMoveState == Player.StateOfPlayerMove.Walk)
         {
             StartCoroutine(ForcePlayerEnterFacility());

@@ -89,7 +89,7 @@ public class MachineLabMachine : InteractiveObj
         base.ActualInteractFunc();
 
         //上前强制玩家进入互动
-        if (RelativePlayer.PlayerMoveState == Player.StateOfPlayerMove.Stand|| 
+        if (RelativePlayer.PlayerMoveState == Player.StateOfPlayerMove.Idle|| 
             RelativePlayer.PlayerMoveState == Player.StateOfPlayerMove.Walk)
         {         
             StartCoroutine(ForcePlayerEnterFacility());

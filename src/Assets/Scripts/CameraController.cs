@@ -277,7 +277,7 @@ public class CameraController : MonoBehaviour
         if (!FollowTarget) {
             return;
         }
-        if (MetalMindGameManager.GMInstance.GameState == MetalMindGameManager.GameTotalState.Prelim ||
+        if (MetalMindGameManager.GMInstance.GameState == MetalMindGameManager.GameTotalState.Initialization ||
             MetalMindGameManager.GMInstance.GameState == MetalMindGameManager.GameTotalState.Generating) {
             return;
         }
@@ -293,13 +293,13 @@ public class CameraController : MonoBehaviour
         if (!CanFollowPlayer || !CanAnchorMove) {
             return;
         }
-        if (MetalMindGameManager.GMInstance.GameState == MetalMindGameManager.GameTotalState.Prelim ||
+        if (MetalMindGameManager.GMInstance.GameState == MetalMindGameManager.GameTotalState.Initialization ||
             MetalMindGameManager.GMInstance.GameState == MetalMindGameManager.GameTotalState.Generating) {
             return;
         }
 
         // 如果界面处于打开情况，摄像机锚点则不发生运动
-        if (UIManager.UIMInstance.CurUITotalModule != UIManager.UITotalModule.Closed) {
+        if (UIManager.UIMInstance.CurUITotalModule != UIManager.TotalModuleOfUI.Null) {
             return;
         }
 
@@ -340,7 +340,7 @@ public class CameraController : MonoBehaviour
         if (MetalMindGameManager.GMInstance.GameState != MetalMindGameManager.GameTotalState.Ongoing) {
             return;
         }
-        if (UIManager.UIMInstance.CurUITotalModule != UIManager.UITotalModule.Closed) {
+        if (UIManager.UIMInstance.CurUITotalModule != UIManager.TotalModuleOfUI.Null) {
             return;
         }
         float X = RoundToNearestPixel(MetalMindGameManager.GMInstance.PlayerObj.transform.position.x);

@@ -573,7 +573,7 @@ public class AvaWithIndeWeapon : BasicAvatar
     //BUFF效果：
     public override void EffectOnPerHitDamage()
     {
-        if (ClassType == PlayerClass_NMUM.Soldier)
+        if (ClassType == TypeOfClass.Player)
         {
             CurrentWeapon.UpdatePerHitDamage();
         }
@@ -584,7 +584,7 @@ public class AvaWithIndeWeapon : BasicAvatar
     }
     public override void EffectOnAtkSpeed()
     {
-        if (BodyStruct == BodyStructureOfAVA.Independent)
+        if (BodyStruct == StructOfBody.WithIndieWeapon)
         {
             CurrentWeapon.UpdateAtkSpeed();
         }
@@ -595,7 +595,7 @@ public class AvaWithIndeWeapon : BasicAvatar
     }
     public override void EffectOnProSpeed()
     {
-        if (ClassType == PlayerClass_NMUM.Soldier)
+        if (ClassType == TypeOfClass.Player)
         {
             CurrentWeapon.UpdateProSpeed();
         }
@@ -606,7 +606,7 @@ public class AvaWithIndeWeapon : BasicAvatar
     }
     public override void EffectOnCritChance()
     {
-        if (ClassType == PlayerClass_NMUM.Soldier && CurrentWeapon)
+        if (ClassType == TypeOfClass.Player && CurrentWeapon)
         {
             CurrentWeapon.UpdateCritChance();
         }
@@ -621,7 +621,7 @@ public class AvaWithIndeWeapon : BasicAvatar
     }
     public override void EffectOnAccuracy()
     {
-        if (ClassType == PlayerClass_NMUM.Soldier && CurrentWeapon)
+        if (ClassType == TypeOfClass.Player && CurrentWeapon)
         {
             CurrentWeapon.UpdateAccuracy();
         }
@@ -632,7 +632,7 @@ public class AvaWithIndeWeapon : BasicAvatar
     }
     public override void EffectOnHitForce()
     {
-        if (ClassType == PlayerClass_NMUM.Soldier)
+        if (ClassType == TypeOfClass.Player)
         {
             CurrentWeapon.UpdateHitForce();
         }
@@ -643,7 +643,7 @@ public class AvaWithIndeWeapon : BasicAvatar
     }
     public override void EffectOnHitTime()
     {
-        if (ClassType == PlayerClass_NMUM.Soldier)
+        if (ClassType == TypeOfClass.Player)
         {
             CurrentWeapon.UpdateHitTime();
         }

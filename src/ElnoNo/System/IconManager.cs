@@ -1,7 +1,7 @@
 using UnityEngine;
 using Pixeye.Unity;
 
-public class IconManager : MonoBehaviour
+public partial class IconManager : MonoBehaviour
 {
     #region//图标类型枚举
     //敌人身上buff的种类

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SettingForGod;
 
 public class GizmosAct_BasicOnInitFunction : BasicGizmosAction
 {

@@ -32,7 +32,7 @@ public class RActSpawnLoot : RoomActions.BasicRoomAction
 
     [Tooltip("")] public bool DropNearPlayer = false;
 
-    [Tooltip("掉落战利品分类(原定)")] public LootManager.ClassOfLoot OriginLootClass = LootManager.ClassOfLoot.Empty;
+    [Tooltip("掉落战利品分类(原定)")] public LootManager.ClassOfLoot OriginLootClass = LootManager.ClassOfLoot.Null;
 
     public LootManager.ClassOfLoot FinalLootClass;
 
@@ -116,7 +116,7 @@ public class RActSpawnLoot : RoomActions.BasicRoomAction
     {
         base.InitRoomAction(room);
 
-        if(OriginLootClass == LootManager.ClassOfLoot.Empty)
+        if(OriginLootClass == LootManager.ClassOfLoot.Null)
         {
             OriginLootClass = LootManager.ClassOfLoot.Currency;
         }

@@ -96,12 +96,6 @@ public class AbActAvaKeepAimTarget : BasicAbAction
                         break;
                 }
                 break;
-            case StateOfAbAction.PausePending:
-                break;
-            case StateOfAbAction.Pause:
-                break;
-            case StateOfAbAction.ReadyToResume:
-                break;
             default:
                 break;
         }

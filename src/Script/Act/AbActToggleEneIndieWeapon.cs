@@ -33,7 +33,7 @@ public class AbActToggleEneIndieWeapon : BasicAbAction
     {
         bool checkFlag = false;
 
-        if (MyEnemy && MyEnemy.BodyStruct == BasicAvatar.StatusOfStruct.OnGround && MyEnemy.IndieWeaponObj)
+        if (MyEnemy && MyEnemy.BodyStruct == BasicAvatar.StructOfBody.WithIndieWeapon && MyEnemy.IndieWeaponObj)
         {
             checkFlag = true;
         }

@@ -761,7 +761,7 @@ public class RadarDetecter : MonoBehaviour
                     return;
                 }
 
-                if (enem .BehavAvaWorkState != BasicAvatar.BehaviAvatarStateOfWork.Prepare &&
+                if (enem .BehavAvaWorkState != BehavAvatar.WorkStateOfBehavAva.Inactive &&
                     enem.AvatarTotalState == BasicAvatar.TotalStateOfAvatar.Alive &&
                     !DiscoveredObjList.Contains(enem.gameObject))
                 {

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Spine.Unity;
-using Spine;
 
 //被动技在某等级下的效果配置中心
 public class PAbLvEffect : MonoBehaviour

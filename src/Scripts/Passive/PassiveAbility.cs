@@ -1,6 +1,4 @@
 using UnityEngine;
-using Spine.Unity;
-using Spine;
 
 //本地预制件的 TP类型被动技能
 public class LocalPrefabTPAb : BasicPassiveAbility
@@ -19,7 +17,7 @@ public class LocalPrefabTPAb : BasicPassiveAbility
     public virtual void InitLocalPreTPAb(BasicAvatar ownerAva)
     {
         AssignRelativeObj<BasicAvatar>(ownerAva);//基本赋值
-        if (PassiveTotalType == TypeOfPassiveTotal.TriggerPosType)
+        if (PassiveTotalType == TotalTypeOfPassive.TriggerType)
         {
             OriCDTime = TriggerCDTimeValue;//CD
             CurCDTime = OriCDTime;

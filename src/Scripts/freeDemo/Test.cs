@@ -1,4 +1,3 @@
-using Pathfinding;
 using PathologicalGames;
 using System.Collections;
 using System.Collections.Generic;

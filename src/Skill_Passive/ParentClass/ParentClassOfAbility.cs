@@ -1,5 +1,4 @@
 using PathologicalGames;
-using Unity.Mathematics;
 using UnityEngine;
 
 public class BasicAbility : MonoBehaviour

@@ -263,7 +263,7 @@ public class LittleMapManager : MonoBehaviour
     }
     public void ToggleWholeScroll()
     {
-        if (MetalMindGameManager.GMInstance.GamePart == MetalMindGameManager.PartOfGame.Prepare) return;
+        if (MetalMindGameManager.GMInstance.GamePart == MetalMindGameManager.PartOfGame.AtBornPlace) return;
         if(MetalMindGameManager.PlayerSc.AvatarTotalState == BasicAvatar.TotalStateOfAvatar.Dead)return;
         if(MetalMindGameManager.GMInstance.GamePart == MetalMindGameManager.PartOfGame.InTutorial)
         {
@@ -317,7 +317,7 @@ public class LittleMapManager : MonoBehaviour
             }
             for (int i = 0; i < MapTagButtonManager.TagButtonList.Count; i++)
             {
-                MapTagButtonManager.TagButtonList[i].ChangeButtonActionState((int)TagButtonManager.StateOfButton.Normal, false);
+                MapTagButtonManager.TagButtonList[i].ChangeButtonActionState(2, false);
             }
             foreach (var m in m_DicRoomAndLMRoom.Keys)
             {

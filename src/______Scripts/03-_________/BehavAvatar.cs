@@ -1066,7 +1066,7 @@ public class BehavAvatar : BasicAvatar
             }
 
 
-            if (AvatarTotalState == TotalStateOfAvatar.Working)
+            if (AvatarTotalState == TotalStateOfAvatar.Alive)
             {
                 TriggerOnHurtPAb(sourceObj,dmgVType,finalHarmVThisTime);
 
@@ -1084,7 +1084,7 @@ public class BehavAvatar : BasicAvatar
 
         }
 
-        BattleInfoShowMng.BIMInstance.ShowBattleInfoText(isCriRate? BattleInfoShowMng.TypeOfDmgInfo.CriticalHurt : BattleInfoShowMng.TypeOfDmgInfo.NormalHurt, finalHarmVThisTime, transform.position, true);
+        BattleInfoShowMng.BIMInstance.ShowBattleInfoText(isCriRate? BattleInfoShowMng.TypeOfDmgInfo.CriticDamage : BattleInfoShowMng.TypeOfDmgInfo.NormalDamage, finalHarmVThisTime, transform.position, true);
     }
 
     public override void NormalShieldHurt(int damageV)
@@ -1176,7 +1176,7 @@ public class BehavAvatar : BasicAvatar
         StructHurtTrigger();
 
         //Death的执行分支，死亡只应该执行一次，Death方法内存在异常的state切换分支，如果多次Death方法执行那么会出现故障
-        if (StructValue == 0&&AvatarTotalState == TotalStateOfAvatar.Working)//处于生存状态时，才继续接受死亡的方法
+        if (StructValue == 0&&AvatarTotalState == TotalStateOfAvatar.Alive)//处于生存状态时，才继续接受死亡的方法
         {
             Death();
         }
@@ -1610,7 +1610,7 @@ public class BehavAvatar : BasicAvatar
     /// </summary>
     public void RecoverBodyAnimToDefaultIdleState() 
     {
-        if (AvatarTotalState != TotalStateOfAvatar.Working)
+        if (AvatarTotalState != TotalStateOfAvatar.Alive)
         {
             return;
         }
@@ -1625,7 +1625,7 @@ public class BehavAvatar : BasicAvatar
             return;
         }
 
-        if (AvatarTotalState != TotalStateOfAvatar.Working)
+        if (AvatarTotalState != TotalStateOfAvatar.Alive)
         {
             return;
         }
@@ -2032,7 +2032,7 @@ public class BehavAvatar : BasicAvatar
         if(m_SyncHitBackAnimCoro!=null)
         {
             StopCoroutine(m_SyncHitBackAnimCoro);
-            if(AvatarTotalState==TotalStateOfAvatar.Working)
+            if(AvatarTotalState==TotalStateOfAvatar.Alive)
             {
                 MyAnim.SetBool(ExitRigStateBoolName, true);
                 if (IndieWeaponObj)
@@ -2048,7 +2048,7 @@ public class BehavAvatar : BasicAvatar
     //与击退效果同步的状态机动画
     protected virtual IEnumerator SyncAnimWithHitBack(float hitBackTime)
     {
-        if(AvatarTotalState==TotalStateOfAvatar.Working && !m_animInfo.IsName(RigidityAnimStateName) && IfHasBehavLimAnim)
+        if(AvatarTotalState==TotalStateOfAvatar.Alive && !m_animInfo.IsName(RigidityAnimStateName) && IfHasBehavLimAnim)
         {
             PlayRigidityAnim();
             if (IndieWeaponObj)
@@ -2060,7 +2060,7 @@ public class BehavAvatar : BasicAvatar
 
         yield return new WaitForSeconds(hitBackTime);
 
-        if(AvatarTotalState==TotalStateOfAvatar.Working)
+        if(AvatarTotalState==TotalStateOfAvatar.Alive)
         {
             MyAnim.SetBool(ExitRigStateBoolName, true);
             if (IndieWeaponObj)
@@ -2077,7 +2077,7 @@ public class BehavAvatar : BasicAvatar
         base.AfterHitBackFinished();
 
         //--1 继续执行逻辑
-        if (AvatarTotalState == TotalStateOfAvatar.Working)
+        if (AvatarTotalState == TotalStateOfAvatar.Alive)
         {
             RemoveLayerFromAgentAreaMask("Cliff");//加入被撞击到的悬崖无法通行的效果
         }

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using PathologicalGames;//对象池插件的命名空间
-using TMPro;
 using UnityEngine.UI;
 using Pixeye.Unity;
 using DG.Tweening;
@@ -638,7 +637,7 @@ public class UIManager : MonoBehaviour
     public void ShowTutorialBookInMLab()
     {
         if (MetalMindGameManager.GMInstance.GamePart == MetalMindGameManager.PartOfGame.InTutorial &&
-             TutorBookMng.TutoBookMode == TutorialBookMng.ModeOfTutoBook.TutorialMode)
+             TutorBookMng.TutoBookMode == TutorialBookMng.ModeOfTutoBook.Null)
         {
             TutorBookMng.TemporarilyToggleBookPanel(true);
         }

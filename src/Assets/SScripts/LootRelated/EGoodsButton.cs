@@ -20,7 +20,7 @@ public class EGoodsButton : ELootButton {
     }
 
     public void ClearButton() {
-        ChangeButtonActionState(BasicSingleButton.ButtonVisualActionState.Normal, false);
+        ChangeButtonActionState(1, false);
         ToggleInteractPermit(false);
         ImageGroupObj.gameObject.SetActive(false);
         PriceText.text = string.Empty;
@@ -61,14 +61,14 @@ public class EGoodsButton : ELootButton {
         Equipment gear = MetalMindGameManager.GMInstance.GenerateEquipmentByID(MyEquipmentID);
         if (gear) {
             MachineLabUI.Instance.AddRecycledEquipment(gear, true);
-            gear.BeHidden();
+            gear.BeHidden(1);
         }
         LootManager.LootMngIns.LootInfoMng.RecycleEGoodsButton(this);
     }
 
     public override void PointerFunc_PEnter() {
         if(CanBePEnterState) {
-            ChangeButtonActionState(BasicSingleButton.ButtonVisualActionState.Normal, true);
+            ChangeButtonActionState(1, true);
         }
         if(MyInfoMng) {
             MyInfoMng.ShowMerELootDetailInfo(this);
@@ -77,7 +77,7 @@ public class EGoodsButton : ELootButton {
 
     public override void PointerFunc_PExit() {
         if(CanBePEnterState) {
-            ChangeButtonActionState(BasicSingleButton.ButtonVisualActionState.Normal, false);
+            ChangeButtonActionState(1, false);
         }
         if(MyInfoMng) {
             MyInfoMng.CloseMerELootDetailInfo();

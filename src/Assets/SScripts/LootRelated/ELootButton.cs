@@ -171,8 +171,8 @@ public class ELootButton : BasicSingleButton {
         ToggleInteractPermit(false);
         Equipment gear = MetalMindGameManager.GMInstance.GenerateEquipmentByID(MyEquipmentID);
         if(gear) {
-            MachineLabUI.Instance.AddRecycledEquipment(gear, addIntoBelty: true);
-            gear.BeHidden();
+            MachineLabUI.Instance.AddRecycledEquipment(gear, needNewMark: true);
+            gear.BeHidden(1);
         }
         MyInfoMng.AfterChoseELoot(this);
         if(MetalMindGameManager.GMInstance.GamePart == MetalMindGameManager.PartOfGame.InTutorial) {

@@ -88,13 +88,13 @@ public class GoodsSellPanel : MonoBehaviour {
         BlackMask.enabled = toggleFlag;
         if (!toggleFlag) {
             WeaponRefreshButton.ChangeButtonActionState(
-                BasicSingleButton.ButtonVisualActionState.Normal, false);
+                1, false);
             ArmorRefreshButton.ChangeButtonActionState(
-                BasicSingleButton.ButtonVisualActionState.Normal, false);
+                1, false);
             CoreRefreshButton.ChangeButtonActionState(
-                BasicSingleButton.ButtonVisualActionState.Normal, false);
+                1, false);
             EngineRefreshButton.ChangeButtonActionState(
-                BasicSingleButton.ButtonVisualActionState.Normal, false);
+                1, false);
         }
     }
 
@@ -190,11 +190,11 @@ public class GoodsSellPanel : MonoBehaviour {
         }
         if (CurrencyMng.CurrencyMngIns.SynMetalNum >= Cost) {
             Button.RelText.text = "<color=\"green\">" + Cost + "</color>";
-            Button.ChangeButtonActionState(BasicSingleButton.ButtonVisualActionState.Disable, false);
+            Button.ChangeButtonActionState(2, false);
         }
         else {
             Button.RelText.text = "<color=\"red\">" + Cost + "</color>";
-            Button.ChangeButtonActionState(BasicSingleButton.ButtonVisualActionState.Disable, true);
+            Button.ChangeButtonActionState(2, true);
         }
     }
 

@@ -227,7 +227,7 @@ public class BodyEquipment : Equipment
     protected override void Update()
     {
         base.Update();
-        if (TotalState == BasicEquipment.ObjTotalState.CannotExe)
+        if (TotalState == EquipmentState.InActive)
         {
             return;
         }
@@ -239,7 +239,7 @@ public class BodyEquipment : Equipment
     protected override void LateUpdate()
     {
         base.LateUpdate();
-        if (TotalState == BasicEquipment.ObjTotalState.CannotExe)
+        if (TotalState == EquipmentState.InActive)
         {
             return;
         }
@@ -249,7 +249,7 @@ public class BodyEquipment : Equipment
         {
             return;
         }
-        if (UIManager.UIMInstance.CurUITotalModule != UIManager.UIModule.NoneModule)
+        if (UIManager.UIMInstance.CurUITotalModule != UIManager.TotalModuleOfUI.Null)
         {
             return;
         }
@@ -258,7 +258,7 @@ public class BodyEquipment : Equipment
             return;
         }
 
-        if (MyActiveAbility && RelativePlayer.PlayerTotalActPermitState == Player.PlayerTotalActPermit.NoForbid)
+        if (MyActiveAbility && RelativePlayer.PlayerTotalActPermitState == Player.PlayerTotalActPermit.Free)
         {
             KeyAction_PressSkillKey();
             KeyAction_SkillKeyKeepDown();

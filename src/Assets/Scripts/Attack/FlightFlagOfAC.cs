@@ -142,7 +142,7 @@ public class FlightFlagOfAC : MonoBehaviour
                             if (CurrentTargetObj != null)
                             {                                
                                 //目标活着
-                                if (TargetObjSc.AvatarTotalState == BasicAvatar.TypeOfAvatarTotalState.Live)
+                                if (TargetObjSc.AvatarTotalState == BasicAvatar.TotalStateOfAvatar.Alive)
                                 {
                                     transform.position = CurrentTargetObj.transform.position;
                                 }

@@ -247,7 +247,7 @@ public class BasicWeaponFireAb : BasicAbility
         {
             return;
         }
-        if (MyWeaponOwner.TotalState == Player.WeaponTotalState.BeStored)
+        if (MyWeaponOwner.TotalState == Equipment.EquipmentState.InActive)
         {
             return;
         }
@@ -261,7 +261,7 @@ public class BasicWeaponFireAb : BasicAbility
         {
             return;
         }
-        if (MyWeaponOwner.TotalState == Player.WeaponTotalState.BeStored)
+        if (MyWeaponOwner.TotalState == Equipment.EquipmentState.InActive)
         {
             return;
         }

@@ -69,7 +69,7 @@ public class EnemyAnimEvent : MonoBehaviour
             return;
         Owner = e;
 
-        if (Owner.BodyStruct == Enemy.TypeOfBodyStruct.WholeBody)
+        if (Owner.BodyStruct == BasicAvatar.StructOfBody.Whole)
         {
             if (Owner.IndieWeaponObj)
             {

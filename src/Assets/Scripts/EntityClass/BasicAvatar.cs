@@ -1145,7 +1145,7 @@ public class BasicAvatar : BasicObj
         else if (ClassType == TypeOfClass.Enemy && AvatarTotalState != TotalStateOfAvatar.Dead)
         {
             //表示受伤无效
-            BattleInfoShowMng.BIMInstance.ShowBattleInfoText(BattleInfoShowMng.TypeOfDmgInfo.String, UITextManager.BattleTip_UneffectAtk, transform.position, true);
+            BattleInfoShowMng.BIMInstance.ShowBattleInfoText(BattleInfoShowMng.TypeOfDmgInfo.String, UITextManager.BattleTip_UneffectAtk, transform.position, true, false);
         }
     }
 
@@ -1165,7 +1165,7 @@ public class BasicAvatar : BasicObj
         else if (ClassType == TypeOfClass.Enemy && AvatarTotalState != TotalStateOfAvatar.Dead)
         {
             //表示受伤无效
-            BattleInfoShowMng.BIMInstance.ShowBattleInfoText(BattleInfoShowMng.TypeOfDmgInfo.String, UITextManager.BattleTip_UneffectAtk, transform.position, true);
+            BattleInfoShowMng.BIMInstance.ShowBattleInfoText(BattleInfoShowMng.TypeOfDmgInfo.String, UITextManager.BattleTip_UneffectAtk, transform.position, true, false);
         }
     }
 
@@ -2045,7 +2045,7 @@ public class BasicAvatar : BasicObj
         if (ClassType == TypeOfClass.Enemy)
         {
             var tempEnemy = GetComponent<Enemy>();
-            if(tempEnemy.BehavAvaWorkState== Enemy.StateOfAvatarBehavWork.Lock)
+            if(tempEnemy.BehavAvaWorkState== BehavAvatar.WorkStateOfBehavAva.Sleep)
             {
                 thebuff.RecycleTheBuff();
                 return;
@@ -2103,7 +2103,7 @@ public class BasicAvatar : BasicObj
                 CheckDotDeBuffVEWork();
                 break;
             case Buff.TotalTypeOfBuff.BehavLimit:
-                if (thebuff.DurationType == Buff.TypeOfDuration.DefinedDurationTime)
+                if (thebuff.DurationType == Buff.TypeOfDuration.ByTime)
                 {
                     if (Invincible == true || UnStoppable == true)
                     {
@@ -2223,7 +2223,7 @@ public class BasicAvatar : BasicObj
         {
             for (int i = 0; i < bList.Count; i++)
             {
-                if (bList[i].DurationType == Buff.TypeOfDuration.DefinedDurationTime)
+                if (bList[i].DurationType == Buff.TypeOfDuration.ByTime)
                 {
                     if (bList[i].HasStarted == true)
                     {
@@ -2278,7 +2278,7 @@ public class BasicAvatar : BasicObj
             {
                 addSuposCount = theBuff.MyBuffAbAct.SuperposLayersPerTime;
             }
-            theBuff.SuperpositionByLayers(curSuposNum: 0, curSuposCountToUpgrade: addSuposCount, maxSuposCount: maxSuposCount);
+            theBuff.SuperpositionByLayers(oriLayerCount: 0, layersToBeSuperpos: addSuposCount, newMaxSupLayers: maxSuposCount);
         }
 
         AddedBuffThisTime = theBuff;
@@ -2300,7 +2300,7 @@ public class BasicAvatar : BasicObj
             return;
         }
        
-        if(theBuff.SpawnState==Buff.StateOfSpawn.Despawned)
+        if(theBuff.SpawnState==Buff.StateOfSpawn.NotSpawned)
         {
             return;
         }
@@ -2827,7 +2827,7 @@ public class BasicAvatar : BasicObj
             tempShutDownBuff = ShutDownBuffList[i].GetComponent<ShutDownBuff>();
             if(tempShutDownBuff.BehavLimitType== BehavLimitDebuff.TypeOfBehavLimit.Lv2
                 && tempShutDownBuff.VisionEffectWay == Buff.WayOfVisionEffect.ControlByAvatar
-                && tempShutDownBuff.DurationType==Buff.TypeOfDuration.DefinedDurationTime)
+                && tempShutDownBuff.DurationType==Buff.TypeOfDuration.ByTime)
             {
                 visionSwitchCount += 1;
                 break;
@@ -2933,10 +2933,10 @@ public class BasicAvatar : BasicObj
             switch(CharaToward)
             {
                 case CharacterToward.Right:
-                    temEffectAnimObj.FlipOnXAxis(EffectAnimObj.TypeOfFilpOnX.OriginDir);
+                    temEffectAnimObj.FlipOnXAxis(1);
                     break;
                 case CharacterToward.Left:
-                    temEffectAnimObj.FlipOnXAxis(EffectAnimObj.TypeOfFilpOnX.OppositeDir);
+                    temEffectAnimObj.FlipOnXAxis(2);
                     break;
             }
         }

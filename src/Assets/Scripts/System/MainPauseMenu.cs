@@ -171,10 +171,10 @@ public class MainPauseMenu : MonoBehaviour
                 switch (InsMenu.m_curMenuLevel)
                 {
                     case LEVEL_OF_MENU.Primary:
-                        InsMenu.ResumeButton.ChangeButtonActionState(1);//点关掉
-                        InsMenu.SettingButton.ChangeButtonActionState(1);//点关掉
-                        InsMenu.GiveUpButton.ChangeButtonActionState(1);//点关掉
-                        InsMenu.QuitButton.ChangeButtonActionState(1);//点关掉
+                        InsMenu.ResumeButton.ChangeButtonActionState(1, false);//点关掉
+                        InsMenu.SettingButton.ChangeButtonActionState(1, false);//点关掉
+                        InsMenu.GiveUpButton.ChangeButtonActionState(1, false);//点关掉
+                        InsMenu.QuitButton.ChangeButtonActionState(1, false);//点关掉
 
                         InsMenu.Background.SetActive(false);
                         InsMenu.PrimaryMenuRoot.SetActive(false);

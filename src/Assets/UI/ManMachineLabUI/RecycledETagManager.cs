@@ -26,13 +26,13 @@ public class RecycledETagManager : TagButtonManager
         }
         MachineLabUI.Instance.SelectTagType(index);
 
-        RelativeTabButtonList[CurSelectedIndex].ChangeButtonActionState((int)BasicSingleButton.ButtonStateType.Highlight, false);
+        RelativeTabButtonList[CurSelectedIndex].ChangeButtonActionState(2, false);
         CurSelectedIndex = (index == 0) ? 0 : (int)(index - 1);
-        RelativeTabButtonList[CurSelectedIndex].ChangeButtonActionState((int)BasicSingleButton.ButtonStateType.Highlight, true);
+        RelativeTabButtonList[CurSelectedIndex].ChangeButtonActionState(2, true);
 
         if (MachineLabUI.Instance.CurSelectedEquippedE == null && MachineLabUI.Instance.LastSelectedEBUI!=null)
         {
-            MachineLabUI.Instance.LastSelectedEBUI.ChangeButtonActionState((int)BasicSingleButton.ButtonStateType.Highlight, false);
+            MachineLabUI.Instance.LastSelectedEBUI.ChangeButtonActionState(2, false);
             MachineLabUI.Instance.UnenableSelectionWhenChangeRecycleTab();
         }
     }

@@ -19,7 +19,7 @@ public class ShieldActionManager : MonoBehaviour
 
     public void ClearPEnterState()
     {
-        CustomPlusButton.ChangeButtonActionState((int)BasicSingleButton.ButtonStateType.Enter, false);
+        CustomPlusButton.ChangeButtonActionState(1, false);
     }
 
     public void ToggleActionPermission(bool flag)
@@ -58,19 +58,19 @@ public class ShieldActionManager : MonoBehaviour
         {
             return;
         }
-        CustomPlusButton.ChangeButtonActionState((int)BasicSingleButton.ButtonStateType.Enter, false);
+        CustomPlusButton.ChangeButtonActionState(1, false);
         if (MyShieldActionBox.CustomShieldAction())
         {
             UIManager.UIMInstance.ToggleComplexTipBoxUI(MyShieldActionBox, true);
         }
         for (int i = 0; i < MachineLabUI.Instance.EquippedEBoxList.Count; i++)
         {
-            MachineLabUI.Instance.EquippedEBoxList[i].ChangeButtonActionState((int)BasicSingleButton.ButtonStateType.Enter, false);
-            MachineLabUI.Instance.EquippedEBoxList[i].ChangeButtonActionState((int)BasicSingleButton.ButtonStateType.Highlight, false);
+            MachineLabUI.Instance.EquippedEBoxList[i].ChangeButtonActionState(1, false);
+            MachineLabUI.Instance.EquippedEBoxList[i].ChangeButtonActionState(2, false);
         }
         if (MachineLabUI.Instance.LastSelectedEBUI != null)
         {
-            MachineLabUI.Instance.LastSelectedEBUI.ChangeButtonActionState((int)BasicSingleButton.ButtonStateType.Highlight, false);
+            MachineLabUI.Instance.LastSelectedEBUI.ChangeButtonActionState(2, false);
             MachineLabUI.Instance.LastSelectedEBUI = null;
         }
         MachineLabUI.Instance.InventoryDetailPanel.gameObject.SetActive(false);

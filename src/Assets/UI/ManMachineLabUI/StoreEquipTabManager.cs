@@ -46,8 +46,8 @@ public class StoreEquipTabManager : MonoBehaviour
         {
             m_CurTabList[i].gameObject.SetActive(true);
         }
-        RelativeButtonList[m_CurrentSelectedBtnIndex].ChangeButtonActionState((int)BasicSingleButton.ButtonStateType.Highlight, false);
+        RelativeButtonList[m_CurrentSelectedBtnIndex].ChangeButtonActionState(2, false);
         m_CurrentSelectedBtnIndex = index;
-        RelativeButtonList[m_CurrentSelectedBtnIndex].ChangeButtonActionState((int)BasicSingleButton.ButtonStateType.Highlight, true);
+        RelativeButtonList[m_CurrentSelectedBtnIndex].ChangeButtonActionState(2, true);
     }
 }

@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using BehaviorDesigner.Runtime.Tasks.Unity.UnityTransform;
 using DG.Tweening;
-using MetalMind.Archive;
 using PathologicalGames;
 using UnityEngine;
 

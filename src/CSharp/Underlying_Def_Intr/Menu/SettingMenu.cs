@@ -43,6 +43,7 @@ public class SettingMenu : MonoBehaviour
     [Tooltip("子页面跳出按钮")]
     public EventSingleButton Btn_SubPageBack;
 
+    public delegate void CheckEndHandle();
     public event CheckEndHandle CheckEndEvent;
     protected BasicSettingPage m_LastPage;
 
@@ -113,8 +114,8 @@ public class SettingMenu : MonoBehaviour
         if (m_LastSingleButton)
         {
             m_LastPage.gameObject.SetActive(false);
-            m_LastSingleButton.ChangeButtonActionState(EventSingleButton.ComState.Highlighted, false);
-            m_LastSingleButton.ChangeButtonActionState(EventSingleButton.ComState.Normal, false);
+            m_LastSingleButton.ChangeButtonActionState(2, false);
+            m_LastSingleButton.ChangeButtonActionState(1, false);
         }
 
         m_LastPage = SubPage_GameSettingRoot;
@@ -147,13 +148,13 @@ public class SettingMenu : MonoBehaviour
         if (m_LastSingleButton != Btn_GameSetting && !m_LastPage.CheckCanDireQuit(false))
         {
             CheckEndEvent += ShowGameSetting;
-            m_LastSingleButton.ChangeButtonActionState(EventSingleButton.ComState.Highlighted, false);
+            m_LastSingleButton.ChangeButtonActionState(2, false);
             m_LastSingleButton = Btn_GameSetting;
             return;
         }
-        m_LastSingleButton.ChangeButtonActionState(EventSingleButton.ComState.Highlighted, false);
+        m_LastSingleButton.ChangeButtonActionState(2, false);
         m_LastSingleButton = Btn_GameSetting;
-        m_LastSingleButton.ChangeButtonActionState(EventSingleButton.ComState.Highlighted, true);
+        m_LastSingleButton.ChangeButtonActionState(2, true);
 
 
         m_LastPage.gameObject.SetActive(false);
@@ -179,13 +180,13 @@ public class SettingMenu : MonoBehaviour
         if (m_LastSingleButton != Btn_GraphSetting && !m_LastPage.CheckCanDireQuit(false))
         {
             CheckEndEvent += ShowGraphSetting;
-            m_LastSingleButton.ChangeButtonActionState(EventSingleButton.ComState.Highlighted, false);
+            m_LastSingleButton.ChangeButtonActionState(2, false);
             m_LastSingleButton = Btn_GraphSetting;
             return;
         }
-        m_LastSingleButton.ChangeButtonActionState(EventSingleButton.ComState.Highlighted, false);
+        m_LastSingleButton.ChangeButtonActionState(2, false);
         m_LastSingleButton = Btn_GraphSetting;
-        m_LastSingleButton.ChangeButtonActionState(EventSingleButton.ComState.Highlighted, true);
+        m_LastSingleButton.ChangeButtonActionState(2, true);
         m_LastPage.gameObject.SetActive(false);
         m_LastPage = SubPage_GraphSettingRoot;
         m_LastPage.gameObject.SetActive(true);
@@ -209,13 +210,13 @@ public class SettingMenu : MonoBehaviour
         if (m_LastSingleButton != Btn_SoundSetting && !m_LastPage.CheckCanDireQuit(false))
         {
             CheckEndEvent += ShowSoundSetting;
-            m_LastSingleButton.ChangeButtonActionState(EventSingleButton.ComState.Highlighted, false);
+            m_LastSingleButton.ChangeButtonActionState(2, false);
             m_LastSingleButton = Btn_SoundSetting;
             return;
         }
-        m_LastSingleButton.ChangeButtonActionState(EventSingleButton.ComState.Highlighted, false);
+        m_LastSingleButton.ChangeButtonActionState(2, false);
         m_LastSingleButton = Btn_SoundSetting;
-        m_LastSingleButton.ChangeButtonActionState(EventSingleButton.ComState.Highlighted, true);
+        m_LastSingleButton.ChangeButtonActionState(2, true);
         m_LastPage.gameObject.SetActive(false);
         m_LastPage = SubPage_SoundSettingRoot;
         m_LastPage.gameObject.SetActive(true);
@@ -249,8 +250,8 @@ public class SettingMenu : MonoBehaviour
     public void CloseCurThirdPage()
     {
         m_LastPage.gameObject.SetActive(false);
-        m_LastSingleButton.ChangeButtonActionState(EventSingleButton.ComState.Normal, false);
-        m_LastSingleButton.ChangeButtonActionState(EventSingleButton.ComState.Highlighted, false);
+        m_LastSingleButton.ChangeButtonActionState(1, false);
+        m_LastSingleButton.ChangeButtonActionState(2, false);
 
         Btn_GameSetting.gameObject.SetActive(true);
         Btn_GraphSetting.gameObject.SetActive(true);
@@ -274,10 +275,10 @@ public class SettingMenu : MonoBehaviour
 
     public void ResetBtnState()
     {
-        Btn_GameSetting.ChangeButtonActionState(EventSingleButton.ComState.Normal, false);
-        Btn_GraphSetting.ChangeButtonActionState(EventSingleButton.ComState.Normal, false);
-        Btn_SoundSetting.ChangeButtonActionState(EventSingleButton.ComState.Normal, false);
-        Btn_SubPageBack.ChangeButtonActionState(EventSingleButton.ComState.Normal, false);
+        Btn_GameSetting.ChangeButtonActionState(1, false);
+        Btn_GraphSetting.ChangeButtonActionState(1, false);
+        Btn_SoundSetting.ChangeButtonActionState(1, false);
+        Btn_SubPageBack.ChangeButtonActionState(1, false);
     }
 
     public void CheckBackToPauseMenuOrLeaveSettingMenu()
@@ -303,12 +304,12 @@ public class SettingMenu : MonoBehaviour
         if (m_LastPage)
         {
             m_LastPage.gameObject.SetActive(false);
-            m_LastSingleButton.ChangeButtonActionState(EventSingleButton.ComState.Highlighted, false);
-            m_LastSingleButton.ChangeButtonActionState(EventSingleButton.ComState.Normal, false);
+            m_LastSingleButton.ChangeButtonActionState(2, false);
+            m_LastSingleButton.ChangeButtonActionState(1, false);
         }
-        Btn_GameSetting.ChangeButtonActionState(EventSingleButton.ComState.Normal, false);
-        Btn_GraphSetting.ChangeButtonActionState(EventSingleButton.ComState.Normal, false);
-        Btn_SoundSetting.ChangeButtonActionState(EventSingleButton.ComState.Normal, false);
+        Btn_GameSetting.ChangeButtonActionState(1, false);
+        Btn_GraphSetting.ChangeButtonActionState(1, false);
+        Btn_SoundSetting.ChangeButtonActionState(1, false);
 
         Btn_Comfirm.gameObject.SetActive(false);
         Btn_Back.gameObject.SetActive(false);

@@ -107,7 +107,7 @@ public class BasicTrap : BasicObj
     {
         var ifCan = true;
 
-        if (ba.AvatarTotalState != BasicAvatar.StateOfTotalAva.Alive)
+        if (ba.AvatarTotalState != BasicAvatar.TotalStateOfAvatar.Alive)
         {
             ifCan = false;
         }
@@ -115,7 +115,7 @@ public class BasicTrap : BasicObj
         if (ba.ClassType == BasicAvatar.TypeOfClass.Enemy)
         {
             var eTar = ba.GetComponent<Enemy>();
-            if (eTar.BehavAvaWorkState == Enemy.StateOfWork.DoNotAct)
+            if (eTar.BehavAvaWorkState == BehavAvatar.WorkStateOfBehavAva.Inactive)
             {
                 ifCan = false;
             }

@@ -5,6 +5,9 @@ public class BoxUIAnimEvent : MonoBehaviour
 {
     [Tooltip("")]
     public Animator RelAnim;
+    public delegate void OnOpenComplete();
+    public delegate void OnCloseBox();
+    public delegate void OnRecycle();
     public OnOpenComplete OnOpenCompleteEvent;
     public OnCloseBox OnCloseBoxEvent;
     public OnRecycle OnRecycleEvent;

@@ -56,6 +56,7 @@ public class ProcessBarUI : BasicUI
     /// <summary>
     /// 进度条进度走完后的事件 通知拥有者 
     /// </summary>
+    public delegate void OnProcessOverHandle();
     public event OnProcessOverHandle OnProcessOverEvent;
 
     public enum ProcessbarType { LeftToRight, RightToLeft, };

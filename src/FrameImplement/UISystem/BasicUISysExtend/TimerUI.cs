@@ -45,6 +45,7 @@ public class TimerUI : BasicUI
     /// <summary>
     /// 定时器结束时候 触发计时结束事件 这样定时结束后就可以执行相关操作了
     /// </summary>
+    public delegate void OnTimeOverHandle();
     public event OnTimeOverHandle OnTimeOverEvent;
 
     /// <summary>

@@ -179,7 +179,7 @@ public class UR_LootBoxFight01 : UnderRoom
     public void ShowUnlockProcessBar(float maxTime)
     {
         m_UnlockProcessBar = BattleInfoShowMng.BIMInstance.ShowProcessBar(ProcessBarUI.ProcessbarType.LeftToRight,
-            UnlockProcessBarPre, 0, maxTime);
+            UnlockProcessBarPre, 0, maxTime, false);
     }
 
     public void CloseUnlockProcessBar()

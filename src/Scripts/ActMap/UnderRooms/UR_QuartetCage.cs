@@ -25,7 +25,7 @@ public class UR_QuartetCage : UnderRoom
     {
         base.QuestStartFunc();
 
-        m_CurProcessBar = BattleInfoShowMng.BIMInstance.ShowProcessBar(ProcessBarUI.ProcessbarType.LeftToRight);
+        m_CurProcessBar = BattleInfoShowMng.BIMInstance.ShowProcessBar(ProcessBarUI.ProcessbarType.LeftToRight, 0, -1, false);
 
 
         StartCoroutine(OpenDoorAndCallEnemy());

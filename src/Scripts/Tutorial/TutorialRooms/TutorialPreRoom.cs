@@ -37,7 +37,7 @@ public class TutorialPreRoom : BasicTutorialRoom
 
         switch (TutorialManager.TutorialMngIns.TutorialPhase)
         {
-            case TutorialManager.PhaseOfTutorial.BeforeDungeonTutorial:
+            case TutorialManager.PhaseOfTutorial.NotReady:
                 TutorialManager.TutorialMngIns.OnPlayerEnterTutorial();
                 break;
         }

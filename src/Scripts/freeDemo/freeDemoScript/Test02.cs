@@ -1,4 +1,3 @@
-using Pathfinding;
 using PathologicalGames;
 using UnityEngine;
 using BehaviorDesigner.Runtime;

@@ -1,5 +1,4 @@
 using Pixeye.Unity;
-using Unity.Mathematics;
 using UnityEngine;
 
 public class CoreKiller : BasicCore

@@ -1,5 +1,3 @@
-using Pathfinding.Examples;
-using Unity.Mathematics;
 using UnityEngine;
 
 public class CoreMessager : BasicCore

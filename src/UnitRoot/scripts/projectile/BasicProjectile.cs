@@ -4,10 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using PathologicalGames;
 using System.Linq;
-using PixelCrushers.DialogueSystem;
-using com.ootii.Messages;
 using System;
-using SelfDefineUtilDataTypes;
 using UnityEngine.Rendering;
 using Pixeye.Unity;
 
@@ -745,7 +742,7 @@ namespace Projectile
                     } else if (closetCollis[i].gameObject.layer == 20) {
                         IBreakableObj breakObj = closetCollis[i].GetComponent<IBreakableObj>();
                         if (breakObj != null) {
-                            if (breakObj.CurDmgSourceLim == BreakAbleGizmos.TypeOfDmgSourceLim.AllCamps
+                            if (breakObj.CurDmgSourceLim == BreakAbleGizmos.TypeOfDmgSourceLim.Unlim
                                                                || (breakObj.CurDmgSourceLim ==
                                                                    BreakAbleGizmos.TypeOfDmgSourceLim.OnlyEnemy &&
                                                                    ProjectileCamp == BasicProjectile.CampOfProjectile.EnermyPro)
@@ -2120,7 +2117,7 @@ namespace Projectile
                     } else if (FinalHitThroughGoList[i].layer == 20) {
                         IBreakableObj repBreakObj = FinalHitThroughGoList[i].GetComponent<IBreakableObj>();
                         if (repBreakObj != null) {
-                            if (repBreakObj.CurDmgSourceLim == BreakAbleGizmos.TypeOfDmgSourceLim.AllCamps
+                            if (repBreakObj.CurDmgSourceLim == BreakAbleGizmos.TypeOfDmgSourceLim.Unlim
                                 || (repBreakObj.CurDmgSourceLim == BreakAbleGizmos.TypeOfDmgSourceLim.OnlyEnemy
                                     && ProjectileCamp == BasicProjectile.CampOfProjectile.EnermyPro)
                                 || (repBreakObj.CurDmgSourceLim == BreakAbleGizmos.TypeOfDmgSourceLim.OnlyPlayer
@@ -2155,7 +2152,7 @@ namespace Projectile
                         IBreakableObj repBreakObj = FinalHitThroughGoList[i].GetComponent<IBreakableObj>();
                         if (repBreakObj != null)
                         {
-                            if (repBreakObj.CurDmgSourceLim == BreakAbleGizmos.TypeOfDmgSourceLim.AllCamps
+                            if (repBreakObj.CurDmgSourceLim == BreakAbleGizmos.TypeOfDmgSourceLim.Unlim
                                                               || (repBreakObj.CurDmgSourceLim ==
                                                                   BreakAbleGizmos.TypeOfDmgSourceLim.OnlyEnemy &&
                                                                   ProjectileCamp == BasicProjectile.CampOfProjectile.EnermyPro)
@@ -2491,7 +2488,7 @@ namespace Projectile
                 if (bag != null &&
                     bag.CurGizmosTotalType == BasicGizmos.TotalTypeOfGiz.BreakableObstacle)
                 {
-                    if (bag.CurDmgSourceLim == BreakAbleGizmos.TypeOfDmgSourceLim.AllCamps
+                    if (bag.CurDmgSourceLim == BreakAbleGizmos.TypeOfDmgSourceLim.Unlim
                         || (bag.CurDmgSourceLim == BreakAbleGizmos.TypeOfDmgSourceLim.OnlyEnemy
                             && ProjectileCamp == BasicProjectile.CampOfProjectile.EnermyPro) 
                         || (bag.CurDmgSourceLim == BreakAbleGizmos.TypeOfDmgSourceLim.OnlyPlayer
@@ -2513,7 +2510,7 @@ namespace Projectile
             else if (other.gameObject.layer == 20) {
                 IBreakableObj bg = other.gameObject.GetComponent<IBreakableObj>();
                 if (bg != null && bg.CurGizmosTotalType == BasicGizmos.TotalTypeOfGiz.BreakableVirtual) {
-                    if (bg.CurDmgSourceLim == BreakAbleGizmos.TypeOfDmgSourceLim.AllCamps
+                    if (bg.CurDmgSourceLim == BreakAbleGizmos.TypeOfDmgSourceLim.Unlim
                         || (bg.CurDmgSourceLim == BreakAbleGizmos.TypeOfDmgSourceLim.OnlyEnemy
                             && ProjectileCamp == BasicProjectile.CampOfProjectile.EnermyPro) 
                         || (bg.CurDmgSourceLim == BreakAbleGizmos.TypeOfDmgSourceLim.OnlyPlayer

@@ -36,7 +36,7 @@ public class LevelEntranceTriggerArea : InteractiveObj
             case TargetLevelOfEnter.Dungeon:
                 switch (MetalMindGameManager.GMInstance.GamePart)
                 {
-                    case MetalMindGameManager.PartOfGame.InBornPlace:
+                    case MetalMindGameManager.PartOfGame.AtBornPlace:
                         BornPlaceManager.BornPlaceMIns.TheBornPlace.LaunchRocketAndEnterDungeon();
                         break;
                     default:

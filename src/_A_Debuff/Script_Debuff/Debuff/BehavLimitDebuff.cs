@@ -2,7 +2,6 @@ using BehaviorDesigner.Runtime.Tasks;
 using UnityEngine;
 using BehaviorDesigner.Runtime;
 using DG.Tweening;
-using TMPro;
 
 using Debug = UnityEngine.Debug;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Saro.Pool;
 
 public class BornPlace : MonoBehaviour
 {

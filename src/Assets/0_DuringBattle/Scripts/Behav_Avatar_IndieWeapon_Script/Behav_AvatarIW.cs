@@ -1,7 +1,6 @@
 using BehaviorDesigner.Runtime;
 using UnityEngine;
 using DG.Tweening;
-using MarchingBytes;
 
 public class BehavAvaIndieWeapon : MonoBehaviour
 {

@@ -392,7 +392,7 @@ public class Buff : MonoBehaviour
     public virtual void InitBuff(BasicAvatar targetAva)
     {
         TargetAvatar = targetAva;
-        if (TargetAvatar.BodyStruct == BasicAvatar.TypeOfBodyStructure.HasIndeWeapon)
+        if (TargetAvatar.BodyStruct == BasicAvatar.StructOfBody.WithIndieWeapon)
         {
             TargetAvaWiw = TargetAvatar.GetComponent<AvaWithIndeWeapon>();
         }

@@ -30,7 +30,7 @@ namespace AbActCondt
                 }
                 if (m_activeAbThisTime)
                 {
-                    IfPassCond = m_activeAbThisTime.SwitchAnimState == BasicBEActiveAb.StateOfSwitch.Origin ? true : false;
+                    IfPassCond = m_activeAbThisTime.SwitchAnimState == BasicBEActiveAb.StateOfSwitchAnim.Origin ? true : false;
                 }
                 else
                 {

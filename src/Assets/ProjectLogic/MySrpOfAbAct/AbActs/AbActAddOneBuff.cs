@@ -116,7 +116,7 @@ public class AbActAddOneBuff : BasicAbAction
         if (RelativeBuffPre) 
         {
             RelativeBuffSc = RelativeBuffPre.GetComponent<Buff>();
-            if (RelativeBuffSc && TargetAva && TargetAva.AvatarTotalState == BasicAvatar.TypeofTotalState.Alive)
+            if (RelativeBuffSc && TargetAva && TargetAva.AvatarTotalState == BasicAvatar.TotalStateOfAvatar.Alive)
             {
             }
             else

@@ -89,7 +89,7 @@ public class AbActAddTimelessBuff : BasicAbAction
         if (PropBuffPre)
         {
             RelativeBuffSc = PropBuffPre.GetComponent<Buff>();
-            if(RelativeBuffSc && TargetAva && TargetAva.AvatarTotalState == BasicAvatar.TypeofTotalState.Alive)
+            if(RelativeBuffSc && TargetAva && TargetAva.AvatarTotalState == BasicAvatar.TotalStateOfAvatar.Alive)
             {
                 switch (RelativeBuffSc.BuffTotalType)//根据buff类型决定如何生成buff
                 {

@@ -461,7 +461,7 @@ namespace Projectile
                                 // 已添加了字更具 如果弹道对作用对象硬直无效 则ray弹道应该相应的选取对第一个有效角色容器的弹道
                                 // 而不是对碰到地下及其尖角角色才能休息的弹道
                                 BasicAvatar ba = raycastHits[i][j].collider.gameObject.GetComponent<AvaSelfCollDetecter>().RelativeAva;
-                                if (!colliderCharList.Contains(ba) && this.IgnoredAva != ba && ba.AvatarTotalState == AvatarState.Normal &&
+                                if (!colliderCharList.Contains(ba) && this.IgnoredAva != ba && ba.AvatarTotalState == BasicAvatar.TotalStateOfAvatar.Alive &&
                                     colliderCharList.Count == 0)
                                 {
                                     collisionCharIndex = new Vector2Int(i, j);
@@ -855,7 +855,7 @@ namespace Projectile
                 {
                     return;
                 }
-                if (ba.AvatarTotalState == AvatarState.Normal && 
+                if (ba.AvatarTotalState == BasicAvatar.TotalStateOfAvatar.Alive && 
                     ba != this.IgnoredAva && 
                     !(this.m_ImpactChar.Contains(ba)))
                 {
@@ -884,7 +884,7 @@ namespace Projectile
                 IBreakableObj bunker = other.GetComponent<IBreakableObj>();
                 if (bunker != null && bunker != this.IgnoreBunker)
                 {
-                    if (bunker.CurDmgSourceLim == BreakAbleGizmos.TypeOfDmgSourceLim.NoLimit ||
+                    if (bunker.CurDmgSourceLim == BreakAbleGizmos.TypeOfDmgSourceLim.Unlim ||
                         (bunker.CurDmgSourceLim == BreakAbleGizmos.TypeOfDmgSourceLim.OnlyEnemy && this.ProjectileCamp == CampOfProjectile.EnermyPro) ||
                         (bunker.CurDmgSourceLim == BreakAbleGizmos.TypeOfDmgSourceLim.OnlyPlayer && this.ProjectileCamp == CampOfProjectile.PlayerPro))
                     {

@@ -202,7 +202,7 @@ public class AbActSpawnGizmos : BasicAbAction
 		{
 			if(IfRandomSelectPosAroundStartPos)
 			{
-				this.m_spawnedPos=this.RandomAPosArroundTargetPos(this.m_spawnedPos,RandomRadius);
+				this.m_spawnedPos=this.RandomAPosArroundTargetPos(this.m_spawnedPos,RandomRadius,true,false);
 				if(!IfPassedFinalGetPointDetect)
 				{
 					tmpcheck=false;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using VIDE_Data;
 
 /// <summary>
 /// 商业NPC ： 拥有出售复数装备的能力
@@ -212,7 +211,7 @@ public class MerchantNPC : BasicNPC
     {
         switch(LootDecisionType)
         {
-            case RActSpawnLoot.TypeOfLootDecision.AsATechMerchant:
+            case RActSpawnLoot.TypeOfLootDecision.ByLootMngRule:
                 {
                     //还是先把已经运作过的Equip清掉，只允许同一轮中掉落一个装备，只要保证LootListIndex是从0开始就行
                     LootManager.LootMngIns.PrepareWorkBeforeDropLoot();

@@ -1,4 +1,4 @@
-using BreakAbleGizmos;
+using static BreakAbleGizmos;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -10,6 +10,7 @@ using UnityEngine.UI;
 /// </summary>
 public class EventSingleButton : BasicSingleButton
 {
+    public delegate void OnClickFunHandle();
     public event OnClickFunHandle OnClickEvent;
 
     public event OnClickFunHandle OnHoldClickEvent;

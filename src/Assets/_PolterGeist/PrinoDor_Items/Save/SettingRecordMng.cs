@@ -1,4 +1,4 @@
-using TotalMMManager;
+using static TotalMMManager;
 using UnityEngine;
 using MMArchiveData;
 using UnityEngine.Serialization;

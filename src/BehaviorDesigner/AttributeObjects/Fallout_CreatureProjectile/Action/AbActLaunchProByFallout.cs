@@ -97,7 +97,7 @@ public class AbActLaunchProByFallout : AbActLaunchProjectile
     protected override void LaunchProjectile(Vector3 launchPos, Vector3 towardVec)
     {
         base.LaunchProjectile(launchPos, towardVec);
-        if(LaunchProType == TypeOfLaunchPro.NormalPro)
+        if(LaunchProType == ProTypeOfLaunch.GeneralPro)
         {
             //偏移方向
             float realStartDis = StartPOffsetBaseDis;

@@ -157,7 +157,7 @@ public class LTWPropertyPAb : BasicPassiveAbility
                         ConditionOfWork = false;
                     }
                     break;
-                case AreaOfTrigger.SceneTrigger:
+                case AreaOfTrigger.GlobalTrigger:
                     break;
             }
         }

@@ -534,7 +534,7 @@ public class AbActLaunchProjectile : BasicAbAction
 			{
 				lResult = false;
 			}
-			else if (ProWhichHitTarget.OwnerType != Projectile.BasicProjectile.TypeOfOwner.Player)
+			else if (ProWhichHitTarget.ProjectileCamp != Projectile.BasicProjectile.CampOfProjectile.PlayerPro)
 			{
 				lResult = false;
 			}
@@ -651,7 +651,7 @@ public class AbActLaunchProjectile : BasicAbAction
 			case TypeOfProSource.TheHitPro:
 
                 // 如果击中的Pro属于玩家
-				if (ProWhichHitTarget && ProWhichHitTarget.OwnerType == Projectile.BasicProjectile.TypeOfOwner.Player)
+				if (ProWhichHitTarget && ProWhichHitTarget.ProjectileCamp == Projectile.BasicProjectile.CampOfProjectile.PlayerPro)
 				{
 					// 用被击中的pro prefab
 					TheProPre = ProWhichHitTarget.gameObject;

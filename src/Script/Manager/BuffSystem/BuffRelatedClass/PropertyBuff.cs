@@ -161,7 +161,7 @@ public class PropertyBuff : Buff
     {
         base.StartTheBuff();
         UpdateTargetAvaProperty();
-        if (SelfIcon && TargetAvatar.ClassType == UnitType.Player && BuffIcon)
+        if (SelfIcon && TargetAvatar.ClassType == BasicAvatar.TypeOfClass.Player && BuffIcon)
         {
             Transform PtarentTra=UIManager.UIMInstance.PlayerBuffStateRoot;
             switch (BuffTotalType)
@@ -228,7 +228,7 @@ public class PropertyBuff : Buff
                 break;
             case TypeOfProperty.WRotSpeed:
                 CalculateActualValueByMulti();
-                if (TargetAvatar.ClassType == UnitType.Player)
+                if (TargetAvatar.ClassType == BasicAvatar.TypeOfClass.Player)
                 {
                     TargetAvaWiw.GlobalWRotateSpeedRate *= ActualEffectValue;
                     TargetAvaWiw.EffectOnWRotSpeed();
@@ -418,7 +418,7 @@ public class PropertyBuff : Buff
     protected override void Update()
     {
         base.Update();
-        if(DurationType==DurationTypeOfBuff.NoticeVChange && m_SpawnedBuffStateNode)
+        if(DurationType==TypeOfDuration.ByTime && m_SpawnedBuffStateNode)
         {
             m_SpawnedBuffStateNode.ChangeIconFillAmount((FinishTime - Time.time)/DurationTime);
         }
@@ -462,7 +462,7 @@ public class PropertyBuff : Buff
                 TargetAvatar.EffectOnAtkSpeed();
                 break;
             case TypeOfProperty.WRotSpeed:
-                if (TargetAvatar.ClassType == UnitType.Player)
+                if (TargetAvatar.ClassType == BasicAvatar.TypeOfClass.Player)
                 {
                     TargetAvaWiw.GlobalWRotateSpeedRate /= ActualEffectValue;
                     TargetAvaWiw.EffectOnWRotSpeed();
@@ -591,7 +591,7 @@ public class PropertyBuff : Buff
         EffectValue = CurSuperposTimes * m_EachLayerEffectValue;
         RecoverTargetAvaProperty();
         UpdateTargetAvaProperty();
-        if (TargetAvatar.ClassType == UnitType.Player)
+        if (TargetAvatar.ClassType == BasicAvatar.TypeOfClass.Player)
         {
             TargetPlayer.UpdateAllPropertyByEffect();
         }

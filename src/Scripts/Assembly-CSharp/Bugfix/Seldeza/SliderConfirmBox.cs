@@ -7,6 +7,9 @@ using UnityEngine.UI;
 public class SliderConfirmBox : BasicConfirmBox
 {
     #region 委托信号及相应事件
+    public delegate void ConfirmDelegate();
+    public delegate void RejectDelegate();
+    public delegate void SliderChangeDelegate();
     public event ConfirmDelegate ConfirmEvent; 
     public void CleanButtonEvent()
     {

@@ -2,7 +2,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using TMPro;
 using DG.Tweening;
 using static BehaviorDesigner.Runtime.BehaviorTree;
 using UnityEngine.Events;

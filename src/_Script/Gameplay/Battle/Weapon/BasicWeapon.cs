@@ -619,7 +619,7 @@ namespace Weapon
                 return;
             }
 
-            if (MyFireAb.FireActionType == TypeOfChargeFire.Normal)
+            if (MyFireAb.FireActionType == BasicWeaponFireAb.ActTypeOfFire.OnceRelease)
             {
                 return;
             }
@@ -723,7 +723,7 @@ namespace Weapon
 
 
             ShowSpriteAndInitAnim();
-            if (MetalMindGameManager.GMInstance.GameState == MetalMindGameManager.GameTotalState.AtStart)
+            if (MetalMindGameManager.GMInstance.GameState == MetalMindGameManager.GameTotalState.Initialization)
             {
                 if (RelativePlayer.Weapon01 == null)
                 {
@@ -755,7 +755,7 @@ namespace Weapon
 
             TotalState = EquipmentState.Active;
             WeaponWorkState = StateOfWeaponWork.Idle;
-            if (MetalMindGameManager.GMInstance.GameState != MetalMindGameManager.GameTotalState.AtStart)
+            if (MetalMindGameManager.GMInstance.GameState != MetalMindGameManager.GameTotalState.Initialization)
             {
                 SpecialInitAction();
             }
@@ -1086,7 +1086,7 @@ namespace Weapon
                 return;
             }
 
-            if (UIManager.UIMInstance.CurUITotalModule != UIMaker.QuickPsUI.TypeOfUIModule.Battle)
+            if (UIManager.UIMInstance.CurUITotalModule != UIManager.TotalModuleOfUI.Null)
             {
                 return;
             }
@@ -1097,7 +1097,7 @@ namespace Weapon
                 {
                     case EquipmentState.Active:
                     {
-                        if (!RelativePlayer.IsShutDown && RelativePlayer.PlayerTotalActPermitState == Player.PlayerTotalActPermit.AllAllow)
+                        if (!RelativePlayer.IsShutDown && RelativePlayer.PlayerTotalActPermitState == Player.PlayerTotalActPermit.Free)
                         {
                             NormalKeyAction();
                             HoldNormalKeyAction();

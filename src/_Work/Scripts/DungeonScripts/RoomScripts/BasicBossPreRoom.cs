@@ -1,5 +1,4 @@
 using UnityEngine;
-using Saro.Pool;
 using DG.Tweening;
 using Pixeye.Unity;
 

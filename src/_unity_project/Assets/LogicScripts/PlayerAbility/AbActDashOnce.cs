@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using DG;
 using DG.Tweening;
-using MetalMindGame;
 public class AbActDashOnce : BasicAbAction
 {
     public enum VecTypeOfDash//表示dash direction类型的枚举类型

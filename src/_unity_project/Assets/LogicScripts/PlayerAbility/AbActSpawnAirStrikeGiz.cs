@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using MetalMindGame;
 using Projectile;
 public class AbActSpawnAirStrikeGiz : AbActSpawnGizmos
 {

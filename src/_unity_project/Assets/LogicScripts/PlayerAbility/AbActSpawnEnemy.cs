@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using EnemyAbility;
-using MetalMindGame;
 public class AbActSpawnEnemy : BasicAbAction
 {
     [Header("生成Enemy")]

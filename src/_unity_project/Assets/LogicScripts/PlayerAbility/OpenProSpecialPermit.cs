@@ -1,5 +1,4 @@
 using UnityEngine;
-using MetalMindGame;
 public class OpenProSpecialPermit : BasicAbAction
 {
     [Tooltip("开启Ava的发射物的弹跳许可")]

@@ -18,7 +18,7 @@ namespace EnemyAbility
         protected override void ExeAbilityFunc()
         {
             base.ExeAbilityFunc();
-            if (MyEnemyOwner.BodyStruct == Enemy.TypeOfCharacter.Insect)
+            if (MyEnemyOwner.BodyStruct == BasicAvatar.StructOfBody.WithIndieWeapon)
             {
                 MyEnemyOwner.IndieWeaponObj.OnNormalAtkStart();
             }
@@ -26,7 +26,7 @@ namespace EnemyAbility
 
         public override void EndAbility()
         {
-            if (MyEnemyOwner.BodyStruct == Enemy.TypeOfCharacter.Insect)
+            if (MyEnemyOwner.BodyStruct == BasicAvatar.StructOfBody.WithIndieWeapon)
             {
                 MyEnemyOwner.IndieWeaponObj.OnNormalAtkEnd();
             }
@@ -36,7 +36,7 @@ namespace EnemyAbility
         public override void SuspendAbility()
         {
             base.SuspendAbility();
-            if (MyEnemyOwner.BodyStruct == Enemy.TypeOfCharacter.Insect)
+            if (MyEnemyOwner.BodyStruct == BasicAvatar.StructOfBody.WithIndieWeapon)
             {
                 MyEnemyOwner.IndieWeaponObj.OnNormalAtkEnd();
             }

@@ -366,7 +366,7 @@ public class AbActWeaponLaunchPro : BasicAbAction
             }
 
 
-            proSc.SetRaySizeProperty(RayMaxDistance, RayWidth, RayImageWidth);
+            proSc.SetRaySizeProperty(RayMaxDistance, RayWidth, RayImageWidth, 1f);
 
             proScList[n].RayWidth = RayWidth;
             flag = proScList[n].SetRay(m_impactInfor.EndPosition, m_impactInfor.NextJumpOrient, m_impactInfor.LastImpactCenter);

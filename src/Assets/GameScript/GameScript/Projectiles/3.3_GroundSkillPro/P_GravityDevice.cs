@@ -313,7 +313,7 @@ public class GravityDevice : RangeEffectPro
                 if (TargetAddedAvaList[i].Ava.gameObject == go)
                 {
                     keepOn = false;
-                    if (TargetAddedAvaList[i].Ava.AvatarTotalState == BehaviourOfAvatar.AllyReviving)
+                    if (TargetAddedAvaList[i].Ava.AvatarTotalState == BasicAvatar.TotalStateOfAvatar.Alive)
                     {
                         TargetAddedAvaList[i].Ava.StopMoving();
                         TargetAddedAvaList[i].Ava.RemoveBuffByIns(TargetAddedAvaList[i].Debuff, Buff.TypeOfEnding.BeSuspended);
@@ -482,7 +482,7 @@ public class GravityDevice : RangeEffectPro
         {
             for (int i = 0; i < TargetAddedAvaList.Count; i++)
             {
-                if (TargetAddedAvaList[i].Ava.AvatarTotalState == BehaviourOfAvatar.AllyReviving)
+                if (TargetAddedAvaList[i].Ava.AvatarTotalState == BasicAvatar.TotalStateOfAvatar.Alive)
                 {
                     int dmg = Mathf.RoundToInt((TargetAddedAvaList[i].Ava.MaxShieldValue + TargetAddedAvaList[i].Ava.MaxStructValue) * DmgRateWhenOver);
                     TargetAddedAvaList[i].Ava.GetHittedJudgement(this, BasicAvatar.TypeOfDmgOrHeal.Normal, dmg, TargetAddedAvaList[i].Ava.transform.position);

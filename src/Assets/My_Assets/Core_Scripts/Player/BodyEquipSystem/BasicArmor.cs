@@ -199,7 +199,7 @@ public class BasicArmor : BodyEquipment
         TotalState = Equipment.EquipmentState.Active;
 
         //【如果不在主菜单】
-        if (MetalMindGameManager.GMInstance.GameState != MetalMindGameManager.TotalGameState.InProcess)
+        if (MetalMindGameManager.GMInstance.GameState != MetalMindGameManager.GameTotalState.Initialization)
         {
             //【立即执行初始化动作】
             SpecialInitAction();

@@ -113,7 +113,7 @@ public class IndeWeaponLikePart : IndependentPartComp
     {
         base.Update();
 
-        if (RelativeBE.TotalState == Equipment.EquipmentState.NotInstalled) { return; }
+        if (RelativeBE.TotalState == Equipment.EquipmentState.Locked) { return; }
 
         //【计算当前瞄准朝向】
         switch (RotateActionType)

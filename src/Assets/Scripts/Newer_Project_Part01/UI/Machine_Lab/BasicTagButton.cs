@@ -13,6 +13,7 @@ public class BasicTagButton : MachineLabUIButton
     [Tooltip("选中事件是否在执行后清空")]
     public bool OnceEvent;
 
+    public delegate void OnChooseHandle();
     public event OnChooseHandle OnChooseEvent;
 
     public BasicTagButton() : base() { }

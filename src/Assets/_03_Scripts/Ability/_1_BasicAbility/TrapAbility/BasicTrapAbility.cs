@@ -79,7 +79,7 @@ namespace TrapAbility
         protected override void Update()
         {
             base.Update();
-            if ((MyTrapOwner.TrapState == BasicTrap.StateOfTrap.Deactived))
+            if ((MyTrapOwner.TrapState == BasicTrap.StateOfTrap.Inactived))
             {
                 return;
             }

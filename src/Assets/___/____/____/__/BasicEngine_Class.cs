@@ -166,7 +166,7 @@ public class BasicEngine : BodyEquipment
         //激活装备状态
         TotalState = EquipmentState.Active;
 
-        if (MetalMindGameManager.GMInstance.GameState != MetalMindGameManager.GameTotalState.NotYet)
+        if (MetalMindGameManager.GMInstance.GameState != MetalMindGameManager.GameTotalState.Initialization)
         {
             SpecialInitAction();
             //加入对状态与另一Be的状态协调
@@ -258,7 +258,7 @@ public class BasicEngine : BodyEquipment
     {
         base.Update();
 
-        if(TotalState == EquipmentState.Idle)
+        if(TotalState == Equipment.EquipmentState.Locked)
         {
             return;
         }
@@ -268,7 +268,7 @@ public class BasicEngine : BodyEquipment
             return;
         }
 
-        if (UIManager.UIMInstance.CurUITotalModule != UIManager.UITotalState.Idle)
+        if (UIManager.UIMInstance.CurUITotalModule != UIManager.TotalModuleOfUI.Null)
         {
             return;
         }

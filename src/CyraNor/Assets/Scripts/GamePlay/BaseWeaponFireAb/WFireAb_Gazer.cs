@@ -69,7 +69,7 @@ public class WFireAb_Gazer : BasicWeaponFireAb
                 // 遍历射线检测到的对象的距离由近到远
                 for (int i = 0; i < rayCol.Length; i++)
                 {
-                    if (rayCol[i].transform.gameObject.layer == (int)MetalMindGameManager.InGameLayers.Enemy)
+                    if (rayCol[i].transform.gameObject.layer == LayerMask.NameToLayer("Enemy"))
                     {
                         // 判断是否具有敌人脚本 && 敌人是否存活 
                         BasicAvatar enemyAva = rayCol[i].transform.GetComponent<BasicAvatar>();
@@ -94,7 +94,7 @@ public class WFireAb_Gazer : BasicWeaponFireAb
         }
 
         // 判断此刻瞄准的对象是否为空 || 可攻击对象
-        if (null == m_CorrectTrackingTarget || m_CorrectTrackingTarget.gameObject.layer != (int)MetalMindGameManager.InGameLayers.Enemy)
+        if (null == m_CorrectTrackingTarget || m_CorrectTrackingTarget.gameObject.layer != LayerMask.NameToLayer("Enemy"))
         {
             // 需要再进行一次检测确保能否归位
             if (m_HasLoadPowerPro)

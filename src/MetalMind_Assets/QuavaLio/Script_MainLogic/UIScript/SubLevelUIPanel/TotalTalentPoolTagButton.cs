@@ -1,5 +1,4 @@
 using UnityEngine;
-using TMPro;
 using PathologicalGames;
 using DG.Tweening;
 using UnityEngine.UI;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using DG.Tweening;
-using TMPro;
 using Projectile;
 using UnityEngine.UI;
 using Pixeye.Unity;
@@ -780,7 +779,7 @@ public class Player : AvaWithIndeWeapon
     {
         base.LateUpdate();
         if (MetalMindGameManager.GMInstance.GameActionMode != MetalMindGameManager.ActionModeOfGame.FightMode) {return;}//只有在非机甲车间场景下才能执行下述代码
-        if (UIManager.UIMInstance.CurUITotalModule != UIManager.UITotalModule.CloseAll) { return; }
+        if (UIManager.UIMInstance.CurUITotalModule != UIManager.TotalModuleOfUI.Null) { return; }
 		if (MetalMindGameManager.GMInstance.GameState == MetalMindGameManager.GameTotalState.Ongoing &&
             !IsShutDown && PlayerTotalActPermitState == PlayerTotalActPermit.Free)
         {
@@ -1040,7 +1039,7 @@ public class Player : AvaWithIndeWeapon
     public override void GetHittedJudgement<T>(T sourceObj,TypeOfDmgOrHeal dmgVType, int damage, Vector3 causeDmgPos)
     {
         //如果角色此时处于主界面
-        if(MetalMindGameManager.GMInstance.GamePart==MetalMindGameManager.PartOfGame.InBornPlace)
+        if(MetalMindGameManager.GMInstance.GamePart==MetalMindGameManager.PartOfGame.AtBornPlace)
         {
             return;
         }
@@ -2342,7 +2341,7 @@ public class Player : AvaWithIndeWeapon
             {
             case Buff.TotalTypeOfBuff.PropertyBuff:
                 //+1的过程实际上就是“百分比计算+Buff函数两个过程同时压缩在”
-                if (payloadBuff.ValueType == PropertyBuff.TypeOfValue.MultipleValue)
+                if (payloadBuff.ValueType == PropertyBuff.TypeOfValue.Positive)
                 {//effectValue原本代表mass减小百分比， lastMass是上一次减小的百分比
                     effectValue += 1;
                     lastEffectValue += 1;
@@ -2358,7 +2357,7 @@ public class Player : AvaWithIndeWeapon
                 break;
             case Buff.TotalTypeOfBuff.PropertyDebuff:
                 //+1的过程实际上就是“百分比计算+Buff函数两个过程同时压缩在”
-                if (payloadBuff.ValueType == PropertyBuff.TypeOfValue.MultipleValue)
+                if (payloadBuff.ValueType == PropertyBuff.TypeOfValue.Positive)
                 {
                     effectValue = 1 - effectValue;
                     effectValue = effectValue > 0 ? effectValue : 0;

@@ -94,7 +94,7 @@ namespace BodyEqAAb
         //生成全部飞机时
         protected void OnAllFvSpawned()
         {
-            if (SkillReleaseState == StateOfSkillRelease.NoInSkillRelease)
+            if (SkillReleaseState == StateOfSkillRelease.NotWorking)
             {
                 return;
             }

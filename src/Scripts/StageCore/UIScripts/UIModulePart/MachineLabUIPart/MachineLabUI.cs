@@ -2114,7 +2114,7 @@ public class MachineLabUI : MonoBehaviour {
         if (MetalMindGameManager.GMInstance.GameState != MetalMindGameManager.GameTotalState.Ongoing) {
             return;
         }
-        if (actType == Equipment.TypeOfEquipInstall.Replace)
+        if (actType == Equipment.TypeOfEquipInstall.Normal)
         {
             if (!(e.EquipmentID == 20000 || e.EquipmentID == 30000))
             {
@@ -2127,12 +2127,12 @@ public class MachineLabUI : MonoBehaviour {
         {
             case Equipment.EquipmentType.Armor:
                 EquippedArBox.AssignEquipment(e);
-                if (actType == global::Equipment.TypeOfEquipInstall.Replace)
+                if (actType == global::Equipment.TypeOfEquipInstall.Normal)
                     UpdateInventoryPage(Equipment.EquipmentType.Armor);
                 break;
             case Equipment.EquipmentType.Engine:
                 EquippedEngBox.AssignEquipment(e);
-                if (actType == global::Equipment.TypeOfEquipInstall.Replace)
+                if (actType == global::Equipment.TypeOfEquipInstall.Normal)
                     UpdateInventoryPage(Equipment.EquipmentType.Engine);
                 break;
             case Equipment.EquipmentType.Weapon:
@@ -2148,7 +2148,7 @@ public class MachineLabUI : MonoBehaviour {
                 break;
             case Equipment.EquipmentType.Core:
                 EquippedCoreBox.AssignEquipment(e);
-                if (actType == global::Equipment.TypeOfEquipInstall.Replace)
+                if (actType == global::Equipment.TypeOfEquipInstall.Normal)
                     UpdateInventoryPage(Equipment.EquipmentType.Core);
                 break;
         }
@@ -2179,7 +2179,7 @@ public class MachineLabUI : MonoBehaviour {
         EquippedGearDetailPanel.CleanDetailPanel();
         EquippedGearDetailPanel.gameObject.SetActive(false);
         AddRecycledEquipment(e, false);
-        if (actType == Equipment.TypeOfEquipInstall.Replace)
+        if (actType == Equipment.TypeOfEquipInstall.Normal)
         {
             switch (e.TypeOfEquipment)
             {

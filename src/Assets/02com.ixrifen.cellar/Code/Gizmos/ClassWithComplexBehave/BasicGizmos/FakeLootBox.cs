@@ -1,4 +1,3 @@
-using DungeonSystem;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Sirenix.OdinInspector;
 
 public class AbActAddHeat : BasicAbAction
 {
@@ -25,7 +24,7 @@ public class AbActAddHeat : BasicAbAction
     {
         if (MyPlayer.CurrentWeapon)
         {
-            if (MyPlayer.CurrentWeapon.HeatState == Weapon.BasicWeapon.TypeOfHeatState.Free)
+            if (MyPlayer.CurrentWeapon.HeatState == Weapon.BasicWeapon.StateOfHeat.Normal)
             {
                 return true;
             }
@@ -46,10 +45,10 @@ public class AbActAddHeat : BasicAbAction
                 switch (MyPlayer.CharaToward)
                 {
                     case BasicAvatar.CharacterToward.Right:
-                        m_SpawnedEffectAnim.FlipOnXAxis(SpawnedEffectAnimControl.FlipMethod.Self);
+                        m_SpawnedEffectAnim.FlipOnXAxis(1);
                         break;
                     case BasicAvatar.CharacterToward.Left:
-                        m_SpawnedEffectAnim.FlipOnXAxis(SpawnedEffectAnimControl.FlipMethod.Family);
+                        m_SpawnedEffectAnim.FlipOnXAxis(2);
                         break;
                 }
             }

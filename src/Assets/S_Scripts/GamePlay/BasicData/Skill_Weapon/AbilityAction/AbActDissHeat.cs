@@ -33,7 +33,7 @@ public class AbActDissHeat : BasicAbAction
     {
         if (MyPlayer.CurrentWeapon)
         {
-            if (MyPlayer.CurrentWeapon.CurHeatValue > 0 && MyPlayer.CurrentWeapon.HeatState == Weapon.BasicWeapon.TypeOfHeatState.Free)
+            if (MyPlayer.CurrentWeapon.CurHeatValue > 0 && MyPlayer.CurrentWeapon.HeatState == Weapon.BasicWeapon.StateOfHeat.Normal)
             {
                 return true;
             }

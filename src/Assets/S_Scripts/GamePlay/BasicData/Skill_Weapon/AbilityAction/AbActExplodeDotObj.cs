@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using NPBehave;
-using Sirenix.OdinInspector;
 
 public class AbActExplodeDotObj : BasicAbAction
 {

@@ -314,7 +314,7 @@ public class AbActTrapLaunchProjectile : BasicAbAction
             SetTrapProRenderSort(SpawnedPro);
 
             //初始化位置数据
-            theProSc.SetRaySizeProperty(RayMaxDistance, RayWidth, RayImageWidth);
+            theProSc.SetRaySizeProperty(RayMaxDistance, RayWidth, RayImageWidth, 1f);
 
             //确认渲染碰撞判定线与图片写入数据
             listToReturn[CurRayIndex].RayWidth = RayWidth;

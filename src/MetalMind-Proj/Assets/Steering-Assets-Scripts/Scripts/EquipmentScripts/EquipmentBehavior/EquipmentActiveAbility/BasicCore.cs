@@ -75,7 +75,7 @@ public class BasicCore : Equipment
         RelativePlayer.CoreMode = this;
         TotalState = EquipmentState.Active;
 
-        if (MetalMindGameManager.GMInstance.GameState != MetalMindGameManager.StateOfGame.Initializing)
+        if (MetalMindGameManager.GMInstance.GameState != MetalMindGameManager.GameTotalState.Initialization)
         {
             SpecialInitAction();
         }
@@ -114,7 +114,7 @@ public class BasicCore : Equipment
     protected override void Update()
     {
         
-        if (TotalState == EquipmentState.UnActive)
+        if (TotalState == Equipment.EquipmentState.InActive)
         {
             return;
         }

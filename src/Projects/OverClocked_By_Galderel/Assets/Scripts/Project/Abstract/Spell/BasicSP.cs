@@ -2,7 +2,6 @@ using PathologicalGames;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using Avatar;
 using Projectile;
 
 namespace Spell

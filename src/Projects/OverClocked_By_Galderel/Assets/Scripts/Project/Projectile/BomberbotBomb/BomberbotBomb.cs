@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Avatar;
 using PathologicalGames;
 using UnityEngine;
 

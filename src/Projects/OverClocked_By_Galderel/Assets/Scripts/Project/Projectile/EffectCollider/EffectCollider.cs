@@ -1,6 +1,5 @@
 using UnityEngine;
 using PathologicalGames;
-using Avatar;
 
 namespace Projectile{
     public class EffectCollider:MonoBehaviour{

@@ -1,6 +1,5 @@
 using PathologicalGames;
 using UnityEngine;
-using Avatar;
 
 
 namespace Projectile

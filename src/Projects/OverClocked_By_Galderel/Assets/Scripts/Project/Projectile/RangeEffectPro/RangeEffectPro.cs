@@ -1,8 +1,5 @@
-using Avatar;
-using EGameLib;
 using PathologicalGames;
 using UnityEngine;
-using Utility;
 
 //特殊 范围作用技能
 public class RangeEffectPro : Projectile.BasicProjectile

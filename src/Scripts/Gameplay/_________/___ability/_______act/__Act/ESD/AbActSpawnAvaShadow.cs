@@ -68,7 +68,7 @@ public class AbActSpawnAvaShadow : BasicAbAction
 
     protected void SpawnOneShadow()
     {
-        MyPlayer.SpawnColorFakeImageOnce(FakeImageColor, FakeImageAlpha, FakeImageLastTime);
+        MyPlayer.SpawnColorFakeImageOnce(FakeImageColor, FakeImageAlpha, FakeImageLastTime, true);
     }
 
     protected IEnumerator KeepSpawnShadow()

@@ -2,9 +2,6 @@ using UnityEngine;
 
 
 using Projectile;
-using Spine;
-using Spine.Unity;
-using Spine.Unity.Modules;
 
 
 public class AbActBlowPieceGizFly : BasicAbAction
@@ -19,6 +16,8 @@ public class AbActBlowPieceGizFly : BasicAbAction
     public float ForceInCenter = 40f;
     [Tooltip ("范围补正")]
     public float RangeParam = 0.2f;
+    [Tooltip ("效果存在时间")]
+    public float EffectLifeTime = 0.5f;
     #endregion
 
     #region 行为
@@ -32,7 +31,7 @@ public class AbActBlowPieceGizFly : BasicAbAction
         Transform ProColliderTarn = EffectPool.Spawn (Pre_PhyCollider);
         ProColliderTarn.position = gameObject.transform.position;
         EffectCollider effectCollider = ProColliderTarn.GetComponent<EffectCollider>();
-        effectCollider.InitEffectCollider (EffectRange, ForceInCenter, RangeParam);
+        effectCollider.InitEffectCollider (EffectRange, ForceInCenter, RangeParam, EffectLifeTime);
         #endregion
     }
     #endregion

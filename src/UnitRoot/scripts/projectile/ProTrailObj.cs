@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Projectile
+{
+    /// <summary>
+    /// 发射物的尾迹物体（挂在尾迹预制体上）
+    /// </summary>
+    public class ProTrailObj : MonoBehaviour
+    {
+    }
+}

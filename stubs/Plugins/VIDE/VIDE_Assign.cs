@@ -1,0 +1,8 @@
+// Replaces VIDE Dialogues' VIDE_Assign component: a small working replacement holding the dialogue's start node that src/ sets.
+using UnityEngine;
+
+public class VIDE_Assign : MonoBehaviour
+{
+    // The node a dialogue begins at instead of its first one; -1 when not overridden.
+    public int overrideStartNode = -1;
+}

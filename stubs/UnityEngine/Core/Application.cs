@@ -1,0 +1,58 @@
+// Stands in for UnityEngine.Application: paths (persistentDataPath from MM_PERSISTENT_DATA_PATH, else a
+// folder in the temp dir), system language, Quit and the log event.
+using System;
+using System.Globalization;
+using System.IO;
+
+namespace UnityEngine
+{
+    public enum SystemLanguage
+    {
+        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
+        Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian,
+        Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish,
+        Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown, Hungarian = 18
+    }
+
+    public static class Application
+    {
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+        public static event LogCallback logMessageReceived;
+        internal static void Report(string condition, string stackTrace, LogType type) => logMessageReceived?.Invoke(condition, stackTrace, type);
+
+        public static string persistentDataPath
+        {
+            get
+            {
+                string path = Environment.GetEnvironmentVariable("MM_PERSISTENT_DATA_PATH");
+                if (string.IsNullOrEmpty(path)) path = Path.Combine(Path.GetTempPath(), "MetalMind", "persistent");
+                Directory.CreateDirectory(path);
+                return path;
+            }
+        }
+        public static bool isPlaying => true;
+        public static int targetFrameRate { get; set; } = -1;
+        internal static bool s_QuitRequested;
+
+        public static SystemLanguage systemLanguage
+        {
+            get
+            {
+                CultureInfo c = CultureInfo.CurrentUICulture;
+                if (c.TwoLetterISOLanguageName == "zh") return c.Name.Contains("Hant") || c.Name.EndsWith("TW") || c.Name.EndsWith("HK") ? SystemLanguage.ChineseTraditional : SystemLanguage.ChineseSimplified;
+                string english = new CultureInfo(c.TwoLetterISOLanguageName).EnglishName;
+                return Enum.TryParse(english, out SystemLanguage l) ? l : SystemLanguage.Unknown;
+            }
+        }
+
+        // Asks the host to stop: UnityHost.Run plays no more frames after it (the process stays up).
+        public static void Quit()
+        {
+            Debug.Log("Application.Quit");
+            s_QuitRequested = true;
+        }
+
+        // Opens nothing: the stand-in only logs the address.
+        public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);
+    }
+}

@@ -1,0 +1,28 @@
+// Stands in for UnityEngine.AsyncOperation and ResourceRequest: an operation that a coroutine can wait on.
+using System;
+
+namespace UnityEngine
+{
+    public class AsyncOperation : YieldInstruction
+    {
+        internal bool m_IsDone;
+        internal float m_Progress;
+        public bool isDone => m_IsDone;
+        public float progress => m_Progress;
+        public bool allowSceneActivation { get; set; } = true;
+        public event Action<AsyncOperation> completed;
+
+        internal void Complete()
+        {
+            m_IsDone = true;
+            m_Progress = 1f;
+            completed?.Invoke(this);
+        }
+    }
+
+    public class ResourceRequest : AsyncOperation
+    {
+        internal Object m_Asset;
+        public Object asset => m_Asset;
+    }
+}

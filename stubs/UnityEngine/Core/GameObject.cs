@@ -1,0 +1,155 @@
+// Stands in for UnityEngine.GameObject: holds components, activity, tag and layer; runs the lifecycle
+// messages of its MonoBehaviours through PlayerLoop when it is activated or deactivated.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
+
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> m_Components = new List<Component>();
+        internal Transform m_Transform;
+        internal bool m_ActiveSelf = true;
+        internal bool m_DontDestroyOnLoad;
+        internal bool m_IsAsset;          // a loaded "prefab": not in the scene, never runs messages
+        string m_Tag = "Untagged";
+
+        public GameObject() : this("New Game Object") { }
+        public GameObject(string name) : this(name, Type.EmptyTypes) { }
+        public GameObject(string name, params Type[] components) : this(name, false, components) { }
+
+        internal GameObject(string name, bool asset, params Type[] components)
+        {
+            this.name = name;
+            m_IsAsset = asset;
+            bool rect = components != null && components.Contains(typeof(RectTransform));
+            m_Transform = rect ? new RectTransform() : new Transform();
+            m_Transform.m_GameObject = this;
+            m_Components.Add(m_Transform);
+            if (!asset) PlayerLoop.RegisterGameObject(this);
+            if (components != null)
+                foreach (Type t in components)
+                    if (t != typeof(RectTransform) && t != typeof(Transform)) AddComponent(t);
+        }
+
+        public Transform transform => m_Transform;
+        public GameObject gameObject => this;
+        public int layer { get; set; }
+        public string tag { get => m_Tag; set => m_Tag = value ?? "Untagged"; }
+        public bool CompareTag(string tag) => m_Tag == tag;
+
+        public bool activeSelf => m_ActiveSelf;
+        public bool activeInHierarchy
+        {
+            get
+            {
+                if (m_IsAsset || m_Destroyed) return false;
+                for (Transform t = m_Transform; t != null; t = t.m_Parent)
+                    if (!t.m_GameObject.m_ActiveSelf) return false;
+                return true;
+            }
+        }
+
+        public void SetActive(bool value)
+        {
+            if (m_ActiveSelf == value) return;
+            bool was = activeInHierarchy;
+            m_ActiveSelf = value;
+            PlayerLoop.ActivityChanged(this, was);
+        }
+
+        // ---- components ----
+        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+        public Component AddComponent(Type componentType)
+        {
+            if (componentType == typeof(Transform)) return null;
+            if (componentType == typeof(RectTransform))
+            {
+                if (m_Transform is RectTransform r) return r;
+                return m_Transform.ReplaceWithRect();
+            }
+            var c = (Component)PlayerLoop.CreateInstance(componentType);
+            c.m_GameObject = this;
+            m_Components.Add(c);
+            PlayerLoop.ComponentAdded(c);
+            return c;
+        }
+
+        public T GetComponent<T>() { TryGetComponent(typeof(T), out Component c); return c is T t ? t : default; }
+        public Component GetComponent(Type type) { TryGetComponent(type, out Component c); return c; }
+        public bool TryGetComponent<T>(out T component) { bool ok = TryGetComponent(typeof(T), out Component c); component = ok ? (T)(object)c : default; return ok; }
+        public bool TryGetComponent(Type type, out Component component)
+        {
+            foreach (Component c in m_Components)
+                if (!c.m_Destroyed && type.IsInstanceOfType(c)) { component = c; return true; }
+            component = null;
+            return false;
+        }
+        public T[] GetComponents<T>() => Collect<T>(false, false).ToArray();
+        public Component[] GetComponents(Type type) => Collect<Component>(false, false).Where(type.IsInstanceOfType).ToArray();
+
+        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
+        public T GetComponentInChildren<T>(bool includeInactive) => Collect<T>(true, includeInactive).FirstOrDefault();
+        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
+        public Component GetComponentInChildren(Type type, bool includeInactive) => Collect<Component>(true, includeInactive).FirstOrDefault(type.IsInstanceOfType);
+        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
+        public T[] GetComponentsInChildren<T>(bool includeInactive) => Collect<T>(true, includeInactive).ToArray();
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => Collect<Component>(true, includeInactive).Where(type.IsInstanceOfType).ToArray();
+
+        public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
+        public T GetComponentInParent<T>(bool includeInactive) => CollectParents<T>(includeInactive).FirstOrDefault();
+        public Component GetComponentInParent(Type type) => CollectParents<Component>(false).FirstOrDefault(type.IsInstanceOfType);
+        public T[] GetComponentsInParent<T>() => GetComponentsInParent<T>(false);
+        public T[] GetComponentsInParent<T>(bool includeInactive) => CollectParents<T>(includeInactive).ToArray();
+
+        // Components of this object (and, when deep, of its children depth first), as Unity lists them.
+        IEnumerable<T> Collect<T>(bool deep, bool includeInactive)
+        {
+            if (deep && !includeInactive && !activeInHierarchy) yield break;
+            foreach (Component c in m_Components.ToArray())
+                if (!c.m_Destroyed && c is T t) yield return t;
+            if (!deep) yield break;
+            foreach (Transform child in m_Transform.m_Children.ToArray())
+                foreach (T t in child.m_GameObject.Collect<T>(true, includeInactive)) yield return t;
+        }
+        IEnumerable<T> CollectParents<T>(bool includeInactive)
+        {
+            for (Transform p = m_Transform; p != null; p = p.m_Parent)
+                if (includeInactive || p.m_GameObject.activeInHierarchy)
+                    foreach (T t in p.m_GameObject.Collect<T>(false, true)) yield return t;
+        }
+
+        // Calls the method on every MonoBehaviour of this object and its active children.
+        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
+        {
+            bool received = false;
+            foreach (MonoBehaviour mb in Collect<MonoBehaviour>(true, false))
+                received |= PlayerLoop.CallMessage(mb, methodName, parameter);
+            if (!received && options == SendMessageOptions.RequireReceiver)
+                Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
+        }
+
+        // ---- find ----
+        public static GameObject Find(string name)
+        {
+            if (string.IsNullOrEmpty(name)) return null;
+            bool rooted = name.StartsWith("/");
+            string[] parts = name.Trim('/').Split('/');
+            foreach (GameObject go in PlayerLoop.SceneObjects)
+            {
+                if (!go.activeInHierarchy || go.name != parts[parts.Length - 1]) continue;
+                Transform t = go.m_Transform;
+                int i = parts.Length - 1;
+                while (i > 0 && t.m_Parent != null && t.m_Parent.name == parts[i - 1]) { t = t.m_Parent; i--; }
+                if (i == 0 && (!rooted || t.m_Parent == null)) return go;
+            }
+            return null;
+        }
+        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
+        public static GameObject FindGameObjectWithTag(string tag) => PlayerLoop.SceneObjects.FirstOrDefault(g => g.activeInHierarchy && g.m_Tag == tag);
+        public static GameObject[] FindGameObjectsWithTag(string tag) => PlayerLoop.SceneObjects.Where(g => g.activeInHierarchy && g.m_Tag == tag).ToArray();
+    }
+}

@@ -1,0 +1,14 @@
+// Stands in for UnityEngine.TextAsset: the text (and bytes) of a file under the Resources folder.
+using System.Text;
+
+namespace UnityEngine
+{
+    public class TextAsset : Object
+    {
+        readonly byte[] m_Bytes;
+        internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
+        public string text => Encoding.UTF8.GetString(m_Bytes).TrimStart('\uFEFF');
+        public byte[] bytes => m_Bytes;
+        public override string ToString() => text;
+    }
+}

@@ -1,0 +1,85 @@
+// Stands in for Unity's Animator, AnimatorStateInfo and RuntimeAnimatorController: parameters held,
+// the state is the one last played, else the default one (transitions are not run), its time taken from Time.time.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class RuntimeAnimatorController : Object
+    {
+        // Stand-in data a controller asset would hold: the default state, and per state its tag and length in seconds.
+        public string DefaultState = "";
+        public readonly Dictionary<string, string> StateTags = new Dictionary<string, string>();
+        public readonly Dictionary<string, float> StateLengths = new Dictionary<string, float>();
+    }
+
+    public struct AnimatorStateInfo
+    {
+        internal string m_Name;
+        internal string m_Tag;
+
+        public bool IsName(string name) => m_Name == name || "Base Layer." + m_Name == name;
+        public bool IsTag(string tag) => m_Tag == tag;
+        public float normalizedTime { get; internal set; }
+        public float length { get; internal set; }
+    }
+
+    public class Animator : Behaviour
+    {
+        // Runtime state: a copy made by Instantiate starts afresh, as in Unity.
+        [System.NonSerialized] readonly Dictionary<string, bool> m_Bools = new Dictionary<string, bool>();
+        [System.NonSerialized] readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
+        [System.NonSerialized] string m_State;
+        [System.NonSerialized] float m_StateStartTime, m_StateStartNormalized;
+
+        public float speed { get; set; } = 1f;
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        public bool isInitialized => runtimeAnimatorController != null;
+
+        public void SetBool(string name, bool value) { m_Bools[name] = value; }
+        public bool GetBool(string name) => m_Bools.TryGetValue(name, out bool value) && value;
+        public void SetFloat(string name, float value) { m_Floats[name] = value; }
+        public float GetFloat(string name) => m_Floats.TryGetValue(name, out float value) ? value : 0f;
+        public void SetTrigger(string name) { m_Bools[name] = true; }
+        public void ResetTrigger(string name) { m_Bools[name] = false; }
+
+        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
+        {
+            // A state played again without a time goes on from where it is, as in Unity.
+            if (float.IsNegativeInfinity(normalizedTime))
+                normalizedTime = stateName == m_State ? GetCurrentAnimatorStateInfo(0).normalizedTime : 0f;
+            m_State = stateName;
+            m_StateStartNormalized = normalizedTime;
+            m_StateStartTime = Time.time;
+        }
+
+        // Back to the default state with the parameters cleared.
+        public void Rebind()
+        {
+            m_Bools.Clear();
+            m_Floats.Clear();
+            m_State = null;
+            m_StateStartNormalized = 0f;
+            m_StateStartTime = Time.time;
+        }
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            string state = m_State ?? runtimeAnimatorController?.DefaultState ?? "";
+            float length = 1f;
+            string tag = "";
+            if (runtimeAnimatorController != null)
+            {
+                runtimeAnimatorController.StateLengths.TryGetValue(state, out length);
+                runtimeAnimatorController.StateTags.TryGetValue(state, out tag);
+                if (length <= 0f) length = 1f;
+            }
+            return new AnimatorStateInfo
+            {
+                m_Name = state,
+                m_Tag = tag ?? "",
+                length = length,
+                normalizedTime = m_StateStartNormalized + (Time.time - m_StateStartTime) * speed / length,
+            };
+        }
+    }
+}
