@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using PathologicalGames;
 using System.Linq;
 using System;
-using UnityEngine.Rendering;
 using Pixeye.Unity;
 
 namespace Projectile
