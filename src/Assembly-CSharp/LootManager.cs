@@ -1426,7 +1426,7 @@ public class LootManager : MonoBehaviour
     public void GetOriginArmorMass()
     {
         string[] tEquipmentData = MetalMindGameManager.GMInstance.GetEDataByID(20000);
-        OriginArmorMass = int.Parse(tEquipmentData[4]);
+        OriginArmorMass = int.Parse(tEquipmentData[5]);
     }
 
     private void InitTestDropData()

@@ -10,13 +10,19 @@ namespace UnityEngine
         public bool isDone => m_IsDone;
         public float progress => m_Progress;
         public bool allowSceneActivation { get; set; } = true;
-        public event Action<AsyncOperation> completed;
+        Action<AsyncOperation> m_Completed;
+        // As in Unity, a handler added after the operation is done is called at once.
+        public event Action<AsyncOperation> completed
+        {
+            add { if (m_IsDone) value(this); else m_Completed += value; }
+            remove { m_Completed -= value; }
+        }
 
         internal void Complete()
         {
             m_IsDone = true;
             m_Progress = 1f;
-            completed?.Invoke(this);
+            m_Completed?.Invoke(this);
         }
     }
 

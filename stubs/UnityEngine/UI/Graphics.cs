@@ -16,8 +16,8 @@ namespace UnityEngine.UI
         {
             get
             {
-                if (m_RectTransform == null)
-                    m_RectTransform = GetComponent<RectTransform>();
+                if (m_RectTransform == null) // a Graphic requires a RectTransform, as Unity adds it with the component
+                    m_RectTransform = GetComponent<RectTransform>() ?? gameObject.AddComponent<RectTransform>();
                 return m_RectTransform;
             }
         }

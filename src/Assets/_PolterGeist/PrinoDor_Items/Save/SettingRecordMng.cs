@@ -149,7 +149,7 @@ public class SettingRecordMng : MonoBehaviour
         SaveGameSetting();
 
         //读取数据
-        GameSettingData FileSettingData = new GameSettingData();
+        GameSettingData FileSettingData = m_curReadGSettingData = new GameSettingData();
         FileSettingData.UpdateGameSettingData(CurGameSettingData);
         CurrentGameSettingMenu.UpdateCurSituationBySettingFile(FileSettingData);
     }

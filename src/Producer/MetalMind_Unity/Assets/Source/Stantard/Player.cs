@@ -1114,7 +1114,7 @@ public class Player : AvaWithIndeWeapon
             temp = true;
             }
         //对于某些受击时具体需要协同考虑的受击效果进行判断
-        if (ifTriggerPAb) { CheckHurtRateBySpecificCdt(damage); }
+        if (ifTriggerPAb) { CheckHurtRateBySpecificCdt(damage); } else { FinalHurtVThisTime = damage; }
         //角色受击的变色效果
         ColorFlashOnHited();
         //----------------角色收到真实伤害方法---------------
