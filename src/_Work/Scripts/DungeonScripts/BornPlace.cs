@@ -53,6 +53,7 @@ public class BornPlace : MonoBehaviour
     public void OnCompleteLaunchAnim() {
         MetalMindGameManager.PlayerSc.TogglePlayerActionPermit(true, this.gameObject);
         UIManager.UIMInstance.BattleInfoMng.ToggleWeaponRotHUDByGo(true, this.gameObject);
+        MetalMindGameManager.GMInstance.StartCoroutine(MetalMindGameManager.GMInstance.LaunchRocketToStartLevel());
     }
 
     public void ToggleObjRenderSort(bool toggle) {

@@ -466,6 +466,7 @@ public class MetalMindGameManager : MonoBehaviour
 
         MMDungeonGenerator.MMDGIns.SelectLevelIndex(1);
         MMDungeonGenerator.MMDGIns.GenerateTheDungeon();
+        UIManager.UIMInstance.LMapManager.GenerateLittleMap();
         yield return new WaitForSeconds(0.2f);
         PlayerGetRookieWeapons();
         yield return new WaitForSeconds(CurtainWaitingTime);
@@ -570,6 +571,7 @@ public class MetalMindGameManager : MonoBehaviour
         CreateRelativePools();
         MMDungeonGenerator.MMDGIns.CleanFormerLevelData();
         MMDungeonGenerator.MMDGIns.GenerateTheDungeon();
+        UIManager.UIMInstance.LMapManager.GenerateLittleMap();
         yield return new WaitForSeconds(0.2f);
 
         yield return new WaitForSeconds(CurtainWaitingTime);

@@ -1,0 +1,435 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using PathologicalGames;
+using UnityEngine;
+using Xunit;
+
+// Jobs of the player mech (movement, weapons, armour, engine, abilities, buffs), run through the game's own code
+// with the managers the main level holds; the test plays the host's part (input, collisions, animation events).
+public class MechTests
+{
+    readonly List<string> m_Errors = new List<string>();
+
+    // A component as the scene holds it: its serialized lists and strings are empty, never null.
+    static T Add<T>(GameObject go) where T : Component
+    {
+        var c = go.AddComponent<T>();
+        for (Type t = typeof(T); t != typeof(MonoBehaviour) && t != null; t = t.BaseType)
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>) && f.GetValue(c) == null
+                    && (f.IsPublic || f.IsDefined(typeof(SerializeField))))
+                    f.SetValue(c, Activator.CreateInstance(f.FieldType));
+                else if (f.FieldType == typeof(string) && f.GetValue(c) == null && (f.IsPublic || f.IsDefined(typeof(SerializeField))))
+                    f.SetValue(c, "");
+        return c;
+    }
+
+    // A child part that carries one component, as the prefab's parts do.
+    static T Part<T>(Component parent, string name) where T : Component
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent.transform, false);
+        return typeof(T) == typeof(Transform) ? (T)(Component)go.transform : Add<T>(go);
+    }
+
+    // A scene manager: awake (so its singleton is set) but kept from running its own Start/Update; its empty
+    // scene-object fields (UI widgets, animators, transforms, objects) are filled as the scene would.
+    static T Manager<T>() where T : MonoBehaviour
+    {
+        var go = new GameObject(typeof(T).Name);
+        go.SetActive(false);
+        var mng = Add<T>(go);
+        mng.enabled = false;
+        for (Type t = typeof(T); t != typeof(MonoBehaviour); t = t.BaseType)
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                Type ft = f.FieldType;
+                if (f.GetValue(mng) is UnityEngine.Object o && o != null) continue;
+                if (ft == typeof(GameObject)) f.SetValue(mng, new GameObject(f.Name));
+                else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && ft.Namespace != null && ft.Namespace.StartsWith("UnityEngine"))
+                    f.SetValue(mng, ft == typeof(Transform) ? new GameObject(f.Name).transform : new GameObject(f.Name).AddComponent(ft));
+            }
+        go.SetActive(true);
+        return mng;
+    }
+
+    MetalMindGameManager MainLevel()
+    {
+        UnityHost.Reset();
+        Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Exception || type == LogType.Error) m_Errors.Add(text); };
+        var gm = new GameObject("GM").AddComponent<MetalMindGameManager>();
+        gm.enabled = false;
+        gm.GameState = MetalMindGameManager.GameTotalState.Ongoing;
+        gm.GameActionMode = MetalMindGameManager.ActionModeOfGame.FightMode;
+        gm.GamePart = MetalMindGameManager.PartOfGame.InDungeon;
+        foreach (FieldInfo f in typeof(MetalMindGameManager).GetFields())
+            if (f.FieldType == typeof(SpawnPool)) f.SetValue(gm, new GameObject(f.Name).AddComponent<SpawnPool>());
+        gm.DespawnedProjectileGrave = new GameObject("Grave");
+        // the equipment tables, read as MetalMindGameManager.Start reads them
+        typeof(MetalMindGameManager).GetMethod("ReadEquipmentCSV", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(gm, new object[] { "CSV/BaseData/Equipment" });
+        typeof(MetalMindGameManager).GetMethod("ReadEquipmentDesCSV", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(gm, new object[] { "CSV/TextData/CN/EquipmentDescInfo_CN" });
+        var ui = Manager<UIManager>();
+        ui.WeaponStateBoxMng = Manager<WeaponStateBoxManager>();
+        ui.WeaponStateBoxMng.WB01 = Manager<WeaponStateBox>();
+        ui.WeaponStateBoxMng.WB02 = Manager<WeaponStateBox>();
+        ui.AAbStateBoxMng = Manager<BodyEAbBoxManager>();
+        ui.AAbStateBoxMng.ArmorAbBox = Manager<BodyEAbBox>();
+        ui.AAbStateBoxMng.EngineAbBox = Manager<BodyEAbBox>();
+        Manager<MachineLabUI>().ShieldActManager = Manager<ShieldActionManager>();
+        MachineLabUI.Instance.ShieldActManager.CustomPlusButton = Manager<BasicSingleButton>();
+        Manager<BattleInfoShowMng>().WeaponHUD = Manager<PlayerWeaponBattleHUD>();
+        // the overheat debuff: weapon rotation speed down by OHWRotDebuffValue while the gun is overheated
+        Manager<BuffPrefabBase>().WRotSpdDebuffPreInOH = BuffPre(PropertyBuff.TypeOfProperty.WRotSpeed, Buff.TotalTypeOfBuff.PropertyDebuff);
+        Manager<VirtualCursorManager>();
+        Manager<AudioManager>();
+        new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+        return gm;
+    }
+
+    // A property buff prefab of the given property and kind (its value and time come from whoever adds it).
+    static GameObject BuffPre(PropertyBuff.TypeOfProperty property, Buff.TotalTypeOfBuff kind)
+    {
+        var go = new GameObject(property + "Buff");
+        go.SetActive(false);
+        var buff = go.AddComponent<PropertyBuff>();
+        buff.PropertyType = property;
+        buff.BuffTotalType = kind;
+        return go;
+    }
+
+    // An equipment prefab (data from its EquipmentID row, or with ID 0 set as the inspector would), spawned from the equipment pool.
+    static T Gear<T>(MetalMindGameManager gm, Action<T> data) where T : Equipment
+    {
+        var go = new GameObject(typeof(T).Name);
+        go.SetActive(false);
+        var e = Add<T>(go);
+        e.MySprite = Part<SpriteRenderer>(e, "Sprite").gameObject;
+        e.MySprite.AddComponent<SpriteCustomRender>();
+        e.MySprite.AddComponent<BodyEquipAnimEvent>();
+        e.EquipmentAnim = e.MySprite.AddComponent<Animator>();
+        data(e);
+        e = gm.EquipmentPool.Spawn(go.transform).GetComponent<T>();
+        return e;
+    }
+
+    // The player's robot, installed as MetalMindGameManager.OriInstallPlayerRobot does, with an engine and an armour.
+    Player Mech(MetalMindGameManager gm, Weapon.BasicWeapon weapon = null, Action<BasicEngine> engineParts = null, Action<BasicArmor> armorParts = null)
+    {
+        var frame = new GameObject("PlayerRobotFrame");
+        frame.SetActive(false);
+        frame.AddComponent<Rigidbody>();
+        var p = Add<Player>(frame);
+        foreach (string n in new[] { "EnginePos", "ArmorPos", "BuffGroup", "AbilityInstGroup", "EquipmentLocPAbGroup" }) Part<Transform>(p, n);
+        p.BaseSprite = Part<SpriteRenderer>(p, "BaseSprite");
+        p.BaseSprite.gameObject.AddComponent<Animator>();
+        p.BasePoint = Part<AvaSelfCollDetecter>(p, "BasePoint").transform;
+        p.LogicCollider = Part<AvaSelfCollDetecter>(p, "LogicCollider").gameObject;
+        p.LogicCollider.AddComponent<BoxCollider>();
+        frame.layer = p.LogicCollider.layer = 10;
+        p.WeaponInstallPos = Part<Transform>(p, "WeaponPos");
+        p.CameraPos = p.VEffectTrans_Center = p.OHParticleOriginTrans = Part<Transform>(p, "Center");
+        p.MyRadar = Part<RadarDetecter>(p, "Radar");
+        p.MyRadar.SearchCollider = p.MyRadar.gameObject.AddComponent<SphereCollider>();
+        gm.MainCamControl = Manager<CameraController>();
+        gm.PlayerAmManager = Manager<AutomataManager>();
+        gm.GameState = MetalMindGameManager.GameTotalState.Initialization;
+        gm.PlayerObj = gm.PlayerPool.Spawn(frame.transform).gameObject;
+        var player = MetalMindGameManager.PlayerSc = gm.PlayerObj.GetComponent<Player>();
+        player.PreInitPropertyData();
+        MachineLabUI.Instance.MyPlayer = player; // what UIManager.InitAllUIData hands the lab and the battle HUD
+        BattleInfoShowMng.BIMInstance.InitExtraData(player);
+        var engine = Gear<BasicEngine>(gm, e => { e.MaxSpeed = 6f; e.MinSpeed = 3f; e.MaxCarryWeight = 1000; e.Mass = 100; engineParts?.Invoke(e); });
+        var armor = Gear<BasicArmor>(gm, a => { a.CurMaxShieldV = a.OriMaxShieldValue = 40; a.CurMaxStructV = a.OriMaxStructValue = a.currentStructV = 100; a.Mass = 100; armorParts?.Invoke(a); });
+        player.OriginEquiping(engine.gameObject);
+        player.OriginEquiping(armor.gameObject);
+        player.InitAvatar();
+        player.GetMyOriginBodyGear(armor, engine);
+        player.AddShieldOnce(armor.CurMaxShieldV);
+        if (weapon != null)
+        {
+            weapon.GetMyOwner(gm.PlayerObj);
+            weapon.BeEquippedByMechanical(1);
+        }
+        armor.SpecialInitAction();
+        engine.SpecialInitAction();
+        if (weapon != null) weapon.SpecialInitAction();
+        gm.GameState = MetalMindGameManager.GameTotalState.Ongoing;
+        return player;
+    }
+
+    [Fact]
+    public void PlayerMovesByTheMoveKeysAndStopsWhenReleased()
+    {
+        var player = Mech(MainLevel());
+        var body = player.GetComponent<Rigidbody>();
+        Input.SetAxis("Horizontal", -1f);
+        UnityHost.Run(2);
+        Assert.Equal(Player.StateOfPlayerMove.Walk, player.PlayerMoveState);
+        Assert.True(player.EngineMode.CurMoveSpeed > 0f);
+        Assert.Equal(Vector3.left * player.EngineMode.CurMoveSpeed, body.velocity);
+        Assert.Equal(BasicEngine.TowardOfEngine.Left, player.EngineMode.EngineToward);
+
+        Input.SetAxis("Horizontal", 0f);
+        UnityHost.Run(2);
+        Assert.Equal(Player.StateOfPlayerMove.Idle, player.PlayerMoveState);
+        Assert.Equal(Vector3.zero, body.velocity);
+        Assert.Empty(m_Errors);
+    }
+
+    // A bullet prefab whose hit on an avatar hurts it (ProActHurtHittedAva), with the damage its inspector sets.
+    static Projectile.BasicProjectile Bullet(int dmg)
+    {
+        var go = new GameObject("Bullet");
+        go.SetActive(false);
+        var pro = Add<Projectile.BasicProjectile>(go);
+        pro.ProjCollList.Add(go.AddComponent<SphereCollider>());
+        pro.TriggerByHitTargetLayerList.Add(go.AddComponent<Projectile.ProActHurtHittedAva>());
+        pro.ExtraOriDmg = dmg;
+        pro.ExtraOriProSpd = 10f;
+        pro.ExtraOriProLifeTime = 2f;
+        pro.DisappearAnim = false;
+        return pro;
+    }
+
+    // A turret's bullet of `dmg` that hits the player (the host reports the trigger).
+    static Projectile.BasicProjectile EnemyShotHits(MetalMindGameManager gm, Player player, int dmg)
+    {
+        var turret = new GameObject("Turret");
+        turret.SetActive(false);
+        var pro = gm.EnermyProjectilePool.Spawn(Bullet(dmg).transform).GetComponent<Projectile.BasicProjectile>();
+        pro.InitDataByTrap(Projectile.BasicProjectile.CampOfProjectile.EnermyPro, turret.AddComponent<BasicTrap>(), null);
+        pro.OnTriggerEnter(player.LogicCollider.GetComponent<Collider>());
+        return pro;
+    }
+
+    [Fact]
+    public void ArmourShieldTakesAHitBeforeTheStructure()
+    {
+        var gm = MainLevel();
+        var player = Mech(gm);
+        Assert.Equal(40, player.ShieldValue);
+        var first = EnemyShotHits(gm, player, 30);
+        Assert.Equal((10, 100), (player.ShieldValue, player.StructValue));
+        Assert.False(gm.EnermyProjectilePool.IsSpawned(first.transform));
+        EnemyShotHits(gm, player, 30);
+        Assert.Equal((0, 80), (player.ShieldValue, player.StructValue));
+        // a health cost (AbActCostHealth: no passive triggered) takes its own amount, not the last hit's
+        player.GetHittedJudgement(player, BasicAvatar.TypeOfDmgOrHeal.OnlyStruct, 5, Vector3.zero, false);
+        Assert.Equal(75, player.StructValue);
+        Assert.Empty(m_Errors);
+    }
+
+    // A gun (the Blaster row of the equipment table) that fires one bullet per shot through its fire ability.
+    static Weapon.BasicWeapon Gun(MetalMindGameManager gm, Projectile.BasicProjectile bullet)
+    {
+        return Gear<Weapon.BasicWeapon>(gm, w =>
+        {
+            w.DefFirePosition = Part<FirePositionDetect>(w, "FirePos").transform;
+            w.MySprite.AddComponent<WeaponAnimEvent>();
+            w.MyFireAb = Part<BasicWeaponFireAb>(w, "FireAb");
+            var launch = Part<AbActWeaponLaunchPro>(w.MyFireAb, "Launch");
+            launch.TheProPre = bullet.gameObject;
+            launch.LaunchPosOnWeapon = w.DefFirePosition;
+            w.MyFireAb.AllAbActList = new List<BasicAbAction> { launch };
+            w.EquipmentID = 10301;
+            w.EquipmentAnim.runtimeAnimatorController = new RuntimeAnimatorController { DefaultState = "Idle" };
+            w.EquipmentAnim.runtimeAnimatorController.StateTags["Idle"] = "Idle";
+            w.EquipmentAnim.runtimeAnimatorController.StateTags["Fire"] = "Fire";
+        });
+    }
+
+    [Fact]
+    public void HoldingFireShootsAPooledBulletWithTheGunsDamageAndHeatsTheGun()
+    {
+        var gm = MainLevel();
+        var bullet = Bullet(12);
+        bullet.ExtraOriHeatIncreaseV = 20f; // the loaded bullet sets the gun's damage and heat per shot
+        var gun = Gun(gm, bullet);
+        Mech(gm, gun);
+        Input.SetKey(KeyCode.Mouse0, true);
+        UnityHost.Run(2);
+        Assert.True(gun.EquipmentAnim.GetCurrentAnimatorStateInfo(0).IsTag("Fire"));
+        gun.MySprite.GetComponent<WeaponAnimEvent>().ExecuteFireAct(); // the fire clip's event
+        var launch = (AbActWeaponLaunchPro)gun.MyFireAb.CurrentFireAct;
+        var shot = launch.SpawnedPro;
+        Assert.True(gm.PlayerProjectilePool.IsSpawned(shot.transform));
+        Assert.Equal(20f, gun.CurHeatValue);
+        Assert.Equal((12, Projectile.BasicProjectile.CampOfProjectile.PlayerPro), (shot.CurProDmg, shot.ProjectileCamp));
+        gun.MySprite.GetComponent<WeaponAnimEvent>().EndFire();
+        Assert.Equal(BasicWeaponFireAb.WorkStateOfFire.NotWorking, gun.MyFireAb.FireWorkState);
+        Input.SetKey(KeyCode.Mouse0, false);
+        UnityHost.Run(10, 0.1f); // out of the fire state the gun cools down
+        Assert.InRange(gun.CurHeatValue, 0f, 19f);
+        Assert.Empty(m_Errors);
+    }
+
+    // An enemy of the table's row `id` at `pos`, spawned as a room does, with the parts BehavAvatar finds by name.
+    static Enemy Foe(MetalMindGameManager gm, int id, Vector3 pos)
+    {
+        gm.ActivedEnemies = new List<BasicAvatar>();
+        Manager<MMDungeonGenerator>();
+        typeof(MetalMindGameManager).GetMethod("ReadEnermyCSV", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(gm, new object[] { "CSV/BaseData/Enemy" });
+        var go = new GameObject("Rob" + id) { layer = 12 };
+        go.SetActive(false);
+        go.AddComponent<Rigidbody>();
+        var e = Add<Enemy>(go);
+        e.EnermyID = id;
+        foreach (string n in new[] { "BuffGroup", "AbilityInstGroup" }) Part<Transform>(e, n);
+        e.BodyPart = Part<Transform>(e, "BodyPart").gameObject;
+        e.BaseSprite = Part<SpriteRenderer>(e.BodyPart.transform, "BodySprite");
+        e.BaseSprite.gameObject.AddComponent<Animator>();
+        e.BaseSprite.gameObject.AddComponent<SpriteCustomRender>();
+        e.BaseSprite.gameObject.AddComponent<EnemyAnimEvent>();
+        e.BasePoint = Part<AvaSelfCollDetecter>(e, "BasePoint").transform;
+        e.LogicCollider = Part<AvaSelfCollDetecter>(e, "LogicCollider").gameObject;
+        e.LogicCollider.layer = 12;
+        e.LogicCollider.AddComponent<SphereCollider>();
+        e.MyAgent = go.AddComponent<UnityEngine.AI.NavMeshAgent>();
+        e.MyBT = go.AddComponent<BehaviorDesigner.Runtime.BehaviorTree>();
+        var enemy = gm.GenerateEnermyByPrefab(go, pos);
+        enemy.ActiveAndGetReady();
+        return enemy;
+    }
+
+    [Fact]
+    public void PlayerBulletHitsAnEnemyShieldFirstLessItsShieldVoidRate()
+    {
+        var gm = MainLevel();
+        var gun = Gun(gm, Bullet(12));
+        var player = Mech(gm, gun);
+        var enemy = Foe(gm, 1002, new Vector3(5, 0, 0));
+        BattleInfoShowMng.BIMInstance.IfShowBattleInforBySetting = false; // damage numbers: the HUD's job
+        UnityHost.Run(2);
+        Input.SetKey(KeyCode.Mouse0, true);
+        UnityHost.Run(2);
+        gun.MySprite.GetComponent<WeaponAnimEvent>().ExecuteFireAct();
+        var shot = ((AbActWeaponLaunchPro)gun.MyFireAb.CurrentFireAct).SpawnedPro;
+        shot.OnTriggerEnter(player.LogicCollider.GetComponent<Collider>()); // passing through its own mech: no harm
+        Assert.Equal(40, player.ShieldValue);
+        shot.OnTriggerEnter(enemy.LogicCollider.GetComponent<Collider>());
+        Assert.Equal((10, 50), (enemy.ShieldValue, enemy.StructValue)); // 12 less 20%
+        Assert.False(gm.PlayerProjectilePool.IsSpawned(shot.transform));
+        Assert.Empty(m_Errors);
+    }
+
+    [Fact]
+    public void FullHeatOverheatsTheGunWhichSlowsItsTurnAndHurtsThePlayerUntilItRecovers()
+    {
+        var gm = MainLevel();
+        var bullet = Bullet(12);
+        bullet.ExtraOriHeatIncreaseV = 100f;
+        var gun = Gun(gm, bullet);
+        var player = Mech(gm, gun);
+        float turn = player.CurWRotateSpeed;
+        Input.SetKey(KeyCode.Mouse0, true);
+        UnityHost.Run(2);
+        gun.MySprite.GetComponent<WeaponAnimEvent>().ExecuteFireAct();
+        Input.SetKey(KeyCode.Mouse0, false);
+        Assert.Equal(Weapon.BasicWeapon.StateOfHeat.OverHeat, gun.HeatState);
+        Assert.Equal(turn * 0.65f, player.CurWRotateSpeed, 3);
+        UnityHost.Run(62); // each half second: 1% of shield and structure (40 + 100), rounded up
+        Assert.Equal((36, 100), (player.ShieldValue, player.StructValue));
+        UnityHost.Run(200); // past the 3 s least overheat time and the 1.2 s of recovery
+        Assert.Equal((Weapon.BasicWeapon.StateOfHeat.Normal, 0f), (gun.HeatState, gun.CurHeatValue));
+        Assert.Equal(turn, player.CurWRotateSpeed, 3);
+        Assert.Empty(player.PropertyDebuffList);
+        int shield = player.ShieldValue;
+        UnityHost.Run(60);
+        Assert.Equal(shield, player.ShieldValue);
+        Assert.Empty(m_Errors);
+    }
+
+    // An engine's active ability (Space) whose body animation's event dashes the mech to the right.
+    static void DashAbility(BasicEngine e)
+    {
+        var aab = e.MyActiveAbility = Part<BasicBEActiveAb>(e, "DashAAb");
+        aab.SkillBodyAnimStateName = "Dash";
+        var dash = Part<AbActDashOnce>(aab, "Dash");
+        dash.DashVecType = AbActDashOnce.VecTypeOfDash.CustomAssigned;
+        dash.CustomDashVec = Vector3.right;
+        (dash.DashV1, dash.DashTime1, dash.DashV2) = (20f, 0.2f, 5f);
+        aab.AllAbActList.Add(dash);
+        e.MySprite.GetComponent<BodyEquipAnimEvent>().ToExeAbActList.Add(dash);
+    }
+
+    [Fact]
+    public void EngineSkillKeyDashesTheMechThenTheSkillEndsAndCoolsDown()
+    {
+        var gm = MainLevel();
+        var player = Mech(gm, null, DashAbility);
+        var aab = player.EngineMode.MyActiveAbility;
+        var body = player.GetComponent<Rigidbody>();
+        var animEvent = player.EngineMode.MySprite.GetComponent<BodyEquipAnimEvent>();
+        Input.SetKey(KeyCode.Space, true);
+        UnityHost.Run(2);
+        Input.SetKey(KeyCode.Space, false);
+        Assert.Equal(BasicBEActiveAb.StateOfSkillRelease.InReleasing, aab.SkillReleaseState);
+        Assert.True(player.EngineMode.EquipmentAnim.GetCurrentAnimatorStateInfo(0).IsName("Dash"));
+        animEvent.ExeAbActByIndex(0); // the dash frame of the clip
+        UnityHost.Run(3);
+        Assert.True(body.velocity.x > 5f);
+        Assert.False(player.CanMove);
+        UnityHost.Run(30); // 0.2 s at full speed, 0.3 s slowing down
+        Assert.Equal(Vector3.zero, body.velocity);
+        Assert.False(player.CanMove); // the skill holds the mech until its clip ends
+        animEvent.OnEndSkillAnim();
+        Assert.Equal(BasicBEActiveAb.StateOfSkillRelease.NotWorking, aab.SkillReleaseState);
+        Assert.True(aab.IsInCD);
+        Assert.True(player.CanMove);
+        Assert.Empty(m_Errors);
+    }
+
+    // An armour passive (bound on its prefab): when its shield is hurt, the owner gets +50% move speed for 2 s; cool-down 5 s.
+    static void SpeedUpOnShieldHurt(BasicArmor a)
+    {
+        var pab = Part<BasicPassiveAbility>(a, "ShieldHurtPAb");
+        (pab.PassiveTotalType, pab.TriggerArea) = (BasicPassiveAbility.TotalTypeOfPassive.TriggerType, BasicPassiveAbility.AreaOfTrigger.GlobalTrigger);
+        (pab.TriggerActionType, pab.WorkStyleType, pab.OriCDTime) = (BasicPassiveAbility.TypeOfTriggerAction.OnOwnerShieldHurt, BasicPassiveAbility.TypeOfWorkStyle.Once, 5f);
+        var add = Part<AbActAddOneBuff>(pab, "AddSpeedBuff");
+        (add.AddToAvaType, add.AddedBuffType) = (AbActAddOneBuff.TypeOfAddToAva.AddToOwner, AbActAddOneBuff.TypeOfAddedBuff.PropertyNoSup);
+        (add.RelativeBuffPre, add.PropertyEffectValue, add.EffectTime) = (BuffPre(PropertyBuff.TypeOfProperty.MoveSpeed, Buff.TotalTypeOfBuff.PropertyBuff), 0.5f, 2f);
+        pab.MainAction = add;
+        a.MyPrefabBindPAbList.Add(pab);
+    }
+
+    [Fact]
+    public void ShieldHitTriggersTheArmourPassiveWhoseSpeedBuffWearsOffAfterItsTime()
+    {
+        var gm = MainLevel();
+        var player = Mech(gm, null, null, SpeedUpOnShieldHurt);
+        float speed = player.EngineMode.CurMoveSpeed;
+        EnemyShotHits(gm, player, 10);
+        Assert.Single(player.PropertyBuffList);
+        Assert.Equal(speed * 1.5f, player.EngineMode.CurMoveSpeed, 3);
+        UnityHost.Run(60);
+        EnemyShotHits(gm, player, 10); // in its cool-down the passive neither adds nor refreshes the buff
+        Assert.Single(player.PropertyBuffList);
+        UnityHost.Run(65); // 2 s from the first hit
+        Assert.Empty(player.PropertyBuffList);
+        Assert.Equal(speed, player.EngineMode.CurMoveSpeed, 3);
+        Assert.Empty(m_Errors);
+    }
+
+    [Fact]
+    public void EngineSkillCostsItsElectricityAndIsRefusedWhenTooLittleIsLeft()
+    {
+        var gm = MainLevel();
+        var player = Mech(gm, null, DashAbility);
+        var aab = player.EngineMode.MyActiveAbility;
+        (aab.IfCostElec, aab.ElecFixedCost) = (true, 20f);
+        void PressSpace() { Input.SetKey(KeyCode.Space, true); UnityHost.Run(2); Input.SetKey(KeyCode.Space, false); UnityHost.Run(1); }
+        PressSpace();
+        Assert.Equal(BasicBEActiveAb.StateOfSkillRelease.InReleasing, aab.SkillReleaseState);
+        Assert.InRange(player.ElectricityValue, 5f, 5.1f); // 25 less 20, and a little recovered
+        player.EngineMode.MySprite.GetComponent<BodyEquipAnimEvent>().OnEndSkillAnim();
+        UnityHost.Run(30); // out of the cool-down
+        Assert.False(aab.IsInCD);
+        var tip = UIManager.UIMInstance.AAbStateBoxMng.EngineSkillDisAnim;
+        tip.enabled = false;
+        PressSpace();
+        Assert.Equal(BasicBEActiveAb.StateOfSkillRelease.NotWorking, aab.SkillReleaseState);
+        Assert.True(tip.enabled); // the "not available" tip plays
+        Assert.Empty(m_Errors);
+    }
+}

@@ -1,0 +1,421 @@
+using System.Collections.Generic;
+using System.Linq;
+using PathologicalGames;
+using UnityEngine;
+using Xunit;
+
+// Jobs of the dungeon rooms in play (enemy waves, doors, loot drops, breakable gizmos), run through the game's own code
+// with the managers the main level holds; the test plays the host's part (animation events, hits).
+public class RoomTests
+{
+    static readonly List<string> s_Errors = new List<string>();
+    static RoomTests() => Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Exception || type == LogType.Error) s_Errors.Add(text + stack); };
+    static void NoErrors() => Assert.True(s_Errors.Count == 0, string.Join("\n", s_Errors));
+
+    static T Inactive<T>(string name) where T : Component
+    {
+        var go = new GameObject(name);
+        go.SetActive(false);
+        return go.AddComponent<T>();
+    }
+
+    static SpawnPool Pool(string name) => new GameObject(name + "Pool").AddComponent<SpawnPool>();
+
+    static Transform Child(Transform parent, string name, Vector3 pos = default)
+    {
+        var t = new GameObject(name).transform;
+        t.SetParent(parent);
+        t.position = pos;
+        return t;
+    }
+
+    // An enemy prefab of the enemy table's row `id`, with the parts its avatar finds.
+    static Enemy EnemyPrefab(int id)
+    {
+        var e = Inactive<Enemy>("Rob" + id);
+        e.gameObject.AddComponent<Rigidbody>();
+        e.EnermyID = id;
+        e.MyAbilityList = new List<EnemyAbility.BasicEnemyAbility>();
+        Child(e.transform, "BuffGroup");
+        Child(e.transform, "AbilityInstGroup");
+        e.BodyPart = Child(e.transform, "BodyPart").gameObject;
+        var body = Child(e.BodyPart.transform, "BodySprite").gameObject;
+        e.BaseSprite = body.AddComponent<SpriteRenderer>();
+        body.AddComponent<Animator>();
+        body.AddComponent<SpriteCustomRender>();
+        body.AddComponent<EnemyAnimEvent>();
+        e.BasePoint = Child(e.transform, "BasePoint");
+        e.BasePoint.gameObject.AddComponent<AvaSelfCollDetecter>();
+        e.LogicCollider = Child(e.transform, "LogicCollider").gameObject;
+        e.LogicCollider.AddComponent<AvaSelfCollDetecter>();
+        e.LogicCollider.AddComponent<SphereCollider>();
+        e.MyAgent = e.gameObject.AddComponent<UnityEngine.AI.NavMeshAgent>();
+        e.MyBT = e.gameObject.AddComponent<BehaviorDesigner.Runtime.BehaviorTree>();
+        return e;
+    }
+
+    // A loot box prefab: its trigger, its animator and the animation events' receiver.
+    static GameObject LootBoxPrefab<T>() where T : RoomLootBox
+    {
+        var box = Inactive<T>(typeof(T).Name);
+        box.MainTrigger = box.gameObject.AddComponent<BoxCollider>();
+        box.MainSpAnimator = box.gameObject.AddComponent<Animator>();
+        box.gameObject.AddComponent<LootBoxAnimEvent>().RelativeBox = box;
+        box.TriggerActType = InteractiveObj.TypeOfTriggerAct.ActiveTrigger;
+        return box.gameObject;
+    }
+
+    // A room prefab as the scene gives it: four original and four new door areas, the inspector lists empty.
+    static GameObject RoomPrefab<T>(string name, DungeonRoom.ClassOfRoom roomClass) where T : DungeonRoom
+    {
+        var room = Inactive<T>(name);
+        room.RoomClass = roomClass;
+        room.DoorOriAreaParent = Child(room.transform, "OriArea");
+        room.DoorNewAreaParent = Child(room.transform, "NewArea");
+        for (int i = 0; i < 4; i++) {
+            Child(room.DoorOriAreaParent, "Ori" + i).gameObject.AddComponent<ChangableRoomArea>();
+            var area = Child(room.DoorNewAreaParent, "New" + i).gameObject.AddComponent<RoomNewArea>();
+            area.NewAreaDir = (RoomNewArea.DirOfNewArea)i;
+            area.PosForEnterRoom = area.transform;
+        }
+        room.DoorOriginAreaGoList = new List<GameObject>();
+        room.DoorNewAreaGoList = new List<GameObject>();
+        room.OriSortObjParentGroup = new List<Transform>();
+        room.OriAnimedGizParentGroup = new List<Transform>();
+        room.TrapParentGroup = new List<Transform>();
+        room.SpawnSpecWaveEActList = new List<RoomActions.SpawnSpecificWaveEnemy>();
+        room.RoomLootActList = new List<RActSpawnLoot>();
+        room.OriEqLootActList = new List<RActSpawnLoot>();
+        room.OriCurrLootActList = new List<RActSpawnLoot>();
+        room.OriPAbLootActList = new List<RActSpawnLoot>();
+        if (room is OriginDungRoom origin) origin.RelativeNPCList = new List<BasicNPC>();
+        return room.gameObject;
+    }
+
+    // The main level as its scene holds it, with a dungeon of origin, one normal room, boss room and end room.
+    // The normal room has `waves` waves of one enemy (row 1001) each, a currency and a gear loot action.
+    static NormalDungRoom SetUpLevel(int waves = 1)
+    {
+        UnityHost.Reset();
+        s_Errors.Clear();
+        var gm = Inactive<MetalMindGameManager>("gm");
+        MetalMindGameManager.GMInstance = gm;
+        gm.EnemyPool = Pool("Enemy");
+        gm.EffectPool = Pool("Effect");
+        gm.EnermyProjectilePool = Pool("EnemyPro");
+        gm.InteractObjPool = Pool("InteractObj");
+        gm.ActivedEnemies = new List<BasicAvatar>();
+        foreach (string table in new[] { "Enermy", "Equipment" }) // what its Start reads of the base tables
+            typeof(MetalMindGameManager).GetMethod("Read" + table + "CSV", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(gm, new object[] { "CSV/BaseData/" + (table == "Enermy" ? "Enemy" : table) });
+        BattleInfoShowMng.BIMInstance = Inactive<BattleInfoShowMng>("battleInfo");
+        MetalMindGameManager.PlayerSc = Inactive<Player>("player");
+        BuffPrefabBase.Instance = Inactive<BuffPrefabBase>("buffs");
+        var lootMng = new GameObject("loot").AddComponent<LootManager>();
+        lootMng.CurrLootBoxPre = LootBoxPrefab<CurrencyLootBox>();
+        lootMng.ELootBoxPre = LootBoxPrefab<EquipmentLootBox>();
+        AudioManager.AudioMngIns = Inactive<AudioManager>("audio");
+        gm.UIPool = Pool("UI");
+        IconManager.IconIns = Inactive<IconManager>("icons");
+        IconManager.IconIns.OriginRoom = IconManager.IconIns.BossRoom = IconManager.IconIns.LootBox = IconManager.IconIns.EndRoom = new GameObject("icon");
+        Manager<UIManager>();
+        var map = UIManager.UIMInstance.LMapManager = Inactive<LittleMapManager>("map");
+        map.MiniMapRoot = map.LittleMapGroup = new GameObject("miniMap", typeof(RectTransform));
+        map.RoomAnchorParent = map.MiniMapCenterRoom = map.MatixOriginTrans = new GameObject("anchor").AddComponent<RectTransform>();
+        var lmRoom = Manager<LittleMapRoom>(); // the map's room element prefab
+        lmRoom.RelRectTran = lmRoom.gameObject.AddComponent<RectTransform>();
+        lmRoom.MyLMTransfer = lmRoom.gameObject.AddComponent<LMTransfer>();
+        lmRoom.MyLMTransfer.OutlineImage = new GameObject("outline");
+        for (int i = 0; i < 4; i++) Child(lmRoom.LinkObjParent, "link" + i);
+        map.GenerLMRoom = lmRoom.gameObject;
+        for (int i = 0; i < 4; i++) {
+            map.MiniMapRoadList.Add(new GameObject("road").AddComponent<UnityEngine.UI.Image>());
+            map.MiniMapNearbyRoomList.Add(new GameObject("nearby").AddComponent<UnityEngine.UI.Image>());
+        }
+        UnityHost.Step(); // the managers start before the dungeon is generated
+        foreach (string kind in new[] { "NormalDoors/NormalDoor_", "BossDoors/BossDoor_" })
+            foreach (string dir in new[] { "Up", "Down", "Left", "Right" })
+            {
+                var door = Resources.Load<GameObject>("Dungeon/RoomComponents/Doors/" + kind + dir).AddComponent<Door>();
+                door.DoorAnim = door.gameObject.AddComponent<Animator>();
+                door.gameObject.AddComponent<DoorAnimEvent>();
+            }
+
+        var normal = RoomPrefab<NormalDungRoom>("normal", DungeonRoom.ClassOfRoom.Normal);
+        for (int w = 0; w < waves; w++) {
+            var wave = Child(normal.transform, "wave" + w).gameObject.AddComponent<RoomActions.SpawnSpecificWaveEnemy>();
+            Child(wave.transform, "spawnPoint", new Vector3(2f, 3f + w, 0f));
+            wave.BaseWaveEnemyInfoList.Add(new RoomActions.SpawnSpecificWaveEnemy.SpawnEnemyInfo { IfFixedEnemyPrefab = true, EnemyID = 1001 });
+            wave.SpawnedEnemyThisWave = new List<Enemy>();
+            normal.GetComponent<DungeonRoom>().SpawnSpecWaveEActList.Add(wave);
+        }
+        var loot = Child(normal.transform, "loot").gameObject.AddComponent<RActSpawnLoot>();
+        loot.OriginLootClass = LootManager.ClassOfLoot.Currency;
+        loot.LootBoxDropPos = Child(loot.transform, "dropPos", new Vector3(1f, 1f, 0f));
+        normal.GetComponent<DungeonRoom>().RoomLootActList.Add(loot);
+        var gearLoot = Child(normal.transform, "gearLoot").gameObject.AddComponent<RActSpawnLoot>();
+        gearLoot.OriginLootClass = LootManager.ClassOfLoot.Equipment;
+        gearLoot.LootBoxDropPos = Child(gearLoot.transform, "dropPos", new Vector3(-1f, 1f, 0f));
+        normal.GetComponent<DungeonRoom>().RoomLootActList.Add(gearLoot);
+
+        var prop = Inactive<PropertyForPlacingRoom>("level1");
+        prop.NormalRoomPreNumInfo = new List<PropertyForPlacingRoom.DunRoomNumInfo> { new PropertyForPlacingRoom.DunRoomNumInfo { RoomCount = 1 } };
+        prop.BossRoomPreList = new List<GameObject> { RoomPrefab<BasicBossRoom>("boss", DungeonRoom.ClassOfRoom.BossRoom) };
+        prop.EndRoomPrefab = RoomPrefab<DungeonRoom>("end", DungeonRoom.ClassOfRoom.EndRoom);
+        prop.LvSpecURPreList = new List<GameObject>();
+        prop.MainPath1Length = 2;
+        prop.NormalRoomTargetNum = 1;
+
+        var enemyPre = EnemyPrefab(1001);
+        var gen = Inactive<MMDungeonGenerator>("generator");
+        gen.LevelPropList = new List<PropertyForPlacingRoom> { prop };
+        gen.OriginRoomPrefab = RoomPrefab<OriginDungRoom>("origin", DungeonRoom.ClassOfRoom.Origin);
+        gen.NormalRoomPreGroupList = new List<MMDungeonGenerator.RoomPreGroup> { new MMDungeonGenerator.RoomPreGroup { RoomPreList = new List<GameObject> { normal } } };
+        gen.GeneralURPreList = new List<GameObject>();
+        gen.EnemyPrefabList = new List<GameObject> { enemyPre.gameObject };
+        gen.EnemySpawnEffectPre = Inactive<EnemySpawnEffect>("spawnEffect").gameObject;
+        gen.FixedSeed = 7;
+        gen.gameObject.SetActive(true);
+        gen.SelectLevelIndex(1);
+        gen.GenerateTheDungeon();
+        map.LMapElementPool = Pool("LMapElement");
+        map.GenerateLittleMap(); // the little map of the new dungeon (nothing in the game calls it yet)
+        return gen.PlaceSituationDict.Values.OfType<NormalDungRoom>().First(r => r.PathCostToOriginRoom == 1);
+    }
+
+    [Fact]
+    public void EnteringANormalRoomClosesItsDoorsAndSpawnsItsWaveAndClearingItOpensThemAndDropsLoot()
+    {
+        var room = SetUpLevel();
+        room.OnPlayerEnterRoom();
+        UnityHost.Run(60);
+        var doors = room.ActivedNewAreaList.Select(a => a.RelativeDoor).ToList();
+        Assert.NotEmpty(doors);
+        Assert.All(doors, d => Assert.True(d.DoorAnim.GetBool("CloseDoor")));
+        foreach (var d in doors) d.GetComponent<DoorAnimEvent>().WhenFinishClose(); // the closing animation ends
+        Assert.All(doors, d => Assert.Equal(Door.StateOfDoor.Closed, d.DoorState));
+
+        var effect = Object.FindObjectOfType<EnemySpawnEffect>();
+        Assert.Equal(room.transform.Find("wave0/spawnPoint").position, effect.transform.position);
+        effect.NoneParaFun01(); // the spawn effect's animation event
+        var enemy = Assert.Single(room.CurRoomAliveEnemyList);
+        Assert.Equal(1001, enemy.EnermyID);
+        Assert.False(room.IsCleared);
+
+        enemy.Death();
+        UnityHost.Run(5);
+        Assert.True(room.IsCleared);
+        Assert.All(doors, d => Assert.True(d.DoorAnim.GetBool("OpenDoor")));
+        var box = Object.FindObjectOfType<CurrencyLootBox>();
+        Assert.Equal(room.transform.Find("loot/dropPos").position, box.transform.position);
+        Assert.True(Assert.Single(box.LootAction.LootCurrencyList).CurrencyNum > 0);
+        var gearBox = Object.FindObjectOfType<EquipmentLootBox>();
+        Assert.Equal(room.transform.Find("gearLoot/dropPos").position, gearBox.transform.position);
+        Assert.Contains(Assert.Single(gearBox.LootAction.LootEquipmentIDList), new[] { 10301, 12302, 25201, 33202, 44116, 40001 }); // the genre table's gear
+        NoErrors();
+    }
+
+    [Fact]
+    public void ABreakableGizmoGoesThroughItsBrokenStagesAndLeavesItsPoolOnceItsHPIsGone()
+    {
+        UnityHost.Reset();
+        s_Errors.Clear();
+        var gm = Inactive<MetalMindGameManager>("gm");
+        MetalMindGameManager.GMInstance = gm;
+        gm.GizmosPool = Pool("Gizmos");
+        gm.EffectPool = Pool("Effect");
+        var crate = Inactive<BreakAbleGizmos>("crate");
+        crate.gameObject.layer = 20; // breakable things
+        crate.GizmosTotalType = BasicGizmos.TotalTypeOfGiz.BreakableVirtual;
+        crate.IfFromSpawn = crate.IfHasAnim = crate.IfHasBrokenProgress = true;
+        crate.DamageTakingType = BreakAbleGizmos.TypeOfDamageTaking.ActualValue;
+        crate.MaxHP = 30;
+        crate.BaseSprite = Child(crate.transform, "sprite").gameObject.AddComponent<SpriteRenderer>();
+        crate.GizAnimator = crate.BaseSprite.gameObject.AddComponent<Animator>();
+        crate.BaseSprite.gameObject.AddComponent<GizmosAnimEvent>();
+        var giz = gm.GizmosPool.Spawn(crate.gameObject).GetComponent<BreakAbleGizmos>();
+        UnityHost.Step();
+
+        var pro = Inactive<Projectile.BasicProjectile>("bullet");
+        pro.ProjectileCamp = Projectile.BasicProjectile.CampOfProjectile.PlayerPro;
+        pro.RelativeAvatar = Inactive<Player>("shooter");
+        pro.CurProDmg = 12;
+        var coll = giz.gameObject.AddComponent<BoxCollider>();
+        pro.OnTriggerEnter(coll);
+        Assert.Equal(BreakAbleGizmos.StateOfBreak.Broken, giz.BreakState);
+        Assert.True(giz.GizAnimator.GetBool("Progress01"));
+        pro.OnTriggerEnter(coll);
+        Assert.True(giz.GizAnimator.GetBool("Progress02"));
+        pro.OnTriggerEnter(coll);
+        Assert.Equal(BreakAbleGizmos.StateOfBreak.Destroyed, giz.BreakState);
+        Assert.True(giz.GizAnimator.GetBool("BreakDown"));
+
+        giz.BaseSprite.GetComponent<GizmosAnimEvent>().EnterDestroyedState(); // the break-down animation's event
+        UnityHost.Run(10);
+        Assert.False(gm.GizmosPool.IsSpawned(giz.transform));
+        NoErrors();
+    }
+
+    [Fact]
+    public void TheNextWaveComesWhenTheLastEnemyDiesAndOnlyTheLastWaveClearsTheRoom()
+    {
+        var room = SetUpLevel(2);
+        room.OnPlayerEnterRoom();
+        UnityHost.Run(5);
+        var first = Object.FindObjectOfType<EnemySpawnEffect>();
+        first.NoneParaFun01();
+        Assert.Single(room.CurRoomAliveEnemyList).Death();
+        UnityHost.Run(5);
+        Assert.False(room.IsCleared);
+        var effect = Object.FindObjectsOfType<EnemySpawnEffect>().Single(e => e != first);
+        Assert.Equal(room.transform.Find("wave1/spawnPoint").position, effect.transform.position);
+
+        effect.NoneParaFun01();
+        Assert.Single(room.CurRoomAliveEnemyList).Death();
+        UnityHost.Run(5);
+        Assert.True(room.IsCleared);
+        NoErrors();
+    }
+    // A component with its serialized lists empty, as the scene holds them.
+    static T Add<T>(GameObject go) where T : Component
+    {
+        var c = go.AddComponent<T>();
+        for (System.Type t = typeof(T); t != typeof(MonoBehaviour); t = t.BaseType)
+            foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>) && f.GetValue(c) == null)
+                    f.SetValue(c, System.Activator.CreateInstance(f.FieldType));
+        return c;
+    }
+
+    // A scene manager, awake but kept from its own Start/Update, its empty Unity-part fields filled as the scene would.
+    static T Manager<T>() where T : MonoBehaviour
+    {
+        var go = new GameObject(typeof(T).Name);
+        go.SetActive(false);
+        var mng = Add<T>(go);
+        mng.enabled = false;
+        for (System.Type t = typeof(T); t != typeof(MonoBehaviour); t = t.BaseType)
+            foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                if (!(f.GetValue(mng) is Object o && o != null) && typeof(Component).IsAssignableFrom(f.FieldType) && f.FieldType.Namespace?.StartsWith("UnityEngine") == true && !f.FieldType.IsAbstract)
+                    f.SetValue(mng, f.FieldType == typeof(Transform) ? new GameObject(f.Name).transform : new GameObject(f.Name).AddComponent(f.FieldType));
+                else if (f.FieldType == typeof(GameObject) && f.GetValue(mng) == null) f.SetValue(mng, new GameObject(f.Name));
+        go.SetActive(true);
+        return mng;
+    }
+
+    static T Gear<T>() where T : Equipment
+    {
+        var go = new GameObject(typeof(T).Name);
+        go.SetActive(false);
+        var e = Add<T>(go);
+        e.MySprite = Child(e.transform, "sprite").gameObject;
+        e.MySprite.AddComponent<SpriteRenderer>();
+        e.MySprite.AddComponent<SpriteCustomRender>();
+        e.MySprite.AddComponent<BodyEquipAnimEvent>();
+        e.EquipmentAnim = e.MySprite.AddComponent<Animator>();
+        return MetalMindGameManager.GMInstance.EquipmentPool.Spawn(e.transform).GetComponent<T>();
+    }
+
+    // The player's mech in the level as MetalMindGameManager.OriInstallPlayerRobot installs it (engine and armour),
+    // and the currency manager with the HUD texts and lab panels that its refresh reaches.
+    static Player Mech()
+    {
+        var gm = MetalMindGameManager.GMInstance;
+        gm.PlayerPool = Pool("Player");
+        gm.EquipmentPool = Pool("Equipment");
+        gm.BuffPool = Pool("Buff");
+        gm.MainCamControl = Manager<CameraController>();
+        gm.PlayerAmManager = Manager<AutomataManager>();
+        new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+        BuffPrefabBase.Instance.InvincibleBuffPre = Inactive<SpecialStateBuff>("invincible").gameObject;
+        BuffPrefabBase.Instance.IgnoreForceMoveBuffPre = Inactive<SpecialStateBuff>("ignoreForceMove").gameObject;
+        var ui = UIManager.UIMInstance;
+        ui.WeaponStateBoxMng = Manager<WeaponStateBoxManager>();
+        ui.WeaponStateBoxMng.WB01 = Manager<WeaponStateBox>();
+        ui.WeaponStateBoxMng.WB02 = Manager<WeaponStateBox>();
+        ui.AAbStateBoxMng = Manager<BodyEAbBoxManager>();
+        ui.AAbStateBoxMng.ArmorAbBox = Manager<BodyEAbBox>();
+        ui.AAbStateBoxMng.EngineAbBox = Manager<BodyEAbBox>();
+        Manager<VirtualCursorManager>();
+        ui.SyntheticMetal = new GameObject("sm").AddComponent<UnityEngine.UI.Text>();
+        ui.SecrectData = new GameObject("sd").AddComponent<UnityEngine.UI.Text>();
+        ui.ShieldActPanel = Inactive<ShieldActionManager>("shieldAct").gameObject;
+        ui.ShieldActPanel.GetComponent<ShieldActionManager>().CustomPlusButton = Inactive<BasicSingleButton>("plus");
+        Manager<MachineLabUI>().TalentPoolManager = Manager<TalentPAbPoolManager>();
+        MachineLabUI.Instance.ShieldActManager = ui.ShieldActPanel.GetComponent<ShieldActionManager>();
+        CurrencyMng.CurrencyMngIns = Inactive<CurrencyMng>("currency");
+        BattleInfoShowMng.BIMInstance.WeaponHUD = Inactive<PlayerWeaponBattleHUD>("weaponHUD");
+
+        var frame = new GameObject("PlayerRobotFrame");
+        frame.SetActive(false);
+        frame.AddComponent<Rigidbody>();
+        var p = Add<Player>(frame);
+        foreach (string n in new[] { "EnginePos", "ArmorPos", "BuffGroup", "AbilityInstGroup", "EquipmentLocPAbGroup" }) Child(p.transform, n);
+        p.BaseSprite = Child(p.transform, "BaseSprite").gameObject.AddComponent<SpriteRenderer>();
+        p.BaseSprite.gameObject.AddComponent<Animator>();
+        p.BasePoint = Child(p.transform, "BasePoint");
+        p.BasePoint.gameObject.AddComponent<AvaSelfCollDetecter>();
+        p.LogicCollider = Child(p.transform, "LogicCollider").gameObject;
+        p.LogicCollider.AddComponent<AvaSelfCollDetecter>();
+        p.LogicCollider.AddComponent<BoxCollider>();
+        frame.layer = p.LogicCollider.layer = 10;
+        p.WeaponInstallPos = Child(p.transform, "WeaponPos");
+        p.CameraPos = p.VEffectTrans_Center = p.OHParticleOriginTrans = Child(p.transform, "Center");
+        p.MyRadar = Child(p.transform, "Radar").gameObject.AddComponent<RadarDetecter>();
+        p.MyRadar.SearchCollider = p.MyRadar.gameObject.AddComponent<SphereCollider>();
+        gm.GameState = MetalMindGameManager.GameTotalState.Initialization;
+        gm.PlayerObj = gm.PlayerPool.Spawn(frame.transform).gameObject;
+        var player = MetalMindGameManager.PlayerSc = gm.PlayerObj.GetComponent<Player>();
+        player.PreInitPropertyData();
+        MachineLabUI.Instance.MyPlayer = player;
+        BattleInfoShowMng.BIMInstance.InitExtraData(player);
+        var engine = Gear<BasicEngine>();
+        var armor = Gear<BasicArmor>();
+        engine.MaxSpeed = 6f; engine.MinSpeed = 3f; engine.MaxCarryWeight = 1000;
+        armor.CurMaxStructV = armor.OriMaxStructValue = armor.currentStructV = 100;
+        player.OriginEquiping(engine.gameObject);
+        player.OriginEquiping(armor.gameObject);
+        player.InitAvatar();
+        player.GetMyOriginBodyGear(armor, engine);
+        armor.SpecialInitAction();
+        engine.SpecialInitAction();
+        gm.GameState = MetalMindGameManager.GameTotalState.Ongoing;
+        UIManager.UIMInstance.LMapManager.InitData();
+        return player;
+    }
+
+    // Enters the room and kills its one enemy, so that it drops its loot boxes.
+    static void ClearRoom(NormalDungRoom room)
+    {
+        room.OnPlayerEnterRoom();
+        UnityHost.Run(5);
+        Object.FindObjectOfType<EnemySpawnEffect>().NoneParaFun01();
+        room.CurRoomAliveEnemyList.Single().Death();
+        UnityHost.Run(5);
+    }
+
+    [Fact]
+    public void OpeningTheCurrencyBoxOfAClearedRoomGivesItsCurrencyAndGivesThePlayerBackHisActions()
+    {
+        var room = SetUpLevel();
+        var player = Mech();
+        ClearRoom(room);
+        var box = Object.FindObjectOfType<CurrencyLootBox>();
+        var gain = box.LootAction.LootCurrencyList.Single();
+        box.GetComponent<LootBoxAnimEvent>().OnAppearEnd(); // the box's appear clip ends
+        box.gameObject.BroadcastMessage("OnTriggerEnter", player.LogicCollider.GetComponent<Collider>(), SendMessageOptions.DontRequireReceiver);
+        Assert.Equal(box, player.CurInteractObj);
+        Input.SetKey(KeyCode.E, true);
+        UnityHost.Step();
+        Input.SetKey(KeyCode.E, false);
+        Assert.True(box.MainSpAnimator.GetBool("Disappear"));
+        Assert.Equal(0, CurrencyMng.CurrencyMngIns.SynMetalNum + CurrencyMng.CurrencyMngIns.SecDataNum + CurrencyMng.CurrencyMngIns.HammondEmblemNum);
+        box.GetComponent<LootBoxAnimEvent>().OnExactlyOpened(); // the opening clip's event
+        Assert.Equal(gain.CurrencyNum, gain.CurrencyType == CurrencyMng.TypeOfCurrency.SyntheticMetal ? CurrencyMng.CurrencyMngIns.SynMetalNum : CurrencyMng.CurrencyMngIns.SecDataNum);
+        Assert.Equal(CurrencyMng.CurrencyMngIns.SynMetalNum.ToString(), UIManager.UIMInstance.SyntheticMetal.text);
+        Assert.Equal(Player.PlayerTotalActPermit.Free, player.PlayerTotalActPermitState);
+        Assert.Null(player.CurInteractObj);
+        Assert.Equal(1, room.LootBoxNum); // the map's loot mark now counts only the gear box
+        NoErrors();
+    }
+}
