@@ -58,8 +58,11 @@ public class HudTests : IDisposable
         var gm = Inactive<MetalMindGameManager>("GameManager");
         MetalMindGameManager.GMInstance = gm;
         gm.UIPool = gm.EffectPool = gm.InteractObjPool = Pool("HudUI");
-        var camCtrl = Inactive<CameraController>("MainCamera");
+        var camCtrl = Wire(Inactive<CameraController>("MainCamera"));
         camCtrl.MainCam = camCtrl.gameObject.AddComponent<Camera>();
+        camCtrl.EnvironmentCurtain = camCtrl.gameObject.AddComponent<SpriteRenderer>();
+        camCtrl.enabled = false; // awake (it takes the screen's sizes), kept from following: the camera's own job
+        camCtrl.gameObject.SetActive(true);
         gm.MainCamera = camCtrl.gameObject;
         gm.MainCamControl = camCtrl;
         var ui = Inactive<UIManager>("UIManager");
@@ -96,7 +99,8 @@ public class HudTests : IDisposable
         var mng = Wire(Inactive<BattleInfoShowMng>("BattleInfo"));
         mng.MyCanvas = mng.gameObject.AddComponent<Canvas>();
         mng.WeaponHUD = Wire(Inactive<PlayerWeaponBattleHUD>("WeaponHUD"));
-        mng.TheBossIndieHPBar = Inactive<BossIndieHPBar>("BossBar");
+        mng.TheBossIndieHPBar = Wire(Inactive<BossIndieHPBar>("BossBar"));
+        mng.BossStateBarPre = Wire(Inactive<BossStateBar>("BossStateBar")).gameObject;
         mng.EnemyHPBarParent.localScale = Vector3.one * 0.5f;
         mng.InfoTextPre = Wire(Inactive<BattleInfoText>("InfoText")).gameObject;
         mng.EnemyHPBarPre = Wire(Inactive<EnemyHPBar>("HPBar")).gameObject;
@@ -249,18 +253,11 @@ public class HudTests : IDisposable
         NoErrors();
     }
 
-    [Fact]
-    public void TheTutorialMovesToItsNextPhaseAsThePlayerDoesEachStep()
+    // The tutorial's manager, its book, and Hank (TutorialNPC) whose 40 nodes each say "node <index>", ready for the player.
+    static (TutorialManager, DialogueUIManager) Tutorial(UIManager ui)
     {
-        UnityHost.Reset();
-        var (gm, ui) = MainLevel();
-        gm.GamePart = MetalMindGameManager.PartOfGame.InTutorial;
-        Settings(TotalMMManager.GameBaseScene.MainLevel);
-        ui.BattleInfoMng = BattleInfo();
-        MetalMindGameManager.PlayerSc = Inactive<Player>("player");
         var dialogue = DialogueUI();
-        var book = Wire(Inactive<TutorialBookMng>("TutorialBook"));
-        ui.TutorBookMng = book;
+        ui.TutorBookMng = Wire(Inactive<TutorialBookMng>("TutorialBook"));
         var tutorial = new GameObject("Tutorial").AddComponent<TutorialManager>();
         var rob = tutorial.TutorialRob = NPC<TutorialNPC>();
         var nodes = new List<VD.NodeData>();
@@ -270,6 +267,20 @@ public class HudTests : IDisposable
         tutorial.MyWareHouse = Inactive<TutorialWareHouse>("WareHouse");
         UnityHost.Step();
         tutorial.PreparationBeforePlayerStage();
+        return (tutorial, dialogue);
+    }
+
+    [Fact]
+    public void TheTutorialMovesToItsNextPhaseAsThePlayerDoesEachStep()
+    {
+        UnityHost.Reset();
+        var (gm, ui) = MainLevel();
+        gm.GamePart = MetalMindGameManager.PartOfGame.InTutorial;
+        Settings(TotalMMManager.GameBaseScene.MainLevel);
+        ui.BattleInfoMng = BattleInfo();
+        MetalMindGameManager.PlayerSc = Inactive<Player>("player");
+        var (tutorial, dialogue) = Tutorial(ui);
+        var (book, rob) = (ui.TutorBookMng, tutorial.TutorialRob);
 
         // the player closes the book Hank opened in the intro: Hank goes on talking
         tutorial.TutorialPhase = TutorialManager.PhaseOfTutorial.BaseIntro;
@@ -289,6 +300,8 @@ public class HudTests : IDisposable
         Assert.False(dialogue.IsInDialogue);
         UnityHost.Run(80, 1f / 60f); // 1.25 s later Hank sends the player to the lab
         Assert.Equal("node 9", dialogue.NPCContainer.Comment.text);
+        rob.StopMyDialogue(); // VIDE's dialogue state is static: leave none open
+        Assert.False(VD.isActive);
         NoErrors();
     }
 
@@ -316,6 +329,179 @@ public class HudTests : IDisposable
         enemy.Hurt(Inactive<Player>("player"), BasicAvatar.TypeOfDmgOrHeal.Normal, 10, enemy.transform.position, false);
         Assert.Equal(10, enemy.ShieldValue);
         Assert.Null(mng.BattleTextParent.GetComponentInChildren<BattleInfoText>());
+        NoErrors();
+    }
+
+    class SharedInt : BehaviorDesigner.Runtime.SharedVariable<int> { } // a variable type that only the graphs hold
+
+    // An enemy prefab (the enemy table's row `id`) with the parts its avatar finds by name.
+    static T Foe<T>(int id) where T : Enemy
+    {
+        var foe = Inactive<T>(typeof(T).Name);
+        foe.gameObject.AddComponent<Rigidbody>();
+        foe.EnermyID = id;
+        foe.MyAbilityList = new List<EnemyAbility.BasicEnemyAbility>();
+        foreach (string n in new[] { "BuffGroup", "AbilityInstGroup", "BodyPart", "BasePoint", "LogicCollider", "HPBarPos" })
+            new GameObject(n).transform.SetParent(foe.transform);
+        foe.BodyPart = foe.transform.Find("BodyPart").gameObject;
+        foe.BaseSprite = new GameObject("BodySprite").AddComponent<SpriteRenderer>();
+        foe.BaseSprite.transform.SetParent(foe.BodyPart.transform);
+        foe.BaseSprite.gameObject.AddComponent<Animator>();
+        foe.BaseSprite.gameObject.AddComponent<SpriteCustomRender>();
+        foe.BaseSprite.gameObject.AddComponent<EnemyAnimEvent>();
+        (foe.BasePoint, foe.HPBarPos) = (foe.transform.Find("BasePoint"), foe.transform.Find("HPBarPos"));
+        foe.BasePoint.gameObject.AddComponent<AvaSelfCollDetecter>();
+        foe.LogicCollider = foe.transform.Find("LogicCollider").gameObject;
+        foe.LogicCollider.AddComponent<AvaSelfCollDetecter>();
+        foe.LogicCollider.AddComponent<SphereCollider>();
+        foe.MyAgent = foe.gameObject.AddComponent<UnityEngine.AI.NavMeshAgent>();
+        foe.MyBT = foe.gameObject.AddComponent<BehaviorDesigner.Runtime.BehaviorTree>();
+        foe.MyBT.RootTasks = new List<BehaviorDesigner.Runtime.Tasks.Task>();
+        return foe;
+    }
+
+    // A room of the main level with the managers that entering and clearing it reach; `inspector` fills its own fields first.
+    static (T, SettingMenu, Player) InRoom<T>(DungeonRoom.ClassOfRoom roomClass, Action<T> inspector) where T : DungeonRoom
+    {
+        UnityHost.Reset();
+        var (gm, ui) = MainLevel();
+        var menu = Settings(TotalMMManager.GameBaseScene.MainLevel);
+        var mng = ui.BattleInfoMng = BattleInfo();
+        gm.EnemyPool = gm.UIPool;
+        gm.ActivedEnemies = new List<BasicAvatar>();
+        typeof(MetalMindGameManager).GetMethod("ReadEnermyCSV", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(gm, new object[] { "CSV/BaseData/Enemy" });
+        var dungeon = Inactive<MMDungeonGenerator>("Dungeon");
+        (dungeon.EnemyPrefabList, dungeon.enabled) = (new List<GameObject>(), false);
+        dungeon.gameObject.SetActive(true);
+        BuffPrefabBase.Instance = Inactive<BuffPrefabBase>("Buffs");
+        IconManager.IconIns = Inactive<IconManager>("Icons");
+        (IconManager.IconIns.BossRoom, IconManager.IconIns.EnemyPosMarkUI) = (new GameObject("BossIcon"), Wire(Inactive<EnemyPosTip>("EnemyPosTip")).gameObject);
+        ui.LMapManager = Wire(Inactive<LittleMapManager>("LittleMap"));
+        ui.RoomCompleteTip = new GameObject("RoomCompleteTip").AddComponent<Animator>();
+        var player = MetalMindGameManager.PlayerSc = Inactive<Player>("player");
+        player.m_rigid = player.gameObject.AddComponent<Rigidbody>(); // the body parts its movement stops, as installed
+        (player.EngineMode, player.ArmorMode) = (player.gameObject.AddComponent<BasicEngine>(), player.gameObject.AddComponent<BasicArmor>());
+        (player.EngineMode.RelativePlayer, player.EngineMode.EquipmentAnim, player.m_ArmorAnim) = (player, player.gameObject.AddComponent<Animator>(), player.GetComponent<Animator>());
+        gm.PlayerObj = player.gameObject;
+        ui.LMapManager.InitData();
+        var room = Inactive<T>(typeof(T).Name);
+        inspector(room);
+        (Wire(room).RoomClass, room.LinkedDungRoomArray) = (roomClass, new DungeonRoom[4]);
+        room.gameObject.SetActive(true);
+        UnityHost.Step();
+        return (room, menu, player);
+    }
+
+    // A boss room whose boss (RobGorilla, row 9001) stands 0.5 screen heights above the player and the camera.
+    static (BasicBossRoom, SettingMenu, Player) BossRoom() => InRoom<BasicBossRoom>(DungeonRoom.ClassOfRoom.BossRoom, room =>
+    {
+        var boss = Foe<RobGorilla>(9001);
+        (boss.EnemyClass, boss.IfHasMyHPBar) = (Enemy.TotalClassOfEnermy.Boss, false);
+        foreach (string v in new[] { "Stage01SwingTimes", "ThrowStoneCount" }) boss.MyBT.SetVariable(v, new SharedInt());
+        (room.BossPrefab, room.BossSpawnTrans) = (boss.gameObject, new GameObject("BossSpawn").transform);
+        room.BossSpawnTrans.position = new Vector3(0f, 6f, 0f);
+    });
+
+    [Fact]
+    public void EnteringTheBossRoomBringsTheBossOnStageThenItsBarsFollowItsHPUntilItsDefeat()
+    {
+        var (room, _, player) = BossRoom();
+        var mng = BattleInfoShowMng.BIMInstance;
+        room.OnPlayerEnterRoom();
+        var boss = (RobGorilla)room.CurMainBoss;
+        Assert.Equal(Player.PlayerTotalActPermit.BanAll, player.PlayerTotalActPermitState);
+        UnityHost.Run(60 * 4); // 1.25 s of waiting, the camera's 1.25 s move to the boss and 0.8 s: the boss comes on stage
+        Assert.True(boss.BaseSprite.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("OnStage"));
+        Assert.False(mng.TheBossIndieHPBar.gameObject.activeSelf);
+        boss.EnemyAnimEvent.FinishBossOnStage(); // the on-stage clip's end
+        Assert.True(mng.TheBossIndieHPBar.gameObject.activeSelf);
+        UnityHost.Run(60 * 2);
+        Assert.Equal(Player.PlayerTotalActPermit.Free, player.PlayerTotalActPermitState);
+        Assert.Equal(BasicBoss.StageOfBoss.Stage01, boss.BossStage);
+
+        // its shield takes 70% of a hit (row 9001), its knock-down bar fills by the loss and starts again once full
+        var bar = mng.TheBossIndieHPBar;
+        boss.Hurt(player, BasicAvatar.TypeOfDmgOrHeal.Normal, 100, boss.transform.position, false);
+        UnityHost.Run(60);
+        Assert.Equal((0.65f, 1f, 0.7f), (bar.ShieldBar.fillAmount, bar.StructBar.fillAmount, bar.BossHitDownBar.fillAmount));
+        boss.Hurt(player, BasicAvatar.TypeOfDmgOrHeal.Normal, 300, boss.transform.position, false);
+        UnityHost.Run(60);
+        Assert.Equal((0f, 0.9f, 0.8f), (bar.ShieldBar.fillAmount, bar.StructBar.fillAmount, bar.BossHitDownBar.fillAmount));
+
+        boss.Hurt(player, BasicAvatar.TypeOfDmgOrHeal.Normal, 2000, boss.transform.position, false);
+        Assert.False(bar.gameObject.activeSelf);
+        Assert.True(room.IsCleared && room.HasDefeatedBoss);
+        Assert.Equal(Player.PlayerTotalActPermit.BanAll, player.PlayerTotalActPermitState); // the camera looks at the fallen boss
+        boss.EnemyAnimEvent.OnEndDeath(); // the death clip's end
+        UnityHost.Run(70);
+        Assert.Equal(Player.PlayerTotalActPermit.Free, player.PlayerTotalActPermitState);
+        NoErrors();
+    }
+
+    [Fact]
+    public void AnEnemyOutOfTheCamerasViewHasAMarkAtTheScreenEdgeUntilItComesIntoView()
+    {
+        var (room, menu, _) = BossRoom();
+        room.OnPlayerEnterRoom();
+        UnityHost.Step();
+        UnityHost.Step();
+        var boss = room.CurMainBoss;
+        var tip = boss.MyPosTip;
+        Assert.True(tip.transform.localPosition == new Vector3(0f, 530f, 0f)); // the top edge of the 1080 screen, 10 inside it, pointing up
+        Assert.Equal(0f, tip.RotateParent.localEulerAngles.z);
+        UnityHost.Run(60 * 3); // the camera moves to the boss
+        Assert.Null(boss.MyPosTip);
+        Assert.False(MetalMindGameManager.GMInstance.UIPool.IsSpawned(tip.transform));
+
+        boss.transform.position += new Vector3(12f, 0f, 0f);
+        UnityHost.Run(2);
+        Assert.True(boss.MyPosTip.transform.localPosition == new Vector3(950f, 0f, 0f)); // the right edge, pointing right
+        Assert.Equal(270f, boss.MyPosTip.RotateParent.localEulerAngles.z, 3); // its arrow
+        menu.Btn_GameSetting.ExePFunc_ConfirmButtonClick();
+        UnityHost.Step();
+        menu.SubPage_GameSettingRoot.ToggleEnemyPos.isOn = false; // the pause menu's setting
+        UnityHost.Step();
+        Assert.Null(boss.MyPosTip);
+        NoErrors();
+    }
+
+    [Fact]
+    public void KillingTheLastRangeTargetWinsTheTutorialCombatButTargetsKilledByAFailDoNot()
+    {
+        var (room, _, player) = InRoom<TutorialRangeRoom>(DungeonRoom.ClassOfRoom.TutorialRoom, r => { });
+        var (tutorial, dialogue) = Tutorial(UIManager.UIMInstance);
+        var lab = MachineLabUI.Instance = Inactive<MachineLabUI>("MachineLab");
+        (lab.GenTipPre, lab.ArmorTipPos, lab.CoreTipPos) = (new GameObject("Tip"), new GameObject("ArmorTip").transform, new GameObject("CoreTip").transform);
+        tutorial.AssignMyRangeRoom(room);
+        room.OnPlayerEnterRoom();
+        var prefab = Foe<TutorialTargetEnemy>(1001).gameObject;
+        void SpawnTargets(TutorialManager.ExeStateOfCurTask state) // as Hank's combat talk and the wave do
+        {
+            (tutorial.TutorialPhase, tutorial.CurTaskExeState) = (TutorialManager.PhaseOfTutorial.Combat01, state);
+            for (int i = 0; i < 2; i++)
+            {
+                var target = (TutorialTargetEnemy)MetalMindGameManager.GMInstance.GenerateEnermyByPrefab(prefab, new Vector3(i, 0f, 0f));
+                target.ActiveAndGetReady();
+                target.AssignEnemyRelatedRoom(room);
+                room.TargetEList_Combat.Add(target);
+            }
+        }
+
+        SpawnTargets(TutorialManager.ExeStateOfCurTask.Fail); // the player fell: the targets go, the combat is not won
+        room.OnPlayerFailedInCombat();
+        Assert.Empty(room.CurRoomAliveEnemyList);
+        Assert.Equal(TutorialManager.PhaseOfTutorial.Combat01, tutorial.TutorialPhase);
+        Assert.False(room.IsCleared);
+
+        SpawnTargets(TutorialManager.ExeStateOfCurTask.Running);
+        room.TargetEList_Combat[0].Death();
+        Assert.False(room.IsCleared);
+        room.TargetEList_Combat[0].Death();
+        Assert.True(room.IsCleared);
+        Assert.Equal((TutorialManager.PhaseOfTutorial.MLab_AC, TutorialManager.ExeStateOfCurTask.Success), (tutorial.TutorialPhase, tutorial.CurTaskExeState));
+        Assert.Equal("node 16", dialogue.NPCContainer.Comment.text); // Hank sends the player to fit the armour and core: their tips show
+        Assert.Equal((1, 1), (lab.ArmorTipPos.childCount, lab.CoreTipPos.childCount));
+        tutorial.TutorialRob.StopMyDialogue();
         NoErrors();
     }
 }

@@ -40,6 +40,7 @@ public class MenusTests
     [Fact]
     public void LanguageSwitchChangesTheTexts()
     {
+        UnityHost.Reset();
         var textMng = new GameObject("UITextManager").AddComponent<UITextManager>();
         Assert.Equal("确认", UITextManager.Confirm);
         int changes = 0;

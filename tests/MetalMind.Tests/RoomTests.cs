@@ -89,12 +89,23 @@ public class RoomTests
         room.OriCurrLootActList = new List<RActSpawnLoot>();
         room.OriPAbLootActList = new List<RActSpawnLoot>();
         if (room is OriginDungRoom origin) origin.RelativeNPCList = new List<BasicNPC>();
+        if (room is UnderRoom under) under.RelativeNPCList = new List<BasicNPC>();
         return room.gameObject;
     }
 
+    // A wave of one enemy (row 1001) that comes out at its spawn point.
+    static void Wave(GameObject room, int w)
+    {
+        var wave = Child(room.transform, "wave" + w).gameObject.AddComponent<RoomActions.SpawnSpecificWaveEnemy>();
+        Child(wave.transform, "spawnPoint", new Vector3(2f, 3f + w, 0f));
+        wave.BaseWaveEnemyInfoList.Add(new RoomActions.SpawnSpecificWaveEnemy.SpawnEnemyInfo { IfFixedEnemyPrefab = true, EnemyID = 1001 });
+        wave.SpawnedEnemyThisWave = new List<Enemy>();
+        room.GetComponent<DungeonRoom>().SpawnSpecWaveEActList.Add(wave);
+    }
+
     // The main level as its scene holds it, with a dungeon of origin, one normal room, boss room and end room.
-    // The normal room has `waves` waves of one enemy (row 1001) each, a currency and a gear loot action.
-    static NormalDungRoom SetUpLevel(int waves = 1)
+    // The normal room has `waves` waves of one enemy (row 1001) each, a currency and a gear loot action; `dress` adds to it and the level.
+    static NormalDungRoom SetUpLevel(int waves = 1, System.Action<GameObject, PropertyForPlacingRoom> dress = null)
     {
         UnityHost.Reset();
         s_Errors.Clear();
@@ -103,6 +114,7 @@ public class RoomTests
         gm.EnemyPool = Pool("Enemy");
         gm.EffectPool = Pool("Effect");
         gm.EnermyProjectilePool = Pool("EnemyPro");
+        gm.DespawnedProjectileGrave = new GameObject("grave");
         gm.InteractObjPool = Pool("InteractObj");
         gm.ActivedEnemies = new List<BasicAvatar>();
         foreach (string table in new[] { "Enermy", "Equipment" }) // what its Start reads of the base tables
@@ -127,6 +139,7 @@ public class RoomTests
         lmRoom.MyLMTransfer = lmRoom.gameObject.AddComponent<LMTransfer>();
         lmRoom.MyLMTransfer.OutlineImage = new GameObject("outline");
         for (int i = 0; i < 4; i++) Child(lmRoom.LinkObjParent, "link" + i);
+        lmRoom.SpawnedDoorIcon = null; // spawned in play
         map.GenerLMRoom = lmRoom.gameObject;
         for (int i = 0; i < 4; i++) {
             map.MiniMapRoadList.Add(new GameObject("road").AddComponent<UnityEngine.UI.Image>());
@@ -142,13 +155,7 @@ public class RoomTests
             }
 
         var normal = RoomPrefab<NormalDungRoom>("normal", DungeonRoom.ClassOfRoom.Normal);
-        for (int w = 0; w < waves; w++) {
-            var wave = Child(normal.transform, "wave" + w).gameObject.AddComponent<RoomActions.SpawnSpecificWaveEnemy>();
-            Child(wave.transform, "spawnPoint", new Vector3(2f, 3f + w, 0f));
-            wave.BaseWaveEnemyInfoList.Add(new RoomActions.SpawnSpecificWaveEnemy.SpawnEnemyInfo { IfFixedEnemyPrefab = true, EnemyID = 1001 });
-            wave.SpawnedEnemyThisWave = new List<Enemy>();
-            normal.GetComponent<DungeonRoom>().SpawnSpecWaveEActList.Add(wave);
-        }
+        for (int w = 0; w < waves; w++) Wave(normal, w);
         var loot = Child(normal.transform, "loot").gameObject.AddComponent<RActSpawnLoot>();
         loot.OriginLootClass = LootManager.ClassOfLoot.Currency;
         loot.LootBoxDropPos = Child(loot.transform, "dropPos", new Vector3(1f, 1f, 0f));
@@ -165,6 +172,7 @@ public class RoomTests
         prop.LvSpecURPreList = new List<GameObject>();
         prop.MainPath1Length = 2;
         prop.NormalRoomTargetNum = 1;
+        dress?.Invoke(normal, prop);
 
         var enemyPre = EnemyPrefab(1001);
         var gen = Inactive<MMDungeonGenerator>("generator");
@@ -303,9 +311,10 @@ public class RoomTests
         return mng;
     }
 
-    static T Gear<T>() where T : Equipment
+    // A gear spawned from the equipment pool; or, given its `id`, its prefab as LootManager finds it under Resources/Equipment/InUse.
+    static T Gear<T>(int id = 0) where T : Equipment
     {
-        var go = new GameObject(typeof(T).Name);
+        var go = new GameObject(typeof(T).Name + id);
         go.SetActive(false);
         var e = Add<T>(go);
         e.MySprite = Child(e.transform, "sprite").gameObject;
@@ -313,6 +322,7 @@ public class RoomTests
         e.MySprite.AddComponent<SpriteCustomRender>();
         e.MySprite.AddComponent<BodyEquipAnimEvent>();
         e.EquipmentAnim = e.MySprite.AddComponent<Animator>();
+        if (id != 0) { e.EquipmentID = id; LootManager.LootMngIns.AllEquipmentDict[id] = go; return e; }
         return MetalMindGameManager.GMInstance.EquipmentPool.Spawn(e.transform).GetComponent<T>();
     }
 
@@ -344,7 +354,9 @@ public class RoomTests
         Manager<MachineLabUI>().TalentPoolManager = Manager<TalentPAbPoolManager>();
         MachineLabUI.Instance.ShieldActManager = ui.ShieldActPanel.GetComponent<ShieldActionManager>();
         CurrencyMng.CurrencyMngIns = Inactive<CurrencyMng>("currency");
-        BattleInfoShowMng.BIMInstance.WeaponHUD = Inactive<PlayerWeaponBattleHUD>("weaponHUD");
+        BattleInfoShowMng.BIMInstance.WeaponHUD = Manager<PlayerWeaponBattleHUD>();
+        BattleInfoShowMng.BIMInstance.PlayerBInfoParent = new GameObject("playerInfo").transform;
+        BattleInfoShowMng.BIMInstance.WeaponRotCurFlag = new GameObject("weaponRotFlag");
 
         var frame = new GameObject("PlayerRobotFrame");
         frame.SetActive(false);
@@ -353,6 +365,7 @@ public class RoomTests
         foreach (string n in new[] { "EnginePos", "ArmorPos", "BuffGroup", "AbilityInstGroup", "EquipmentLocPAbGroup" }) Child(p.transform, n);
         p.BaseSprite = Child(p.transform, "BaseSprite").gameObject.AddComponent<SpriteRenderer>();
         p.BaseSprite.gameObject.AddComponent<Animator>();
+        p.ShadowSprite = Child(p.transform, "Shadow").gameObject.AddComponent<SpriteRenderer>();
         p.BasePoint = Child(p.transform, "BasePoint");
         p.BasePoint.gameObject.AddComponent<AvaSelfCollDetecter>();
         p.LogicCollider = Child(p.transform, "LogicCollider").gameObject;
@@ -416,6 +429,274 @@ public class RoomTests
         Assert.Equal(Player.PlayerTotalActPermit.Free, player.PlayerTotalActPermitState);
         Assert.Null(player.CurInteractObj);
         Assert.Equal(1, room.LootBoxNum); // the map's loot mark now counts only the gear box
+        NoErrors();
+    }
+
+    // A portal as a room prefab holds it, with its animator's event receiver and the place where the player arrives.
+    static T Portal<T>(GameObject room) where T : UnderRoomPortal
+    {
+        var p = Child(room.transform, typeof(T).Name, new Vector3(3f, 0f, 0f)).gameObject.AddComponent<T>();
+        p.MainSpAnimator = p.gameObject.AddComponent<Animator>();
+        p.gameObject.AddComponent<URPortalAnimEvent>();
+        p.TriggerActType = InteractiveObj.TypeOfTriggerAct.ActiveTrigger;
+        p.ArriveTrans = Child(p.transform, "arrive", new Vector3(3f, -1f, 0f));
+        return (T)(room.GetComponent<DungeonRoom>().URPortal = p);
+    }
+
+    // The name of the portal icon on the little map's element of `room`.
+    static string DoorIcon(DungeonRoom room) => Object.FindObjectsOfType<LittleMapRoom>().Single(r => r.RelativeDungRoom == room).SpawnedDoorIcon.name;
+
+    // Steps the frame loop for `seconds`.
+    static void Wait(float seconds) => UnityHost.Run(Mathf.CeilToInt(seconds * 60f));
+
+    // The player walks onto an interactive object and presses E.
+    static void Interact(InteractiveObj obj, Player player)
+    {
+        obj.gameObject.BroadcastMessage("OnTriggerEnter", player.LogicCollider.GetComponent<Collider>(), SendMessageOptions.DontRequireReceiver);
+        Input.SetKey(KeyCode.E, true);
+        UnityHost.Step();
+        Input.SetKey(KeyCode.E, false);
+    }
+
+    [Fact]
+    public void TheClearedRoomsPortalCarriesThePlayerToTheDoghouseWhoseQuestLetsOutAWaveAndOnceClearedReopensThePortalAndMarksTheMap()
+    {
+        SetUpLevel(dress: (normal, prop) => {
+            Portal<URPortal_Up>(normal);
+            var under = RoomPrefab<UR_Doghouse>("doghouse", DungeonRoom.ClassOfRoom.UnderRoom);
+            Portal<URPortal_Down>(under);
+            Wave(under, 0);
+            var door = Child(under.transform, "door").gameObject.AddComponent<BasicGizmos>();
+            under.GetComponent<UR_Doghouse>().Door = door;
+            door.GizAnimator = door.gameObject.AddComponent<Animator>();
+            prop.LvSpecURPreList.Add(under);
+            prop.LvSpecURNum = 1;
+        });
+        IconManager.IconIns.EventRoom = new GameObject("eventIcon");
+        IconManager.IconIns.EventRoomComplete = new GameObject("eventDoneIcon");
+        var player = Mech();
+        BattleInfoShowMng.BIMInstance.MainCamCtrl = MetalMindGameManager.GMInstance.MainCamControl; // as its Start takes it
+        var dog = (UR_Doghouse)MMDungeonGenerator.MMDGIns.UnderRoomList.Single();
+        var room = (NormalDungRoom)dog.URPortal.LinkedRoom; // a normal room drawn at random
+        var portal = (URPortal_Up)room.URPortal;
+        Assert.Equal(dog, portal.LinkedRoom);
+        ClearRoom(room);
+        Assert.Equal(UnderRoomPortal.StateOfTP.Opening, portal.TPState);
+        Assert.StartsWith("eventIcon", DoorIcon(room));
+        portal.GetComponent<URPortalAnimEvent>().EnterIdleState(); // the opening clip ends
+
+        Interact(portal, player);
+        Wait(1.3f);
+        Assert.Equal(dog.URPortal.ArriveTrans.position, player.transform.position);
+        Assert.Equal(dog, player.RelativeDungRoom);
+        Assert.Equal(UnderRoom.StateOfQuest.Inactived, dog.QuestState);
+        Wait(1.5f); // the quest starts: the portal behind closes, the dog house's door opens and lets out its wave
+        Assert.Equal(UnderRoom.StateOfQuest.OnGoing, dog.QuestState);
+        Assert.Equal(UnderRoomPortal.StateOfTP.Closed, dog.URPortal.TPState);
+        Assert.True(dog.Door.GizAnimator.GetBool("OpenDoor"));
+        Wait(1.5f);
+        Object.FindObjectsOfType<EnemySpawnEffect>().Single(e => e.transform.position == dog.transform.Find("wave0/spawnPoint").position).NoneParaFun01();
+        Assert.Single(dog.CurRoomAliveEnemyList).Death();
+        Wait(1f);
+        Assert.Equal(UnderRoom.StateOfQuest.Completed, dog.QuestState);
+        Assert.Equal(UnderRoomPortal.StateOfTP.Opening, dog.URPortal.TPState);
+        Assert.StartsWith("eventDoneIcon", DoorIcon(room));
+        NoErrors();
+    }
+
+    // A bullet prefab whose hit on an avatar hurts it (ProActHurtHittedAva), with the damage its inspector sets.
+    static Projectile.BasicProjectile Bullet(int dmg)
+    {
+        var go = new GameObject("Bullet");
+        go.SetActive(false);
+        var pro = Add<Projectile.BasicProjectile>(go);
+        pro.ProjCollList.Add(go.AddComponent<SphereCollider>());
+        pro.TriggerByHitTargetLayerList.Add(go.AddComponent<Projectile.ProActHurtHittedAva>());
+        pro.ExtraOriDmg = dmg;
+        pro.ExtraOriProSpd = 10f;
+        pro.ExtraOriProLifeTime = 2f;
+        pro.DisappearAnim = false;
+        return pro;
+    }
+
+    [Fact]
+    public void ARoomsTrapShootsThePlayerOnceItsFirstBreakIsOverAgainAfterEachKeepTimeAndStopsWhenHeLeaves()
+    {
+        var room = SetUpLevel(dress: (normal, prop) => {
+            var group = Child(normal.transform, "traps");
+            normal.GetComponent<DungeonRoom>().TrapParentGroup.Add(group);
+            var trap = Child(group, "turret", new Vector3(-2f, 0f, 0f)).gameObject.AddComponent<BasicTrap>();
+            trap.MyAnimator = trap.gameObject.AddComponent<Animator>();
+            var ab = Add<TrapAbility.BasicTrapAbility>(Child(trap.transform, "shoot").gameObject);
+            ab.AbExeType = TrapAbility.BasicTrapAbility.TypeOfAbExecution.AutoLoop_HasKeepTime;
+            ab.KeepTime_AutoLoopHasKeepT = 0.5f; // a shot every half second once the first break (1 s) is over
+            ab.TrapTargetAnimBName = "Fire";
+            var launch = Add<AbActTrapLaunchProjectile>(ab.gameObject);
+            launch.ProPre = Bullet(15).gameObject;
+            launch.LaunchPos = Child(trap.transform, "muzzle", new Vector3(-2f, 1f, 0f));
+            launch.ProCamp = Projectile.BasicProjectile.CampOfProjectile.EnermyPro;
+            ab.TrapActions.Add(ab.CoreAction = launch);
+            trap.TrapAbilitiesList.Add(ab);
+        });
+        var player = Mech();
+        MetalMindGameManager.GMInstance.GamePart = MetalMindGameManager.PartOfGame.InDungeon; // where the player takes hits
+        var pool = MetalMindGameManager.GMInstance.EnermyProjectilePool;
+        var trap = Assert.Single(room.RoomTrapList);
+        room.OnPlayerEnterRoom();
+        Wait(0.9f);
+        Assert.Empty(pool.GetComponentsInChildren<Projectile.BasicProjectile>());
+        Wait(0.2f);
+        Assert.True(trap.MyAnimator.GetBool("Fire"));
+        var shot = Assert.Single(pool.GetComponentsInChildren<Projectile.BasicProjectile>());
+        var muzzle = trap.transform.Find("muzzle").position;
+        Assert.Equal(muzzle.y, shot.transform.position.y); // out of the muzzle, flying along its right
+        Assert.InRange(shot.transform.position.x - muzzle.x, 0.01f, 1f);
+        int health = player.StructValue + player.ShieldValue;
+        shot.OnTriggerEnter(player.LogicCollider.GetComponent<Collider>());
+        Assert.Equal(health - 15, player.StructValue + player.ShieldValue);
+        Wait(0.5f);
+        Assert.Single(pool.GetComponentsInChildren<Projectile.BasicProjectile>()); // the next shot
+
+        room.OnExitRoom(); // the player goes on (what the next room's OnPlayerEnterRoom does first)
+        Assert.False(trap.MyAnimator.GetBool("Fire"));
+        Wait(2f);
+        Assert.Empty(pool.GetComponentsInChildren<Projectile.BasicProjectile>());
+        NoErrors();
+    }
+
+    // A UI button as the scene holds it: its RectTransform and Button, its UI parts filled.
+    static T UIButton<T>() where T : BasicSingleButton
+    {
+        var b = Manager<T>();
+        b.gameObject.AddComponent<RectTransform>();
+        b.MyButtonComp = b.gameObject.AddComponent<UnityEngine.UI.Button>();
+        return b;
+    }
+
+    // The loot and goods panels of the main level's UI (LootInfoListMng, started at the next frame) with their button prefabs,
+    // the prefabs of the genre table's gear, and the lab's store that takes the gear, readied as MachineLabUI's Start does.
+    static LootInfoListMng LootUI()
+    {
+        var lab = MachineLabUI.Instance;
+        for (int i = 0; i < 5; i++) Manager<EquippedGearBox>().transform.SetParent(lab.EquippedEBoxParent); // armour, core, engine, weapons
+        lab.ESelectBoxUIPre = UIButton<EquipmentSelectBoxUI>().gameObject;
+        lab.InitInsideData();
+        foreach (int id in new[] { 10301, 12302 }) Gear<Weapon.BasicWeapon>(id);
+        Gear<BasicArmor>(25201);
+        Gear<BasicEngine>(33202);
+        foreach (int id in new[] { 44116, 40001 }) Gear<BasicCore>(id);
+        var mng = LootManager.LootMngIns.LootInfoMng = Manager<LootInfoListMng>();
+        mng.EDetailPanel = Manager<EquipmentDetailPanel>();
+        mng.EquippedEDteailPanel = Manager<EquipmentDetailPanel>();
+        mng.MerDetailBoxRootNode = Manager<EquipmentDetailPanel>();
+        mng.EquipSellButton = UIButton<EventSingleButton>();
+        mng.PAbSellButton = UIButton<EventSingleButton>();
+        mng.TotalELootUIAnim = Manager<BoxUIAnimEvent>();
+        mng.TotalPAbLootUIAnim = Manager<BoxUIAnimEvent>();
+        mng.MerchantUIEvent = Manager<BoxUIAnimEvent>();
+        mng.WLootButtonPre = mng.ALootButtonPre = mng.ELootButtonPre = mng.CLootButtonPre = UIButton<ELootButton>().gameObject;
+        mng.RecycleEffect = new GameObject("recycleEffect", typeof(RectTransform));
+        mng.DestroyEffect = new GameObject("destroyEffect", typeof(RectTransform));
+        var goods = Manager<GoodsSellPanel>();
+        goods.CloseButton = UIButton<EventSingleButton>();
+        goods.WeaponRefreshButton = UIButton<BasicSingleButton>();
+        goods.ArmorRefreshButton = UIButton<BasicSingleButton>();
+        goods.EngineRefreshButton = UIButton<BasicSingleButton>();
+        goods.CoreRefreshButton = UIButton<BasicSingleButton>();
+        mng.GoodsPanel = goods.gameObject;
+        for (int i = 0; i < 3; i++) {
+            var b = UIButton<EGoodsButton>();
+            b.ButtonRectTrans = b.GetComponent<RectTransform>(); // serialized in the scene (the goods buttons are not pooled)
+            mng.GoodsButtonList.Add(b);
+        }
+        mng.enabled = true;
+        return mng;
+    }
+
+    [Fact]
+    public void TheGearBoxOfAClearedRoomShowsItsGearWhichThePlayerTakesIntoTheLabStoreOrSellsForMetalAndData()
+    {
+        var room = SetUpLevel();
+        var player = Mech();
+        var ui = LootUI();
+        ClearRoom(room);
+        var box = Object.FindObjectOfType<EquipmentLootBox>();
+        int id = box.LootAction.LootEquipmentIDList.Single();
+        box.GetComponent<LootBoxAnimEvent>().OnAppearEnd();
+        Interact(box, player);
+        box.GetComponent<LootBoxAnimEvent>().OnExactlyOpened(); // the opening clip's event
+        Assert.True(ui.TotalELootPanel.activeSelf);
+        var button = Assert.Single(ui.CurrentELootList);
+        Assert.Equal(id, button.MyEquipmentID);
+        ui.TotalELootUIAnim.OpenComplete(); // the panel's opening clip ends
+        Assert.True(button.gameObject.activeSelf);
+        int[] price = (int[])CurrencyMng.CurrencyMngIns.GetGearRecyclePrice(id).Clone();
+        Assert.Equal((price[0].ToString(), price[1].ToString()), (ui.EquipSellSMReward.text, ui.EquipSellSDReward.text));
+
+        button.ExePFunc_ConfirmButtonClick();
+        Assert.Equal(new[] { id }, MachineLabUI.Instance.StoredEIDList);
+        Wait(0.7f);
+        Assert.True(ui.TotalELootUIAnim.RelAnim.GetBool("Close"));
+        ui.TotalELootUIAnim.CloseBox(); // the closing clip's event
+        Assert.False(ui.TotalELootPanel.activeSelf);
+        Assert.True(box.MainSpAnimator.GetBool("Disappear"));
+        Assert.Equal(Player.PlayerTotalActPermit.Free, player.PlayerTotalActPermitState);
+
+        LootManager.LootMngIns.OpenELootListUI(new List<int> { id }, box); // the same gear offered again: sold this time
+        ui.TotalELootUIAnim.OpenComplete();
+        ui.EquipSellButton.ExePFunc_ConfirmButtonClick();
+        var cash = CurrencyMng.CurrencyMngIns;
+        Assert.Equal((price[0], price[1]), (cash.SynMetalNum, cash.SecDataNum));
+        Assert.Empty(ui.CurrentELootList);
+        Assert.True(ui.TotalELootUIAnim.RelAnim.GetBool("Recycle"));
+        Assert.Equal(new[] { id }, MachineLabUI.Instance.StoredEIDList);
+        NoErrors();
+    }
+
+    [Fact]
+    public void TheMerchantSellsHisGearForMetalIntoTheLabStoreAndSaysSoWhenThePlayerCannotPay()
+    {
+        SetUpLevel();
+        Mech();
+        var ui = LootUI();
+        VIDE_Data.VD.EndDialogue(); // the dialogue plug-in's state is static: no talk of another test goes on
+        var dialogue = Manager<DialogueUIManager>();
+        dialogue.NPCContainer = Manager<DialogueContainer>();
+        dialogue.enabled = true;
+        var merchant = Inactive<MerchantNPC>("merchant");
+        merchant.MyAnimator = merchant.gameObject.AddComponent<Animator>();
+        merchant.Neon = Child(merchant.transform, "neon").gameObject.AddComponent<Animator>();
+        merchant.MyDialogue = merchant.gameObject.AddComponent<VIDE_Assign>();
+        merchant.EquipmentLootNum = 2;
+        merchant.MerChantNPCArticle = new List<MerchantNPC.St_Arti_MerchantNPC> {
+            new MerchantNPC.St_Arti_MerchantNPC { ArticleType = MerchantNPC.TypeOfArticle.NotEnoughCash, NodeIndexList = new List<int> { 1 } } };
+        VIDE_Data.VD.Dialogues[merchant.MyDialogue] = new List<VIDE_Data.VD.NodeData> {
+            new VIDE_Data.VD.NodeData { comments = new[] { "Welcome." } }, new VIDE_Data.VD.NodeData { comments = new[] { "No metal, no gear." } } };
+        merchant.gameObject.SetActive(true);
+        UnityHost.Step();
+        merchant.ShowGoods(); // the talk's "show me your wares"
+        ui.MerchantUIEvent.OpenComplete(); // the goods panel's opening clip ends
+        Assert.Equal(2, merchant.LastTimeRemainedEIDList.Count);
+        Assert.Equal(merchant.LastTimeRemainedEIDList, ui.CurrentELootList.Select(b => b.MyEquipmentID));
+        var goods = ui.GoodsButtonList[0];
+        var cash = CurrencyMng.CurrencyMngIns;
+
+        cash.SynMetalNum = goods.Cost - 1;
+        goods.ExePFunc_ConfirmButtonClick();
+        Assert.Equal(goods.Cost - 1, cash.SynMetalNum);
+        Assert.Equal("No metal, no gear.", dialogue.NPCContainer.Comment.text);
+        Assert.True(merchant.MyAnimator.GetBool("ActionFail"));
+        Assert.Empty(MachineLabUI.Instance.StoredEIDList);
+        dialogue.PureStopDialogue();
+
+        cash.SynMetalNum = goods.Cost + 5;
+        int id = goods.MyEquipmentID;
+        goods.ExePFunc_ConfirmButtonClick();
+        Assert.Equal(5, cash.SynMetalNum);
+        Assert.Equal(new[] { id }, MachineLabUI.Instance.StoredEIDList);
+        Assert.Equal(merchant.LastTimeRemainedEIDList, ui.CurrentELootList.Select(b => b.MyEquipmentID));
+        Assert.DoesNotContain(id, merchant.LastTimeRemainedEIDList);
+        Assert.True(merchant.MyAnimator.GetBool("PlayThanks"));
         NoErrors();
     }
 }

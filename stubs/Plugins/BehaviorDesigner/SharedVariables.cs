@@ -22,8 +22,5 @@ namespace BehaviorDesigner.Runtime
         public override string ToString() => mValue == null ? "null" : mValue.ToString();
     }
 
-    public class SharedGameObjectList : SharedVariable<List<GameObject>>
-    {
-        public static implicit operator SharedGameObjectList(List<GameObject> value) => new SharedGameObjectList { mValue = value };
-    }
+    public class SharedGameObjectList : SharedVariable<List<GameObject>> { }
 }

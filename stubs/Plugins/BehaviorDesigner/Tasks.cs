@@ -1,24 +1,21 @@
 // Replaces Behavior Designer's tasks (BehaviorDesigner.Runtime.Tasks): a small working replacement with the task base classes that src/ uses.
 using System;
-using System.Collections;
 using UnityEngine;
 
 namespace BehaviorDesigner.Runtime.Tasks
 {
-    public enum TaskStatus { Inactive, Failure, Success, Running }
+    public enum TaskStatus { Failure, Success, Running }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = true)]
     public class TaskCategoryAttribute : Attribute
     {
-        public TaskCategoryAttribute(string category) { Category = category; }
-        public string Category { get; }
+        public TaskCategoryAttribute(string category) { }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = true)]
     public class TaskDescriptionAttribute : Attribute
     {
-        public TaskDescriptionAttribute(string description) { Description = description; }
-        public string Description { get; }
+        public TaskDescriptionAttribute(string description) { }
     }
 
     // A node of a behavior tree: the tree that owns it calls these in turn as it runs.
@@ -27,13 +24,10 @@ namespace BehaviorDesigner.Runtime.Tasks
         protected GameObject gameObject;
         protected Transform transform;
 
-        public Behavior Owner { get; set; }
-
         internal Task Copy() => (Task)MemberwiseClone();
 
         internal void Bind(Behavior owner)
         {
-            Owner = owner;
             gameObject = owner.gameObject;
             transform = owner.transform;
         }
@@ -45,10 +39,6 @@ namespace BehaviorDesigner.Runtime.Tasks
         public virtual void OnPause(bool paused) { }
         public virtual void OnBehaviorComplete() { }
         public virtual void OnReset() { }
-
-        protected T GetComponent<T>() where T : Component => gameObject.GetComponent<T>();
-        protected Coroutine StartCoroutine(IEnumerator routine) => Owner.StartCoroutine(routine);
-        protected void StopCoroutine(IEnumerator routine) => Owner.StopCoroutine(routine);
     }
 
     public abstract class Action : Task { }

@@ -111,7 +111,6 @@ namespace DG.Tweening
             {
                 s_Tweens.Clear();
                 var go = new GameObject("[DOTween]");
-                go.hideFlags = HideFlags.HideAndDontSave;
                 Object.DontDestroyOnLoad(go);
                 s_Driver = go.AddComponent<DOTweenComponent>();
             }

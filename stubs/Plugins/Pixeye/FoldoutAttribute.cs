@@ -5,13 +5,6 @@ namespace Pixeye.Unity
 {
     public class FoldoutAttribute : PropertyAttribute
     {
-        public readonly string name;
-        public readonly bool foldEverything;
-
-        public FoldoutAttribute(string name, bool foldEverything = false)
-        {
-            this.foldEverything = foldEverything;
-            this.name = name;
-        }
+        public FoldoutAttribute(string name, bool foldEverything = false) { }
     }
 }

@@ -1,5 +1,4 @@
 // Replaces PathologicalGames PoolManager: a small working replacement with real pooling over Instantiate and SetActive.
-using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -99,8 +98,6 @@ namespace PathologicalGames
         public Transform Spawn(Transform prefab, Vector3 pos, Quaternion rot) => Spawn(prefab, pos, rot, null);
         public Transform Spawn(Transform prefab) => Spawn(prefab, prefab.position, prefab.rotation, null);
         public Transform Spawn(Transform prefab, Transform parent) => Spawn(prefab, prefab.position, prefab.rotation, parent);
-        public Transform Spawn(GameObject prefab, Vector3 pos, Quaternion rot, Transform parent) => Spawn(prefab.transform, pos, rot, parent);
-        public Transform Spawn(GameObject prefab, Vector3 pos, Quaternion rot) => Spawn(prefab.transform, pos, rot, null);
         public Transform Spawn(GameObject prefab) => Spawn(prefab.transform);
         public Transform Spawn(GameObject prefab, Transform parent) => Spawn(prefab.transform, parent);
 
@@ -116,20 +113,6 @@ namespace PathologicalGames
             instance.gameObject.SetActive(false);
             if (!dontReparent && instance.parent != transform) instance.parent = transform;
             m_Despawned[m_PrefabOf[instance]].Add(instance);
-        }
-
-        public void Despawn(Transform instance, float seconds) => StartCoroutine(DespawnAfter(instance, seconds));
-
-        IEnumerator DespawnAfter(Transform instance, float seconds)
-        {
-            GameObject go = instance.gameObject;
-            while (seconds > 0f)
-            {
-                yield return null;
-                if (!go.activeInHierarchy) yield break;
-                seconds -= Time.deltaTime;
-            }
-            Despawn(instance);
         }
 
         public void DespawnAll()

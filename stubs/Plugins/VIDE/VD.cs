@@ -1,5 +1,5 @@
 // Replaces VIDE Dialogues' VD runtime (namespace VIDE_Data): a small working replacement of the dialogue state that
-// src/ drives (begin, next, end, current node, node-change and end events, current language). A dialogue's nodes are
+// src/ drives (begin, next, end, current node, node-change and end events). A dialogue's nodes are
 // held in VD.Dialogues per VIDE_Assign; the VIDE editor's dialogue files are not read.
 using System.Collections.Generic;
 using UnityEngine;
@@ -27,7 +27,6 @@ namespace VIDE_Data
         public static bool isActive { get; private set; }
         public static NodeData nodeData { get; private set; }
         public static VIDE_Assign assigned { get; private set; }
-        public static string currentLanguage { get; private set; } = "";
 
         public static void BeginDialogue(VIDE_Assign diagToLoad)
         {
@@ -58,7 +57,7 @@ namespace VIDE_Data
             assigned = null;
         }
 
-        public static void SetCurrentLanguage(string language) => currentLanguage = language;
+        public static void SetCurrentLanguage(string language) { }
 
         static void GoTo(int node)
         {

@@ -8,10 +8,7 @@ namespace UnityEngine
 {
     public enum SystemLanguage
     {
-        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
-        Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian,
-        Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish,
-        Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown, Hungarian = 18
+        Chinese, English, ChineseSimplified, ChineseTraditional, Unknown
     }
 
     public static class Application
@@ -30,7 +27,6 @@ namespace UnityEngine
                 return path;
             }
         }
-        public static bool isPlaying => true;
         public static int targetFrameRate { get; set; } = -1;
         internal static bool s_QuitRequested;
 

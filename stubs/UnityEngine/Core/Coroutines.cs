@@ -1,4 +1,4 @@
-// Stands in for Unity's coroutine types (Coroutine, YieldInstruction, WaitForSeconds, WaitUntil, ...)
+// Stands in for Unity's coroutine types (Coroutine, YieldInstruction, WaitForSeconds, ...)
 // and runs coroutines and Invoke calls at the points of the frame where Unity resumes them.
 using System;
 using System.Collections;
@@ -13,7 +13,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour m_Owner;
         internal IEnumerator m_Routine;
-        internal string m_MethodName;
         internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal object m_Wait;          // what the coroutine waits on
         internal int m_WaitFrame;        // frame in which it yielded
@@ -32,43 +31,6 @@ namespace UnityEngine
     public sealed class WaitForFixedUpdate : YieldInstruction { }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public virtual void Reset() { }
-    }
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        float m_WaitUntil = -1f;
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (m_WaitUntil < 0f) m_WaitUntil = Time.realtimeSinceStartup + waitTime;
-                if (Time.realtimeSinceStartup < m_WaitUntil - 1e-5f) return true;
-                m_WaitUntil = -1f;
-                return false;
-            }
-        }
-        public override void Reset() { m_WaitUntil = -1f; }
-    }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting => !m_Predicate();
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting => m_Predicate();
-    }
-
     internal enum ResumePoint { Update, FixedUpdate, EndOfFrame }
 
     // Runs the coroutines of every MonoBehaviour.
@@ -78,9 +40,9 @@ namespace UnityEngine
 
         internal static void Clear() { foreach (Coroutine c in s_Running) c.m_Done = true; s_Running.Clear(); }
 
-        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
-            var c = new Coroutine { m_Owner = owner, m_Routine = routine, m_MethodName = methodName };
+            var c = new Coroutine { m_Owner = owner, m_Routine = routine };
             c.m_Stack.Push(routine);
             s_Running.Add(c);
             Advance(c);
@@ -163,19 +125,17 @@ namespace UnityEngine
         }
     }
 
-    // Runs Invoke / InvokeRepeating calls on scaled time.
+    // Runs Invoke calls on scaled time.
     internal static class Invoker
     {
-        sealed class Call { public MonoBehaviour Owner; public string Method; public double Due; public float Repeat; }
+        sealed class Call { public MonoBehaviour Owner; public string Method; public double Due; }
         static readonly List<Call> s_Calls = new List<Call>();
 
         internal static void Clear() => s_Calls.Clear();
-        internal static void Add(MonoBehaviour owner, string method, float time, float repeat)
-            => s_Calls.Add(new Call { Owner = owner, Method = method, Due = Time.s_Time + time, Repeat = repeat });
+        internal static void Add(MonoBehaviour owner, string method, float time)
+            => s_Calls.Add(new Call { Owner = owner, Method = method, Due = Time.s_Time + time });
         internal static void Cancel(MonoBehaviour owner, string method)
             => s_Calls.RemoveAll(c => c.Owner == (object)owner && (method == null || c.Method == method));
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-            => s_Calls.Exists(c => c.Owner == (object)owner && (method == null || c.Method == method));
 
         internal static void Run()
         {
@@ -183,7 +143,7 @@ namespace UnityEngine
             {
                 if (!s_Calls.Contains(c) || Time.s_Time < c.Due - 1e-5) continue;
                 if (c.Owner.m_Destroyed) { s_Calls.Remove(c); continue; }
-                if (c.Repeat > 0f) c.Due += c.Repeat; else s_Calls.Remove(c);
+                s_Calls.Remove(c);
                 MethodInfo m = PlayerLoop.FindMethod(c.Owner.GetType(), c.Method, 0);
                 if (m == null) Debug.LogError("Trying to Invoke method: " + c.Owner.GetType().Name + "." + c.Method + " couldn't be called.");
                 else PlayerLoop.Call(c.Owner, m, null);

@@ -1,10 +1,10 @@
-// Stands in for UnityEngine.Debug: log lines go to the console (warnings and errors to stderr) and to
+// Stands in for UnityEngine.Debug: log lines go to the console (errors to stderr) and to
 // Application.logMessageReceived; the drawing calls draw nothing.
 using System;
 
 namespace UnityEngine
 {
-    public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+    public enum LogType { Error = 0, Log = 3, Exception = 4 }
 
     public static class Debug
     {
@@ -16,8 +16,6 @@ namespace UnityEngine
             Application.Report(text, "", type);
         }
         public static void Log(object message) => Write(LogType.Log, message);
-        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
-        public static void LogWarning(object message) => Write(LogType.Warning, message);
         public static void LogError(object message) => Write(LogType.Error, message);
         public static void LogException(Exception exception) => Write(LogType.Exception, exception);
         public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f, bool depthTest = true) { }

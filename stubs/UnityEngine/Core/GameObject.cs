@@ -80,7 +80,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() { TryGetComponent(typeof(T), out Component c); return c is T t ? t : default; }
         public Component GetComponent(Type type) { TryGetComponent(type, out Component c); return c; }
-        public bool TryGetComponent<T>(out T component) { bool ok = TryGetComponent(typeof(T), out Component c); component = ok ? (T)(object)c : default; return ok; }
         public bool TryGetComponent(Type type, out Component component)
         {
             foreach (Component c in m_Components)
@@ -89,21 +88,11 @@ namespace UnityEngine
             return false;
         }
         public T[] GetComponents<T>() => Collect<T>(false, false).ToArray();
-        public Component[] GetComponents(Type type) => Collect<Component>(false, false).Where(type.IsInstanceOfType).ToArray();
 
-        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => Collect<T>(true, includeInactive).FirstOrDefault();
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
-        public Component GetComponentInChildren(Type type, bool includeInactive) => Collect<Component>(true, includeInactive).FirstOrDefault(type.IsInstanceOfType);
-        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => Collect<T>(true, includeInactive).ToArray();
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => Collect<Component>(true, includeInactive).Where(type.IsInstanceOfType).ToArray();
 
-        public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
         public T GetComponentInParent<T>(bool includeInactive) => CollectParents<T>(includeInactive).FirstOrDefault();
-        public Component GetComponentInParent(Type type) => CollectParents<Component>(false).FirstOrDefault(type.IsInstanceOfType);
-        public T[] GetComponentsInParent<T>() => GetComponentsInParent<T>(false);
-        public T[] GetComponentsInParent<T>(bool includeInactive) => CollectParents<T>(includeInactive).ToArray();
 
         // Components of this object (and, when deep, of its children depth first), as Unity lists them.
         IEnumerable<T> Collect<T>(bool deep, bool includeInactive)
@@ -131,25 +120,5 @@ namespace UnityEngine
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
         }
-
-        // ---- find ----
-        public static GameObject Find(string name)
-        {
-            if (string.IsNullOrEmpty(name)) return null;
-            bool rooted = name.StartsWith("/");
-            string[] parts = name.Trim('/').Split('/');
-            foreach (GameObject go in PlayerLoop.SceneObjects)
-            {
-                if (!go.activeInHierarchy || go.name != parts[parts.Length - 1]) continue;
-                Transform t = go.m_Transform;
-                int i = parts.Length - 1;
-                while (i > 0 && t.m_Parent != null && t.m_Parent.name == parts[i - 1]) { t = t.m_Parent; i--; }
-                if (i == 0 && (!rooted || t.m_Parent == null)) return go;
-            }
-            return null;
-        }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag) => PlayerLoop.SceneObjects.FirstOrDefault(g => g.activeInHierarchy && g.m_Tag == tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => PlayerLoop.SceneObjects.Where(g => g.activeInHierarchy && g.m_Tag == tag).ToArray();
     }
 }

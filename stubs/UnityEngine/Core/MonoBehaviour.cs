@@ -1,8 +1,7 @@
-// Stands in for UnityEngine.MonoBehaviour: coroutines and Invoke by method name. The lifecycle messages
+// Stands in for UnityEngine.MonoBehaviour: coroutines, and Invoke by method name. The lifecycle messages
 // (Awake, OnEnable, Start, Update, ...) are found by name and called by PlayerLoop.
 using System;
 using System.Collections;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -16,28 +15,13 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
                 return null;
             }
-            return CoroutineRunner.Start(this, routine, null);
-        }
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            MethodInfo m = PlayerLoop.FindMethod(GetType(), methodName, value == null ? 0 : 1);
-            if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-            var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value });
-            Coroutine c = StartCoroutine(routine);
-            if (c != null) c.m_MethodName = methodName;
-            return c;
+            return CoroutineRunner.Start(this, routine);
         }
         public void StopCoroutine(Coroutine routine) => CoroutineRunner.Stop(this, c => c == routine);
         public void StopCoroutine(IEnumerator routine) => CoroutineRunner.Stop(this, c => c.m_Routine == routine);
-        public void StopCoroutine(string methodName) => CoroutineRunner.Stop(this, c => c.m_MethodName == methodName);
         public void StopAllCoroutines() => CoroutineRunner.Stop(this, c => true);
 
-        public void Invoke(string methodName, float time) => Invoker.Add(this, methodName, time, -1f);
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => Invoker.Add(this, methodName, time, repeatRate);
+        public void Invoke(string methodName, float time) => Invoker.Add(this, methodName, time);
         public void CancelInvoke() => Invoker.Cancel(this, null);
-        public void CancelInvoke(string methodName) => Invoker.Cancel(this, methodName);
-        public bool IsInvoking() => Invoker.IsInvoking(this, null);
-        public bool IsInvoking(string methodName) => Invoker.IsInvoking(this, methodName);
     }
 }

@@ -13,7 +13,6 @@ namespace UnityEngine
         public static string RootFolder = Path.Combine(AppContext.BaseDirectory, "Resources");
         static readonly Dictionary<(string, Type), Object> s_Loaded = new Dictionary<(string, Type), Object>();
 
-        public static Object Load(string path) => Load(path, typeof(Object));
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
         public static Object Load(string path, Type systemTypeInstance)
         {
@@ -28,7 +27,6 @@ namespace UnityEngine
         }
 
         public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
-        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
         static Object[] LoadAll(string path, Type systemTypeInstance)
         {
             string folder = Path.Combine(RootFolder, path);

@@ -8,7 +8,6 @@ namespace UnityEngine
     {
         internal static readonly List<ScriptableObject> s_Live = new List<ScriptableObject>();
 
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
         public static ScriptableObject CreateInstance(Type type)
         {
             var so = (ScriptableObject)PlayerLoop.CreateInstance(type);

@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.TextAsset: the text (and bytes) of a file under the Resources folder.
+// Stands in for UnityEngine.TextAsset: the text of a file under the Resources folder.
 using System.Text;
 
 namespace UnityEngine
@@ -8,7 +8,6 @@ namespace UnityEngine
         readonly byte[] m_Bytes;
         internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
         public string text => Encoding.UTF8.GetString(m_Bytes).TrimStart('\uFEFF');
-        public byte[] bytes => m_Bytes;
         public override string ToString() => text;
     }
 }

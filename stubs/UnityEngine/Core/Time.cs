@@ -12,7 +12,6 @@ namespace UnityEngine
         public static float deltaTime => s_InFixedStep ? fixedDeltaTime : s_DeltaTime;
         public static float unscaledTime => (float)s_UnscaledTime;
         public static float unscaledDeltaTime => s_UnscaledDeltaTime;
-        public static float fixedTime => (float)s_FixedTime;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get => s_TimeScale; set => s_TimeScale = value < 0f ? 0f : value; }
         public static float realtimeSinceStartup => (float)s_UnscaledTime;

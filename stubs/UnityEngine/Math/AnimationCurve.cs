@@ -3,12 +3,6 @@ namespace UnityEngine
 {
     public struct Keyframe
     {
-        public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
-        public Keyframe(float time, float value, float inTangent, float outTangent)
-        {
-            this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent;
-        }
-
         public float time { get; set; }
         public float value { get; set; }
         public float inTangent { get; set; }
@@ -19,8 +13,6 @@ namespace UnityEngine
     public class AnimationCurve
     {
         public Keyframe[] keys;
-
-        public AnimationCurve(params Keyframe[] keys) { this.keys = keys ?? new Keyframe[0]; }
 
         // Clamped outside the keys, as with Unity's default wrap modes.
         public float Evaluate(float time)

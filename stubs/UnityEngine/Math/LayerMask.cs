@@ -19,8 +19,6 @@ namespace UnityEngine
         // Stand-in setter: names a user layer, as Unity's Tags and Layers settings do.
         public static void SetLayerName(int layer, string layerName) { s_Names[layer] = layerName; }
 
-        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? s_Names[layer] ?? "" : "";
-
         public static int NameToLayer(string layerName)
         {
             for (int i = 0; i < 32; i++) if (s_Names[i] == layerName) return i;

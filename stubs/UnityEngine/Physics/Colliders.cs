@@ -4,7 +4,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; }
 
         // The shape in world space (rotation ignored): a core (a segment, or a box when IsBox) grown by Radius.
         internal virtual bool IsBox => false;

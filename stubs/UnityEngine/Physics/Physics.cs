@@ -80,9 +80,6 @@ namespace UnityEngine
             return found;
         }
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-            => RaycastAll(origin, direction, maxDistance, layerMask).Length > 0;
-
         public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers)
             => Overlap(position, position, false, radius, layerMask).Count > 0;
 

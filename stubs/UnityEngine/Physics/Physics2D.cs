@@ -12,8 +12,6 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Vector2 point { get; set; }
-        public Vector2 normal { get; set; }
-        public float distance { get; set; }
         public Transform transform { get; set; }
 
         public static implicit operator bool(RaycastHit2D hit) => hit.transform != null;

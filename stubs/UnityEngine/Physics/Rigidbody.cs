@@ -37,7 +37,5 @@ namespace UnityEngine
         public Collision(Collider collider, ContactPoint[] contacts) { this.collider = collider; this.contacts = contacts; }
         public Collider collider { get; }
         public ContactPoint[] contacts { get; }
-        public GameObject gameObject => collider != null ? collider.gameObject : null;
-        public Transform transform => collider != null ? collider.transform : null;
     }
 }

@@ -20,7 +20,6 @@ namespace UnityEngine
         public bool IsName(string name) => m_Name == name || "Base Layer." + m_Name == name;
         public bool IsTag(string tag) => m_Tag == tag;
         public float normalizedTime { get; internal set; }
-        public float length { get; internal set; }
     }
 
     public class Animator : Behaviour
@@ -77,7 +76,6 @@ namespace UnityEngine
             {
                 m_Name = state,
                 m_Tag = tag ?? "",
-                length = length,
                 normalizedTime = m_StateStartNormalized + (Time.time - m_StateStartTime) * speed / length,
             };
         }

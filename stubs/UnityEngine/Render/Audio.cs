@@ -14,11 +14,9 @@ namespace UnityEngine
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
         public float time { get; set; }
-        public bool isPlaying { get; private set; }
 
-        public void Play() { isPlaying = true; }
-        public void Pause() { isPlaying = false; }
-        public void Stop() { isPlaying = false; time = 0f; }
+        public void Pause() { }
+        public void Stop() { time = 0f; }
     }
 
     public class AudioLowPassFilter : Behaviour
@@ -35,11 +33,7 @@ namespace UnityEngine
     {
     }
 
-    public enum AudioReverbPreset
-    {
-        Off, Generic, PaddedCell, Room, Bathroom, Livingroom, Stoneroom, Auditorium, Concerthall, Cave, Arena, Hangar, CarpetedHallway,
-        Hallway, StoneCorridor, Alley, Forest, City, Mountains, Quarry, Plain, ParkingLot, SewerPipe, Underwater, Drugged, Dizzy, Psychotic, User,
-    }
+    public enum AudioReverbPreset { User = 27 }
 
     public class AudioReverbFilter : Behaviour
     {

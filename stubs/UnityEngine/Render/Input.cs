@@ -6,10 +6,10 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None = 0, Tab = 9, Escape = 27, Space = 32,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        Tab = 9, Escape = 27, Space = 32,
+        A = 97, D = 100, E, F, G, P = 112, Q, R, S, T, W = 119, X, Y,
         Keypad1 = 257, Keypad2 = 258, LeftShift = 304, LeftAlt = 308,
-        Mouse0 = 323, Mouse1, Mouse2,
+        Mouse0 = 323, Mouse1,
     }
 
     public static class Input

@@ -1,12 +1,9 @@
-// Stands in for Unity's navigation (UnityEngine.AI): NavMeshAgent holds what is set; with no baked mesh, paths are straight lines.
+// Stands in for Unity's navigation (UnityEngine.AI): NavMeshAgent holds what is set; with no baked mesh, distances are straight lines.
 using System.Collections.Generic;
 
 namespace UnityEngine.AI
 {
-    public class NavMeshPath
-    {
-        public Vector3[] corners { get; internal set; } = new Vector3[0];
-    }
+    public class NavMeshPath { }
 
     public static class NavMesh
     {
@@ -51,7 +48,6 @@ namespace UnityEngine.AI
 
         public bool CalculatePath(Vector3 targetPosition, NavMeshPath path)
         {
-            path.corners = new[] { transform.position, targetPosition };
             return isOnNavMesh;
         }
     }

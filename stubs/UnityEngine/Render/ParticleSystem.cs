@@ -1,4 +1,4 @@
-// Stands in for Unity's UnityEngine.ParticleSystem: play state and the module values set, no particles.
+// Stands in for Unity's UnityEngine.ParticleSystem: the module values set, no particles.
 namespace UnityEngine
 {
     public class ParticleSystem : Component
@@ -6,10 +6,8 @@ namespace UnityEngine
         bool m_EmissionEnabled = true;
         MinMaxCurve m_StartRotation;
 
-        public bool isPlaying { get; private set; }
-
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
+        public void Play() { }
+        public void Stop() { }
 
         public EmissionModule emission => new EmissionModule(this);
         public MainModule main => new MainModule(this);
@@ -31,9 +29,7 @@ namespace UnityEngine
 
         public struct MinMaxCurve
         {
-            public MinMaxCurve(float constant) { this.constant = constant; }
-            public float constant { get; set; }
-            public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
+            public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve();
         }
     }
 }

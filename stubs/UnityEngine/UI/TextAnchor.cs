@@ -1,5 +1,5 @@
 // Stands in for Unity's UnityEngine.TextAnchor (text and layout alignment).
 namespace UnityEngine
 {
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAnchor { UpperRight = 2, MiddleCenter = 4, LowerCenter = 7 }
 }

@@ -27,6 +27,7 @@ public class URPortal_Up: UnderRoomPortal
     protected override void FuncAfterTransport()
     {
         base.FuncAfterTransport();
+        if (LinkedRoom.GetComponent<UnderRoom>().IfDirectStart) StartCoroutine(DelayStartQuest());
     }
 
     IEnumerator DelayStartQuest()

@@ -8,13 +8,12 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
     }
 
     public static class SceneManager
     {
         static readonly List<(string name, Action build)> s_Scenes = new List<(string, Action)>();
-        static Scene s_Active = new Scene { name = "", buildIndex = -1 };
+        static Scene s_Active = new Scene { name = "" };
         static (int index, AsyncOperation op)? s_Pending;
 
         // Stand-in entry: the start of the game registers each scene of the build, in build order.
@@ -26,9 +25,7 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene() => s_Active;
         public static void LoadScene(string sceneName) => Queue(s_Scenes.FindIndex(s => s.name == sceneName), sceneName);
-        public static void LoadScene(int sceneBuildIndex) => Queue(sceneBuildIndex, "#" + sceneBuildIndex);
         public static AsyncOperation LoadSceneAsync(string sceneName) => Queue(s_Scenes.FindIndex(s => s.name == sceneName), sceneName);
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => Queue(sceneBuildIndex, "#" + sceneBuildIndex);
 
         static AsyncOperation Queue(int index, string what)
         {
@@ -49,14 +46,14 @@ namespace UnityEngine.SceneManagement
             var (index, op) = s_Pending.Value;
             s_Pending = null;
             PlayerLoop.DestroyScene(true);
-            s_Active = new Scene { name = s_Scenes[index].name, buildIndex = index };
+            s_Active = new Scene { name = s_Scenes[index].name };
             s_Scenes[index].build?.Invoke();
             op.Complete();
         }
 
         internal static void Reset()
         {
-            s_Active = new Scene { name = "", buildIndex = -1 };
+            s_Active = new Scene { name = "" };
             s_Pending = null;
         }
     }

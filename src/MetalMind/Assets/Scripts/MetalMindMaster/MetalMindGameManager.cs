@@ -605,6 +605,7 @@ public class MetalMindGameManager : MonoBehaviour
         ToggleGenerationCurtain(true);
 
         MMDungeonGenerator.MMDGIns.GenerateTutorialLevel();
+        UIManager.UIMInstance.LMapManager.GenerateLittleMap();
         TransformPlayerFitToTutorial();
 
         PlayerSc.UpdateSpriteRenderSort(-30);
