@@ -2,61 +2,25 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static SceneKit;
 
 // The dungeon generator of issue 5, run through the game's own room classes.
 public class DungeonTests
 {
-    // A room prefab as the scene gives it: four original and four new door areas, the inspector lists empty.
-    static GameObject MakeRoomPrefab<T>(string name, DungeonRoom.ClassOfRoom roomClass) where T : DungeonRoom
-    {
-        var go = new GameObject(name);
-        go.SetActive(false);
-        var room = go.AddComponent<T>();
-        room.RoomClass = roomClass;
-        room.DoorOriAreaParent = MakeAreas(go.transform, "OriArea");
-        room.DoorNewAreaParent = MakeAreas(go.transform, "NewArea");
-        room.DoorOriginAreaGoList = new List<GameObject>();
-        room.DoorNewAreaGoList = new List<GameObject>();
-        room.OriSortObjParentGroup = new List<Transform>();
-        room.OriAnimedGizParentGroup = new List<Transform>();
-        room.TrapParentGroup = new List<Transform>();
-        room.SpawnSpecWaveEActList = new List<RoomActions.SpawnSpecificWaveEnemy>();
-        room.RoomLootActList = new List<RActSpawnLoot>();
-        room.OriEqLootActList = new List<RActSpawnLoot>();
-        room.OriCurrLootActList = new List<RActSpawnLoot>();
-        room.OriPAbLootActList = new List<RActSpawnLoot>();
-        if (room is OriginDungRoom origin) origin.RelativeNPCList = new List<BasicNPC>();
-        return go;
-    }
-
-    static Transform MakeAreas(Transform room, string name)
-    {
-        var parent = new GameObject(name).transform;
-        parent.SetParent(room);
-        for (int i = 0; i < 4; i++) {
-            var area = new GameObject(name + i).AddComponent<RoomNewArea>();
-            area.NewAreaDir = (RoomNewArea.DirOfNewArea)i;
-            area.transform.SetParent(parent);
-        }
-        return parent;
-    }
-
     [Fact]
     public void GeneratedLevelJoinsItsRoomsOnCoordinatesAndIsClearedAfterwards()
     {
         UnityHost.Reset();
         MetalMindGameManager.GMInstance = new GameObject("gm").AddComponent<MetalMindGameManager>();
         BuffPrefabBase.Instance = new GameObject("buffs").AddComponent<BuffPrefabBase>();
-        foreach (string kind in new[] { "NormalDoors/NormalDoor_", "BossDoors/BossDoor_" })
-            foreach (string dir in new[] { "Up", "Down", "Left", "Right" })
-                Resources.Load<GameObject>("Dungeon/RoomComponents/Doors/" + kind + dir).AddComponent<Door>();
+        Doors();
 
         var propGo = new GameObject("level1");
         propGo.SetActive(false);
         var prop = propGo.AddComponent<PropertyForPlacingRoom>();
         prop.NormalRoomPreNumInfo = new List<PropertyForPlacingRoom.DunRoomNumInfo> { new PropertyForPlacingRoom.DunRoomNumInfo { RoomCount = 2 } };
-        prop.BossRoomPreList = new List<GameObject> { MakeRoomPrefab<BasicBossRoom>("boss", DungeonRoom.ClassOfRoom.BossRoom) };
-        prop.EndRoomPrefab = MakeRoomPrefab<DungeonRoom>("end", DungeonRoom.ClassOfRoom.EndRoom);
+        prop.BossRoomPreList = new List<GameObject> { RoomPrefab<BasicBossRoom>("boss", DungeonRoom.ClassOfRoom.BossRoom) };
+        prop.EndRoomPrefab = RoomPrefab<DungeonRoom>("end", DungeonRoom.ClassOfRoom.EndRoom);
         prop.LvSpecURPreList = new List<GameObject>();
         prop.MainPath1Length = 5;
         prop.NormalRoomTargetNum = 8;
@@ -65,10 +29,10 @@ public class DungeonTests
         genGo.SetActive(false);
         var gen = genGo.AddComponent<MMDungeonGenerator>();
         gen.LevelPropList = new List<PropertyForPlacingRoom> { prop };
-        gen.OriginRoomPrefab = MakeRoomPrefab<OriginDungRoom>("origin", DungeonRoom.ClassOfRoom.Origin);
+        gen.OriginRoomPrefab = RoomPrefab<OriginDungRoom>("origin", DungeonRoom.ClassOfRoom.Origin);
         gen.NormalRoomPreGroupList = new List<MMDungeonGenerator.RoomPreGroup> { new MMDungeonGenerator.RoomPreGroup {
-            RoomPreList = new List<GameObject> { MakeRoomPrefab<NormalDungRoom>("normalA", DungeonRoom.ClassOfRoom.Normal),
-                MakeRoomPrefab<NormalDungRoom>("normalB", DungeonRoom.ClassOfRoom.Normal) } } };
+            RoomPreList = new List<GameObject> { RoomPrefab<NormalDungRoom>("normalA", DungeonRoom.ClassOfRoom.Normal),
+                RoomPrefab<NormalDungRoom>("normalB", DungeonRoom.ClassOfRoom.Normal) } } };
         gen.GeneralURPreList = new List<GameObject>();
         gen.EnemyPrefabList = new List<GameObject>();
         gen.FixedSeed = 7;

@@ -1,95 +1,40 @@
-using System;
 using System.Collections.Generic;
-using System.Reflection;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
 using EnemyAbility;
-using PathologicalGames;
 using UnityEngine;
-using UnityEngine.AI;
 using Xunit;
+using static SceneKit;
 
 // Jobs of the enemies, their abilities and behaviour trees, the bosses and the player's drones, run through the
 // game's own code with the managers the main level holds; the test plays the host's part (collisions, animation events).
 public class EnemyTests
 {
-    readonly List<string> m_Errors = new List<string>();
-
-    // A child that carries one component, as the prefab's parts would.
-    static T Part<T>(Component parent, string name) where T : Component
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent.transform, false);
-        return typeof(T) == typeof(Transform) ? (T)(Component)go.transform : go.AddComponent<T>();
-    }
-
-    // A scene manager: its inspector fields set, awake (so its singleton is set), kept from its own Start/Update.
-    static T Manager<T>(Action<T> inspector = null) where T : MonoBehaviour
-    {
-        var go = new GameObject(typeof(T).Name);
-        go.SetActive(false);
-        var mng = go.AddComponent<T>();
-        mng.enabled = false;
-        inspector?.Invoke(mng);
-        go.SetActive(true);
-        return mng;
-    }
-
     // The main level in battle: the game manager with its pools and the enemy table read, and the managers enemies call.
     MetalMindGameManager Level()
     {
-        UnityHost.Reset();
-        Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Exception || type == LogType.Error) m_Errors.Add(text + stack); };
-        var gm = Manager<MetalMindGameManager>(m =>
+        NewScene();
+        var gm = AwakeManager<MetalMindGameManager>(m =>
         {
             m.GameState = MetalMindGameManager.GameTotalState.Ongoing;
-            m.ActivedEnemies = new List<BasicAvatar>();
             m.DespawnedProjectileGrave = new GameObject("Grave");
-            foreach (FieldInfo f in typeof(MetalMindGameManager).GetFields())
-                if (f.FieldType == typeof(SpawnPool)) f.SetValue(m, new GameObject(f.Name).AddComponent<SpawnPool>());
+            FillPools(m);
         });
-        // MetalMindGameManager.Start reads the base tables: the enemy one is all the enemies need.
-        typeof(MetalMindGameManager).GetMethod("ReadEnermyCSV", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(gm, new object[] { "CSV/BaseData/Enemy" });
-        Manager<BattleInfoShowMng>();
-        Manager<BuffPrefabBase>(m =>
+        ReadEnemyTable(gm); // MetalMindGameManager.Start reads the base tables: the enemy one is all the enemies need
+        AwakeManager<BattleInfoShowMng>();
+        AwakeManager<BuffPrefabBase>(m =>
         {
             m.HitBackBehavLimBuffPre = new GameObject("HitBackBuff");
             m.HitBackBehavLimBuffPre.SetActive(false);
             m.HitBackBehavLimBuffPre.AddComponent<BehavLimitDebuff>();
         });
-        Manager<AudioManager>(m => m.MacEnemyDeathVoicePreList = new List<GameObject>());
-        Manager<MMDungeonGenerator>(m => m.EnemyPrefabList = new List<GameObject>());
+        AwakeManager<AudioManager>();
+        AwakeManager<MMDungeonGenerator>();
         return gm;
     }
 
-    // An enemy prefab of the table's row `id`, with the parts BehavAvatar finds by name.
-    static T EnemyPrefab<T>(int id) where T : Enemy
-    {
-        var go = new GameObject("Rob" + id) { layer = 12 };
-        go.SetActive(false);
-        go.AddComponent<Rigidbody>();
-        var e = go.AddComponent<T>();
-        e.EnermyID = id;
-        e.MyAbilityList = new List<BasicEnemyAbility>();
-        Part<Transform>(e, "BuffGroup");
-        Part<Transform>(e, "AbilityInstGroup");
-        e.BodyPart = Part<Transform>(e, "BodyPart").gameObject;
-        e.BaseSprite = Part<SpriteRenderer>(e.BodyPart.transform, "BodySprite");
-        e.BaseSprite.gameObject.AddComponent<Animator>();
-        e.BaseSprite.gameObject.AddComponent<SpriteCustomRender>();
-        e.BaseSprite.gameObject.AddComponent<EnemyAnimEvent>();
-        e.BasePoint = Part<AvaSelfCollDetecter>(e, "BasePoint").transform;
-        e.LogicCollider = Part<AvaSelfCollDetecter>(e, "LogicCollider").gameObject;
-        e.LogicCollider.layer = 12;
-        e.LogicCollider.AddComponent<SphereCollider>();
-        e.MyAgent = go.AddComponent<NavMeshAgent>();
-        e.MyBT = go.AddComponent<BehaviorTree>();
-        return e;
-    }
-
-    // Variable types of the graphs (the radar's distances, a boss's counts): only the trees hold them.
+    // A variable type of the graphs (the radar's distances): only the trees hold it.
     class SharedFloatList : SharedVariable<List<float>> { }
-    class SharedInt : SharedVariable<int> { }
 
     // The player the enemies go for: a scene object at `pos` whose logic collider is on the player layer.
     static Player Target(Vector3 pos)
@@ -124,20 +69,6 @@ public class EnemyTests
         e.MyRadar = Part<RadarDetecter>(e, "Radar");
         e.MyRadar.TargetObjLayerMask = 1 << 10;
         e.MyRadar.SearchCollider = e.MyRadar.gameObject.AddComponent<SphereCollider>();
-    }
-
-    // An enemy bullet prefab: its extra damage, speed and life are what the enemy launching it takes.
-    static Projectile.BasicProjectile Bullet()
-    {
-        var go = new GameObject("EnemyBullet");
-        go.SetActive(false);
-        var pro = go.AddComponent<Projectile.BasicProjectile>();
-        pro.ProjCollList = new List<Collider> { go.AddComponent<SphereCollider>() };
-        pro.ExtraOriDmg = 8;
-        pro.ExtraOriProSpd = 10f;
-        pro.ExtraOriProLifeTime = 2f;
-        pro.DisappearAnim = false;
-        return pro;
     }
 
     // The player's drone prefab: an attendant that follows its anchor by the player and strikes what its radar finds.
@@ -177,7 +108,7 @@ public class EnemyTests
     {
         player.PreInitPropertyData();
         gm.PlayerObj = player.gameObject;
-        player.AMManager = gm.PlayerAmManager = Manager<AutomataManager>(m =>
+        player.AMManager = gm.PlayerAmManager = AwakeManager<AutomataManager>(m =>
         {
             m.FollowAnchorPre = new GameObject("FollowAnchor").transform;
             m.FollowAnchorPre.gameObject.SetActive(false);
@@ -205,7 +136,6 @@ public class EnemyTests
         follow.KeepFollowTime = 2f;
         follow.MaxDisBeforeFail = 20f;
         follow.IfNeedTargetVisible = true;
-        follow.ConditionsList = new List<AbActCondt.AbActCondition>();
         var ab = Ability<EnemyAb_ActThenKeepFollow>(pre, follow);
         ab.KeepFollowAct = follow;
         ab.ActListBeforeFollow = new List<BasicAbAction>();
@@ -240,7 +170,7 @@ public class EnemyTests
         Assert.Null(chase.MyBtTask);
         Assert.Empty(player.ActListKeepRelateWithMe);
         Assert.True(anim.GetCurrentAnimatorStateInfo(0).IsName("Idle"));
-        Assert.Empty(m_Errors);
+        NoErrors();
     }
 
     [Fact]
@@ -261,7 +191,7 @@ public class EnemyTests
         UnityHost.Run(2);
         Assert.True(far.MyAbilityList[0].IsInCD); // once visible, the far one sets off
         Assert.False(near.MyAbilityList[0].IsInCD);
-        Assert.Empty(m_Errors);
+        NoErrors();
     }
 
     [Fact]
@@ -271,10 +201,8 @@ public class EnemyTests
         var player = Target(Vector3.zero);
         var pre = EnemyPrefab<Enemy>(1002);
         var launch = Part<AbActEnemyLaunchPro>(pre, "Launch");
-        launch.TheProPre = Bullet().gameObject;
+        launch.TheProPre = Bullet(8).gameObject;
         launch.AssignedLaunchPos = Part<Transform>(pre, "Muzzle");
-        launch.ConditionsList = new List<AbActCondt.AbActCondition>();
-        launch.SpawnedProList = new List<Projectile.BasicProjectile>();
         var atk = Ability<EnemyNormalAtk>(pre, launch);
         atk.LaunchProAct = launch;
         atk.IfForceFaceToTarget = true;
@@ -305,7 +233,7 @@ public class EnemyTests
         Assert.True(anim.GetCurrentAnimatorStateInfo(0).IsName("Idle")); // in cool-down the tree does not attack again
         UnityHost.Run(300); // OriCDTime 5 s
         Assert.True(anim.GetCurrentAnimatorStateInfo(0).IsName("EnemyNormalAtk"));
-        Assert.Empty(m_Errors);
+        NoErrors();
     }
 
     [Fact]
@@ -328,7 +256,7 @@ public class EnemyTests
         Assert.Equal(enemy, drone.CurTargetEnermy);
         Assert.Equal(15, enemy.ShieldValue); // 6 less the 1002 row's shield void rate 0.2
         Assert.Equal(50, enemy.StructValue);
-        Assert.Empty(m_Errors);
+        NoErrors();
     }
 
     [Fact]
@@ -359,7 +287,7 @@ public class EnemyTests
         UnityHost.Run(10);
         Assert.False(gm.EnemyPool.IsSpawned(enemy.transform));
         Assert.False(enemy.gameObject.activeSelf);
-        Assert.Empty(m_Errors);
+        NoErrors();
     }
 
     [Fact]
@@ -381,6 +309,6 @@ public class EnemyTests
         Assert.Equal(BasicBoss.StageOfBoss.Stage01, boss.BossStage); // shorter than MinStage1Time
         UnityHost.Run(10 * 60 + 10);
         Assert.Equal(BasicBoss.StageOfBoss.Stage02, boss.BossStage); // longer than MaxStage1Time
-        Assert.Empty(m_Errors);
+        NoErrors();
     }
 }

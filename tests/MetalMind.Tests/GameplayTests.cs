@@ -5,24 +5,18 @@ using EnemyAbility;
 using Projectile;
 using UnityEngine;
 using Xunit;
+using static SceneKit;
 
 // Jobs that rest on the gameplay classes written for issue 5, run through the game's own code.
+// Their objects stay inactive (not awoken): they need no running game manager.
 public class GameplayTests
 {
-    // Components on an inactive object are not awoken: the game objects below need no running game manager.
-    static T MakeInactive<T>(string name) where T : Component
-    {
-        var go = new GameObject(name);
-        go.SetActive(false);
-        return go.AddComponent<T>();
-    }
-
     [Fact]
     public void EnemyAbilityRunByTheTreeTaskEndsWithTheStatusItsCallbacksGive()
     {
         UnityHost.Reset();
-        var enemy = MakeInactive<Enemy>("enemy");
-        var ability = MakeInactive<BasicEnemyAbility>("ability");
+        var enemy = Inactive<Enemy>("enemy");
+        var ability = Inactive<BasicEnemyAbility>("ability");
         ability.TargetBodyAnimStateName = string.Empty;
         ability.TargetIndiWeaponAnimStateName = string.Empty;
         ability.NeedStopMoving = false;
@@ -47,7 +41,7 @@ public class GameplayTests
     public void RobGorillaLeavesStage01OnceItsTimeThereHasPassed()
     {
         UnityHost.Reset();
-        var boss = MakeInactive<RobGorilla>("boss");
+        var boss = Inactive<RobGorilla>("boss");
         boss.MyBT = boss.gameObject.AddComponent<BehaviorTree>();
         UnityHost.Step(1f); // one-second frames for the stage timer
 
@@ -62,7 +56,7 @@ public class GameplayTests
     public void PlayerProjectileHittingABreakableDamagesIt()
     {
         UnityHost.Reset();
-        var breakable = MakeInactive<BreakAbleGizmos>("grass");
+        var breakable = Inactive<BreakAbleGizmos>("grass");
         breakable.gameObject.layer = 20;
         breakable.GizmosTotalType = BasicGizmos.TotalTypeOfGiz.BreakableVirtual;
         breakable.DmgSourceLim = BreakAbleGizmos.TypeOfDmgSourceLim.OnlyPlayer;
@@ -70,9 +64,9 @@ public class GameplayTests
         breakable.MaxHP = breakable.CurHP = 30;
         var collider = breakable.gameObject.AddComponent<BoxCollider>();
 
-        var pro = MakeInactive<BasicProjectile>("bullet");
+        var pro = Inactive<BasicProjectile>("bullet");
         pro.ProjectileCamp = BasicProjectile.CampOfProjectile.PlayerPro;
-        pro.RelativeAvatar = MakeInactive<Player>("shooter");
+        pro.RelativeAvatar = Inactive<Player>("shooter");
         pro.CurProDmg = 12;
         pro.OnTriggerEnter(collider);
 
@@ -83,9 +77,9 @@ public class GameplayTests
     public void SuperDefendHelperParriesAProjectileOnlyWhileJudging()
     {
         UnityHost.Reset();
-        var player = MakeInactive<Player>("player");
-        var helper = MakeInactive<SuperDefendHelper>("sdh");
-        var pro = MakeInactive<BasicProjectile>("bullet");
+        var player = Inactive<Player>("player");
+        var helper = Inactive<SuperDefendHelper>("sdh");
+        var pro = Inactive<BasicProjectile>("bullet");
         pro.transform.position = new Vector3(3f, 0f, 0f);
         var parried = new List<Vector3>();
 

@@ -1,30 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using PathologicalGames;
 using UnityEngine;
 using UnityEngine.UI;
 using VIDE_Data;
 using Xunit;
+using static SceneKit;
 
 // The battle HUD, the settings menus, NPC dialogue and the tutorial, run through the game's own code.
-public class HudTests : IDisposable
+public class HudTests
 {
-    readonly List<string> m_Errors = new List<string>();
-    public HudTests() => Application.logMessageReceived += Catch;
-    public void Dispose() => Application.logMessageReceived -= Catch;
-
-    // Exceptions thrown in Start/Update/coroutines are logged by the host: a test collects and checks them.
-    void Catch(string text, string stack, LogType type) { if (type == LogType.Exception) m_Errors.Add(text); }
-    void NoErrors() => Assert.True(m_Errors.Count == 0, string.Join("\n", m_Errors));
-
-    static T Inactive<T>(string name) where T : Component
-    {
-        var go = new GameObject(name, typeof(RectTransform));
-        go.SetActive(false);
-        return go.AddComponent<T>();
-    }
-
     // As the inspector would, on an inactive object: every empty list is made, every empty UI reference (texts, images, toggles, buttons, pages,
     // objects) gets its own child, wired in turn. The caller activates the root once all is set.
     static T Wire<T>(T comp, params Type[] above) where T : Component
@@ -50,22 +35,20 @@ public class HudTests : IDisposable
         return comp;
     }
 
-    static SpawnPool Pool(string name) => new GameObject(name).AddComponent<SpawnPool>();
-
     // The main level's managers as the scene holds them (their own Start is not played: the boot helper's part).
     static (MetalMindGameManager gm, UIManager ui) MainLevel()
     {
-        var gm = Inactive<MetalMindGameManager>("GameManager");
+        var gm = InactiveUI<MetalMindGameManager>("GameManager");
         MetalMindGameManager.GMInstance = gm;
         gm.UIPool = gm.EffectPool = gm.InteractObjPool = Pool("HudUI");
-        var camCtrl = Wire(Inactive<CameraController>("MainCamera"));
+        var camCtrl = Wire(InactiveUI<CameraController>("MainCamera"));
         camCtrl.MainCam = camCtrl.gameObject.AddComponent<Camera>();
         camCtrl.EnvironmentCurtain = camCtrl.gameObject.AddComponent<SpriteRenderer>();
         camCtrl.enabled = false; // awake (it takes the screen's sizes), kept from following: the camera's own job
         camCtrl.gameObject.SetActive(true);
         gm.MainCamera = camCtrl.gameObject;
         gm.MainCamControl = camCtrl;
-        var ui = Inactive<UIManager>("UIManager");
+        var ui = InactiveUI<UIManager>("UIManager");
         UIManager.UIMInstance = ui;
         ui.UIPool = gm.UIPool;
         new GameObject("ColorDef").AddComponent<ColorDef>();
@@ -81,12 +64,12 @@ public class HudTests : IDisposable
         new GameObject("UITextManager").AddComponent<UITextManager>();
         new GameObject("SettingRecord").AddComponent<SettingRecordMng>();
         new GameObject("Audio").AddComponent<AudioManager>();
-        var pause = Wire(Inactive<MainPauseMenu>("PauseMenu"));
+        var pause = Wire(InactiveUI<MainPauseMenu>("PauseMenu"));
         pause.Second_SettingPage.SubPage_GraphSettingRoot = pause.Second_SettingPage.gameObject.AddComponent<GraphSetting>();
         foreach (string lang in new[] { "中文", "English", "日本語" })
             pause.Second_SettingPage.SubPage_GameSettingRoot.LanguageSelector.options.Add(new Dropdown.OptionData(lang));
         pause.gameObject.SetActive(true);
-        (TitleInterfaceMng.TitleInfMngIns = Inactive<TitleInterfaceMng>("Title")).OptionInterface = pause.Second_SettingPage;
+        (TitleInterfaceMng.TitleInfMngIns = InactiveUI<TitleInterfaceMng>("Title")).OptionInterface = pause.Second_SettingPage;
         UnityHost.Step();
         SettingRecordMng.GameSettingMngIns.ReadGameSetting(); // as TitleInterfaceMng.Start does
         total.CurBaseScene = scene; // the game manager moves it on to the main level
@@ -96,21 +79,21 @@ public class HudTests : IDisposable
     // BattleInfoShowMng with the prefabs the inspector gives it: damage text, enemy HP bar.
     static BattleInfoShowMng BattleInfo()
     {
-        var mng = Wire(Inactive<BattleInfoShowMng>("BattleInfo"));
+        var mng = Wire(InactiveUI<BattleInfoShowMng>("BattleInfo"));
         mng.MyCanvas = mng.gameObject.AddComponent<Canvas>();
-        mng.WeaponHUD = Wire(Inactive<PlayerWeaponBattleHUD>("WeaponHUD"));
-        mng.TheBossIndieHPBar = Wire(Inactive<BossIndieHPBar>("BossBar"));
-        mng.BossStateBarPre = Wire(Inactive<BossStateBar>("BossStateBar")).gameObject;
+        mng.WeaponHUD = Wire(InactiveUI<PlayerWeaponBattleHUD>("WeaponHUD"));
+        mng.TheBossIndieHPBar = Wire(InactiveUI<BossIndieHPBar>("BossBar"));
+        mng.BossStateBarPre = Wire(InactiveUI<BossStateBar>("BossStateBar")).gameObject;
         mng.EnemyHPBarParent.localScale = Vector3.one * 0.5f;
-        mng.InfoTextPre = Wire(Inactive<BattleInfoText>("InfoText")).gameObject;
-        mng.EnemyHPBarPre = Wire(Inactive<EnemyHPBar>("HPBar")).gameObject;
+        mng.InfoTextPre = Wire(InactiveUI<BattleInfoText>("InfoText")).gameObject;
+        mng.EnemyHPBarPre = Wire(InactiveUI<EnemyHPBar>("HPBar")).gameObject;
         mng.gameObject.SetActive(true);
         return mng;
     }
 
     static Enemy MakeEnemy()
     {
-        var enemy = Inactive<Enemy>("enemy");
+        var enemy = InactiveUI<Enemy>("enemy");
         enemy.MaxShieldValue = enemy.ShieldValue = 20;
         enemy.MaxStructValue = enemy.StructValue = 80;
         enemy.HPBarPos = new GameObject("HPBarPos").transform;
@@ -125,7 +108,7 @@ public class HudTests : IDisposable
     [Fact]
     public void DamageToAnEnemyShowsANumberAndItsHPBarFollowsIt()
     {
-        UnityHost.Reset();
+        NewScene();
         var (gm, _) = MainLevel();
         Settings(TotalMMManager.GameBaseScene.MainLevel);
         var mng = BattleInfo();
@@ -134,7 +117,7 @@ public class HudTests : IDisposable
         var enemy = MakeEnemy();
         enemy.transform.position = new Vector3(2f, 0f, 0f);
         mng.SpawnEnemyHPBar(enemy); // Enemy.InitMyHpBar, when the player is in its room
-        var shooter = Inactive<Player>("player");
+        var shooter = InactiveUI<Player>("player");
 
         enemy.Hurt(shooter, BasicAvatar.TypeOfDmgOrHeal.Normal, 30, enemy.transform.position, false);
 
@@ -155,7 +138,7 @@ public class HudTests : IDisposable
     [Fact]
     public void ChangedSettingsAreSavedOnLeavingAndAppliedOnTheNextRead()
     {
-        UnityHost.Reset();
+        NewScene();
         var menu = Settings(TotalMMManager.GameBaseScene.TitleScene); // first run: defaults, full volume
         string dataPath = Application.persistentDataPath;
         Assert.Equal(1f, AudioManager.GlobalVolRate);
@@ -192,14 +175,12 @@ public class HudTests : IDisposable
     static VD.NodeData Node(bool isPlayer, int[] next, params string[] comments) =>
         new VD.NodeData { isPlayer = isPlayer, comments = comments, nextNodes = next, tag = isPlayer ? "" : "Hank" };
 
-    static void Press(KeyCode key) { Input.SetKey(key, true); UnityHost.Step(); Input.SetKey(key, false); }
-
     static DialogueUIManager DialogueUI()
     {
-        var dialogue = Wire(Inactive<DialogueUIManager>("DialogueUI"));
+        var dialogue = Wire(InactiveUI<DialogueUIManager>("DialogueUI"));
         for (int i = 0; i < 2; i++)
         {
-            var box = Inactive<DialogueChoiceBox>("Choice" + i);
+            var box = InactiveUI<DialogueChoiceBox>("Choice" + i);
             box.gameObject.AddComponent<Button>();
             Wire(box).transform.SetParent(dialogue.transform);
             box.gameObject.SetActive(true);
@@ -212,7 +193,7 @@ public class HudTests : IDisposable
     // An NPC that talks without the talk animation (which would stop the player's mech: the mech helper's part).
     static T NPC<T>() where T : BasicNPC
     {
-        var npc = Inactive<T>("npc");
+        var npc = InactiveUI<T>("npc");
         npc.MyAnimator = npc.gameObject.AddComponent<Animator>();
         npc.MyDialogue = npc.gameObject.AddComponent<VIDE_Assign>();
         npc.IfAutoEnterTalkAnim = false;
@@ -222,9 +203,9 @@ public class HudTests : IDisposable
     [Fact]
     public void TalkingToAnNPCRunsItsNodesAndTheChosenBranch()
     {
-        UnityHost.Reset();
+        NewScene();
         MainLevel();
-        MetalMindGameManager.PlayerSc = Inactive<Player>("player");
+        MetalMindGameManager.PlayerSc = InactiveUI<Player>("player");
         var dialogue = DialogueUI();
         var npc = NPC<BasicNPC>();
         VD.Dialogues[npc.MyDialogue] = new List<VD.NodeData> {
@@ -257,14 +238,14 @@ public class HudTests : IDisposable
     static (TutorialManager, DialogueUIManager) Tutorial(UIManager ui)
     {
         var dialogue = DialogueUI();
-        ui.TutorBookMng = Wire(Inactive<TutorialBookMng>("TutorialBook"));
+        ui.TutorBookMng = Wire(InactiveUI<TutorialBookMng>("TutorialBook"));
         var tutorial = new GameObject("Tutorial").AddComponent<TutorialManager>();
         var rob = tutorial.TutorialRob = NPC<TutorialNPC>();
         var nodes = new List<VD.NodeData>();
         for (int i = 0; i < 40; i++) nodes.Add(Node(false, new[] { -1 }, "node " + i));
         VD.Dialogues[rob.MyDialogue] = nodes;
         rob.gameObject.SetActive(true);
-        tutorial.MyWareHouse = Inactive<TutorialWareHouse>("WareHouse");
+        tutorial.MyWareHouse = InactiveUI<TutorialWareHouse>("WareHouse");
         UnityHost.Step();
         tutorial.PreparationBeforePlayerStage();
         return (tutorial, dialogue);
@@ -273,12 +254,12 @@ public class HudTests : IDisposable
     [Fact]
     public void TheTutorialMovesToItsNextPhaseAsThePlayerDoesEachStep()
     {
-        UnityHost.Reset();
+        NewScene();
         var (gm, ui) = MainLevel();
         gm.GamePart = MetalMindGameManager.PartOfGame.InTutorial;
         Settings(TotalMMManager.GameBaseScene.MainLevel);
         ui.BattleInfoMng = BattleInfo();
-        MetalMindGameManager.PlayerSc = Inactive<Player>("player");
+        MetalMindGameManager.PlayerSc = InactiveUI<Player>("player");
         var (tutorial, dialogue) = Tutorial(ui);
         var (book, rob) = (ui.TutorBookMng, tutorial.TutorialRob);
 
@@ -308,7 +289,7 @@ public class HudTests : IDisposable
     [Fact]
     public void TurningOffEnemyHPAndBattleInfoInThePauseMenuHidesThem()
     {
-        UnityHost.Reset();
+        NewScene();
         var (gm, _) = MainLevel();
         var menu = Settings(TotalMMManager.GameBaseScene.MainLevel);
         var mng = BattleInfo();
@@ -326,65 +307,45 @@ public class HudTests : IDisposable
         Assert.False(gm.UIPool.IsSpawned(bar.transform));
         mng.SpawnEnemyHPBar(enemy);
         Assert.Null(enemy.MyHPBar);
-        enemy.Hurt(Inactive<Player>("player"), BasicAvatar.TypeOfDmgOrHeal.Normal, 10, enemy.transform.position, false);
+        enemy.Hurt(InactiveUI<Player>("player"), BasicAvatar.TypeOfDmgOrHeal.Normal, 10, enemy.transform.position, false);
         Assert.Equal(10, enemy.ShieldValue);
         Assert.Null(mng.BattleTextParent.GetComponentInChildren<BattleInfoText>());
         NoErrors();
     }
 
-    class SharedInt : BehaviorDesigner.Runtime.SharedVariable<int> { } // a variable type that only the graphs hold
-
-    // An enemy prefab (the enemy table's row `id`) with the parts its avatar finds by name.
+    // An enemy prefab (the enemy table's row `id`) with the parts its avatar finds by name, and where its HP bar floats.
     static T Foe<T>(int id) where T : Enemy
     {
-        var foe = Inactive<T>(typeof(T).Name);
-        foe.gameObject.AddComponent<Rigidbody>();
-        foe.EnermyID = id;
-        foe.MyAbilityList = new List<EnemyAbility.BasicEnemyAbility>();
-        foreach (string n in new[] { "BuffGroup", "AbilityInstGroup", "BodyPart", "BasePoint", "LogicCollider", "HPBarPos" })
-            new GameObject(n).transform.SetParent(foe.transform);
-        foe.BodyPart = foe.transform.Find("BodyPart").gameObject;
-        foe.BaseSprite = new GameObject("BodySprite").AddComponent<SpriteRenderer>();
-        foe.BaseSprite.transform.SetParent(foe.BodyPart.transform);
-        foe.BaseSprite.gameObject.AddComponent<Animator>();
-        foe.BaseSprite.gameObject.AddComponent<SpriteCustomRender>();
-        foe.BaseSprite.gameObject.AddComponent<EnemyAnimEvent>();
-        (foe.BasePoint, foe.HPBarPos) = (foe.transform.Find("BasePoint"), foe.transform.Find("HPBarPos"));
-        foe.BasePoint.gameObject.AddComponent<AvaSelfCollDetecter>();
-        foe.LogicCollider = foe.transform.Find("LogicCollider").gameObject;
-        foe.LogicCollider.AddComponent<AvaSelfCollDetecter>();
-        foe.LogicCollider.AddComponent<SphereCollider>();
-        foe.MyAgent = foe.gameObject.AddComponent<UnityEngine.AI.NavMeshAgent>();
-        foe.MyBT = foe.gameObject.AddComponent<BehaviorDesigner.Runtime.BehaviorTree>();
-        foe.MyBT.RootTasks = new List<BehaviorDesigner.Runtime.Tasks.Task>();
+        var foe = EnemyPrefab<T>(id);
+        foe.HPBarPos = Part<Transform>(foe, "HPBarPos");
         return foe;
     }
 
     // A room of the main level with the managers that entering and clearing it reach; `inspector` fills its own fields first.
     static (T, SettingMenu, Player) InRoom<T>(DungeonRoom.ClassOfRoom roomClass, Action<T> inspector) where T : DungeonRoom
     {
-        UnityHost.Reset();
+        NewScene();
         var (gm, ui) = MainLevel();
         var menu = Settings(TotalMMManager.GameBaseScene.MainLevel);
         var mng = ui.BattleInfoMng = BattleInfo();
         gm.EnemyPool = gm.UIPool;
         gm.ActivedEnemies = new List<BasicAvatar>();
-        typeof(MetalMindGameManager).GetMethod("ReadEnermyCSV", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(gm, new object[] { "CSV/BaseData/Enemy" });
-        var dungeon = Inactive<MMDungeonGenerator>("Dungeon");
+        ReadEnemyTable(gm);
+        var dungeon = InactiveUI<MMDungeonGenerator>("Dungeon");
         (dungeon.EnemyPrefabList, dungeon.enabled) = (new List<GameObject>(), false);
         dungeon.gameObject.SetActive(true);
-        BuffPrefabBase.Instance = Inactive<BuffPrefabBase>("Buffs");
-        IconManager.IconIns = Inactive<IconManager>("Icons");
-        (IconManager.IconIns.BossRoom, IconManager.IconIns.EnemyPosMarkUI) = (new GameObject("BossIcon"), Wire(Inactive<EnemyPosTip>("EnemyPosTip")).gameObject);
-        ui.LMapManager = Wire(Inactive<LittleMapManager>("LittleMap"));
+        BuffPrefabBase.Instance = InactiveUI<BuffPrefabBase>("Buffs");
+        IconManager.IconIns = InactiveUI<IconManager>("Icons");
+        (IconManager.IconIns.BossRoom, IconManager.IconIns.EnemyPosMarkUI) = (new GameObject("BossIcon"), Wire(InactiveUI<EnemyPosTip>("EnemyPosTip")).gameObject);
+        ui.LMapManager = Wire(InactiveUI<LittleMapManager>("LittleMap"));
         ui.RoomCompleteTip = new GameObject("RoomCompleteTip").AddComponent<Animator>();
-        var player = MetalMindGameManager.PlayerSc = Inactive<Player>("player");
+        var player = MetalMindGameManager.PlayerSc = InactiveUI<Player>("player");
         player.m_rigid = player.gameObject.AddComponent<Rigidbody>(); // the body parts its movement stops, as installed
         (player.EngineMode, player.ArmorMode) = (player.gameObject.AddComponent<BasicEngine>(), player.gameObject.AddComponent<BasicArmor>());
         (player.EngineMode.RelativePlayer, player.EngineMode.EquipmentAnim, player.m_ArmorAnim) = (player, player.gameObject.AddComponent<Animator>(), player.GetComponent<Animator>());
         gm.PlayerObj = player.gameObject;
         ui.LMapManager.InitData();
-        var room = Inactive<T>(typeof(T).Name);
+        var room = InactiveUI<T>(typeof(T).Name);
         inspector(room);
         (Wire(room).RoomClass, room.LinkedDungRoomArray) = (roomClass, new DungeonRoom[4]);
         room.gameObject.SetActive(true);
@@ -470,7 +431,7 @@ public class HudTests : IDisposable
     {
         var (room, _, player) = InRoom<TutorialRangeRoom>(DungeonRoom.ClassOfRoom.TutorialRoom, r => { });
         var (tutorial, dialogue) = Tutorial(UIManager.UIMInstance);
-        var lab = MachineLabUI.Instance = Inactive<MachineLabUI>("MachineLab");
+        var lab = MachineLabUI.Instance = InactiveUI<MachineLabUI>("MachineLab");
         (lab.GenTipPre, lab.ArmorTipPos, lab.CoreTipPos) = (new GameObject("Tip"), new GameObject("ArmorTip").transform, new GameObject("CoreTip").transform);
         tutorial.AssignMyRangeRoom(room);
         room.OnPlayerEnterRoom();

@@ -1,27 +1,16 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using PathologicalGames;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static SceneKit;
 
 // The machine lab's jobs (tech upgrades, unlocks, talents, equipment) run through the game's own managers.
 public class LabTests
 {
-    static readonly List<string> s_Errors = new List<string>();
-    static LabTests() => Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Exception || type == LogType.Error) s_Errors.Add(text + stack); };
-    static void NoErrors() => Assert.True(s_Errors.Count == 0, string.Join("\n", s_Errors));
-
-    static T Make<T>(string name, bool active = false) where T : Component
-    {
-        var go = new GameObject(name);
-        go.SetActive(active);
-        return go.AddComponent<T>();
-    }
-
     // As the inspector does: each empty reference gets an object of its own (the game's own parts filled in
     // turn, to the given depth), a scene singleton is the one already made, and lists start empty.
     static T Wire<T>(T c, int depth = 1) where T : Component
@@ -59,37 +48,36 @@ public class LabTests
 
     static Text MakeText(string name) => new GameObject(name).AddComponent<Text>();
 
-    static BoxUIAnimEvent MakeAnim(string name) => Make<BoxUIAnimEvent>(name);
+    static BoxUIAnimEvent MakeAnim(string name) => Inactive<BoxUIAnimEvent>(name);
 
     // The main level's managers that the lab's jobs reach, set up as the scene holds them. The machine lab UI and
     // its talent page run their Awake/Start; the others stay asleep (their Start chains need the whole level).
     static CurrencyMng SetUpLab()
     {
-        UnityHost.Reset();
-        s_Errors.Clear();
-        Environment.SetEnvironmentVariable("MM_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "MMLabTests", Guid.NewGuid().ToString("N")));
-        Make<UITextManager>("texts", true);
-        Make<ColorDef>("colors", true);
-        AudioManager.AudioMngIns = Make<AudioManager>("audio");
+        NewScene();
+        FreshDataFolder("MMLabTests");
+        new GameObject("texts").AddComponent<UITextManager>();
+        new GameObject("colors").AddComponent<ColorDef>();
+        AudioManager.AudioMngIns = Inactive<AudioManager>("audio");
 
-        var gm = MetalMindGameManager.GMInstance = Make<MetalMindGameManager>("gm");
-        gm.UIPool = Make<SpawnPool>("UIPool", true);
-        var ui = UIManager.UIMInstance = Make<UIManager>("ui");
+        var gm = MetalMindGameManager.GMInstance = Inactive<MetalMindGameManager>("gm");
+        gm.UIPool = Pool("UIPool");
+        var ui = UIManager.UIMInstance = Inactive<UIManager>("ui");
         ui.SyntheticMetal = MakeText("sm");
         ui.SecrectData = MakeText("sd");
-        var shield = Make<ShieldActionManager>("shieldAct");
-        shield.CustomPlusButton = Make<BasicSingleButton>("plus");
+        var shield = Inactive<ShieldActionManager>("shieldAct");
+        shield.CustomPlusButton = Inactive<BasicSingleButton>("plus");
         ui.ShieldActPanel = shield.gameObject;
-        var tip = Make<PureTextTipForMachineLab>("tip");
+        var tip = Inactive<PureTextTipForMachineLab>("tip");
         tip.InfoText = MakeText("tipText");
         ui.GeneralPureTextTipBox = tip;
         ui.CurtainImageUnderTipBox = new GameObject("curtain");
-        ui.BattleInfoMng = Make<BattleInfoShowMng>("battleInfo");
-        ui.BattleInfoMng.WeaponHUD = Make<PlayerWeaponBattleHUD>("weaponHUD");
+        ui.BattleInfoMng = Inactive<BattleInfoShowMng>("battleInfo");
+        ui.BattleInfoMng.WeaponHUD = Inactive<PlayerWeaponBattleHUD>("weaponHUD");
 
-        LootManager.LootMngIns = Make<LootManager>("loot");
-        var lab = MachineLabUI.Instance = Make<MachineLabUI>("lab");
-        lab.TalentPoolManager = Wire(Make<TalentPAbPoolManager>("talents"), 2);
+        LootManager.LootMngIns = Inactive<LootManager>("loot");
+        var lab = MachineLabUI.Instance = Inactive<MachineLabUI>("lab");
+        lab.TalentPoolManager = Wire(Inactive<TalentPAbPoolManager>("talents"), 2);
         Wire(lab, 1);
         foreach (GameObject bar in new[] { lab.CarryWeightBar, lab.ShieldBar, lab.StructBar, lab.ElectricityBar })
             new GameObject("FrontBar", typeof(RectTransform)).AddComponent<Image>().transform.SetParent(bar.transform);
@@ -99,16 +87,16 @@ public class LabTests
         var scan = Wire(lab.ScanInfoManager, 1);
         for (int i = 0; i < 19; i++) scan.PropertiesHeader.Add(MakeText("header" + i));
         foreach (RectTransform node in new[] { scan.FixedPAbParentNode, scan.RandomPAbParentNode, scan.ChipParentNode })
-            Wire(Make<ImageTextBox>("noTalentLine", true), 0).transform.SetParent(node);
-        IconManager.IconIns = Make<IconManager>("icons");
+            Wire(new GameObject("noTalentLine").AddComponent<ImageTextBox>(), 0).transform.SetParent(node);
+        IconManager.IconIns = Inactive<IconManager>("icons");
         scan.gameObject.SetActive(true);
         lab.gameObject.SetActive(true);
-        lab.TalentPoolManager.TotalTagManager.TagButtonList.Add(Wire(Make<BasicTagButton>("fixedPoolTag"), 0));
+        lab.TalentPoolManager.TotalTagManager.TagButtonList.Add(Wire(Inactive<BasicTagButton>("fixedPoolTag"), 0));
         lab.TalentPoolManager.gameObject.SetActive(true);
         UnityHost.Step();
-        MMArchiveManager.ArchiveMngIns = Make<MMArchiveManager>("archive");
-        TechUpgradeManager.TechUpgradeManagerIns = Make<TechUpgradeManager>("tech");
-        return CurrencyMng.CurrencyMngIns = Make<CurrencyMng>("currency");
+        MMArchiveManager.ArchiveMngIns = Inactive<MMArchiveManager>("archive");
+        TechUpgradeManager.TechUpgradeManagerIns = Inactive<TechUpgradeManager>("tech");
+        return CurrencyMng.CurrencyMngIns = Inactive<CurrencyMng>("currency");
     }
 
     static string TipShown() => UIManager.UIMInstance.GeneralPureTextTipBox.gameObject.activeSelf
@@ -150,7 +138,7 @@ public class LabTests
     static TechUpgradeManager SetUpTech(params TechUpgrade[] boxes)
     {
         var tech = TechUpgradeManager.TechUpgradeManagerIns;
-        tech.DetailPanel = Make<TechUpgradeDetailPanel>("techDetail");
+        tech.DetailPanel = Inactive<TechUpgradeDetailPanel>("techDetail");
         tech.DetailPanel.NameText = MakeText("name");
         tech.DetailPanel.BaseDesText = MakeText("base");
         tech.DetailPanel.LvDesText = MakeText("lv");
@@ -206,14 +194,14 @@ public class LabTests
 
     static Player MakePlayer()
     {
-        var player = Make<Player>("player");
+        var player = Inactive<Player>("player");
         player.m_rigid = player.gameObject.AddComponent<Rigidbody>();
         player.m_ArmorAnim = player.gameObject.AddComponent<Animator>();
-        var engine = Make<BasicEngine>("engine");
+        var engine = Inactive<BasicEngine>("engine");
         engine.RelativePlayer = player;
         engine.EquipmentAnim = engine.gameObject.AddComponent<Animator>();
         player.EngineMode = engine;
-        player.ArmorMode = Make<BasicArmor>("armor");
+        player.ArmorMode = Inactive<BasicArmor>("armor");
         player.ArmorMode.RelativePlayer = player;
         player.ArmorMode.EquipmentAnim = player.ArmorMode.gameObject.AddComponent<Animator>();
         player.OriMaxCarryWeight = player.CurMaxCarryWeight = 100;   // as the equipped engine gives it
@@ -227,17 +215,13 @@ public class LabTests
         return MetalMindGameManager.PlayerSc = player;
     }
 
-    // The equipment table as MetalMindGameManager.Start reads it.
-    static void ReadEquipmentTable() => typeof(MetalMindGameManager).GetMethod("ReadEquipmentCSV", BindingFlags.NonPublic | BindingFlags.Instance)
-        .Invoke(MetalMindGameManager.GMInstance, new object[] { "CSV/BaseData/Equipment" });
-
     [Fact]
     public void HoldingALockedEquipmentInTheUnlockPanelSpendsEmblemsAndLetsItDrop()
     {
         var cash = SetUpLab();
         cash.HammondEmblemNum = 10;
         MakePlayer();
-        ReadEquipmentTable();
+        ReadEquipmentTable(MetalMindGameManager.GMInstance);
         var loot = LootManager.LootMngIns;
         loot.AllEIDList.AddRange(new[] { 20000, 25201, 25202 });   // the genre table's equipment
 
@@ -248,7 +232,7 @@ public class LabTests
         pre.BaseImage = new GameObject("base").AddComponent<Image>();
         pre.LockedImage = new GameObject("locked").AddComponent<Image>();
         pre.UnlockingAnim = MakeAnim("unlocking");
-        var panel = Make<EquipmentUnlockPanel>("equipUnlock");
+        var panel = Inactive<EquipmentUnlockPanel>("equipUnlock");
         panel.UIBoxPre = pre;
         Wire(panel, 1);
         panel.UpdateEquipmentData();
@@ -376,26 +360,21 @@ public class LabTests
     // An equipment prefab of the equipment folder, spawned from the equipment pool (its data from its table rows).
     static T MakeGear<T>(int id) where T : Equipment
     {
-        var pool = MetalMindGameManager.GMInstance.EquipmentPool ??= Make<SpawnPool>("EquipmentPool", true);
-        var e = Make<T>("gear" + id);
-        e.EquipmentID = id;
-        (e.MySprite = new GameObject("sprite", typeof(SpriteRenderer))).transform.SetParent(e.transform);
-        e.EquipmentAnim = e.MySprite.AddComponent<Animator>();
-        return pool.Spawn(Wire(e, 0).transform).GetComponent<T>();
+        MetalMindGameManager.GMInstance.EquipmentPool ??= Pool("EquipmentPool");
+        return Gear<T>(MetalMindGameManager.GMInstance, e => Wire(e, 0).EquipmentID = id);
     }
 
     // The player walks into the lab's machine (its door idle): MachineLabMachine.OpenMachineLab's part for the lab.
     static MachineLabMachine EnterLabByMachine(out Player player)
     {
         player = MakePlayer();
-        ReadEquipmentTable();
-        typeof(MetalMindGameManager).GetMethod("ReadEquipmentDesCSV", BindingFlags.NonPublic | BindingFlags.Instance)
-            .Invoke(MetalMindGameManager.GMInstance, new object[] { "CSV/TextData/CN/EquipmentDescInfo_CN" });
+        ReadEquipmentTable(MetalMindGameManager.GMInstance);
+        ReadEquipmentDescriptions(MetalMindGameManager.GMInstance);
         MetalMindGameManager.GMInstance.GameState = MetalMindGameManager.GameTotalState.Ongoing;
         MetalMindGameManager.GMInstance.GameActionMode = MetalMindGameManager.ActionModeOfGame.PeaceMode;   // at the born place
-        UIManager.UIMInstance.AAbStateBoxMng = Make<BodyEAbBoxManager>("aabBoxes");
-        MetalMindGameManager.GMInstance.MainCamControl = Make<CameraController>("cam");
-        var mlm = Wire(Make<MachineLabMachine>("mlm"));
+        UIManager.UIMInstance.AAbStateBoxMng = Inactive<BodyEAbBoxManager>("aabBoxes");
+        MetalMindGameManager.GMInstance.MainCamControl = Inactive<CameraController>("cam");
+        var mlm = Wire(Inactive<MachineLabMachine>("mlm"));
         mlm.InteractAreaSprite.AddComponent<SpriteCustomRender>();
         mlm.DoorAnimator.runtimeAnimatorController = new RuntimeAnimatorController { DefaultState = "Idle" };
         mlm.gameObject.SetActive(true);
@@ -404,12 +383,12 @@ public class LabTests
         lab.ESelectBoxUIPre.SetActive(false);   // the inventory box prefab, its icon held though hidden in the inspector
         lab.ESelectBoxUIPre.AddComponent<Button>();
         Wire(lab.ESelectBoxUIPre.AddComponent<EquipmentSelectBoxUI>(), 0).EImage = lab.ESelectBoxUIPre.AddComponent<Image>();
-        ColorDef.ColorIns.QualityColorDef = Make<QualityColor>("qualityColors");
+        ColorDef.ColorIns.QualityColorDef = Inactive<QualityColor>("qualityColors");
         lab.InventoryScrollRect.verticalScrollbar = new GameObject("scrollbar").AddComponent<Scrollbar>();
         foreach (EquipmentDetailPanel panel in new[] { lab.InventoryDetailPanel, lab.EquippedGearDetailPanel })
             foreach (string part in new[] { "weapon", "armour", "engine", "core" })   // a box each, six lines (name to story)
             {
-                panel.DetailBoxList.Add(Wire(Make<EquipmentDetailTextBox>(part), 0));
+                panel.DetailBoxList.Add(Wire(Inactive<EquipmentDetailTextBox>(part), 0));
                 panel.DetailBoxList[^1].TextList.AddRange(Enumerable.Range(0, 6).Select(n => MakeText("line" + n)));
             }
         lab.InitOutsideData(player);
@@ -488,7 +467,7 @@ public class LabTests
         var cash = SetUpLab();
         EnterLabByMachine(out _);
         var lab = MachineLabUI.Instance;
-        MetalMindGameManager.GMInstance.EffectPool = Make<SpawnPool>("EffectPool", true);
+        MetalMindGameManager.GMInstance.EffectPool = Pool("EffectPool");
         var core = MakeGear<BasicCore>(40001);
         LootManager.LootMngIns.BanGearDropPermission(40001);   // as it dropped
         lab.AddRecycledEquipment(core, true);
@@ -515,7 +494,7 @@ public class LabTests
         var cash = SetUpLab();
         cash.SecDataNum = 15;
         var player = MakePlayer();
-        MMDungeonGenerator.MMDGIns = Make<MMDungeonGenerator>("dungeon");
+        MMDungeonGenerator.MMDGIns = Inactive<MMDungeonGenerator>("dungeon");
         LootManager.LootMngIns.gameObject.SetActive(true);   // its Start reads the genre table
         UnityHost.Step();
         var talents = MachineLabUI.Instance.TalentPoolManager;
@@ -549,8 +528,8 @@ public class LabTests
     {
         var cash = SetUpLab();
         cash.HammondEmblemNum = 20;
-        MetalMindGameManager.GMInstance.BuffPool = Make<SpawnPool>("BuffPool", true);
-        BuffPrefabBase.Instance = Make<BuffPrefabBase>("buffPrefabs");
+        MetalMindGameManager.GMInstance.BuffPool = Pool("BuffPool");
+        BuffPrefabBase.Instance = Inactive<BuffPrefabBase>("buffPrefabs");
         var player = MakePlayer();
         player.ClassType = BasicAvatar.TypeOfClass.Player;   // as the player pool spawned it
         player.VEffectTrans_Center = player.transform;
@@ -560,7 +539,7 @@ public class LabTests
         {
             var box = MakeTechBox(id, 3);
             box.UpgradeParam = new[] { 5f, 10f, 15f }.Select(v => new TechUpgrade.SUpgradeParam { value = new[] { v } }).ToArray();
-            var buffPre = Make<PropertyBuff>("techBuff" + id);
+            var buffPre = Inactive<PropertyBuff>("techBuff" + id);
             (buffPre.BuffTotalType, buffPre.PropertyType) = (Buff.TotalTypeOfBuff.PropertyBuff, property);
             box.UpgradeEffectPre = buffPre.gameObject;
             return box;

@@ -1,74 +1,26 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
-using PathologicalGames;
 using UnityEngine;
 using Xunit;
+using static SceneKit;
 
 // Jobs of the player mech (movement, weapons, armour, engine, abilities, buffs), run through the game's own code
 // with the managers the main level holds; the test plays the host's part (input, collisions, animation events).
 public class MechTests
 {
-    readonly List<string> m_Errors = new List<string>();
-
-    // A component as the scene holds it: its serialized lists and strings are empty, never null.
-    static T Add<T>(GameObject go) where T : Component
-    {
-        var c = go.AddComponent<T>();
-        for (Type t = typeof(T); t != typeof(MonoBehaviour) && t != null; t = t.BaseType)
-            foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>) && f.GetValue(c) == null
-                    && (f.IsPublic || f.IsDefined(typeof(SerializeField))))
-                    f.SetValue(c, Activator.CreateInstance(f.FieldType));
-                else if (f.FieldType == typeof(string) && f.GetValue(c) == null && (f.IsPublic || f.IsDefined(typeof(SerializeField))))
-                    f.SetValue(c, "");
-        return c;
-    }
-
-    // A child part that carries one component, as the prefab's parts do.
-    static T Part<T>(Component parent, string name) where T : Component
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent.transform, false);
-        return typeof(T) == typeof(Transform) ? (T)(Component)go.transform : Add<T>(go);
-    }
-
-    // A scene manager: awake (so its singleton is set) but kept from running its own Start/Update; its empty
-    // scene-object fields (UI widgets, animators, transforms, objects) are filled as the scene would.
-    static T Manager<T>() where T : MonoBehaviour
-    {
-        var go = new GameObject(typeof(T).Name);
-        go.SetActive(false);
-        var mng = Add<T>(go);
-        mng.enabled = false;
-        for (Type t = typeof(T); t != typeof(MonoBehaviour); t = t.BaseType)
-            foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-            {
-                Type ft = f.FieldType;
-                if (f.GetValue(mng) is UnityEngine.Object o && o != null) continue;
-                if (ft == typeof(GameObject)) f.SetValue(mng, new GameObject(f.Name));
-                else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && ft.Namespace != null && ft.Namespace.StartsWith("UnityEngine"))
-                    f.SetValue(mng, ft == typeof(Transform) ? new GameObject(f.Name).transform : new GameObject(f.Name).AddComponent(ft));
-            }
-        go.SetActive(true);
-        return mng;
-    }
-
     MetalMindGameManager MainLevel()
     {
-        UnityHost.Reset();
-        Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Exception || type == LogType.Error) m_Errors.Add(text); };
+        NewScene();
         var gm = new GameObject("GM").AddComponent<MetalMindGameManager>();
         gm.enabled = false;
         gm.GameState = MetalMindGameManager.GameTotalState.Ongoing;
         gm.GameActionMode = MetalMindGameManager.ActionModeOfGame.FightMode;
         gm.GamePart = MetalMindGameManager.PartOfGame.InDungeon;
-        foreach (FieldInfo f in typeof(MetalMindGameManager).GetFields())
-            if (f.FieldType == typeof(SpawnPool)) f.SetValue(gm, new GameObject(f.Name).AddComponent<SpawnPool>());
+        FillPools(gm);
         gm.DespawnedProjectileGrave = new GameObject("Grave");
         // the equipment tables, read as MetalMindGameManager.Start reads them
-        typeof(MetalMindGameManager).GetMethod("ReadEquipmentCSV", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(gm, new object[] { "CSV/BaseData/Equipment" });
-        typeof(MetalMindGameManager).GetMethod("ReadEquipmentDesCSV", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(gm, new object[] { "CSV/TextData/CN/EquipmentDescInfo_CN" });
+        ReadEquipmentTable(gm);
+        ReadEquipmentDescriptions(gm);
         var ui = Manager<UIManager>();
         ui.WeaponStateBoxMng = Manager<WeaponStateBoxManager>();
         ui.WeaponStateBoxMng.WB01 = Manager<WeaponStateBox>();
@@ -96,21 +48,6 @@ public class MechTests
         buff.PropertyType = property;
         buff.BuffTotalType = kind;
         return go;
-    }
-
-    // An equipment prefab (data from its EquipmentID row, or with ID 0 set as the inspector would), spawned from the equipment pool.
-    static T Gear<T>(MetalMindGameManager gm, Action<T> data) where T : Equipment
-    {
-        var go = new GameObject(typeof(T).Name);
-        go.SetActive(false);
-        var e = Add<T>(go);
-        e.MySprite = Part<SpriteRenderer>(e, "Sprite").gameObject;
-        e.MySprite.AddComponent<SpriteCustomRender>();
-        e.MySprite.AddComponent<BodyEquipAnimEvent>();
-        e.EquipmentAnim = e.MySprite.AddComponent<Animator>();
-        data(e);
-        e = gm.EquipmentPool.Spawn(go.transform).GetComponent<T>();
-        return e;
     }
 
     // The player's robot, installed as MetalMindGameManager.OriInstallPlayerRobot does, with an engine and an armour.
@@ -174,22 +111,7 @@ public class MechTests
         UnityHost.Run(2);
         Assert.Equal(Player.StateOfPlayerMove.Idle, player.PlayerMoveState);
         Assert.Equal(Vector3.zero, body.velocity);
-        Assert.Empty(m_Errors);
-    }
-
-    // A bullet prefab whose hit on an avatar hurts it (ProActHurtHittedAva), with the damage its inspector sets.
-    static Projectile.BasicProjectile Bullet(int dmg)
-    {
-        var go = new GameObject("Bullet");
-        go.SetActive(false);
-        var pro = Add<Projectile.BasicProjectile>(go);
-        pro.ProjCollList.Add(go.AddComponent<SphereCollider>());
-        pro.TriggerByHitTargetLayerList.Add(go.AddComponent<Projectile.ProActHurtHittedAva>());
-        pro.ExtraOriDmg = dmg;
-        pro.ExtraOriProSpd = 10f;
-        pro.ExtraOriProLifeTime = 2f;
-        pro.DisappearAnim = false;
-        return pro;
+        NoErrors();
     }
 
     // A turret's bullet of `dmg` that hits the player (the host reports the trigger).
@@ -217,7 +139,7 @@ public class MechTests
         // a health cost (AbActCostHealth: no passive triggered) takes its own amount, not the last hit's
         player.GetHittedJudgement(player, BasicAvatar.TypeOfDmgOrHeal.OnlyStruct, 5, Vector3.zero, false);
         Assert.Equal(75, player.StructValue);
-        Assert.Empty(m_Errors);
+        NoErrors();
     }
 
     // A gun (the Blaster row of the equipment table) that fires one bullet per shot through its fire ability.
@@ -261,7 +183,7 @@ public class MechTests
         Input.SetKey(KeyCode.Mouse0, false);
         UnityHost.Run(10, 0.1f); // out of the fire state the gun cools down
         Assert.InRange(gun.CurHeatValue, 0f, 19f);
-        Assert.Empty(m_Errors);
+        NoErrors();
     }
 
     // An enemy of the table's row `id` at `pos`, spawned as a room does, with the parts BehavAvatar finds by name.
@@ -269,25 +191,8 @@ public class MechTests
     {
         gm.ActivedEnemies = new List<BasicAvatar>();
         Manager<MMDungeonGenerator>();
-        typeof(MetalMindGameManager).GetMethod("ReadEnermyCSV", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(gm, new object[] { "CSV/BaseData/Enemy" });
-        var go = new GameObject("Rob" + id) { layer = 12 };
-        go.SetActive(false);
-        go.AddComponent<Rigidbody>();
-        var e = Add<Enemy>(go);
-        e.EnermyID = id;
-        foreach (string n in new[] { "BuffGroup", "AbilityInstGroup" }) Part<Transform>(e, n);
-        e.BodyPart = Part<Transform>(e, "BodyPart").gameObject;
-        e.BaseSprite = Part<SpriteRenderer>(e.BodyPart.transform, "BodySprite");
-        e.BaseSprite.gameObject.AddComponent<Animator>();
-        e.BaseSprite.gameObject.AddComponent<SpriteCustomRender>();
-        e.BaseSprite.gameObject.AddComponent<EnemyAnimEvent>();
-        e.BasePoint = Part<AvaSelfCollDetecter>(e, "BasePoint").transform;
-        e.LogicCollider = Part<AvaSelfCollDetecter>(e, "LogicCollider").gameObject;
-        e.LogicCollider.layer = 12;
-        e.LogicCollider.AddComponent<SphereCollider>();
-        e.MyAgent = go.AddComponent<UnityEngine.AI.NavMeshAgent>();
-        e.MyBT = go.AddComponent<BehaviorDesigner.Runtime.BehaviorTree>();
-        var enemy = gm.GenerateEnermyByPrefab(go, pos);
+        ReadEnemyTable(gm);
+        var enemy = gm.GenerateEnermyByPrefab(EnemyPrefab<Enemy>(id).gameObject, pos);
         enemy.ActiveAndGetReady();
         return enemy;
     }
@@ -310,7 +215,7 @@ public class MechTests
         shot.OnTriggerEnter(enemy.LogicCollider.GetComponent<Collider>());
         Assert.Equal((10, 50), (enemy.ShieldValue, enemy.StructValue)); // 12 less 20%
         Assert.False(gm.PlayerProjectilePool.IsSpawned(shot.transform));
-        Assert.Empty(m_Errors);
+        NoErrors();
     }
 
     [Fact]
@@ -337,7 +242,7 @@ public class MechTests
         int shield = player.ShieldValue;
         UnityHost.Run(60);
         Assert.Equal(shield, player.ShieldValue);
-        Assert.Empty(m_Errors);
+        NoErrors();
     }
 
     // An engine's active ability (Space) whose body animation's event dashes the mech to the right.
@@ -377,7 +282,7 @@ public class MechTests
         Assert.Equal(BasicBEActiveAb.StateOfSkillRelease.NotWorking, aab.SkillReleaseState);
         Assert.True(aab.IsInCD);
         Assert.True(player.CanMove);
-        Assert.Empty(m_Errors);
+        NoErrors();
     }
 
     // An armour passive (bound on its prefab): when its shield is hurt, the owner gets +50% move speed for 2 s; cool-down 5 s.
@@ -408,7 +313,7 @@ public class MechTests
         UnityHost.Run(65); // 2 s from the first hit
         Assert.Empty(player.PropertyBuffList);
         Assert.Equal(speed, player.EngineMode.CurMoveSpeed, 3);
-        Assert.Empty(m_Errors);
+        NoErrors();
     }
 
     [Fact]
@@ -430,6 +335,6 @@ public class MechTests
         PressSpace();
         Assert.Equal(BasicBEActiveAb.StateOfSkillRelease.NotWorking, aab.SkillReleaseState);
         Assert.True(tip.enabled); // the "not available" tip plays
-        Assert.Empty(m_Errors);
+        NoErrors();
     }
 }

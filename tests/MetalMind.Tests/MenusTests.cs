@@ -1,8 +1,7 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using Xunit;
+using static SceneKit;
 
 // Issue 6: the save archive and the UI texts, through the game's own classes.
 // The texts are read from Resources.RootFolder, where the test project copies src/Resources.
@@ -11,7 +10,7 @@ public class MenusTests
     [Fact]
     public void SavedArchiveReadsBackWithTheSameValues()
     {
-        Environment.SetEnvironmentVariable("MM_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "MMMenusTests", Guid.NewGuid().ToString("N")));
+        FreshDataFolder("MMMenusTests");
         var data = new MMArchiveManager.ArchiveDataStruct
         {
             HasCompletedTutorial = true, SynMetalNum = 120, SecDataNum = 7, HammondEmblem = 3, PlayerWeapon01ID = 30001,

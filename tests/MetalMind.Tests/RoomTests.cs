@@ -581,7 +581,12 @@ public class RoomTests
         for (int i = 0; i < 5; i++) Manager<EquippedGearBox>().transform.SetParent(lab.EquippedEBoxParent); // armour, core, engine, weapons
         lab.ESelectBoxUIPre = UIButton<EquipmentSelectBoxUI>().gameObject;
         lab.InitInsideData();
-        foreach (int id in new[] { 10301, 12302 }) Gear<Weapon.BasicWeapon>(id);
+        typeof(MetalMindGameManager).GetMethod("ReadEquipmentDesCSV", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            .Invoke(MetalMindGameManager.GMInstance, new object[] { "CSV/TextData/CN/EquipmentDescInfo_CN" }); // the gear's texts, as its Start reads them
+        foreach (int id in new[] { 10301, 12302 }) {
+            var gun = Gear<Weapon.BasicWeapon>(id);
+            (gun.DefFirePosition = Child(gun.transform, "firePos")).gameObject.AddComponent<FirePositionDetect>();
+        }
         Gear<BasicArmor>(25201);
         Gear<BasicEngine>(33202);
         foreach (int id in new[] { 44116, 40001 }) Gear<BasicCore>(id);
@@ -604,6 +609,9 @@ public class RoomTests
         goods.EngineRefreshButton = UIButton<BasicSingleButton>();
         goods.CoreRefreshButton = UIButton<BasicSingleButton>();
         mng.GoodsPanel = goods.gameObject;
+        mng.GoodsPanel.SetActive(false);
+        mng.TotalELootPanel.SetActive(false);
+        UIManager.UIMInstance.BattleInfoMng = BattleInfoShowMng.BIMInstance;
         for (int i = 0; i < 3; i++) {
             var b = UIButton<EGoodsButton>();
             b.ButtonRectTrans = b.GetComponent<RectTransform>(); // serialized in the scene (the goods buttons are not pooled)

@@ -1,27 +1,21 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static SceneKit;
 
 // The start of the game: the title scene, the loading scene and the main level, built as their scenes hold them.
 public class StartTests
 {
-    static readonly List<string> s_Errors = new List<string>();
-    static StartTests() => Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Exception || type == LogType.Error) s_Errors.Add(text); };
-
-    static void NoErrors() => Assert.True(s_Errors.Count == 0, string.Join("\n", s_Errors));
-
     static void NewWorld()
     {
-        UnityHost.Reset();
+        NewScene();
         VIDE_Data.VD.EndDialogue(); // a new game: no talk of a former one goes on (the dialogue plug-in's state is static)
-        s_Errors.Clear();
-        Environment.SetEnvironmentVariable("MM_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "MMStartTests", Guid.NewGuid().ToString("N")));
+        FreshDataFolder("MMStartTests");
     }
 
     // Scene objects are made inactive and woken together by Open, as a scene load does once all is in place.
@@ -32,15 +26,9 @@ public class StartTests
         go.transform.SetParent(parent);
         return go;
     }
-    static T Prefab<T>(string name) where T : Component
-    {
-        var go = new GameObject(name, typeof(RectTransform));
-        go.SetActive(false);
-        return go.AddComponent<T>();
-    }
     static T Make<T>(string name) where T : Component
     {
-        T c = Prefab<T>(name);
+        T c = InactiveUI<T>(name);
         s_Made.Add(c.gameObject);
         return c;
     }
@@ -54,7 +42,7 @@ public class StartTests
     static GameObject Sound() => Audio<SoundEffectObj>();
     static GameObject Audio<T>() where T : BasicAudioObj
     {
-        var se = Prefab<T>(typeof(T).Name);
+        var se = InactiveUI<T>(typeof(T).Name);
         Wire(se).MyAS = se.gameObject.AddComponent<AudioSource>();
         se.MyAS.clip = new AudioClip { length = 0.5f };
         return se.gameObject;
@@ -114,7 +102,7 @@ public class StartTests
     // An equipment prefab as LootManager finds it under Resources/Equipment/InUse: its data come from its ID's rows.
     static T Gear<T>(int id) where T : Equipment
     {
-        T gear = Prefab<T>("Gear" + id);
+        T gear = InactiveUI<T>("Gear" + id);
         gear.EquipmentID = id;
         Wire(gear, 6, "IndiePartObj");
         gear.MySprite.AddComponent<SpriteRenderer>();
@@ -141,7 +129,7 @@ public class StartTests
         var ui = Make<UIManager>("UI");
         var lab = Make<MachineLabUI>("MachineLab");
         Make<MMArchiveManager>("Archive");
-        var born = Wire(Prefab<BornPlace>("BornPlacePre"));
+        var born = Wire(InactiveUI<BornPlace>("BornPlacePre"));
         born.MyTPM01 = Part<TransportMachine>(born, "TPM01");
         born.MyTPM02 = Part<TransportMachine>(born, "TPM02");
         foreach (TransportMachine tpm in new[] { born.MyTPM01, born.MyTPM02 })
@@ -157,7 +145,7 @@ public class StartTests
         born.PlayerBornTrans = Child("PlayerBorn", born.transform).transform;
         born.PlayerBornTrans.localPosition = new Vector3(2f, -3f, 0f);
         Make<IconManager>("Icons");
-        Make<BuffPrefabBase>("Buffs").PlayerDotPrefab = Prefab<DurationBuff>("PlayerDot").gameObject;
+        Make<BuffPrefabBase>("Buffs").PlayerDotPrefab = InactiveUI<DurationBuff>("PlayerDot").gameObject;
         Make<ColorDef>("Colors");
         var loot = Make<LootManager>("Loot");
         loot.AllEqPrefabList.AddRange(new Equipment[] { Gear<BasicArmor>(20000), Gear<BasicEngine>(30000), Gun(10102), Gun(10103), Gun(10301) }.Select(e => e.gameObject));
@@ -172,7 +160,7 @@ public class StartTests
         cam.gameObject.AddComponent<Camera>();
         cam.gameObject.tag = "MainCamera";
         gm.MainCamera = cam.gameObject;
-        var player = Prefab<Player>("PlayerFrame");
+        var player = InactiveUI<Player>("PlayerFrame");
         player.gameObject.AddComponent<Rigidbody>();
         Wire(player);
         player.MyRadar.SearchCollider = player.MyRadar.SearchCollider.gameObject.AddComponent<SphereCollider>();
@@ -182,13 +170,13 @@ public class StartTests
         player.LogicCollider.AddComponent<BoxCollider>();
         player.LogicCollider.layer = 10;
         player.BaseSprite.gameObject.AddComponent<Animator>();
-        gm.PlayerTransportEffect = Wire(Prefab<EffectAnimObj>("TransportEffect")).gameObject;
-        player.DeathEffect01 = player.DeathEffect02 = Wire(Prefab<EffectAnimObj>("DeathBoom")).gameObject;
+        gm.PlayerTransportEffect = Wire(InactiveUI<EffectAnimObj>("TransportEffect")).gameObject;
+        player.DeathEffect01 = player.DeathEffect02 = Wire(InactiveUI<EffectAnimObj>("DeathBoom")).gameObject;
         gm.PlayerRobotFrame = player.gameObject;
         foreach (GameObject go in s_Made.ToArray())
             foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>()) Wire(mb, 6, "EnemyPool", "EnermyProjectilePool", "EffectPool", "GizmosPool");
         // The machine lab's fixed contents: its property headers, the first box of each list and the five equipped slots.
-        var gearBox = Wire(Prefab<EquipmentSelectBoxUI>("EquipmentBox"));
+        var gearBox = Wire(InactiveUI<EquipmentSelectBoxUI>("EquipmentBox"));
         gearBox.EImage = Part<Image>(gearBox, "Icon"); // held by the prefab, though hidden in the inspector
         lab.ESelectBoxUIPre = gearBox.gameObject;
         ScanPropInfoManager scan = lab.ScanInfoManager;
@@ -202,7 +190,7 @@ public class StartTests
         lab.TalentPoolManager.TotalTagManager.TagButtonList.Add(Part<BasicTagButton>(lab.TalentPoolManager.TotalTagManager, "Tag"));
         loot.LootInfoMng.EUnlockPanel.gameObject.SetActive(false); // opened later, by its NPC
         // the little map: its room prefab with a link each way, the mini map's roads and nearby rooms (up, down, left, right)
-        var lmRoom = Wire(Prefab<LittleMapRoom>("LMRoom"));
+        var lmRoom = Wire(InactiveUI<LittleMapRoom>("LMRoom"));
         for (int i = 0; i < 4; i++)
         {
             Child("Link" + i, lmRoom.LinkObjParent);
@@ -244,14 +232,6 @@ public class StartTests
         SceneManager.LoadScene("MainLevel");
         UnityHost.Run(300);
         NoErrors();
-    }
-
-    static void Press(KeyCode key)
-    {
-        Input.SetKey(key, true);
-        UnityHost.Step();
-        Input.SetKey(key, false);
-        UnityHost.Step();
     }
 
     [Fact]
@@ -310,27 +290,13 @@ public class StartTests
         NoErrors();
     }
 
-    // A room prefab: four door areas of each kind, the rest as the inspector fills it.
-    static GameObject Room<T>(DungeonRoom.ClassOfRoom roomClass) where T : DungeonRoom
-    {
-        T room = Prefab<T>(typeof(T).Name);
-        room.RoomClass = roomClass;
-        room.DoorOriAreaParent = Child("OriArea", room.transform).transform;
-        room.DoorNewAreaParent = Child("NewArea", room.transform).transform;
-        for (int i = 0; i < 4; i++)
-        {
-            Child("Ori" + i, room.DoorOriAreaParent).AddComponent<ChangableRoomArea>();
-            var area = Child("New" + i, room.DoorNewAreaParent).AddComponent<RoomNewArea>();
-            area.NewAreaDir = (RoomNewArea.DirOfNewArea)i;
-            area.PosForEnterRoom = area.transform;
-            area.ExitTriggerArea = Child("Exit" + i, area.transform).AddComponent<RoomExitTriggerArea>();
-        }
-        return Wire(room, 2, "DoorOriAreaParent", "DoorNewAreaParent").gameObject;
-    }
+    // A room prefab, the rest as the inspector fills it.
+    static GameObject Room<T>(DungeonRoom.ClassOfRoom roomClass) where T : DungeonRoom =>
+        Wire(RoomPrefab<T>(typeof(T).Name, roomClass).GetComponent<T>(), 2).gameObject;
 
     static GameObject RoadUnit(Vector3 toward)
     {
-        var unit = Wire(Prefab<RoadUnit>("RoadUnit"));
+        var unit = Wire(InactiveUI<RoadUnit>("RoadUnit"));
         unit.AnchorPos.localPosition = toward * 4f;
         return unit.gameObject;
     }
@@ -339,14 +305,8 @@ public class StartTests
     // one normal room, the boss room and the end room; the doors the rooms load.
     static void FirstLevel()
     {
-        foreach (string kind in new[] { "NormalDoors/NormalDoor_", "BossDoors/BossDoor_" })
-            foreach (string dir in new[] { "Up", "Down", "Left", "Right" })
-            {
-                var door = Resources.Load<GameObject>("Dungeon/RoomComponents/Doors/" + kind + dir).AddComponent<Door>();
-                door.DoorAnim = door.gameObject.AddComponent<Animator>();
-                door.gameObject.AddComponent<DoorAnimEvent>();
-            }
-        var level = Wire(Prefab<PropertyForPlacingRoom>("Level1"));
+        Doors();
+        var level = Wire(InactiveUI<PropertyForPlacingRoom>("Level1"));
         level.NormalRoomPreNumInfo.Add(new PropertyForPlacingRoom.DunRoomNumInfo { RoomCount = 1 });
         level.BossRoomPreList.Add(Room<BasicBossRoom>(DungeonRoom.ClassOfRoom.BossRoom));
         level.EndRoomPrefab = Room<EndRoom>(DungeonRoom.ClassOfRoom.EndRoom);
@@ -355,7 +315,7 @@ public class StartTests
         (level.MainPath1Length, level.NormalRoomTargetNum) = (2, 1);
         MMDungeonGenerator gen = MMDungeonGenerator.MMDGIns;
         gen.LevelPropList.Add(level);
-        (gen.HorRoadGroupPre, gen.VerRoadGroupPre) = (Wire(Prefab<RoadGroup>("HorRoad")).gameObject, Wire(Prefab<RoadGroup>("VerRoad")).gameObject);
+        (gen.HorRoadGroupPre, gen.VerRoadGroupPre) = (Wire(InactiveUI<RoadGroup>("HorRoad")).gameObject, Wire(InactiveUI<RoadGroup>("VerRoad")).gameObject);
         (gen.HorRoadUnitPre, gen.VerRoadUnitPre) = (RoadUnit(Vector3.right), RoadUnit(Vector3.up));
         GameObject normal = Room<NormalDungRoom>(DungeonRoom.ClassOfRoom.Normal); // one wave of one enemy (row 1001)
         var wave = Part<RoomActions.SpawnSpecificWaveEnemy>(normal.transform, "Wave");
@@ -363,7 +323,7 @@ public class StartTests
         wave.BaseWaveEnemyInfoList.Add(new RoomActions.SpawnSpecificWaveEnemy.SpawnEnemyInfo { IfFixedEnemyPrefab = true, EnemyID = 1001 });
         normal.GetComponent<DungeonRoom>().SpawnSpecWaveEActList.Add(wave);
         gen.NormalRoomPreGroupList.Add(new MMDungeonGenerator.RoomPreGroup { RoomPreList = { normal } });
-        gen.EnemySpawnEffectPre = Wire(Prefab<EnemySpawnEffect>("SpawnEffect")).gameObject;
+        gen.EnemySpawnEffectPre = Wire(InactiveUI<EnemySpawnEffect>("SpawnEffect")).gameObject;
         gen.MerchantRoomPrefab = null; // no merchant on this level
         gen.OriginRoomPrefab = Room<OriginDungRoom>(DungeonRoom.ClassOfRoom.Origin);
         var origin = gen.OriginRoomPrefab.GetComponent<OriginDungRoom>();
