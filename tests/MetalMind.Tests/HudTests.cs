@@ -465,4 +465,74 @@ public class HudTests
         tutorial.TutorialRob.StopMyDialogue();
         NoErrors();
     }
+
+    [Fact]
+    public void InTheLabTheGunTipsGoAsTheGunsAreFittedAndBothTutorialGunsStartTheFirstCombat()
+    {
+        NewScene();
+        var (gm, ui) = MainLevel();
+        gm.GamePart = MetalMindGameManager.PartOfGame.InTutorial;
+        Settings(TotalMMManager.GameBaseScene.MainLevel);
+        ui.BattleInfoMng = BattleInfo();
+        var player = MetalMindGameManager.PlayerSc = InactiveUI<Player>("player");
+        var (tutorial, dialogue) = Tutorial(ui);
+        var lab = MachineLabUI.Instance = InactiveUI<MachineLabUI>("MachineLab");
+        (lab.GenTipPre, lab.W01TipPos, lab.W02TipPos) = (new GameObject("Tip"), new GameObject("W01Tip").transform, new GameObject("W02Tip").transform);
+        (lab.EquippedWpBox01, lab.EquippedWpBox02) = (InactiveUI<EquippedGearBox>("WpBox01"), InactiveUI<EquippedGearBox>("WpBox02"));
+        tutorial.AssignMyLabRoom(Add<TutorialLabRoom>(new GameObject("LabRoom")));
+        tutorial.MyLabRoom.TutoNPCStandPosList.Add(tutorial.MyLabRoom.transform);
+        tutorial.PhaseStartTalk_MLab(); // the player enters the lab room with the guns: a tip on each gun slot
+        tutorial.OnEnterMLabMachine(); // at the lab machine: the lab waits for the book Hank shows
+        Assert.False(lab.CanAct);
+        Weapon.BasicWeapon Fit(EquippedGearBox box, int id) // the lab's install: the gun on the mech and in its slot
+        { var gun = InactiveUI<Weapon.BasicWeapon>("Gun" + id); (gun.EquipmentID, box.RelativeE) = (id, gun); return gun; }
+        player.Weapon01 = Fit(lab.EquippedWpBox01, 10100);
+        tutorial.CheckIfEquippedAllGearsWhenInstall();
+        Assert.Equal((TutorialManager.PhaseOfTutorial.MLab_W, 0, 1), (tutorial.TutorialPhase, lab.W01TipPos.childCount, lab.W02TipPos.childCount));
+        player.Weapon02 = Fit(lab.EquippedWpBox02, 10101);
+        tutorial.CheckIfEquippedAllGearsWhenInstall();
+        Assert.Equal((TutorialManager.PhaseOfTutorial.Combat01, 0), (tutorial.TutorialPhase, lab.W02TipPos.childCount));
+        Assert.Equal("node 14", dialogue.NPCContainer.Comment.text); // Hank sends the player to the range
+        tutorial.TutorialRob.StopMyDialogue();
+        NoErrors();
+    }
+
+    [Fact]
+    public void ReachingTheTrapRoomsEndWhileItsRayRunsStopsTheRayAndEndsAndSavesTheTutorial()
+    {
+        var (room, _, _) = InRoom<TutorialTrapRoom>(DungeonRoom.ClassOfRoom.TutorialRoom, r =>
+        {
+            r.MyRayTrap = Part<BasicTrap>(r, "RayTrap");
+            var ray = Part<TrapAbility.BasicTrapAbility>(r.MyRayTrap, "Ray");
+            for (int i = 0; i < 3; i++) ray.TrapActions.Add(Part<BasicAbAction>(ray, "Action" + i));
+            r.MyRayTrap.TrapAbilitiesList.Add(ray);
+            r.MyRayTrap.AssignRelativeRoom(r); // as the spawned room does with the traps of its trap group
+            var brick = InactiveUI<EffectAnimObj>("GuideBrick");
+            brick.MyAnimator = brick.gameObject.AddComponent<Animator>();
+            r.TutorialGuideBrickList.Add(brick);
+        });
+        room.EndPos.position = new Vector3(30f, 0f, 0f);
+        // what the archive gathers: currency, tech, talents, unlocked gear
+        Manager<MMArchiveManager>(); Manager<CurrencyMng>(); Manager<TechUpgradeManager>(); Manager<LootManager>();
+        MachineLabUI.Instance = InactiveUI<MachineLabUI>("MachineLab");
+        MachineLabUI.Instance.TalentPoolManager = InactiveUI<TalentPAbPoolManager>("Talents");
+        var (tutorial, dialogue) = Tutorial(UIManager.UIMInstance);
+        tutorial.AssignMyTrapRoom(room);
+        (tutorial.TutorialPhase, TutorialManager.HasCompletedTutorial) = (TutorialManager.PhaseOfTutorial.Combat03, false);
+        tutorial.OnPlayerReachFinalInTrapRoom(); // before the ray starts: nothing
+        Assert.Equal(TutorialManager.PhaseOfTutorial.Combat03, tutorial.TutorialPhase);
+
+        tutorial.StartTrapRoomTask(); // Hank's talk starts the ray: it moves toward the end
+        UnityHost.Run(60);
+        Assert.True(room.MyRayTrap.TrapState == BasicTrap.StateOfTrap.Actived && room.MyRayTrap.transform.position.x > 0f);
+        tutorial.OnPlayerReachFinalInTrapRoom();
+        Assert.Equal((BasicTrap.StateOfTrap.Inactived, false), (room.MyRayTrap.TrapState, room.TrapTrail.activeSelf));
+        Assert.Equal((TutorialManager.PhaseOfTutorial.End, TutorialManager.ExeStateOfCurTask.Success), (tutorial.TutorialPhase, tutorial.CurTaskExeState));
+        Assert.Equal("node 37", dialogue.NPCContainer.Comment.text);
+        var saved = (MMArchiveData.MMArchive)IOHelper.GetData(Application.persistentDataPath + "/Save/MMArchive.sav", typeof(MMArchiveData.MMArchive));
+        Assert.True(saved.HasCompletedTutorial);
+        tutorial.TutorialRob.StopMyDialogue();
+        TutorialManager.HasCompletedTutorial = false; // a static of the game: the next game starts without it
+        NoErrors();
+    }
 }

@@ -23,8 +23,8 @@ public class MechTests
         ReadEquipmentDescriptions(gm);
         var ui = Manager<UIManager>();
         ui.WeaponStateBoxMng = Manager<WeaponStateBoxManager>();
-        ui.WeaponStateBoxMng.WB01 = Manager<WeaponStateBox>();
-        ui.WeaponStateBoxMng.WB02 = Manager<WeaponStateBox>();
+        ui.WeaponStateBoxMng.WB01 = HeatBox();
+        ui.WeaponStateBoxMng.WB02 = HeatBox();
         ui.AAbStateBoxMng = Manager<BodyEAbBoxManager>();
         ui.AAbStateBoxMng.ArmorAbBox = Manager<BodyEAbBox>();
         ui.AAbStateBoxMng.EngineAbBox = Manager<BodyEAbBox>();
@@ -37,6 +37,17 @@ public class MechTests
         Manager<AudioManager>();
         new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
         return gm;
+    }
+
+    // A weapon's heat box on the battle HUD, running as the scene's does (its bar 200 wide, the overheat clip and count-down hidden).
+    static WeaponStateBox HeatBox()
+    {
+        var box = Manager<WeaponStateBox>();
+        box.HeatBarImage.rectTransform.sizeDelta = new Vector2(200, 20);
+        box.EnterOHAnim.SetActive(false);
+        box.OverHeatTimer.enabled = false;
+        box.enabled = true;
+        return box;
     }
 
     // A property buff prefab of the given property and kind (its value and time come from whoever adds it).
@@ -53,21 +64,7 @@ public class MechTests
     // The player's robot, installed as MetalMindGameManager.OriInstallPlayerRobot does, with an engine and an armour.
     Player Mech(MetalMindGameManager gm, Weapon.BasicWeapon weapon = null, Action<BasicEngine> engineParts = null, Action<BasicArmor> armorParts = null)
     {
-        var frame = new GameObject("PlayerRobotFrame");
-        frame.SetActive(false);
-        frame.AddComponent<Rigidbody>();
-        var p = Add<Player>(frame);
-        foreach (string n in new[] { "EnginePos", "ArmorPos", "BuffGroup", "AbilityInstGroup", "EquipmentLocPAbGroup" }) Part<Transform>(p, n);
-        p.BaseSprite = Part<SpriteRenderer>(p, "BaseSprite");
-        p.BaseSprite.gameObject.AddComponent<Animator>();
-        p.BasePoint = Part<AvaSelfCollDetecter>(p, "BasePoint").transform;
-        p.LogicCollider = Part<AvaSelfCollDetecter>(p, "LogicCollider").gameObject;
-        p.LogicCollider.AddComponent<BoxCollider>();
-        frame.layer = p.LogicCollider.layer = 10;
-        p.WeaponInstallPos = Part<Transform>(p, "WeaponPos");
-        p.CameraPos = p.VEffectTrans_Center = p.OHParticleOriginTrans = Part<Transform>(p, "Center");
-        p.MyRadar = Part<RadarDetecter>(p, "Radar");
-        p.MyRadar.SearchCollider = p.MyRadar.gameObject.AddComponent<SphereCollider>();
+        var frame = PlayerFrame().gameObject;
         gm.MainCamControl = Manager<CameraController>();
         gm.PlayerAmManager = Manager<AutomataManager>();
         gm.GameState = MetalMindGameManager.GameTotalState.Initialization;
@@ -177,12 +174,16 @@ public class MechTests
         var shot = launch.SpawnedPro;
         Assert.True(gm.PlayerProjectilePool.IsSpawned(shot.transform));
         Assert.Equal(20f, gun.CurHeatValue);
+        var box = UIManager.UIMInstance.WeaponStateBoxMng.WB01; // the first gun's box shows its heat
+        Assert.Equal(gun.CurHeatRate, box.HeatBarImage.fillAmount, 3);
+        Assert.True(gun.CurHeatRate > 0f);
         Assert.Equal((12, Projectile.BasicProjectile.CampOfProjectile.PlayerPro), (shot.CurProDmg, shot.ProjectileCamp));
         gun.MySprite.GetComponent<WeaponAnimEvent>().EndFire();
         Assert.Equal(BasicWeaponFireAb.WorkStateOfFire.NotWorking, gun.MyFireAb.FireWorkState);
         Input.SetKey(KeyCode.Mouse0, false);
         UnityHost.Run(10, 0.1f); // out of the fire state the gun cools down
         Assert.InRange(gun.CurHeatValue, 0f, 19f);
+        Assert.Equal(gun.CurHeatRate, box.HeatBarImage.fillAmount, 3);
         NoErrors();
     }
 
@@ -233,11 +234,19 @@ public class MechTests
         Input.SetKey(KeyCode.Mouse0, false);
         Assert.Equal(Weapon.BasicWeapon.StateOfHeat.OverHeat, gun.HeatState);
         Assert.Equal(turn * 0.65f, player.CurWRotateSpeed, 3);
+        var box = UIManager.UIMInstance.WeaponStateBoxMng.WB01; // full bar, the overheat clip, then the count-down
+        Assert.Equal((1f, true, false), (box.HeatBarImage.fillAmount, box.EnterOHAnim.activeSelf, box.OverHeatTimer.enabled));
+        box.OverHeatAnimComplete(); // the clip's end event
+        Assert.Equal((false, true), (box.EnterOHAnim.activeSelf, box.OverHeatTimer.enabled));
         UnityHost.Run(62); // each half second: 1% of shield and structure (40 + 100), rounded up
         Assert.Equal((36, 100), (player.ShieldValue, player.StructValue));
-        UnityHost.Run(200); // past the 3 s least overheat time and the 1.2 s of recovery
+        Assert.InRange(box.OverHeatTimer.fillAmount, 0.01f, 0.99f);
+        UnityHost.Run(140); // past the 3 s least overheat time, into the 1.2 s of recovery: the bar drains
+        Assert.InRange(box.HeatBarImage.fillAmount, 0.01f, 0.99f);
+        UnityHost.Run(60);
         Assert.Equal((Weapon.BasicWeapon.StateOfHeat.Normal, 0f), (gun.HeatState, gun.CurHeatValue));
         Assert.Equal(turn, player.CurWRotateSpeed, 3);
+        Assert.Equal((0f, false), (box.HeatBarImage.fillAmount, box.OverHeatTimer.enabled));
         Assert.Empty(player.PropertyDebuffList);
         int shield = player.ShieldValue;
         UnityHost.Run(60);

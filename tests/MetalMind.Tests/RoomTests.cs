@@ -1,57 +1,19 @@
 using System.Collections.Generic;
 using System.Linq;
-using PathologicalGames;
 using UnityEngine;
 using Xunit;
+using static SceneKit;
 
 // Jobs of the dungeon rooms in play (enemy waves, doors, loot drops, breakable gizmos), run through the game's own code
 // with the managers the main level holds; the test plays the host's part (animation events, hits).
 public class RoomTests
 {
-    static readonly List<string> s_Errors = new List<string>();
-    static RoomTests() => Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Exception || type == LogType.Error) s_Errors.Add(text + stack); };
-    static void NoErrors() => Assert.True(s_Errors.Count == 0, string.Join("\n", s_Errors));
-
-    static T Inactive<T>(string name) where T : Component
+    // A part of `parent` placed at `pos` in the world.
+    static Transform Child(Component parent, string name, Vector3 pos)
     {
-        var go = new GameObject(name);
-        go.SetActive(false);
-        return go.AddComponent<T>();
-    }
-
-    static SpawnPool Pool(string name) => new GameObject(name + "Pool").AddComponent<SpawnPool>();
-
-    static Transform Child(Transform parent, string name, Vector3 pos = default)
-    {
-        var t = new GameObject(name).transform;
-        t.SetParent(parent);
+        var t = Part<Transform>(parent, name);
         t.position = pos;
         return t;
-    }
-
-    // An enemy prefab of the enemy table's row `id`, with the parts its avatar finds.
-    static Enemy EnemyPrefab(int id)
-    {
-        var e = Inactive<Enemy>("Rob" + id);
-        e.gameObject.AddComponent<Rigidbody>();
-        e.EnermyID = id;
-        e.MyAbilityList = new List<EnemyAbility.BasicEnemyAbility>();
-        Child(e.transform, "BuffGroup");
-        Child(e.transform, "AbilityInstGroup");
-        e.BodyPart = Child(e.transform, "BodyPart").gameObject;
-        var body = Child(e.BodyPart.transform, "BodySprite").gameObject;
-        e.BaseSprite = body.AddComponent<SpriteRenderer>();
-        body.AddComponent<Animator>();
-        body.AddComponent<SpriteCustomRender>();
-        body.AddComponent<EnemyAnimEvent>();
-        e.BasePoint = Child(e.transform, "BasePoint");
-        e.BasePoint.gameObject.AddComponent<AvaSelfCollDetecter>();
-        e.LogicCollider = Child(e.transform, "LogicCollider").gameObject;
-        e.LogicCollider.AddComponent<AvaSelfCollDetecter>();
-        e.LogicCollider.AddComponent<SphereCollider>();
-        e.MyAgent = e.gameObject.AddComponent<UnityEngine.AI.NavMeshAgent>();
-        e.MyBT = e.gameObject.AddComponent<BehaviorDesigner.Runtime.BehaviorTree>();
-        return e;
     }
 
     // A loot box prefab: its trigger, its animator and the animation events' receiver.
@@ -65,41 +27,12 @@ public class RoomTests
         return box.gameObject;
     }
 
-    // A room prefab as the scene gives it: four original and four new door areas, the inspector lists empty.
-    static GameObject RoomPrefab<T>(string name, DungeonRoom.ClassOfRoom roomClass) where T : DungeonRoom
-    {
-        var room = Inactive<T>(name);
-        room.RoomClass = roomClass;
-        room.DoorOriAreaParent = Child(room.transform, "OriArea");
-        room.DoorNewAreaParent = Child(room.transform, "NewArea");
-        for (int i = 0; i < 4; i++) {
-            Child(room.DoorOriAreaParent, "Ori" + i).gameObject.AddComponent<ChangableRoomArea>();
-            var area = Child(room.DoorNewAreaParent, "New" + i).gameObject.AddComponent<RoomNewArea>();
-            area.NewAreaDir = (RoomNewArea.DirOfNewArea)i;
-            area.PosForEnterRoom = area.transform;
-        }
-        room.DoorOriginAreaGoList = new List<GameObject>();
-        room.DoorNewAreaGoList = new List<GameObject>();
-        room.OriSortObjParentGroup = new List<Transform>();
-        room.OriAnimedGizParentGroup = new List<Transform>();
-        room.TrapParentGroup = new List<Transform>();
-        room.SpawnSpecWaveEActList = new List<RoomActions.SpawnSpecificWaveEnemy>();
-        room.RoomLootActList = new List<RActSpawnLoot>();
-        room.OriEqLootActList = new List<RActSpawnLoot>();
-        room.OriCurrLootActList = new List<RActSpawnLoot>();
-        room.OriPAbLootActList = new List<RActSpawnLoot>();
-        if (room is OriginDungRoom origin) origin.RelativeNPCList = new List<BasicNPC>();
-        if (room is UnderRoom under) under.RelativeNPCList = new List<BasicNPC>();
-        return room.gameObject;
-    }
-
     // A wave of one enemy (row 1001) that comes out at its spawn point.
     static void Wave(GameObject room, int w)
     {
-        var wave = Child(room.transform, "wave" + w).gameObject.AddComponent<RoomActions.SpawnSpecificWaveEnemy>();
-        Child(wave.transform, "spawnPoint", new Vector3(2f, 3f + w, 0f));
+        var wave = Part<RoomActions.SpawnSpecificWaveEnemy>(room.transform, "wave" + w);
+        Child(wave, "spawnPoint", new Vector3(2f, 3f + w, 0f));
         wave.BaseWaveEnemyInfoList.Add(new RoomActions.SpawnSpecificWaveEnemy.SpawnEnemyInfo { IfFixedEnemyPrefab = true, EnemyID = 1001 });
-        wave.SpawnedEnemyThisWave = new List<Enemy>();
         room.GetComponent<DungeonRoom>().SpawnSpecWaveEActList.Add(wave);
     }
 
@@ -107,19 +40,14 @@ public class RoomTests
     // The normal room has `waves` waves of one enemy (row 1001) each, a currency and a gear loot action; `dress` adds to it and the level.
     static NormalDungRoom SetUpLevel(int waves = 1, System.Action<GameObject, PropertyForPlacingRoom> dress = null)
     {
-        UnityHost.Reset();
-        s_Errors.Clear();
+        NewScene();
         var gm = Inactive<MetalMindGameManager>("gm");
         MetalMindGameManager.GMInstance = gm;
-        gm.EnemyPool = Pool("Enemy");
-        gm.EffectPool = Pool("Effect");
-        gm.EnermyProjectilePool = Pool("EnemyPro");
+        FillPools(gm);
         gm.DespawnedProjectileGrave = new GameObject("grave");
-        gm.InteractObjPool = Pool("InteractObj");
         gm.ActivedEnemies = new List<BasicAvatar>();
-        foreach (string table in new[] { "Enermy", "Equipment" }) // what its Start reads of the base tables
-            typeof(MetalMindGameManager).GetMethod("Read" + table + "CSV", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                .Invoke(gm, new object[] { "CSV/BaseData/" + (table == "Enermy" ? "Enemy" : table) });
+        ReadEnemyTable(gm); // what its Start reads of the base tables
+        ReadEquipmentTable(gm);
         BattleInfoShowMng.BIMInstance = Inactive<BattleInfoShowMng>("battleInfo");
         MetalMindGameManager.PlayerSc = Inactive<Player>("player");
         BuffPrefabBase.Instance = Inactive<BuffPrefabBase>("buffs");
@@ -127,7 +55,6 @@ public class RoomTests
         lootMng.CurrLootBoxPre = LootBoxPrefab<CurrencyLootBox>();
         lootMng.ELootBoxPre = LootBoxPrefab<EquipmentLootBox>();
         AudioManager.AudioMngIns = Inactive<AudioManager>("audio");
-        gm.UIPool = Pool("UI");
         IconManager.IconIns = Inactive<IconManager>("icons");
         IconManager.IconIns.OriginRoom = IconManager.IconIns.BossRoom = IconManager.IconIns.LootBox = IconManager.IconIns.EndRoom = new GameObject("icon");
         Manager<UIManager>();
@@ -138,7 +65,7 @@ public class RoomTests
         lmRoom.RelRectTran = lmRoom.gameObject.AddComponent<RectTransform>();
         lmRoom.MyLMTransfer = lmRoom.gameObject.AddComponent<LMTransfer>();
         lmRoom.MyLMTransfer.OutlineImage = new GameObject("outline");
-        for (int i = 0; i < 4; i++) Child(lmRoom.LinkObjParent, "link" + i);
+        for (int i = 0; i < 4; i++) Part<Transform>(lmRoom.LinkObjParent, "link" + i);
         lmRoom.SpawnedDoorIcon = null; // spawned in play
         map.GenerLMRoom = lmRoom.gameObject;
         for (int i = 0; i < 4; i++) {
@@ -146,23 +73,17 @@ public class RoomTests
             map.MiniMapNearbyRoomList.Add(new GameObject("nearby").AddComponent<UnityEngine.UI.Image>());
         }
         UnityHost.Step(); // the managers start before the dungeon is generated
-        foreach (string kind in new[] { "NormalDoors/NormalDoor_", "BossDoors/BossDoor_" })
-            foreach (string dir in new[] { "Up", "Down", "Left", "Right" })
-            {
-                var door = Resources.Load<GameObject>("Dungeon/RoomComponents/Doors/" + kind + dir).AddComponent<Door>();
-                door.DoorAnim = door.gameObject.AddComponent<Animator>();
-                door.gameObject.AddComponent<DoorAnimEvent>();
-            }
+        Doors();
 
         var normal = RoomPrefab<NormalDungRoom>("normal", DungeonRoom.ClassOfRoom.Normal);
         for (int w = 0; w < waves; w++) Wave(normal, w);
-        var loot = Child(normal.transform, "loot").gameObject.AddComponent<RActSpawnLoot>();
+        var loot = Part<RActSpawnLoot>(normal.transform, "loot");
         loot.OriginLootClass = LootManager.ClassOfLoot.Currency;
-        loot.LootBoxDropPos = Child(loot.transform, "dropPos", new Vector3(1f, 1f, 0f));
+        loot.LootBoxDropPos = Child(loot, "dropPos", new Vector3(1f, 1f, 0f));
         normal.GetComponent<DungeonRoom>().RoomLootActList.Add(loot);
-        var gearLoot = Child(normal.transform, "gearLoot").gameObject.AddComponent<RActSpawnLoot>();
+        var gearLoot = Part<RActSpawnLoot>(normal.transform, "gearLoot");
         gearLoot.OriginLootClass = LootManager.ClassOfLoot.Equipment;
-        gearLoot.LootBoxDropPos = Child(gearLoot.transform, "dropPos", new Vector3(-1f, 1f, 0f));
+        gearLoot.LootBoxDropPos = Child(gearLoot, "dropPos", new Vector3(-1f, 1f, 0f));
         normal.GetComponent<DungeonRoom>().RoomLootActList.Add(gearLoot);
 
         var prop = Inactive<PropertyForPlacingRoom>("level1");
@@ -174,7 +95,7 @@ public class RoomTests
         prop.NormalRoomTargetNum = 1;
         dress?.Invoke(normal, prop);
 
-        var enemyPre = EnemyPrefab(1001);
+        var enemyPre = EnemyPrefab<Enemy>(1001);
         var gen = Inactive<MMDungeonGenerator>("generator");
         gen.LevelPropList = new List<PropertyForPlacingRoom> { prop };
         gen.OriginRoomPrefab = RoomPrefab<OriginDungRoom>("origin", DungeonRoom.ClassOfRoom.Origin);
@@ -186,7 +107,7 @@ public class RoomTests
         gen.gameObject.SetActive(true);
         gen.SelectLevelIndex(1);
         gen.GenerateTheDungeon();
-        map.LMapElementPool = Pool("LMapElement");
+        map.LMapElementPool = Pool("LMapElementPool");
         map.GenerateLittleMap(); // the little map of the new dungeon (nothing in the game calls it yet)
         return gen.PlaceSituationDict.Values.OfType<NormalDungRoom>().First(r => r.PathCostToOriginRoom == 1);
     }
@@ -226,19 +147,17 @@ public class RoomTests
     [Fact]
     public void ABreakableGizmoGoesThroughItsBrokenStagesAndLeavesItsPoolOnceItsHPIsGone()
     {
-        UnityHost.Reset();
-        s_Errors.Clear();
+        NewScene();
         var gm = Inactive<MetalMindGameManager>("gm");
         MetalMindGameManager.GMInstance = gm;
-        gm.GizmosPool = Pool("Gizmos");
-        gm.EffectPool = Pool("Effect");
+        FillPools(gm);
         var crate = Inactive<BreakAbleGizmos>("crate");
         crate.gameObject.layer = 20; // breakable things
         crate.GizmosTotalType = BasicGizmos.TotalTypeOfGiz.BreakableVirtual;
         crate.IfFromSpawn = crate.IfHasAnim = crate.IfHasBrokenProgress = true;
         crate.DamageTakingType = BreakAbleGizmos.TypeOfDamageTaking.ActualValue;
         crate.MaxHP = 30;
-        crate.BaseSprite = Child(crate.transform, "sprite").gameObject.AddComponent<SpriteRenderer>();
+        crate.BaseSprite = Part<SpriteRenderer>(crate, "sprite");
         crate.GizAnimator = crate.BaseSprite.gameObject.AddComponent<Animator>();
         crate.BaseSprite.gameObject.AddComponent<GizmosAnimEvent>();
         var giz = gm.GizmosPool.Spawn(crate.gameObject).GetComponent<BreakAbleGizmos>();
@@ -284,56 +203,12 @@ public class RoomTests
         Assert.True(room.IsCleared);
         NoErrors();
     }
-    // A component with its serialized lists empty, as the scene holds them.
-    static T Add<T>(GameObject go) where T : Component
-    {
-        var c = go.AddComponent<T>();
-        for (System.Type t = typeof(T); t != typeof(MonoBehaviour); t = t.BaseType)
-            foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
-                if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>) && f.GetValue(c) == null)
-                    f.SetValue(c, System.Activator.CreateInstance(f.FieldType));
-        return c;
-    }
-
-    // A scene manager, awake but kept from its own Start/Update, its empty Unity-part fields filled as the scene would.
-    static T Manager<T>() where T : MonoBehaviour
-    {
-        var go = new GameObject(typeof(T).Name);
-        go.SetActive(false);
-        var mng = Add<T>(go);
-        mng.enabled = false;
-        for (System.Type t = typeof(T); t != typeof(MonoBehaviour); t = t.BaseType)
-            foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
-                if (!(f.GetValue(mng) is Object o && o != null) && typeof(Component).IsAssignableFrom(f.FieldType) && f.FieldType.Namespace?.StartsWith("UnityEngine") == true && !f.FieldType.IsAbstract)
-                    f.SetValue(mng, f.FieldType == typeof(Transform) ? new GameObject(f.Name).transform : new GameObject(f.Name).AddComponent(f.FieldType));
-                else if (f.FieldType == typeof(GameObject) && f.GetValue(mng) == null) f.SetValue(mng, new GameObject(f.Name));
-        go.SetActive(true);
-        return mng;
-    }
-
-    // A gear spawned from the equipment pool; or, given its `id`, its prefab as LootManager finds it under Resources/Equipment/InUse.
-    static T Gear<T>(int id = 0) where T : Equipment
-    {
-        var go = new GameObject(typeof(T).Name + id);
-        go.SetActive(false);
-        var e = Add<T>(go);
-        e.MySprite = Child(e.transform, "sprite").gameObject;
-        e.MySprite.AddComponent<SpriteRenderer>();
-        e.MySprite.AddComponent<SpriteCustomRender>();
-        e.MySprite.AddComponent<BodyEquipAnimEvent>();
-        e.EquipmentAnim = e.MySprite.AddComponent<Animator>();
-        if (id != 0) { e.EquipmentID = id; LootManager.LootMngIns.AllEquipmentDict[id] = go; return e; }
-        return MetalMindGameManager.GMInstance.EquipmentPool.Spawn(e.transform).GetComponent<T>();
-    }
 
     // The player's mech in the level as MetalMindGameManager.OriInstallPlayerRobot installs it (engine and armour),
     // and the currency manager with the HUD texts and lab panels that its refresh reaches.
     static Player Mech()
     {
         var gm = MetalMindGameManager.GMInstance;
-        gm.PlayerPool = Pool("Player");
-        gm.EquipmentPool = Pool("Equipment");
-        gm.BuffPool = Pool("Buff");
         gm.MainCamControl = Manager<CameraController>();
         gm.PlayerAmManager = Manager<AutomataManager>();
         new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
@@ -358,34 +233,14 @@ public class RoomTests
         BattleInfoShowMng.BIMInstance.PlayerBInfoParent = new GameObject("playerInfo").transform;
         BattleInfoShowMng.BIMInstance.WeaponRotCurFlag = new GameObject("weaponRotFlag");
 
-        var frame = new GameObject("PlayerRobotFrame");
-        frame.SetActive(false);
-        frame.AddComponent<Rigidbody>();
-        var p = Add<Player>(frame);
-        foreach (string n in new[] { "EnginePos", "ArmorPos", "BuffGroup", "AbilityInstGroup", "EquipmentLocPAbGroup" }) Child(p.transform, n);
-        p.BaseSprite = Child(p.transform, "BaseSprite").gameObject.AddComponent<SpriteRenderer>();
-        p.BaseSprite.gameObject.AddComponent<Animator>();
-        p.ShadowSprite = Child(p.transform, "Shadow").gameObject.AddComponent<SpriteRenderer>();
-        p.BasePoint = Child(p.transform, "BasePoint");
-        p.BasePoint.gameObject.AddComponent<AvaSelfCollDetecter>();
-        p.LogicCollider = Child(p.transform, "LogicCollider").gameObject;
-        p.LogicCollider.AddComponent<AvaSelfCollDetecter>();
-        p.LogicCollider.AddComponent<BoxCollider>();
-        frame.layer = p.LogicCollider.layer = 10;
-        p.WeaponInstallPos = Child(p.transform, "WeaponPos");
-        p.CameraPos = p.VEffectTrans_Center = p.OHParticleOriginTrans = Child(p.transform, "Center");
-        p.MyRadar = Child(p.transform, "Radar").gameObject.AddComponent<RadarDetecter>();
-        p.MyRadar.SearchCollider = p.MyRadar.gameObject.AddComponent<SphereCollider>();
         gm.GameState = MetalMindGameManager.GameTotalState.Initialization;
-        gm.PlayerObj = gm.PlayerPool.Spawn(frame.transform).gameObject;
+        gm.PlayerObj = gm.PlayerPool.Spawn(PlayerFrame().transform).gameObject;
         var player = MetalMindGameManager.PlayerSc = gm.PlayerObj.GetComponent<Player>();
         player.PreInitPropertyData();
         MachineLabUI.Instance.MyPlayer = player;
         BattleInfoShowMng.BIMInstance.InitExtraData(player);
-        var engine = Gear<BasicEngine>();
-        var armor = Gear<BasicArmor>();
-        engine.MaxSpeed = 6f; engine.MinSpeed = 3f; engine.MaxCarryWeight = 1000;
-        armor.CurMaxStructV = armor.OriMaxStructValue = armor.currentStructV = 100;
+        var engine = Gear<BasicEngine>(gm, e => { e.MaxSpeed = 6f; e.MinSpeed = 3f; e.MaxCarryWeight = 1000; });
+        var armor = Gear<BasicArmor>(gm, a => a.CurMaxStructV = a.OriMaxStructValue = a.currentStructV = 100);
         player.OriginEquiping(engine.gameObject);
         player.OriginEquiping(armor.gameObject);
         player.InitAvatar();
@@ -439,7 +294,7 @@ public class RoomTests
         p.MainSpAnimator = p.gameObject.AddComponent<Animator>();
         p.gameObject.AddComponent<URPortalAnimEvent>();
         p.TriggerActType = InteractiveObj.TypeOfTriggerAct.ActiveTrigger;
-        p.ArriveTrans = Child(p.transform, "arrive", new Vector3(3f, -1f, 0f));
+        p.ArriveTrans = Child(p, "arrive", new Vector3(3f, -1f, 0f));
         return (T)(room.GetComponent<DungeonRoom>().URPortal = p);
     }
 
@@ -466,7 +321,7 @@ public class RoomTests
             var under = RoomPrefab<UR_Doghouse>("doghouse", DungeonRoom.ClassOfRoom.UnderRoom);
             Portal<URPortal_Down>(under);
             Wave(under, 0);
-            var door = Child(under.transform, "door").gameObject.AddComponent<BasicGizmos>();
+            var door = Part<BasicGizmos>(under.transform, "door");
             under.GetComponent<UR_Doghouse>().Door = door;
             door.GizAnimator = door.gameObject.AddComponent<Animator>();
             prop.LvSpecURPreList.Add(under);
@@ -504,36 +359,21 @@ public class RoomTests
         NoErrors();
     }
 
-    // A bullet prefab whose hit on an avatar hurts it (ProActHurtHittedAva), with the damage its inspector sets.
-    static Projectile.BasicProjectile Bullet(int dmg)
-    {
-        var go = new GameObject("Bullet");
-        go.SetActive(false);
-        var pro = Add<Projectile.BasicProjectile>(go);
-        pro.ProjCollList.Add(go.AddComponent<SphereCollider>());
-        pro.TriggerByHitTargetLayerList.Add(go.AddComponent<Projectile.ProActHurtHittedAva>());
-        pro.ExtraOriDmg = dmg;
-        pro.ExtraOriProSpd = 10f;
-        pro.ExtraOriProLifeTime = 2f;
-        pro.DisappearAnim = false;
-        return pro;
-    }
-
     [Fact]
     public void ARoomsTrapShootsThePlayerOnceItsFirstBreakIsOverAgainAfterEachKeepTimeAndStopsWhenHeLeaves()
     {
         var room = SetUpLevel(dress: (normal, prop) => {
-            var group = Child(normal.transform, "traps");
+            var group = Part<Transform>(normal.transform, "traps");
             normal.GetComponent<DungeonRoom>().TrapParentGroup.Add(group);
             var trap = Child(group, "turret", new Vector3(-2f, 0f, 0f)).gameObject.AddComponent<BasicTrap>();
             trap.MyAnimator = trap.gameObject.AddComponent<Animator>();
-            var ab = Add<TrapAbility.BasicTrapAbility>(Child(trap.transform, "shoot").gameObject);
+            var ab = Part<TrapAbility.BasicTrapAbility>(trap, "shoot");
             ab.AbExeType = TrapAbility.BasicTrapAbility.TypeOfAbExecution.AutoLoop_HasKeepTime;
             ab.KeepTime_AutoLoopHasKeepT = 0.5f; // a shot every half second once the first break (1 s) is over
             ab.TrapTargetAnimBName = "Fire";
             var launch = Add<AbActTrapLaunchProjectile>(ab.gameObject);
             launch.ProPre = Bullet(15).gameObject;
-            launch.LaunchPos = Child(trap.transform, "muzzle", new Vector3(-2f, 1f, 0f));
+            launch.LaunchPos = Child(trap, "muzzle", new Vector3(-2f, 1f, 0f));
             launch.ProCamp = Projectile.BasicProjectile.CampOfProjectile.EnermyPro;
             ab.TrapActions.Add(ab.CoreAction = launch);
             trap.TrapAbilitiesList.Add(ab);
@@ -564,6 +404,10 @@ public class RoomTests
         NoErrors();
     }
 
+    // The prefab of gear `id` as LootManager finds it under Resources/Equipment/InUse.
+    static void InUse<T>(int id, System.Action<T> parts = null) where T : Equipment =>
+        LootManager.LootMngIns.AllEquipmentDict[id] = GearPrefab<T>(e => { e.EquipmentID = id; parts?.Invoke(e); }).gameObject;
+
     // A UI button as the scene holds it: its RectTransform and Button, its UI parts filled.
     static T UIButton<T>() where T : BasicSingleButton
     {
@@ -581,15 +425,11 @@ public class RoomTests
         for (int i = 0; i < 5; i++) Manager<EquippedGearBox>().transform.SetParent(lab.EquippedEBoxParent); // armour, core, engine, weapons
         lab.ESelectBoxUIPre = UIButton<EquipmentSelectBoxUI>().gameObject;
         lab.InitInsideData();
-        typeof(MetalMindGameManager).GetMethod("ReadEquipmentDesCSV", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-            .Invoke(MetalMindGameManager.GMInstance, new object[] { "CSV/TextData/CN/EquipmentDescInfo_CN" }); // the gear's texts, as its Start reads them
-        foreach (int id in new[] { 10301, 12302 }) {
-            var gun = Gear<Weapon.BasicWeapon>(id);
-            (gun.DefFirePosition = Child(gun.transform, "firePos")).gameObject.AddComponent<FirePositionDetect>();
-        }
-        Gear<BasicArmor>(25201);
-        Gear<BasicEngine>(33202);
-        foreach (int id in new[] { 44116, 40001 }) Gear<BasicCore>(id);
+        ReadEquipmentDescriptions(MetalMindGameManager.GMInstance); // the gear's texts, as its Start reads them
+        foreach (int id in new[] { 10301, 12302 }) InUse<Weapon.BasicWeapon>(id, gun => gun.DefFirePosition = Part<FirePositionDetect>(gun, "firePos").transform);
+        InUse<BasicArmor>(25201);
+        InUse<BasicEngine>(33202);
+        foreach (int id in new[] { 44116, 40001 }) InUse<BasicCore>(id);
         var mng = LootManager.LootMngIns.LootInfoMng = Manager<LootInfoListMng>();
         mng.EDetailPanel = Manager<EquipmentDetailPanel>();
         mng.EquippedEDteailPanel = Manager<EquipmentDetailPanel>();
@@ -673,7 +513,7 @@ public class RoomTests
         dialogue.enabled = true;
         var merchant = Inactive<MerchantNPC>("merchant");
         merchant.MyAnimator = merchant.gameObject.AddComponent<Animator>();
-        merchant.Neon = Child(merchant.transform, "neon").gameObject.AddComponent<Animator>();
+        merchant.Neon = Part<Animator>(merchant, "neon");
         merchant.MyDialogue = merchant.gameObject.AddComponent<VIDE_Assign>();
         merchant.EquipmentLootNum = 2;
         merchant.MerChantNPCArticle = new List<MerchantNPC.St_Arti_MerchantNPC> {

@@ -132,8 +132,34 @@ public static class SceneKit
         return e;
     }
 
+    // The player's robot prefab (PlayerRobotFrame), with the parts the avatar finds by name, on the player layer.
+    public static Player PlayerFrame()
+    {
+        var frame = new GameObject("PlayerRobotFrame");
+        frame.SetActive(false);
+        frame.AddComponent<Rigidbody>();
+        var p = Add<Player>(frame);
+        foreach (string n in new[] { "EnginePos", "ArmorPos", "BuffGroup", "AbilityInstGroup", "EquipmentLocPAbGroup" }) Part<Transform>(p, n);
+        p.BaseSprite = Part<SpriteRenderer>(p, "BaseSprite");
+        p.BaseSprite.gameObject.AddComponent<Animator>();
+        p.ShadowSprite = Part<SpriteRenderer>(p, "Shadow");
+        p.BasePoint = Part<AvaSelfCollDetecter>(p, "BasePoint").transform;
+        p.LogicCollider = Part<AvaSelfCollDetecter>(p, "LogicCollider").gameObject;
+        p.LogicCollider.AddComponent<BoxCollider>();
+        frame.layer = p.LogicCollider.layer = 10;
+        p.WeaponInstallPos = Part<Transform>(p, "WeaponPos");
+        p.CameraPos = p.VEffectTrans_Center = p.OHParticleOriginTrans = Part<Transform>(p, "Center");
+        p.MyRadar = Part<RadarDetecter>(p, "Radar");
+        p.MyRadar.SearchCollider = p.MyRadar.gameObject.AddComponent<SphereCollider>();
+        return p;
+    }
+
     // An equipment prefab (data from its EquipmentID row, or with ID 0 set as the inspector would), spawned from the equipment pool.
-    public static T Gear<T>(MetalMindGameManager gm, Action<T> data) where T : Equipment
+    public static T Gear<T>(MetalMindGameManager gm, Action<T> data) where T : Equipment =>
+        gm.EquipmentPool.Spawn(GearPrefab(data).transform).GetComponent<T>();
+
+    // The equipment prefab itself, kept inactive (as LootManager finds it under Resources/Equipment/InUse).
+    public static T GearPrefab<T>(Action<T> data) where T : Equipment
     {
         var go = new GameObject(typeof(T).Name);
         go.SetActive(false);
@@ -143,7 +169,7 @@ public static class SceneKit
         e.MySprite.AddComponent<BodyEquipAnimEvent>();
         e.EquipmentAnim = e.MySprite.AddComponent<Animator>();
         data(e);
-        return gm.EquipmentPool.Spawn(go.transform).GetComponent<T>();
+        return e;
     }
 
     // A bullet prefab whose hit on an avatar hurts it (ProActHurtHittedAva), with the damage its inspector sets.

@@ -15,6 +15,7 @@ public class StartTests
     {
         NewScene();
         VIDE_Data.VD.EndDialogue(); // a new game: no talk of a former one goes on (the dialogue plug-in's state is static)
+        TutorialManager.HasCompletedTutorial = false; // nor a tutorial done (static too, read from the archive if any)
         FreshDataFolder("MMStartTests");
     }
 
@@ -301,6 +302,12 @@ public class StartTests
         return unit.gameObject;
     }
 
+    static void Roads(MMDungeonGenerator gen)
+    {
+        (gen.HorRoadGroupPre, gen.VerRoadGroupPre) = (Wire(InactiveUI<RoadGroup>("HorRoad")).gameObject, Wire(InactiveUI<RoadGroup>("VerRoad")).gameObject);
+        (gen.HorRoadUnitPre, gen.VerRoadUnitPre) = (RoadUnit(Vector3.right), RoadUnit(Vector3.up));
+    }
+
     // The first level as the dungeon generator's inspector holds it: the origin room with its landing cabin,
     // one normal room, the boss room and the end room; the doors the rooms load.
     static void FirstLevel()
@@ -315,8 +322,7 @@ public class StartTests
         (level.MainPath1Length, level.NormalRoomTargetNum) = (2, 1);
         MMDungeonGenerator gen = MMDungeonGenerator.MMDGIns;
         gen.LevelPropList.Add(level);
-        (gen.HorRoadGroupPre, gen.VerRoadGroupPre) = (Wire(InactiveUI<RoadGroup>("HorRoad")).gameObject, Wire(InactiveUI<RoadGroup>("VerRoad")).gameObject);
-        (gen.HorRoadUnitPre, gen.VerRoadUnitPre) = (RoadUnit(Vector3.right), RoadUnit(Vector3.up));
+        Roads(gen);
         GameObject normal = Room<NormalDungRoom>(DungeonRoom.ClassOfRoom.Normal); // one wave of one enemy (row 1001)
         var wave = Part<RoomActions.SpawnSpecificWaveEnemy>(normal.transform, "Wave");
         Child("SpawnPoint", wave.transform);
@@ -350,6 +356,56 @@ public class StartTests
         origin.PlayerCabin.SpawnLandEffect(); // the cabin's landing animation event
         UnityHost.Run(200);
         NoErrors();
+    }
+
+    // The tutorial level as the generator's inspector holds it: its five rooms in a row from (0,0), each with a place
+    // for Hank to stand; Hank's prefab is the tutorial manager's.
+    static void TutorialLevel()
+    {
+        Doors();
+        Roads(MMDungeonGenerator.MMDGIns);
+        T Place<T>() where T : BasicTutorialRoom
+        {
+            var room = Room<T>(DungeonRoom.ClassOfRoom.TutorialRoom).GetComponent<T>();
+            room.TutoNPCStandPosList.Add(Child("HankStand", room.transform).transform);
+            MMDungeonGenerator.MMDGIns.TutorialRoomInfoList.Add(new MMDungeonGenerator.TutorialRoomInfo { RoomPrefab = room.gameObject, Coordinate = new Vector2Int(MMDungeonGenerator.MMDGIns.TutorialRoomInfoList.Count, 0) });
+            return room;
+        }
+        var pre = Place<TutorialPreRoom>();
+        pre.ExitArea = Part<LevelEntranceTriggerArea>(pre, "ExitArea");
+        pre.ExitArea.InteractAreaSprite.AddComponent<SpriteCustomRender>();
+        pre.PlayerStopPos.localPosition = new Vector3(3f, 0f, 0f); // the player walks in from its entry
+        Place<TutorialWareHouse>();
+        var lab = Place<TutorialLabRoom>();
+        lab.Mlm = Part<MachineLabMachine>(lab, "MachineLab");
+        lab.Mlm.InteractAreaSprite.AddComponent<SpriteCustomRender>();
+        Place<TutorialRangeRoom>(); Place<TutorialTrapRoom>();
+        var hank = Wire(InactiveUI<TutorialNPC>("Hank"));
+        hank.InteractAreaSprite.AddComponent<SpriteCustomRender>();
+        TutorialManager.TutorialMngIns.TutorialNPCPrefab = hank.gameObject;
+    }
+
+    [Fact]
+    public void EnteringTheTutorialBuildsItsRoomsAndMapAndThePlayerWalksInToHanksGreeting()
+    {
+        NewWorld();
+        PlayMainLevel();
+        TutorialLevel();
+        TutorialManager tutorial = TutorialManager.TutorialMngIns;
+        tutorial.EnterToTutorialLevel();
+        UnityHost.Run(60); // Hank is made with the rooms: what he says comes with him
+        VIDE_Data.VD.Dialogues[tutorial.TutorialRob.MyDialogue] = new List<VIDE_Data.VD.NodeData> { new VIDE_Data.VD.NodeData { comments = new[] { "Wake up, pilot." } } };
+        UnityHost.Run(400);
+        NoErrors();
+        MetalMindGameManager gm = MetalMindGameManager.GMInstance;
+        Player player = MetalMindGameManager.PlayerSc;
+        Assert.Equal((MetalMindGameManager.GameTotalState.Ongoing, MetalMindGameManager.PartOfGame.InTutorial), (gm.GameState, gm.GamePart));
+        Assert.Same(tutorial.MyPreRoom, player.RelativeDungRoom);
+        Assert.Equal(tutorial.MyPreRoom.PlayerStopPos.position, player.transform.position);
+        Assert.Equal("Wake up, pilot.", DialogueUIManager.DialogueMng.NPCContainer.Comment.text);
+        tutorial.TutorialRob.StopMyDialogue();
+        Assert.Null(BornPlaceManager.BornPlaceMIns.TheBornPlace);
+        Assert.Equal(5, UnityEngine.Object.FindObjectsOfType<LittleMapRoom>().Length); // the little map of its five rooms
     }
 
     [Fact]

@@ -203,6 +203,8 @@ public class MMDungeonGenerator : MonoBehaviour
 				formerRoom = PlaceRoom(TutorialRoomInfoList[i].RoomPrefab, coord, new int[] { 0, i });
 		}
 		FinishRoomsLink();
+		//***房间各自登记到教程后，生成引导NPC
+		TutorialManager.TutorialMngIns.InitTutorial();
 	}
 
 	//***随机走出一条不自交的主路径（走入死路时重走），扭曲程度决定转向的概率
