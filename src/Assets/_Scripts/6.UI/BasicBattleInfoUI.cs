@@ -12,16 +12,12 @@ public class BasicBattleInfoUI : BasicUI
     public BattleInfoShowMng MyMng;
 
     /// <summary>
-    /// 生成后初始化：取得管理器与UI对象池，并按给定倍数缩放
+    /// 生成后初始化：取得管理器，并按给定倍数缩放
     /// </summary>
     /// <param name="scale"></param>
     public virtual void InitBattleInfoUI(float scale)
     {
         MyMng = BattleInfoShowMng.BIMInstance;
-        if (UIPool == null)
-        {
-            UIPool = UIManager.UIMInstance.UIPool;
-        }
         transform.localScale = Vector3.one * scale;
     }
 

@@ -30,7 +30,6 @@ public class BasicBoss : Enemy
 
     //各阶段的停留时间，由行为树确认阶段时（StartToTimeBossStage）开始累计
     protected float TimeInStage01;
-    protected float TimeInStage02;
     protected float TimeInStage03;
     protected bool m_IsTimingBossStage;
 
@@ -98,9 +97,6 @@ public class BasicBoss : Enemy
             case StageOfBoss.Stage01:
                 TimeInStage01 += Time.deltaTime;
                 break;
-            case StageOfBoss.Stage02:
-                TimeInStage02 += Time.deltaTime;
-                break;
             case StageOfBoss.Stage03:
                 TimeInStage03 += Time.deltaTime;
                 break;
@@ -116,7 +112,6 @@ public class BasicBoss : Enemy
     public virtual void ConvertToStage02()
     {
         BossStage = StageOfBoss.Stage02;
-        TimeInStage02 = 0f;
     }
 
     public virtual void ConvertToStage03()

@@ -18,15 +18,7 @@ namespace MMArchiveData
         public Dictionary<int, int> TechProcess;
 
         //玩家信息部分
-        public int PlayerArmorModeID;
-        public int PlayerEngineModeID;
-        public bool IfPlayerEquippedCore;
-        public int PlayerCoreModeID;
-
-        public bool IfPlayerEquippedW1;
         public int PlayerWeapon01ID;
-        public bool IfPlayerEquippedW2;
-        public int PlayerWeapon02ID;
 
         public List<int> UnlockedTalentIDList = new List<int>();
         public List<int> UnlockedEquipmentIDList = new List<int>();
@@ -42,14 +34,7 @@ namespace MMArchiveData
 
             this.TechProcess = data.TechProcess;
 
-            this.PlayerArmorModeID = data.PlayerArmorModeID;
-            this.PlayerEngineModeID = data.PlayerEngineModeID;
-            this.IfPlayerEquippedCore = data.IfPlayerEquippedCore;
-            this.PlayerCoreModeID = data.PlayerCoreModeID;
-            this.IfPlayerEquippedW1 = data.IfPlayerEquippedW1;
             this.PlayerWeapon01ID = data.PlayerWeapon01ID;
-            this.IfPlayerEquippedW2 = data.IfPlayerEquippedW2;
-            this.PlayerWeapon02ID = data.PlayerWeapon02ID;
 
             this.UnlockedTalentIDList = data.AllUnlockedTalentIDList;
             this.UnlockedEquipmentIDList = data.CurUnlockedEquipmentIDList;

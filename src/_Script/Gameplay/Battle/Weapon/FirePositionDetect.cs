@@ -7,7 +7,6 @@ using UnityEngine;
 /// </summary>
 public class FirePositionDetect : MonoBehaviour
 {
-    [HideInInspector] public Weapon.BasicWeapon RelativeWeapon;
     [HideInInspector] public BasicAvatar RelativeAvatar;
     protected Collider m_DetectCollider;
     //当前处于检测区内的地形障碍物
@@ -21,7 +20,6 @@ public class FirePositionDetect : MonoBehaviour
     /// <summary> 武器被装备时，关联武器和持有者 </summary>
     public void InitForRealWeapon(Weapon.BasicWeapon weapon)
     {
-        RelativeWeapon = weapon;
         RelativeAvatar = weapon.RelativeAvatar;
         UpdateCanFireByTerrain();
     }
@@ -31,7 +29,6 @@ public class FirePositionDetect : MonoBehaviour
     {
         m_ObsInAreaList.Clear();
         UpdateCanFireByTerrain();
-        RelativeWeapon = null;
         RelativeAvatar = null;
     }
 

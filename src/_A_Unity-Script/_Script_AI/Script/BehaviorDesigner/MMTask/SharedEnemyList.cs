@@ -10,10 +10,5 @@ namespace BehaviorDesigner.Runtime
         {
             Value = new List<Enemy>();
         }
-
-        public static implicit operator SharedEnemyList(List<Enemy> value)
-        {
-            return new SharedEnemyList { Value = value };
-        }
     }
 }
