@@ -121,6 +121,16 @@ public class StartTests
         return gun;
     }
 
+    // A transport machine, with its animators' event receiver.
+    static TransportMachine Transporter(Component owner, string name)
+    {
+        var tpm = Part<TransportMachine>(owner, name);
+        tpm.PillarPart.AddComponent<BasicObj>();
+        tpm.InteractAreaSprite.AddComponent<SpriteCustomRender>();
+        tpm.BottomAnim.gameObject.AddComponent<TPMachineAnimEvent>();
+        return tpm;
+    }
+
     // The main level: its managers and UI, the born place and player prefabs, the origin armour and engine.
     static void BuildMainLevel()
     {
@@ -131,14 +141,8 @@ public class StartTests
         var lab = Make<MachineLabUI>("MachineLab");
         Make<MMArchiveManager>("Archive");
         var born = Wire(InactiveUI<BornPlace>("BornPlacePre"));
-        born.MyTPM01 = Part<TransportMachine>(born, "TPM01");
-        born.MyTPM02 = Part<TransportMachine>(born, "TPM02");
-        foreach (TransportMachine tpm in new[] { born.MyTPM01, born.MyTPM02 })
-        {
-            tpm.PillarPart.AddComponent<BasicObj>();
-            tpm.InteractAreaSprite.AddComponent<SpriteCustomRender>();
-            tpm.BottomAnim.gameObject.AddComponent<TPMachineAnimEvent>();
-        }
+        born.MyTPM01 = Transporter(born, "TPM01");
+        born.MyTPM02 = Transporter(born, "TPM02");
         var bornMng = Make<BornPlaceManager>("BornPlace");
         bornMng.BornPlacePrefab = born.gameObject;
         bornMng.BornPlaceTrans = Child("BornPlaceTrans", bornMng.transform).transform;
@@ -359,7 +363,7 @@ public class StartTests
     }
 
     // The tutorial level as the generator's inspector holds it: its five rooms in a row from (0,0), each with a place
-    // for Hank to stand; Hank's prefab is the tutorial manager's.
+    // for Hank to stand and a transport machine; Hank's prefab is the tutorial manager's.
     static void TutorialLevel()
     {
         Doors();
@@ -368,6 +372,7 @@ public class StartTests
         {
             var room = Room<T>(DungeonRoom.ClassOfRoom.TutorialRoom).GetComponent<T>();
             room.TutoNPCStandPosList.Add(Child("HankStand", room.transform).transform);
+            room.MyTPM = Transporter(room, "TPM");
             MMDungeonGenerator.MMDGIns.TutorialRoomInfoList.Add(new MMDungeonGenerator.TutorialRoomInfo { RoomPrefab = room.gameObject, Coordinate = new Vector2Int(MMDungeonGenerator.MMDGIns.TutorialRoomInfoList.Count, 0) });
             return room;
         }
@@ -375,18 +380,20 @@ public class StartTests
         pre.ExitArea = Part<LevelEntranceTriggerArea>(pre, "ExitArea");
         pre.ExitArea.InteractAreaSprite.AddComponent<SpriteCustomRender>();
         pre.PlayerStopPos.localPosition = new Vector3(3f, 0f, 0f); // the player walks in from its entry
+        pre.TutorialGuideBrickList.Add(Wire(Child("GuideBrick", pre.transform).AddComponent<EffectAnimObj>())); // to the warehouse
         Place<TutorialWareHouse>();
         var lab = Place<TutorialLabRoom>();
         lab.Mlm = Part<MachineLabMachine>(lab, "MachineLab");
         lab.Mlm.InteractAreaSprite.AddComponent<SpriteCustomRender>();
+        lab.IfClearedAtBegin = true; // no fight there: it closes its doors itself when the tutorial needs it
         Place<TutorialRangeRoom>(); Place<TutorialTrapRoom>();
         var hank = Wire(InactiveUI<TutorialNPC>("Hank"));
         hank.InteractAreaSprite.AddComponent<SpriteCustomRender>();
         TutorialManager.TutorialMngIns.TutorialNPCPrefab = hank.gameObject;
     }
 
-    [Fact]
-    public void EnteringTheTutorialBuildsItsRoomsAndMapAndThePlayerWalksInToHanksGreeting()
+    // From the main level into the tutorial: the player walks in and Hank greets him (node 0); his node 10 is said in the lab.
+    static TutorialManager EnterTutorial()
     {
         NewWorld();
         PlayMainLevel();
@@ -394,9 +401,17 @@ public class StartTests
         TutorialManager tutorial = TutorialManager.TutorialMngIns;
         tutorial.EnterToTutorialLevel();
         UnityHost.Run(60); // Hank is made with the rooms: what he says comes with him
-        VIDE_Data.VD.Dialogues[tutorial.TutorialRob.MyDialogue] = new List<VIDE_Data.VD.NodeData> { new VIDE_Data.VD.NodeData { comments = new[] { "Wake up, pilot." } } };
+        var talk = Enumerable.Range(0, 22).Select(i => new VIDE_Data.VD.NodeData { comments = new[] { i == 0 ? "Wake up, pilot." : "Node " + i } }).ToList();
+        VIDE_Data.VD.Dialogues[tutorial.TutorialRob.MyDialogue] = talk;
         UnityHost.Run(400);
         NoErrors();
+        return tutorial;
+    }
+
+    [Fact]
+    public void EnteringTheTutorialBuildsItsRoomsAndMapAndThePlayerWalksInToHanksGreeting()
+    {
+        TutorialManager tutorial = EnterTutorial();
         MetalMindGameManager gm = MetalMindGameManager.GMInstance;
         Player player = MetalMindGameManager.PlayerSc;
         Assert.Equal((MetalMindGameManager.GameTotalState.Ongoing, MetalMindGameManager.PartOfGame.InTutorial), (gm.GameState, gm.GamePart));
@@ -406,6 +421,33 @@ public class StartTests
         tutorial.TutorialRob.StopMyDialogue();
         Assert.Null(BornPlaceManager.BornPlaceMIns.TheBornPlace);
         Assert.Equal(5, UnityEngine.Object.FindObjectsOfType<LittleMapRoom>().Length); // the little map of its five rooms
+    }
+
+    [Fact]
+    public void AfterTheFirstFightTheLittleMapsTransferTakesThePlayerToTheLabsTransporterAndHankTalksOfArmourAndCore()
+    {
+        TutorialManager tutorial = EnterTutorial();
+        Player player = MetalMindGameManager.PlayerSc;
+        TutorialLabRoom lab = tutorial.MyLabRoom;
+        tutorial.TutorialRob.StopMyDialogue();
+        tutorial.LetPlayerGoOn(); // the greeting is over
+        // the first fight won in the range room (every room seen): the phase of armour and core, the transport machines lit
+        tutorial.TutorialPhase = TutorialManager.PhaseOfTutorial.MLab_AC;
+        var rooms = new DungeonRoom[] { tutorial.MyPreRoom, tutorial.MyWareHouse, lab, tutorial.MyRangeRoom };
+        foreach (DungeonRoom room in rooms) MMDungeonGenerator.MMDGIns.RecordDiscoveredRoom(room);
+        tutorial.MyRangeRoom.ClearRoomFunctionally();
+        foreach (DungeonRoom room in rooms) room.MyTPM.BottomAnim.GetComponent<TPMachineAnimEvent>().EnterIdleState(); // opening animations end
+        LittleMapRoom onMap = UnityEngine.Object.FindObjectsOfType<LittleMapRoom>().Single(m => m.RelativeDungRoom == lab);
+        onMap.MyLMTransfer.Button_OnClick();
+        UnityHost.Run(150);
+        NoErrors();
+        Vector3 arrival = lab.MyTPM.TransportTrans.position;
+        Assert.Same(lab, player.RelativeDungRoom);
+        Assert.Equal(new Vector3(arrival.x, arrival.y, 0f), player.transform.position);
+        Assert.Equal(TransportMachine.StateOfTP.Approaching, lab.MyTPM.TPState);
+        Assert.True(tutorial.HasTransportToLab);
+        Assert.Equal("Node 10", DialogueUIManager.DialogueMng.NPCContainer.Comment.text);
+        Assert.Equal(21, tutorial.TutorialRob.MyDialogue.overrideStartNode); // what he says after, when spoken to
     }
 
     [Fact]
