@@ -35,7 +35,7 @@ public class DungeonTests
                 RoomPrefab<NormalDungRoom>("normalB", DungeonRoom.ClassOfRoom.Normal) } } };
         gen.GeneralURPreList = new List<GameObject>();
         gen.EnemyPrefabList = new List<GameObject>();
-        gen.FixedSeed = 7;
+        UnityEngine.Random.InitState(7);
         genGo.SetActive(true);
 
         gen.SelectLevelIndex(1);

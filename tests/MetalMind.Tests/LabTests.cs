@@ -501,8 +501,9 @@ public class LabTests
         talents.RefreshCost = 10;
         talents.RefreshButton.gameObject.AddComponent<Button>();
         talents.RefreshButton.gameObject.SetActive(true);
-        var pre = Resources.Load<Transform>("UI/TalentPool/RandomPool/General/RanPAbBox_20001").gameObject;   // the random pool's box prefab
+        var pre = new GameObject("RanPAbBox_20001");   // the random pool's box prefab
         pre.AddComponent<Button>();
+        Resources.Register("UI/TalentPool/RandomPool/General/RanPAbBox_20001", pre);
         var boxPre = pre.AddComponent<BasicTalentPAbBoxUI>();
         (boxPre.RelativePAbID, boxPre.ImageOnChosen, boxPre.RelativePAbPreList) = (20001, pre.AddComponent<Image>(), new List<GameObject>());
         StartTalentPool(player);   // the locked talents 21001 and 23001 are kept out

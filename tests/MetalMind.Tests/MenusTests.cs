@@ -30,7 +30,7 @@ public class MenusTests
 
         Assert.True(read.HasCompletedTutorial);
         Assert.False(read.IsFirstTimeToEnterGame);
-        Assert.Equal((120, 7, 3, 30001), (read.SynMetalNum, read.SecDataNum, read.HammondEmblem, read.PlayerWeapon01ID));
+        Assert.Equal((120, 7, 3), (read.SynMetalNum, read.SecDataNum, read.HammondEmblem));
         Assert.Equal(2, read.TechProcess[5]);
         Assert.Equal(new List<int> { 101, 102 }, read.UnlockedTalentIDList);
         Assert.Equal(new List<int> { 30001 }, read.UnlockedEquipmentIDList);

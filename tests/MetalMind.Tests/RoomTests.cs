@@ -103,7 +103,7 @@ public class RoomTests
         gen.GeneralURPreList = new List<GameObject>();
         gen.EnemyPrefabList = new List<GameObject> { enemyPre.gameObject };
         gen.EnemySpawnEffectPre = Inactive<EnemySpawnEffect>("spawnEffect").gameObject;
-        gen.FixedSeed = 7;
+        UnityEngine.Random.InitState(7);
         gen.gameObject.SetActive(true);
         gen.SelectLevelIndex(1);
         gen.GenerateTheDungeon();
@@ -331,7 +331,7 @@ public class RoomTests
         IconManager.IconIns.EventRoomComplete = new GameObject("eventDoneIcon");
         var player = Mech();
         BattleInfoShowMng.BIMInstance.MainCamCtrl = MetalMindGameManager.GMInstance.MainCamControl; // as its Start takes it
-        var dog = (UR_Doghouse)MMDungeonGenerator.MMDGIns.UnderRoomList.Single();
+        var dog = Object.FindObjectOfType<UR_Doghouse>();
         var room = (NormalDungRoom)dog.URPortal.LinkedRoom; // a normal room drawn at random
         var portal = (URPortal_Up)room.URPortal;
         Assert.Equal(dog, portal.LinkedRoom);

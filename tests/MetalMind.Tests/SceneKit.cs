@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using PathologicalGames;
 using UnityEngine;
@@ -223,9 +224,10 @@ public static class SceneKit
         foreach (string kind in new[] { "NormalDoors/NormalDoor_", "BossDoors/BossDoor_" })
             foreach (string dir in new[] { "Up", "Down", "Left", "Right" })
             {
-                var door = Resources.Load<GameObject>("Dungeon/RoomComponents/Doors/" + kind + dir).AddComponent<Door>();
+                var door = Inactive<Door>(kind + dir);
                 door.DoorAnim = door.gameObject.AddComponent<Animator>();
                 door.gameObject.AddComponent<DoorAnimEvent>();
+                Resources.Register("Dungeon/RoomComponents/Doors/" + kind + dir, door.gameObject);
             }
     }
 
@@ -236,5 +238,64 @@ public static class SceneKit
         UnityHost.Step();
         Input.SetKey(key, false);
         UnityHost.Step();
+    }
+
+    // ---- the game as the start runs it; the test plays the host's part (keys, clicks, triggers, clip events) ----
+
+    // A new game: an empty world, no talk of a former one going on, no tutorial done (statics of the game and the
+    // dialogue plug-in), the saves in a fresh folder.
+    public static void NewGame()
+    {
+        NewScene();
+        VIDE_Data.VD.EndDialogue();
+        TutorialManager.HasCompletedTutorial = false;
+        FreshDataFolder("MMTests");
+    }
+
+    // A file of the saves, as the game writes it (the archive, the settings).
+    public static void Save(string folder, string file, object data)
+    {
+        IOHelper.CreateDirectory(Application.persistentDataPath + folder);
+        IOHelper.SetData(Application.persistentDataPath + folder + file, data);
+    }
+
+    // The main level, entered from the game's start with settings saved before (in English), played until the player
+    // stands at the born place.
+    public static void PlayMainLevel()
+    {
+        var settings = new MMArchiveData.GameSettingData();
+        settings.UpdateGameSettingData(new SettingRecordMng.SettingDataStruct { LanguageIndex = 1, TotalVolume = 1f, MusicVolume = 1f, SEVolume = 1f });
+        Save("/GameSetting", "/MMGameSetting.sav", settings);
+        MetalMindStart.Game.Start();
+        UnityHost.Run(10);
+        UnityEngine.SceneManagement.SceneManager.LoadScene("MainLevel");
+        UnityHost.Run(300);
+        NoErrors();
+    }
+
+    public static void Wait(float seconds) => UnityHost.Run(Mathf.CeilToInt(seconds * 60f));
+
+    // The host's part: the player's mech walks into the area's trigger.
+    public static void WalkInto(Component area) =>
+        area.gameObject.BroadcastMessage("OnTriggerEnter", MetalMindGameManager.PlayerSc.LogicCollider.GetComponent<Collider>(), SendMessageOptions.DontRequireReceiver);
+
+    // From the born place into the first level: the player walks into the rocket's entrance and presses E; the clips of
+    // the rocket's launch, of the origin room's robot and of the landing cabin end (the host's events).
+    public static void EnterDungeon()
+    {
+        BornPlace born = BornPlaceManager.BornPlaceMIns.TheBornPlace;
+        WalkInto(born.GetComponentsInChildren<LevelEntranceTriggerArea>().Single(a => a.TargetEnterLevel == LevelEntranceTriggerArea.TargetLevelOfEnter.Dungeon));
+        Press(KeyCode.E);
+        Wait(1.3f);
+        Assert.True(born.RocketDoorAnim.GetBool("Launch"));
+        born.OnCompleteLaunchAnim();
+        UnityHost.Run(200);
+        OriginDungRoom origin = MMDungeonGenerator.MMDGIns.OriginDungRoom;
+        Assert.True(origin.PoorRobot.activeSelf);
+        origin.PoorRobot.GetComponent<OriRoomPoorRobAnimEvent>().StartOriRoomCabinShow();
+        UnityHost.Run(20);
+        origin.PlayerCabin.SpawnLandEffect();
+        UnityHost.Run(200);
+        NoErrors();
     }
 }

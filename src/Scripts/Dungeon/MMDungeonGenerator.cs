@@ -40,8 +40,7 @@ public class MMDungeonGenerator : MonoBehaviour
 	[Header("Pool相关")]
 	[Tooltip("地牢各Pool的父节点")]
 	public Transform DungeonPoolRootTrans;
-	[HideInInspector]
-	public SpawnPool DungeonPool;
+	protected SpawnPool DungeonPool;
 	[HideInInspector]
 	public SpawnPool RoomComponentPool;
 	private string DungeonPoolName = "DungeonPool";
@@ -52,10 +51,7 @@ public class MMDungeonGenerator : MonoBehaviour
 	public List<PropertyForPlacingRoom> LevelPropList;
 	[HideInInspector]
 	public int CurLevelIndex;
-	[HideInInspector]
-	public PropertyForPlacingRoom CurLevelProp;
-	[Tooltip("固定随机种子（为0时不固定）")]
-	public int FixedSeed;
+	protected PropertyForPlacingRoom CurLevelProp;
 
 	[Header("房间Prefab相关")]
 	public GameObject OriginRoomPrefab;
@@ -82,10 +78,7 @@ public class MMDungeonGenerator : MonoBehaviour
 	//***key 为 "x,y"
 	[HideInInspector]
 	public Dictionary<string, DungeonRoom> PlaceSituationDict = new Dictionary<string, DungeonRoom>();
-	[HideInInspector]
-	public List<DungeonRoom> AllDungRoomList = new List<DungeonRoom>();
-	[HideInInspector]
-	public List<UnderRoom> UnderRoomList = new List<UnderRoom>();
+	protected List<DungeonRoom> AllDungRoomList = new List<DungeonRoom>();
 	[HideInInspector]
 	public List<DungeonRoom> DiscoveredRoomList = new List<DungeonRoom>();
 	[HideInInspector]
@@ -103,8 +96,7 @@ public class MMDungeonGenerator : MonoBehaviour
 	public List<int> WaveLvUpClearRoomNumList = new List<int>() { 3, 6, 9 };
 	[HideInInspector]
 	public RoomActions.SpawnSpecificWaveEnemy.LevelOfWave CurEnemyWaveLevel;
-	[HideInInspector]
-	public int ClearedRoomNum;
+	protected int ClearedRoomNum;
 
 	[Header("敌人特效相关")]
 	public GameObject EnemySpawnEffectPre;
@@ -128,7 +120,7 @@ public class MMDungeonGenerator : MonoBehaviour
 		}
 	}
 
-	public void CreatePool()
+	protected void CreatePool()
 	{
 		if (DungeonPool == null) {
 			DungeonPool = PoolManager.Pools.Create(DungeonPoolName);
@@ -152,9 +144,6 @@ public class MMDungeonGenerator : MonoBehaviour
 	public void GenerateTheDungeon()
 	{
 		CreatePool();
-		if (FixedSeed != 0) {
-			Random.InitState(FixedSeed + CurLevelIndex);
-		}
 		//***重置本关普通房的摆放情况
 		CurLevelProp.CheckProp();
 
@@ -366,7 +355,6 @@ public class MMDungeonGenerator : MonoBehaviour
 
 			linkRoom.AssignMyURPortal(ur);
 			ur.URPortal.BuildLinkWithRelativeRoom(linkRoom);
-			UnderRoomList.Add(ur);
 		}
 	}
 
@@ -387,7 +375,7 @@ public class MMDungeonGenerator : MonoBehaviour
 
 	#region 坐标相关
 
-	public static string CoordKey(int[] coord)
+	protected static string CoordKey(int[] coord)
 	{
 		return coord[0] + "," + coord[1];
 	}
@@ -452,7 +440,6 @@ public class MMDungeonGenerator : MonoBehaviour
 		//***PlaceSituationDict 被小地图引用，只清空不替换
 		PlaceSituationDict.Clear();
 		AllDungRoomList.Clear();
-		UnderRoomList.Clear();
 		DiscoveredRoomList.Clear();
 		OriginDungRoom = null;
 		TheMerchantRoom = null;

@@ -12,7 +12,6 @@ namespace BehaviorDesigner.Runtime
     {
         public List<Task> RootTasks = new List<Task>();
 
-        public bool StartWhenEnabled { get; set; } = true;
         public bool PauseWhenDisabled { get; set; }
         public bool RestartWhenComplete { get; set; }
 
@@ -46,7 +45,7 @@ namespace BehaviorDesigner.Runtime
         public void SetVariableValue(string name, object value)
         {
             SharedVariable v = GetVariable(name);
-            if (v == null) Debug.LogError("Error: No variable exists with name " + name);
+            if (v == null) Debug.LogError(this.name + " has no variable " + name);
             else v.SetValue(value is SharedVariable s ? s.GetValue() : value);
         }
 
@@ -110,14 +109,12 @@ namespace BehaviorDesigner.Runtime
             foreach (Task t in RootTasks) t.OnBehaviorComplete();
         }
 
-        void Start()
-        {
-            if (StartWhenEnabled) EnableBehavior();
-        }
+        // A tree starts when it is enabled (no caller turns that off).
+        void Start() => EnableBehavior();
 
         void OnEnable()
         {
-            if (m_Paused || (StartWhenEnabled && m_Loaded)) EnableBehavior();
+            if (m_Paused || m_Loaded) EnableBehavior();
         }
 
         void OnDisable() => DisableBehavior(PauseWhenDisabled);

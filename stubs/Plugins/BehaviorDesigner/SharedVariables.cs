@@ -8,18 +8,16 @@ namespace BehaviorDesigner.Runtime
     public abstract class SharedVariable
     {
         public string Name { get; set; }
-        public abstract object GetValue();
-        public abstract void SetValue(object value);
+        internal abstract object GetValue();
+        internal abstract void SetValue(object value);
         internal SharedVariable Copy() => (SharedVariable)MemberwiseClone();
     }
 
     public abstract class SharedVariable<T> : SharedVariable
     {
-        protected T mValue;
-        public T Value { get => mValue; set => mValue = value; }
-        public override object GetValue() => mValue;
-        public override void SetValue(object value) => mValue = (T)value;
-        public override string ToString() => mValue == null ? "null" : mValue.ToString();
+        public T Value { get; set; }
+        internal override object GetValue() => Value;
+        internal override void SetValue(object value) => Value = (T)value;
     }
 
     public class SharedGameObjectList : SharedVariable<List<GameObject>> { }

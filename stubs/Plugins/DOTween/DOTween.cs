@@ -8,8 +8,8 @@ namespace DG.Tweening.Core
     public delegate T DOGetter<out T>();
     public delegate void DOSetter<in T>(T pNewValue);
 
-    // The hidden object whose Update advances every tween, as DOTween's own component does.
-    public class DOTweenComponent : MonoBehaviour
+    // The hidden object whose Update advances every tween.
+    internal class DOTweenComponent : MonoBehaviour
     {
         void Update() => DOTween.Advance(Time.deltaTime);
     }
@@ -21,7 +21,7 @@ namespace DG.Tweening
 
     public enum Ease { Linear, InSine, OutQuad, OutCubic }
 
-    public enum LoopType { Restart, Yoyo, Incremental }
+    public enum LoopType { Restart, Yoyo }
 
     public abstract class Tween
     {
@@ -60,7 +60,7 @@ namespace DG.Tweening
             float local = finished ? 1f : (t - loop * m_Duration) / m_Duration;
             if (finished) loop = System.Math.Max(m_Loops, 1) - 1;
             float p = m_LoopType == LoopType.Yoyo && loop % 2 == 1 ? Evaluate(m_Ease, 1f - local) : Evaluate(m_Ease, local);
-            Apply(m_LoopType == LoopType.Incremental ? loop + p : p);
+            Apply(p);
             if (m_Backwards && t <= 0f) m_Playing = false;
             if (!finished || m_Backwards) return;
             m_Active = false;
@@ -74,7 +74,7 @@ namespace DG.Tweening
             if (complete)
             {
                 if (!m_Started) { m_Started = true; Begin(); }
-                Apply(m_LoopType == LoopType.Yoyo && m_Loops % 2 == 0 ? 0f : m_LoopType == LoopType.Incremental ? m_Loops : 1f);
+                Apply(m_LoopType == LoopType.Yoyo && m_Loops % 2 == 0 ? 0f : 1f);
             }
             m_Active = false;
             DOTween.s_Tweens.Remove(this);

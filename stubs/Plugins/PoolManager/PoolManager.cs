@@ -16,32 +16,21 @@ namespace PathologicalGames
 
         public SpawnPool this[string key] => m_Pools[key];
 
-        // A new pool on its own GameObject "<poolName>Pool"; the pool registers itself when it wakes.
-        public SpawnPool Create(string poolName)
-        {
-            return new GameObject(poolName + "Pool").AddComponent<SpawnPool>();
-        }
+        // A new pool on its own GameObject of that name; the pool registers itself when it wakes.
+        public SpawnPool Create(string poolName) => new GameObject(poolName).AddComponent<SpawnPool>();
 
+        // Destroys the pool's object (at the end of the frame) and forgets it; false when there is no such pool.
         public bool Destroy(string poolName)
         {
-            if (!m_Pools.TryGetValue(poolName, out SpawnPool pool))
-            {
-                Debug.LogError("PoolManager: Unable to destroy '" + poolName + "'. Not in PoolManager");
-                return false;
-            }
-            m_Pools.Remove(poolName);
+            if (!m_Pools.Remove(poolName, out SpawnPool pool)) return false;
             Object.Destroy(pool.gameObject);
             return true;
         }
 
+        // Two pools of one name are an error: the second is not registered.
         internal void Add(SpawnPool pool)
         {
-            if (m_Pools.ContainsKey(pool.poolName))
-            {
-                Debug.LogError("PoolManager: A pool with the name '" + pool.poolName + "' already exists");
-                return;
-            }
-            m_Pools.Add(pool.poolName, pool);
+            if (!m_Pools.TryAdd(pool.poolName, pool)) Debug.LogError("a pool named " + pool.poolName + " exists already");
         }
 
         internal void Remove(SpawnPool pool)
@@ -59,9 +48,10 @@ namespace PathologicalGames
         [System.NonSerialized] readonly Dictionary<Transform, List<Transform>> m_Despawned = new Dictionary<Transform, List<Transform>>();
         [System.NonSerialized] readonly Dictionary<Transform, Transform> m_PrefabOf = new Dictionary<Transform, Transform>();
 
+        // A pool without a name set takes its object's name.
         void Awake()
         {
-            if (poolName == "") poolName = name.Replace("Pool", "").Replace("(Clone)", "");
+            if (poolName == "") poolName = name;
             PoolManager.Pools.Add(this);
         }
 
@@ -69,7 +59,7 @@ namespace PathologicalGames
 
         // Takes a despawned instance of the prefab (or instantiates a new one), places and activates it, and
         // sends it "OnSpawned" with this pool.
-        public Transform Spawn(Transform prefab, Vector3 pos, Quaternion rot, Transform parent)
+        Transform Spawn(Transform prefab, Vector3 pos, Quaternion rot, Transform parent)
         {
             if (!m_Despawned.TryGetValue(prefab, out List<Transform> free)) m_Despawned[prefab] = free = new List<Transform>();
             free.RemoveAll(t => !t);
@@ -83,10 +73,7 @@ namespace PathologicalGames
             else
             {
                 inst = Instantiate(prefab, pos, rot);
-                int made = 1;
-                foreach (Transform p in m_PrefabOf.Values) if (p == prefab) made++;
                 m_PrefabOf[inst] = prefab;
-                inst.name = prefab.name + made.ToString("000");
             }
             if (parent != null) inst.parent = parent;
             else if (!dontReparent && inst.parent != transform) inst.parent = transform;
@@ -95,7 +82,6 @@ namespace PathologicalGames
             inst.gameObject.BroadcastMessage("OnSpawned", this, SendMessageOptions.DontRequireReceiver);
             return inst;
         }
-        public Transform Spawn(Transform prefab, Vector3 pos, Quaternion rot) => Spawn(prefab, pos, rot, null);
         public Transform Spawn(Transform prefab) => Spawn(prefab, prefab.position, prefab.rotation, null);
         public Transform Spawn(Transform prefab, Transform parent) => Spawn(prefab, prefab.position, prefab.rotation, parent);
         public Transform Spawn(GameObject prefab) => Spawn(prefab.transform);
@@ -106,7 +92,7 @@ namespace PathologicalGames
         {
             if (!m_Spawned.Remove(instance))
             {
-                Debug.LogError("SpawnPool " + poolName + ": " + instance + " not found in SpawnPool");
+                Debug.LogError(instance + " was not spawned by the pool " + poolName);
                 return;
             }
             instance.gameObject.BroadcastMessage("OnDespawned", this, SendMessageOptions.DontRequireReceiver);

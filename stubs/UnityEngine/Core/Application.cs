@@ -6,10 +6,8 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public enum SystemLanguage
-    {
-        Chinese, English, ChineseSimplified, ChineseTraditional, Unknown
-    }
+    // The game has its texts in Chinese and English; any other language is Unknown here.
+    public enum SystemLanguage { Chinese, English, Unknown }
 
     public static class Application
     {
@@ -30,14 +28,17 @@ namespace UnityEngine
         public static int targetFrameRate { get; set; } = -1;
         internal static bool s_QuitRequested;
 
+        // From the system's UI culture.
         public static SystemLanguage systemLanguage
         {
             get
             {
-                CultureInfo c = CultureInfo.CurrentUICulture;
-                if (c.TwoLetterISOLanguageName == "zh") return c.Name.Contains("Hant") || c.Name.EndsWith("TW") || c.Name.EndsWith("HK") ? SystemLanguage.ChineseTraditional : SystemLanguage.ChineseSimplified;
-                string english = new CultureInfo(c.TwoLetterISOLanguageName).EnglishName;
-                return Enum.TryParse(english, out SystemLanguage l) ? l : SystemLanguage.Unknown;
+                switch (CultureInfo.CurrentUICulture.TwoLetterISOLanguageName)
+                {
+                    case "zh": return SystemLanguage.Chinese;
+                    case "en": return SystemLanguage.English;
+                    default: return SystemLanguage.Unknown;
+                }
             }
         }
 

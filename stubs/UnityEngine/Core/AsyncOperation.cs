@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine
 {
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         internal bool m_IsDone;
         internal float m_Progress;

@@ -19,11 +19,11 @@ namespace UnityEngine
 namespace UnityEngine.Serialization
 {
     // src/ only names this namespace (using UnityEngine.Serialization).
-    public class FormerlySerializedAsAttribute : Attribute { }
+    internal class FormerlySerializedAsAttribute : Attribute { }
 }
 
 namespace UnityEngine.Assertions
 {
     // src/ only names this namespace (using UnityEngine.Assertions); it calls none of Assert's checks.
-    public static class Assert { }
+    internal static class Assert { }
 }

@@ -1,5 +1,5 @@
-// Stands in for Unity's coroutine types (Coroutine, YieldInstruction, WaitForSeconds, ...)
-// and runs coroutines and Invoke calls at the points of the frame where Unity resumes them.
+// Stands in for Unity's coroutine types (Coroutine, WaitForSeconds, WaitForFixedUpdate) and runs coroutines and
+// Invoke calls at the points of the frame where Unity resumes them.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -7,9 +7,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public class YieldInstruction { }
-
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour m_Owner;
         internal IEnumerator m_Routine;
@@ -23,14 +21,14 @@ namespace UnityEngine
         internal Coroutine() { }
     }
 
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal float m_Seconds;
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
     }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
+    public sealed class WaitForFixedUpdate { }
 
+    // Nothing in src/ waits for the end of the frame: at that point no coroutine is resumed.
     internal enum ResumePoint { Update, FixedUpdate, EndOfFrame }
 
     // Runs the coroutines of every MonoBehaviour.
@@ -82,7 +80,6 @@ namespace UnityEngine
             switch (c.m_Wait)
             {
                 case WaitForFixedUpdate _: return point == ResumePoint.FixedUpdate;
-                case WaitForEndOfFrame _: return point == ResumePoint.EndOfFrame;
                 case Coroutine _: return false;   // resumed when that coroutine finishes
             }
             if (point != ResumePoint.Update || c.m_WaitFrame >= Time.frameCount) return false;
@@ -134,8 +131,7 @@ namespace UnityEngine
         internal static void Clear() => s_Calls.Clear();
         internal static void Add(MonoBehaviour owner, string method, float time)
             => s_Calls.Add(new Call { Owner = owner, Method = method, Due = Time.s_Time + time });
-        internal static void Cancel(MonoBehaviour owner, string method)
-            => s_Calls.RemoveAll(c => c.Owner == (object)owner && (method == null || c.Method == method));
+        internal static void Cancel(MonoBehaviour owner) => s_Calls.RemoveAll(c => c.Owner == (object)owner);
 
         internal static void Run()
         {
@@ -145,7 +141,7 @@ namespace UnityEngine
                 if (c.Owner.m_Destroyed) { s_Calls.Remove(c); continue; }
                 s_Calls.Remove(c);
                 MethodInfo m = PlayerLoop.FindMethod(c.Owner.GetType(), c.Method, 0);
-                if (m == null) Debug.LogError("Trying to Invoke method: " + c.Owner.GetType().Name + "." + c.Method + " couldn't be called.");
+                if (m == null) Debug.LogError("Invoke: " + c.Owner.GetType().Name + " has no method " + c.Method + "()");
                 else PlayerLoop.Call(c.Owner, m, null);
             }
         }

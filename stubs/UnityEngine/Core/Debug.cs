@@ -1,5 +1,5 @@
-// Stands in for UnityEngine.Debug: log lines go to the console (errors to stderr) and to
-// Application.logMessageReceived; the drawing calls draw nothing.
+// Stands in for UnityEngine.Debug: each log line goes to Application.logMessageReceived, where the host (the start)
+// prints it as Unity's player log would; the drawing calls draw nothing.
 using System;
 
 namespace UnityEngine
@@ -8,13 +8,7 @@ namespace UnityEngine
 
     public static class Debug
     {
-        static void Write(LogType type, object message)
-        {
-            string text = message?.ToString() ?? "Null";
-            if (type == LogType.Log) Console.Out.WriteLine(text);
-            else Console.Error.WriteLine(type + ": " + text);
-            Application.Report(text, "", type);
-        }
+        static void Write(LogType type, object message) => Application.Report(message?.ToString() ?? "Null", "", type);
         public static void Log(object message) => Write(LogType.Log, message);
         public static void LogError(object message) => Write(LogType.Error, message);
         public static void LogException(Exception exception) => Write(LogType.Exception, exception);

@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
+    public enum SendMessageOptions { DontRequireReceiver = 1 }
 
     public sealed class GameObject : Object
     {
@@ -17,7 +17,6 @@ namespace UnityEngine
         internal bool m_IsAsset;          // a loaded "prefab": not in the scene, never runs messages
         string m_Tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, Type.EmptyTypes) { }
         public GameObject(string name, params Type[] components) : this(name, false, components) { }
 
@@ -78,21 +77,14 @@ namespace UnityEngine
             return c;
         }
 
-        public T GetComponent<T>() { TryGetComponent(typeof(T), out Component c); return c is T t ? t : default; }
-        public Component GetComponent(Type type) { TryGetComponent(type, out Component c); return c; }
-        public bool TryGetComponent(Type type, out Component component)
-        {
-            foreach (Component c in m_Components)
-                if (!c.m_Destroyed && type.IsInstanceOfType(c)) { component = c; return true; }
-            component = null;
-            return false;
-        }
+        public T GetComponent<T>() => Collect<T>(false, false).FirstOrDefault();
+        internal Component GetComponent(Type type) => m_Components.Find(c => !c.m_Destroyed && type.IsInstanceOfType(c));
         public T[] GetComponents<T>() => Collect<T>(false, false).ToArray();
 
-        public T GetComponentInChildren<T>(bool includeInactive) => Collect<T>(true, includeInactive).FirstOrDefault();
-        public T[] GetComponentsInChildren<T>(bool includeInactive) => Collect<T>(true, includeInactive).ToArray();
+        internal T GetComponentInChildren<T>(bool includeInactive) => Collect<T>(true, includeInactive).FirstOrDefault();
+        internal T[] GetComponentsInChildren<T>(bool includeInactive) => Collect<T>(true, includeInactive).ToArray();
 
-        public T GetComponentInParent<T>(bool includeInactive) => CollectParents<T>(includeInactive).FirstOrDefault();
+        internal T GetComponentInParent<T>(bool includeInactive) => CollectParents<T>(includeInactive).FirstOrDefault();
 
         // Components of this object (and, when deep, of its children depth first), as Unity lists them.
         IEnumerable<T> Collect<T>(bool deep, bool includeInactive)
@@ -111,14 +103,12 @@ namespace UnityEngine
                     foreach (T t in p.m_GameObject.Collect<T>(false, true)) yield return t;
         }
 
-        // Calls the method on every MonoBehaviour of this object and its active children.
+        // Calls the method on every MonoBehaviour of this object and its active children that has it; every caller
+        // passes DontRequireReceiver, so one without it is skipped.
         public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
         {
-            bool received = false;
             foreach (MonoBehaviour mb in Collect<MonoBehaviour>(true, false))
-                received |= PlayerLoop.CallMessage(mb, methodName, parameter);
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
+                PlayerLoop.CallMessage(mb, methodName, parameter);
         }
     }
 }

@@ -9,10 +9,11 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine)
         {
-            if (routine == null) throw new NullReferenceException("routine is null");
+            if (routine == null) throw new ArgumentNullException(nameof(routine));
+            // An inactive object runs no coroutine: the call is logged as an error and nothing starts.
             if (!m_GameObject.activeInHierarchy)
             {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+                Debug.LogError(name + ": StartCoroutine on an inactive object");
                 return null;
             }
             return CoroutineRunner.Start(this, routine);
@@ -22,6 +23,6 @@ namespace UnityEngine
         public void StopAllCoroutines() => CoroutineRunner.Stop(this, c => true);
 
         public void Invoke(string methodName, float time) => Invoker.Add(this, methodName, time);
-        public void CancelInvoke() => Invoker.Cancel(this, null);
+        internal void CancelInvoke() => Invoker.Cancel(this);
     }
 }

@@ -1,5 +1,5 @@
 // Stands in for UnityEngine.Object: the base of every engine object, with Unity's null rules
-// (a destroyed object equals null and is false), Instantiate, Destroy and the Find helpers.
+// (a destroyed object equals null and is false), DontDestroyOnLoad and the Find helpers.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,9 +8,6 @@ namespace UnityEngine
 {
     public class Object
     {
-        static int s_NextInstanceID;
-        [NonSerialized] internal int m_InstanceID = NewInstanceID();
-        internal static int NewInstanceID() => --s_NextInstanceID;
         [NonSerialized] internal bool m_Destroyed;
         [NonSerialized] string m_Name = "";
 
@@ -18,7 +15,7 @@ namespace UnityEngine
         internal virtual string GetName() => m_Name;
         internal virtual void SetName(string value) => m_Name = value ?? "";
 
-        public override int GetHashCode() => m_InstanceID;
+        public override int GetHashCode() => base.GetHashCode();
         public override bool Equals(object other) => other is Object o ? this == o : other == null && m_Destroyed;
         public override string ToString() => m_Destroyed ? "null" : name + " (" + GetType().FullName + ")";
 
@@ -32,16 +29,14 @@ namespace UnityEngine
         }
         public static bool operator !=(Object x, Object y) => !(x == y);
 
-        // ---- Instantiate ----
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => ObjectCloner.Clone(original, null, true, (position, rotation));
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
+        // ---- Instantiate and Destroy: only the pools call them ----
+        internal static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Component
+            => (T)ObjectCloner.Clone(original, position, rotation);
 
-        // ---- Destroy ----
-        public static void Destroy(Object obj) => Destroy(obj, 0f);
-        public static void Destroy(Object obj, float t)
+        // Destroyed at the end of the frame.
+        internal static void Destroy(GameObject obj)
         {
-            if (IsNull(obj)) return;
-            PlayerLoop.QueueDestroy(obj, t);
+            if (!IsNull(obj)) PlayerLoop.QueueDestroy(obj);
         }
         public static void DontDestroyOnLoad(Object target)
         {
@@ -64,8 +59,6 @@ namespace UnityEngine
                 foreach (Component c in go.m_Components.ToArray())
                     if (!c.m_Destroyed && type.IsInstanceOfType(c)) yield return c;
             }
-            foreach (ScriptableObject so in ScriptableObject.s_Live.ToArray())
-                if (!so.m_Destroyed && type.IsInstanceOfType(so)) yield return so;
         }
     }
 }

@@ -1,5 +1,5 @@
-// The copy behind Object.Instantiate: a GameObject with its children and components, their serialized
-// fields copied as Unity copies them, references into the original hierarchy re-pointed into the copy.
+// The copy behind Object.Instantiate (a pool's Spawn, always at a given position and rotation): the GameObject with
+// its children and components, their serialized fields copied, references into the original hierarchy re-pointed into the copy.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -11,39 +11,19 @@ namespace UnityEngine
     {
         static readonly object Skip = new object();
 
-        internal static Object Clone(Object original, Transform parent, bool worldSpace, (Vector3 position, Quaternion rotation)? pose)
+        internal static Component Clone(Component original, Vector3 position, Quaternion rotation)
         {
-            if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-            if (original is GameObject || original is Component)
-            {
-                GameObject source = original as GameObject ?? ((Component)original).gameObject;
-                GameObject copy = CloneTree(source, map);
-                copy.name = source.name + "(Clone)";
-                foreach (KeyValuePair<object, object> pair in map)
-                    if (pair.Key is Component c) CopyFields(c, (Component)pair.Value, map, 0);
-                Transform t = copy.m_Transform, s = source.m_Transform;
-                bool sourceInScene = !source.m_IsAsset && s.m_Parent != null;
-                t.Attach(parent);
-                if (pose != null) { t.position = pose.Value.position; t.rotation = pose.Value.rotation; }
-                else if (parent == null ? sourceInScene : worldSpace) { t.position = s.position; t.rotation = s.rotation; }
-                Register(copy);
-                if (copy.activeInHierarchy) PlayerLoop.Activate(copy);
-                return (Object)map[original];
-            }
-            if (original is ScriptableObject so)
-            {
-                var copy = (ScriptableObject)PlayerLoop.CreateInstance(so.GetType());
-                map[so] = copy;
-                CopyFields(so, copy, map, 0);
-                copy.name = so.name + "(Clone)";
-                copy.Live();
-                return copy;
-            }
-            var clone = (Object)typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(original, null);
-            clone.m_InstanceID = Object.NewInstanceID();
-            clone.name = original.name + "(Clone)";
-            return clone;
+            GameObject source = original.gameObject;
+            GameObject copy = CloneTree(source, map);
+            copy.name = source.name + "(Clone)";
+            foreach (KeyValuePair<object, object> pair in map)
+                if (pair.Key is Component c) CopyFields(c, (Component)pair.Value, map, 0);
+            copy.m_Transform.position = position;
+            copy.m_Transform.rotation = rotation;
+            Register(copy);
+            if (copy.activeInHierarchy) PlayerLoop.Activate(copy);
+            return (Component)map[original];
         }
 
         static GameObject CloneTree(GameObject source, Dictionary<object, object> map)
@@ -76,12 +56,12 @@ namespace UnityEngine
         static void CopyFields(object source, object target, Dictionary<object, object> map, int depth)
         {
             for (Type type = source.GetType(); type != null && type != typeof(Object) && type != typeof(Component)
-                && type != typeof(Behaviour) && type != typeof(MonoBehaviour) && type != typeof(ScriptableObject); type = type.BaseType)
+                && type != typeof(Behaviour) && type != typeof(MonoBehaviour); type = type.BaseType)
             {
                 bool engine = type.Assembly == typeof(Object).Assembly && source is Object;
                 foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
+                    if (f.IsDefined(typeof(NonSerializedAttribute), false) || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
                     bool serialized = (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsInitOnly && Serializable(f.FieldType);
                     if (!serialized && !engine) continue;
                     object value = serialized ? CloneValue(f.GetValue(source), map, depth) : f.GetValue(source);

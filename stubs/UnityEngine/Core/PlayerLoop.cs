@@ -15,7 +15,7 @@ namespace UnityEngine
         internal static readonly List<GameObject> SceneObjects = new List<GameObject>();
         static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
         static readonly List<MonoBehaviour> s_PendingStart = new List<MonoBehaviour>();
-        static readonly List<(Object obj, double due)> s_Destroys = new List<(Object, double)>();
+        static readonly List<GameObject> s_Destroys = new List<GameObject>();
         static readonly Dictionary<(Type, string, int), MethodInfo> s_Methods = new Dictionary<(Type, string, int), MethodInfo>();
 
         internal static int Stamp;   // grows at each phase of the frame; coroutines resume only in a later phase
@@ -34,6 +34,16 @@ namespace UnityEngine
             SceneObjects.Add(go);
             foreach (Component c in go.m_Components)
                 if (c is MonoBehaviour mb) s_Behaviours.Add(mb);
+        }
+
+        // A prefab saved in the project: out of the scene, its behaviours never woken (Instantiate makes scene copies).
+        internal static void MakeAsset(GameObject go)
+        {
+            go.m_IsAsset = true;
+            SceneObjects.RemoveRef(go);
+            foreach (Component c in go.m_Components)
+                if (c is MonoBehaviour mb) s_Behaviours.RemoveRef(mb);
+            foreach (Transform child in go.m_Transform.m_Children) MakeAsset(child.m_GameObject);
         }
 
         internal static void ComponentAdded(Component c)
@@ -100,46 +110,21 @@ namespace UnityEngine
         }
 
         // ---- destroy ----
-        internal static void QueueDestroy(Object obj, float delay) => s_Destroys.Add((obj, Time.s_Time + delay));
+        internal static void QueueDestroy(GameObject go) => s_Destroys.Add(go);
 
         internal static void ProcessDestroys()
         {
-            foreach (var d in s_Destroys.ToArray())
-                if (d.due <= Time.s_Time + 1e-5) { s_Destroys.Remove(d); DestroyNow(d.obj); }
+            GameObject[] due = s_Destroys.ToArray();
+            s_Destroys.Clear();
+            foreach (GameObject go in due) DestroyNow(go);
         }
 
-        internal static void DestroyNow(Object obj)
+        internal static void DestroyNow(GameObject go)
         {
-            if (obj.m_Destroyed) return;
-            switch (obj)
-            {
-                case GameObject go:
-                    if (go.activeInHierarchy) Deactivate(go);
-                    DestroyTree(go);
-                    go.m_Transform.Attach(null);
-                    break;
-                case Transform t:
-                    Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
-                    break;
-                case Component c:
-                    if (c is MonoBehaviour mb && !mb.m_Destroyed)
-                    {
-                        if (mb.m_Running) Disable(mb);
-                        DestroyBehaviour(mb);
-                    }
-                    c.m_GameObject.m_Components.RemoveRef(c);
-                    c.m_Destroyed = true;
-                    break;
-                case ScriptableObject so:
-                    CallMessage(so, "OnDisable");
-                    CallMessage(so, "OnDestroy");
-                    ScriptableObject.s_Live.RemoveRef(so);
-                    so.m_Destroyed = true;
-                    break;
-                default:
-                    obj.m_Destroyed = true;
-                    break;
-            }
+            if (go.m_Destroyed) return;
+            if (go.activeInHierarchy) Deactivate(go);
+            DestroyTree(go);
+            go.m_Transform.Attach(null);
         }
         static void DestroyTree(GameObject go)
         {
@@ -172,7 +157,6 @@ namespace UnityEngine
         internal static void Clear()
         {
             DestroyScene(false);
-            foreach (ScriptableObject so in ScriptableObject.s_Live.ToArray()) DestroyNow(so);
             SceneObjects.Clear(); s_Behaviours.Clear(); s_PendingStart.Clear(); s_Destroys.Clear();
             CoroutineRunner.Clear();
             Invoker.Clear();
@@ -218,7 +202,7 @@ namespace UnityEngine
             var key = (type, name, parameterCount);
             if (s_Methods.TryGetValue(key, out MethodInfo found)) return found;
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-            for (Type t = type; found == null && t != null && t != typeof(MonoBehaviour) && t != typeof(ScriptableObject); t = t.BaseType)
+            for (Type t = type; found == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
                 found = t.GetMethods(flags).FirstOrDefault(m => m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length == parameterCount);
             return s_Methods[key] = found;
         }

@@ -8,6 +8,5 @@ namespace UnityEngine
         readonly byte[] m_Bytes;
         internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
         public string text => Encoding.UTF8.GetString(m_Bytes).TrimStart('\uFEFF');
-        public override string ToString() => text;
     }
 }

@@ -1,14 +1,14 @@
 // Stands in for UnityEngine.Transform: the parent/child hierarchy with local position, rotation and
 // scale, and the world values computed through the parents.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space { World = 0, Self = 1 }
+    // src/ rotates only about an object's own axes.
+    public enum Space { Self = 1 }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         [NonSerialized] internal Transform m_Parent;
         [NonSerialized] internal readonly List<Transform> m_Children = new List<Transform>();
@@ -32,41 +32,46 @@ namespace UnityEngine
             get => m_Parent == null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation;
             set => localRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value;
         }
-        public Vector3 lossyScale => m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
+        internal Vector3 lossyScale => m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 localEulerAngles { get => m_LocalRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 
         public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
         public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
 
-        public Vector3 TransformPoint(Vector3 position)
+        internal Vector3 TransformPoint(Vector3 position)
         {
             for (Transform t = this; t != null; t = t.m_Parent)
                 position = t.m_LocalRotation * Vector3.Scale(t.m_LocalScale, position) + t.m_LocalPosition;
             return position;
         }
-        public Vector3 InverseTransformPoint(Vector3 position)
+        internal Vector3 InverseTransformPoint(Vector3 position)
         {
             if (m_Parent != null) position = m_Parent.InverseTransformPoint(position);
-            return DivideScale(Quaternion.Inverse(m_LocalRotation) * (position - m_LocalPosition));
+            return ToLocal(position, m_LocalPosition, m_LocalRotation, m_LocalScale);
         }
-        public Matrix4x4 worldToLocalMatrix => LocalToWorld().inverse;
-        Matrix4x4 LocalToWorld()
+        // A point in the parent's space, seen from a child at this local pose.
+        internal static Vector3 ToLocal(Vector3 point, Vector3 position, Quaternion rotation, Vector3 scale)
         {
-            Matrix4x4 local = Matrix4x4.TRS(m_LocalPosition, m_LocalRotation, m_LocalScale);
-            return m_Parent == null ? local : m_Parent.LocalToWorld() * local;
+            Vector3 v = Quaternion.Inverse(rotation) * (point - position);
+            return new Vector3(Div(v.x, scale.x), Div(v.y, scale.y), Div(v.z, scale.z));
         }
-        Vector3 DivideScale(Vector3 v) => new Vector3(Div(v.x, m_LocalScale.x), Div(v.y, m_LocalScale.y), Div(v.z, m_LocalScale.z));
         static float Div(float a, float b) => b == 0f ? 0f : a / b;
 
-        public void SetPositionAndRotation(Vector3 position, Quaternion rotation) { this.position = position; this.rotation = rotation; }
-        public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
-        public void Rotate(Vector3 eulers, Space relativeTo)
+        // The local poses from this transform up to its root, as they are now.
+        public Matrix4x4 worldToLocalMatrix
         {
-            Quaternion q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self) localRotation = m_LocalRotation * q;
-            else rotation = q * rotation;
+            get
+            {
+                var poses = new List<(Vector3, Quaternion, Vector3)>();
+                for (Transform t = this; t != null; t = t.m_Parent) poses.Add((t.m_LocalPosition, t.m_LocalRotation, t.m_LocalScale));
+                return new Matrix4x4(poses.ToArray());
+            }
         }
+
+        public void SetPositionAndRotation(Vector3 position, Quaternion rotation) { this.position = position; this.rotation = rotation; }
+        public void Rotate(Vector3 eulers) => localRotation = m_LocalRotation * Quaternion.Euler(eulers);
+        public void Rotate(Vector3 eulers, Space relativeTo) => Rotate(eulers);
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {
             Quaternion q = Quaternion.AngleAxis(angle, axis);
@@ -76,7 +81,7 @@ namespace UnityEngine
 
         // ---- hierarchy ----
         public Transform parent { get => m_Parent; set => SetParent(value, true); }
-        public Transform root { get { Transform t = this; while (t.m_Parent != null) t = t.m_Parent; return t; } }
+        internal Transform root { get { Transform t = this; while (t.m_Parent != null) t = t.m_Parent; return t; } }
         public int childCount => m_Children.Count;
         public Transform GetChild(int index) => m_Children[index];
         public void SetParent(Transform p) => SetParent(p, true);
@@ -116,7 +121,7 @@ namespace UnityEngine
             }
             return t;
         }
-        public int GetSiblingIndex() => m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this);
+        internal int GetSiblingIndex() => m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this);
         public void SetSiblingIndex(int index)
         {
             if (m_Parent == null) return;
@@ -124,7 +129,6 @@ namespace UnityEngine
             list.RemoveRef(this);
             list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
         }
-        public IEnumerator GetEnumerator() => m_Children.ToArray().GetEnumerator();
 
         // AddComponent<RectTransform>() turns the Transform into a RectTransform, keeping its place.
         internal RectTransform ReplaceWithRect()

@@ -6,7 +6,7 @@ namespace UnityEngine
 {
     public static class UnityHost
     {
-        // One frame: scene load, Start, FixedUpdate(s), Update, Invoke, coroutines, LateUpdate, end of frame, destroys.
+        // One frame: scene load, Start, FixedUpdate(s), Update, Invoke, coroutines, clip events, LateUpdate, end of frame, destroys.
         public static void Step(float deltaTime = 1f / 60f)
         {
             Time.frameCount++;
@@ -31,6 +31,7 @@ namespace UnityEngine
             PlayerLoop.RunMessage("Update");
             Invoker.Run();
             PlayerLoop.ResumeCoroutines(ResumePoint.Update);
+            Animator.SendClipEvents();
             PlayerLoop.RunMessage("LateUpdate");
             PlayerLoop.ProcessDestroys();
             PlayerLoop.ResumeCoroutines(ResumePoint.EndOfFrame);
@@ -43,6 +44,9 @@ namespace UnityEngine
         {
             for (int i = 0; i < frames && !Application.s_QuitRequested; i++) Step(deltaTime);
         }
+
+        // Once Application.Quit has been called, the host plays no more frames and the start ends.
+        public static bool QuitRequested => Application.s_QuitRequested;
 
         // Destroys every object and resets the clock, the scene and the loaded resources.
         public static void Reset()

@@ -1,14 +1,14 @@
-// Stands in for Unity's UnityEngine.Color32.
+// Stands in for Unity's UnityEngine.Color32: a colour in bytes.
 using System;
 
 namespace UnityEngine
 {
     public struct Color32
     {
-        public byte r;
-        public byte g;
-        public byte b;
-        public byte a;
+        internal byte r;
+        internal byte g;
+        internal byte b;
+        internal byte a;
 
         public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
 
@@ -18,10 +18,8 @@ namespace UnityEngine
             return new Color32((byte)(a.r + (b.r - a.r) * t), (byte)(a.g + (b.g - a.g) * t), (byte)(a.b + (b.b - a.b) * t), (byte)(a.a + (b.a - a.a) * t));
         }
 
-        public static implicit operator Color32(Color c)
-            => new Color32((byte)Math.Round(Mathf.Clamp01(c.r) * 255f), (byte)Math.Round(Mathf.Clamp01(c.g) * 255f), (byte)Math.Round(Mathf.Clamp01(c.b) * 255f), (byte)Math.Round(Mathf.Clamp01(c.a) * 255f));
+        public static implicit operator Color32(Color c) => new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
         public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
-
-        public override string ToString() => string.Format("RGBA({0}, {1}, {2}, {3})", r, g, b, a);
+        static byte ToByte(float f) => (byte)Math.Round(Mathf.Clamp01(f) * 255f);
     }
 }

@@ -1,4 +1,7 @@
-// Stands in for Unity's UnityEngine.LayerMask, with the layer-name table (Unity's builtin layers; the project's names are set with SetLayerName).
+// Stands in for Unity's UnityEngine.LayerMask: a mask of layer bits (an int either way), and the table of layer names
+// that NameToLayer and GetMask read. The table holds Unity's builtin names (Default, TransparentFX, Ignore Raycast,
+// Water, UI) and the names the start sets with SetLayerName, as Unity's Tags and Layers settings would; a name that is
+// not there is layer -1 and adds nothing to a mask.
 namespace UnityEngine
 {
     public struct LayerMask
@@ -16,14 +19,9 @@ namespace UnityEngine
 
         public int value { get; set; }
 
-        // Stand-in setter: names a user layer, as Unity's Tags and Layers settings do.
-        public static void SetLayerName(int layer, string layerName) { s_Names[layer] = layerName; }
+        public static void SetLayerName(int layer, string layerName) => s_Names[layer] = layerName;
 
-        public static int NameToLayer(string layerName)
-        {
-            for (int i = 0; i < 32; i++) if (s_Names[i] == layerName) return i;
-            return -1;
-        }
+        public static int NameToLayer(string layerName) => layerName == null ? -1 : System.Array.IndexOf(s_Names, layerName);
 
         public static int GetMask(params string[] layerNames)
         {

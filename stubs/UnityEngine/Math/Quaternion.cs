@@ -3,29 +3,20 @@ using System;
 
 namespace UnityEngine
 {
-    public struct Quaternion : IEquatable<Quaternion>
+    public struct Quaternion
     {
-        public float x;
-        public float y;
-        public float z;
-        public float w;
+        internal float x;
+        internal float y;
+        internal float z;
+        internal float w;
 
-        public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+        internal Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
         public static Quaternion identity => new Quaternion(0f, 0f, 0f, 1f);
 
-        // Unity order: rotate about z, then x, then y (extrinsic).
+        // Unity's order: about z, then x, then y (each about the fixed axes).
         public static Quaternion Euler(float x, float y, float z)
-        {
-            float cx = (float)Math.Cos(x * Mathf.Deg2Rad * 0.5f), sx = (float)Math.Sin(x * Mathf.Deg2Rad * 0.5f);
-            float cy = (float)Math.Cos(y * Mathf.Deg2Rad * 0.5f), sy = (float)Math.Sin(y * Mathf.Deg2Rad * 0.5f);
-            float cz = (float)Math.Cos(z * Mathf.Deg2Rad * 0.5f), sz = (float)Math.Sin(z * Mathf.Deg2Rad * 0.5f);
-            return new Quaternion(
-                sx * cy * cz + cx * sy * sz,
-                cx * sy * cz - sx * cy * sz,
-                cx * cy * sz - sx * sy * cz,
-                cx * cy * cz + sx * sy * sz);
-        }
+            => AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
         public static Quaternion Euler(Vector3 euler) => Euler(euler.x, euler.y, euler.z);
 
         public Vector3 eulerAngles
@@ -36,9 +27,14 @@ namespace UnityEngine
                 float ex = Math.Abs(sinX) >= 1f ? (float)(Math.Sign(sinX) * Math.PI / 2) : (float)Math.Asin(sinX);
                 float ey = (float)Math.Atan2(2f * (w * y + x * z), 1f - 2f * (x * x + y * y));
                 float ez = (float)Math.Atan2(2f * (w * z + x * y), 1f - 2f * (x * x + z * z));
-                return new Vector3(Mathf.Repeat(ex * Mathf.Rad2Deg, 360f), Mathf.Repeat(ey * Mathf.Rad2Deg, 360f), Mathf.Repeat(ez * Mathf.Rad2Deg, 360f));
+                return new Vector3(Degrees(ex), Degrees(ey), Degrees(ez));
             }
-            set { this = Euler(value); }
+        }
+        // Radians to degrees in [0, 360).
+        static float Degrees(float radians)
+        {
+            float d = radians * Mathf.Rad2Deg % 360f;
+            return d < 0f ? d + 360f : d;
         }
 
         public static Quaternion AngleAxis(float angle, Vector3 axis)
@@ -49,7 +45,7 @@ namespace UnityEngine
             return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(half));
         }
 
-        public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
+        internal static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
         {
             Vector3 from = fromDirection.normalized, to = toDirection.normalized;
             float dot = Vector3.Dot(from, to);
@@ -63,12 +59,12 @@ namespace UnityEngine
             return Normalize(new Quaternion(c.x, c.y, c.z, 1f + dot));
         }
 
-        public static Quaternion Inverse(Quaternion rotation) => new Quaternion(-rotation.x, -rotation.y, -rotation.z, rotation.w);
-        public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-        public static Quaternion Normalize(Quaternion q)
+        internal static Quaternion Inverse(Quaternion rotation) => new Quaternion(-rotation.x, -rotation.y, -rotation.z, rotation.w);
+        // Of unit length; identity for a zero quaternion.
+        internal static Quaternion Normalize(Quaternion q)
         {
-            float mag = (float)Math.Sqrt(Dot(q, q));
-            return mag < Mathf.Epsilon ? identity : new Quaternion(q.x / mag, q.y / mag, q.z / mag, q.w / mag);
+            float length = (float)Math.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
+            return length == 0f ? identity : new Quaternion(q.x / length, q.y / length, q.z / length, q.w / length);
         }
 
         public static Quaternion operator *(Quaternion lhs, Quaternion rhs) => new Quaternion(
@@ -77,21 +73,12 @@ namespace UnityEngine
             lhs.w * rhs.z + lhs.z * rhs.w + lhs.x * rhs.y - lhs.y * rhs.x,
             lhs.w * rhs.w - lhs.x * rhs.x - lhs.y * rhs.y - lhs.z * rhs.z);
 
+        // Rotates the point (a unit quaternion): p + w t + u x t, where u is the vector part and t = 2 u x p.
         public static Vector3 operator *(Quaternion rotation, Vector3 point)
         {
-            float x2 = rotation.x * 2f, y2 = rotation.y * 2f, z2 = rotation.z * 2f;
-            float xx = rotation.x * x2, yy = rotation.y * y2, zz = rotation.z * z2;
-            float xy = rotation.x * y2, xz = rotation.x * z2, yz = rotation.y * z2;
-            float wx = rotation.w * x2, wy = rotation.w * y2, wz = rotation.w * z2;
-            return new Vector3(
-                (1f - (yy + zz)) * point.x + (xy - wz) * point.y + (xz + wy) * point.z,
-                (xy + wz) * point.x + (1f - (xx + zz)) * point.y + (yz - wx) * point.z,
-                (xz - wy) * point.x + (yz + wx) * point.y + (1f - (xx + yy)) * point.z);
+            Vector3 u = new Vector3(rotation.x, rotation.y, rotation.z);
+            Vector3 t = 2f * Vector3.Cross(u, point);
+            return point + rotation.w * t + Vector3.Cross(u, t);
         }
-
-        public bool Equals(Quaternion other) => x == other.x && y == other.y && z == other.z && w == other.w;
-        public override bool Equals(object other) => other is Quaternion q && Equals(q);
-        public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1);
-        public override string ToString() => string.Format("({0:F5}, {1:F5}, {2:F5}, {3:F5})", x, y, z, w);
     }
 }

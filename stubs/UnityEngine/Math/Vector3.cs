@@ -5,8 +5,6 @@ namespace UnityEngine
 {
     public struct Vector3 : IEquatable<Vector3>
     {
-        public const float kEpsilon = 1E-05f;
-        public const float kEpsilonNormalSqrt = 1E-15f;
         public float x;
         public float y;
         public float z;
@@ -14,10 +12,11 @@ namespace UnityEngine
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
         public Vector3(float x, float y) { this.x = x; this.y = y; z = 0f; }
 
-        public float this[int index]
+        // 0 = x, 1 = y, 2 = z.
+        internal float this[int index]
         {
-            get { switch (index) { case 0: return x; case 1: return y; case 2: return z; default: throw new IndexOutOfRangeException("Invalid Vector3 index!"); } }
-            set { switch (index) { case 0: x = value; break; case 1: y = value; break; case 2: z = value; break; default: throw new IndexOutOfRangeException("Invalid Vector3 index!"); } }
+            get => index == 0 ? x : index == 1 ? y : z;
+            set { if (index == 0) x = value; else if (index == 1) y = value; else z = value; }
         }
 
         public static Vector3 zero => new Vector3(0f, 0f, 0f);
@@ -29,103 +28,81 @@ namespace UnityEngine
         public static Vector3 forward => new Vector3(0f, 0f, 1f);
         public static Vector3 back => new Vector3(0f, 0f, -1f);
 
-        public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
-        public float sqrMagnitude => x * x + y * y + z * z;
-        public Vector3 normalized => Normalize(this);
+        public float magnitude => (float)Math.Sqrt(sqrMagnitude);
+        internal float sqrMagnitude => x * x + y * y + z * z;
+        // A unit vector; zero for a vector too short to have a direction.
+        public Vector3 normalized => magnitude > 1e-5f ? this * (1f / magnitude) : zero;
 
-        public static Vector3 Normalize(Vector3 value)
-        {
-            float mag = Magnitude(value);
-            return mag > kEpsilon ? value / mag : zero;
-        }
-        public static float Magnitude(Vector3 vector) => vector.magnitude;
         public static float SqrMagnitude(Vector3 vector) => vector.sqrMagnitude;
         public static float Dot(Vector3 lhs, Vector3 rhs) => lhs.x * rhs.x + lhs.y * rhs.y + lhs.z * rhs.z;
         public static Vector3 Cross(Vector3 lhs, Vector3 rhs)
             => new Vector3(lhs.y * rhs.z - lhs.z * rhs.y, lhs.z * rhs.x - lhs.x * rhs.z, lhs.x * rhs.y - lhs.y * rhs.x);
         public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
-        public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-        public static Vector3 Min(Vector3 lhs, Vector3 rhs) => new Vector3(Math.Min(lhs.x, rhs.x), Math.Min(lhs.y, rhs.y), Math.Min(lhs.z, rhs.z));
-        public static Vector3 Max(Vector3 lhs, Vector3 rhs) => new Vector3(Math.Max(lhs.x, rhs.x), Math.Max(lhs.y, rhs.y), Math.Max(lhs.z, rhs.z));
-        public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) => new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
-        public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
+        internal static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
+        internal static Vector3 Min(Vector3 a, Vector3 b) => new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z));
+        internal static Vector3 Max(Vector3 a, Vector3 b) => new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z));
+        internal static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) => a + (b - a) * t;
+        // Moves towards target by at most maxDistanceDelta.
+        internal static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
         {
             Vector3 delta = target - current;
-            float dist = delta.magnitude;
-            if (dist == 0f || (maxDistanceDelta >= 0f && dist <= maxDistanceDelta)) return target;
-            return current + delta / dist * maxDistanceDelta;
+            float distance = delta.magnitude;
+            return distance <= maxDistanceDelta || distance == 0f ? target : current + delta * (maxDistanceDelta / distance);
         }
-        public static Vector3 ClampMagnitude(Vector3 vector, float maxLength)
-            => vector.sqrMagnitude > maxLength * maxLength ? vector.normalized * maxLength : vector;
-        public static Vector3 Reflect(Vector3 inDirection, Vector3 inNormal) => -2f * Dot(inNormal, inDirection) * inNormal + inDirection;
+        public static Vector3 Reflect(Vector3 inDirection, Vector3 inNormal) => inDirection - 2f * Dot(inNormal, inDirection) * inNormal;
         public static Vector3 Project(Vector3 vector, Vector3 onNormal)
         {
-            float sqrMag = Dot(onNormal, onNormal);
-            return sqrMag < Mathf.Epsilon ? zero : onNormal * Dot(vector, onNormal) / sqrMag;
+            float sqrLength = Dot(onNormal, onNormal);
+            return sqrLength == 0f ? zero : onNormal * (Dot(vector, onNormal) / sqrLength);
         }
-        public static Vector3 ProjectOnPlane(Vector3 vector, Vector3 planeNormal)
-        {
-            float sqrMag = Dot(planeNormal, planeNormal);
-            return sqrMag < Mathf.Epsilon ? vector : vector - planeNormal * Dot(vector, planeNormal) / sqrMag;
-        }
+        public static Vector3 ProjectOnPlane(Vector3 vector, Vector3 planeNormal) => vector - Project(vector, planeNormal);
+        // In degrees, 0 to 180; 0 when either vector is zero.
         public static float Angle(Vector3 from, Vector3 to)
         {
-            float denominator = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-            if (denominator < kEpsilonNormalSqrt) return 0f;
-            float dot = Mathf.Clamp(Dot(from, to) / denominator, -1f, 1f);
-            return (float)Math.Acos(dot) * Mathf.Rad2Deg;
+            float lengths = from.magnitude * to.magnitude;
+            if (lengths == 0f) return 0f;
+            return (float)Math.Acos(Math.Clamp(Dot(from, to) / lengths, -1f, 1f)) * Mathf.Rad2Deg;
         }
+        // Turns current towards target by at most maxRadiansDelta, and brings its length towards target's by at most maxMagnitudeDelta.
         public static Vector3 RotateTowards(Vector3 current, Vector3 target, float maxRadiansDelta, float maxMagnitudeDelta)
         {
-            float currentMag = current.magnitude, targetMag = target.magnitude;
-            if (currentMag < kEpsilon || targetMag < kEpsilon) return MoveTowards(current, target, maxMagnitudeDelta);
-            float angle = Angle(current, target) * Mathf.Deg2Rad;
-            float newMag = Mathf.MoveTowards(currentMag, targetMag, maxMagnitudeDelta);
-            if (angle < kEpsilon) return current / currentMag * newMag;
-            Vector3 axis = Cross(current, target);
-            if (axis.sqrMagnitude < kEpsilonNormalSqrt)
-            {
-                axis = Cross(current, right);
-                if (axis.sqrMagnitude < kEpsilonNormalSqrt) axis = Cross(current, up);
-            }
-            float step = Math.Min(angle, maxRadiansDelta);
-            Vector3 dir = Quaternion.AngleAxis(step * Mathf.Rad2Deg, axis) * (current / currentMag);
-            return dir * newMag;
+            float currentLength = current.magnitude, targetLength = target.magnitude;
+            if (currentLength == 0f || targetLength == 0f) return MoveTowards(current, target, maxMagnitudeDelta);
+            float length = Mathf.MoveTowards(currentLength, targetLength, maxMagnitudeDelta);
+            Vector3 axis = Cross(current.normalized, target.normalized);
+            if (axis.magnitude < 1e-5f) axis = Cross(current, Math.Abs(current.x) < Math.Abs(current.y) ? right : up);   // parallel: any axis at a right angle
+            float degrees = Math.Min(Angle(current, target), maxRadiansDelta * Mathf.Rad2Deg);
+            return Quaternion.AngleAxis(degrees, axis) * current.normalized * length;
         }
+        // A critically damped spring towards target over about smoothTime seconds, stepped exactly by this frame's deltaTime;
+        // currentVelocity is kept by the caller between frames. It stops at the target rather than pass it.
         public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime)
-            => SmoothDamp(current, target, ref currentVelocity, smoothTime, Mathf.Infinity, Time.deltaTime);
-        public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
         {
-            smoothTime = Math.Max(0.0001f, smoothTime);
-            float omega = 2f / smoothTime;
-            float x = omega * deltaTime;
-            float exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
-            Vector3 change = ClampMagnitude(current - target, maxSpeed * smoothTime);
-            Vector3 originalTo = target;
-            target = current - change;
-            Vector3 temp = (currentVelocity + omega * change) * deltaTime;
-            currentVelocity = (currentVelocity - omega * temp) * exp;
-            Vector3 output = target + (change + temp) * exp;
-            if (Dot(originalTo - current, output - originalTo) > 0f)
-            {
-                output = originalTo;
-                currentVelocity = (output - originalTo) / deltaTime;
-            }
-            return output;
+            float dt = Time.deltaTime;
+            if (dt <= 0f) return current;
+            float omega = 2f / Math.Max(smoothTime, 1e-4f);
+            Vector3 offset = current - target;
+            Vector3 drift = (currentVelocity + offset * omega) * dt;
+            float decay = (float)Math.Exp(-omega * dt);
+            currentVelocity = (currentVelocity - drift * omega) * decay;
+            Vector3 next = target + (offset + drift) * decay;
+            if (Dot(target - current, next - target) > 0f) { currentVelocity = zero; return target; }
+            return next;
         }
 
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-        public static Vector3 operator *(float d, Vector3 a) => new Vector3(a.x * d, a.y * d, a.z * d);
-        public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
-        public static bool operator ==(Vector3 lhs, Vector3 rhs) => (lhs - rhs).sqrMagnitude < 9.9999994E-11f;
+        public static Vector3 operator *(float d, Vector3 a) => a * d;
+        // Equal when less than 1e-5 apart.
+        public static bool operator ==(Vector3 lhs, Vector3 rhs) => Distance(lhs, rhs) < 1e-5f;
         public static bool operator !=(Vector3 lhs, Vector3 rhs) => !(lhs == rhs);
 
+        // Exact equality, for the tests' asserts.
         public bool Equals(Vector3 other) => x == other.x && y == other.y && z == other.z;
         public override bool Equals(object other) => other is Vector3 v && Equals(v);
-        public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2);
+        public override int GetHashCode() => (x, y, z).GetHashCode();
         public override string ToString() => string.Format("({0:F2}, {1:F2}, {2:F2})", x, y, z);
     }
 }

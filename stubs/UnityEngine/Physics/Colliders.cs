@@ -68,35 +68,31 @@ namespace UnityEngine
         }
     }
 
+    // Centred on its object (src/ sets no centre).
     public class SphereCollider : Collider
     {
-        public Vector3 center;
         public float radius = 0.5f;
 
         internal override void UpdateShape()
         {
-            CoreA = CoreB = WorldCenter(center);
+            CoreA = CoreB = transform.position;
             Radius = radius * MaxScale;
         }
     }
 
+    // Centred on its object and upright, along y (src/ sets neither a centre nor a direction).
     public class CapsuleCollider : Collider
     {
-        public Vector3 center;
         public float radius = 0.5f;
         public float height = 1f;
-        // 0 = x, 1 = y, 2 = z.
-        public int direction = 1;
 
         internal override void UpdateShape()
         {
-            Vector3 c = WorldCenter(center), s = Scale;
-            float axisScale = Mathf.Abs(s[direction]);
-            Radius = radius * Mathf.Max(Mathf.Abs(s[(direction + 1) % 3]), Mathf.Abs(s[(direction + 2) % 3]));
-            Vector3 axis = Vector3.zero;
-            axis[direction] = Mathf.Max(0f, height * axisScale * 0.5f - Radius);
-            CoreA = c - axis;
-            CoreB = c + axis;
+            Vector3 s = Scale;
+            Radius = radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.z));
+            Vector3 half = new Vector3(0f, Mathf.Max(0f, height * Mathf.Abs(s.y) * 0.5f - Radius), 0f);
+            CoreA = transform.position - half;
+            CoreB = transform.position + half;
         }
     }
 }

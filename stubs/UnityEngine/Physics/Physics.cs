@@ -5,9 +5,9 @@ namespace UnityEngine
 {
     public static class Physics
     {
-        public const int IgnoreRaycastLayer = 1 << 2;
-        public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = ~0;
+        // Every layer but Unity's builtin "Ignore Raycast" (2).
+        internal const int DefaultRaycastLayers = ~(1 << 2);
+        internal const int AllLayers = ~0;
 
         // The colliders a query may meet, their shapes brought up to date.
         static List<Collider> Live(int layerMask)
@@ -60,7 +60,7 @@ namespace UnityEngine
             return false;
         }
 
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
             List<RaycastHit> hits = new List<RaycastHit>();
             Vector3 dir = direction.normalized;
@@ -71,7 +71,7 @@ namespace UnityEngine
             return hits.ToArray();
         }
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
             hitInfo = default;
             bool found = false;

@@ -3,9 +3,7 @@ namespace UnityEngine
 {
     public static class Physics2D
     {
-        public const int DefaultRaycastLayers = ~(1 << 2);
-
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = Physics.DefaultRaycastLayers)
             => default;
     }
 

@@ -1,5 +1,6 @@
 // Stands in for Unity's Animator, AnimatorStateInfo and RuntimeAnimatorController: parameters held,
-// the state is the one last played, else the default one (transitions are not run), its time taken from Time.time.
+// the state is the one last played, else the default one (transitions are not run), its time taken from Time.time;
+// a state's clip events are sent to the animator's object as its time passes them (SendClipEvents, each frame).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -10,6 +11,8 @@ namespace UnityEngine
         public string DefaultState = "";
         public readonly Dictionary<string, string> StateTags = new Dictionary<string, string>();
         public readonly Dictionary<string, float> StateLengths = new Dictionary<string, float>();
+        // Per state, its clip's events: the time in seconds and the method called on the animator's object.
+        public readonly Dictionary<string, List<(float time, string function)>> StateEvents = new Dictionary<string, List<(float, string)>>();
     }
 
     public struct AnimatorStateInfo
@@ -29,9 +32,21 @@ namespace UnityEngine
         [System.NonSerialized] readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
         [System.NonSerialized] string m_State;
         [System.NonSerialized] float m_StateStartTime, m_StateStartNormalized;
+        [System.NonSerialized] float m_EventsSentUntil = -1f;
+        [System.NonSerialized] bool m_WasPlaying;
+        static readonly List<Animator> s_WithEvents = new List<Animator>();
 
         public float speed { get; set; } = 1f;
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        RuntimeAnimatorController m_Controller;
+        public RuntimeAnimatorController runtimeAnimatorController
+        {
+            get => m_Controller;
+            set
+            {
+                m_Controller = value;
+                if (value != null && value.StateEvents.Count > 0 && !s_WithEvents.Contains(this)) s_WithEvents.Add(this);
+            }
+        }
         public bool isInitialized => runtimeAnimatorController != null;
 
         public void SetBool(string name, bool value) { m_Bools[name] = value; }
@@ -49,6 +64,7 @@ namespace UnityEngine
             m_State = stateName;
             m_StateStartNormalized = normalizedTime;
             m_StateStartTime = Time.time;
+            m_EventsSentUntil = -1f;
         }
 
         // Back to the default state with the parameters cleared.
@@ -78,6 +94,27 @@ namespace UnityEngine
                 m_Tag = tag ?? "",
                 normalizedTime = m_StateStartNormalized + (Time.time - m_StateStartTime) * speed / length,
             };
+        }
+
+        // Played by the frame loop after Update: an animator that wakes starts its default state again, and each
+        // event whose time the state has passed since the last frame calls its method on the object's scripts.
+        internal static void SendClipEvents()
+        {
+            s_WithEvents.RemoveAll(a => a.m_Destroyed);
+            foreach (Animator a in s_WithEvents.ToArray())
+            {
+                bool playing = a.isActiveAndEnabled;
+                if (playing && !a.m_WasPlaying) { a.m_State = null; a.m_StateStartNormalized = 0f; a.m_StateStartTime = Time.time; a.m_EventsSentUntil = -1f; }
+                a.m_WasPlaying = playing;
+                if (!playing) continue;
+                string state = a.m_State ?? a.m_Controller.DefaultState;
+                if (!a.m_Controller.StateEvents.TryGetValue(state, out var events)) continue;
+                float now = (Time.time - a.m_StateStartTime) * a.speed;
+                foreach (var (time, function) in events)
+                    if (time > a.m_EventsSentUntil && time <= now)
+                        foreach (MonoBehaviour mb in a.gameObject.GetComponents<MonoBehaviour>()) PlayerLoop.CallMessage(mb, function);
+                a.m_EventsSentUntil = now;
+            }
         }
     }
 }

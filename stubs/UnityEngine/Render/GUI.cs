@@ -23,10 +23,6 @@ namespace UnityEngine
     {
         public static void BeginArea(Rect screenRect) { }
         public static void EndArea() { }
-        public static void Label(string text, params GUILayoutOption[] options) { }
-    }
-
-    public sealed class GUILayoutOption
-    {
+        public static void Label(string text) { }
     }
 }

@@ -1,4 +1,7 @@
-// Stands in for Unity's navigation (UnityEngine.AI): NavMeshAgent holds what is set; with no baked mesh, distances are straight lines.
+// Stands in for Unity's navigation (UnityEngine.AI). No navigation mesh is baked and nothing is simulated here: an agent
+// holds what is set and moves nothing by itself. An active, enabled agent counts as on the mesh and every point counts as
+// reachable from it (CalculatePath and Warp succeed); remainingDistance is the straight line to the destination. The
+// area names are Unity's builtin ones and those the start sets with SetAreaName.
 using System.Collections.Generic;
 
 namespace UnityEngine.AI
@@ -7,7 +10,6 @@ namespace UnityEngine.AI
 
     public static class NavMesh
     {
-        // Unity's builtin areas; the project's own are named with SetAreaName.
         static readonly Dictionary<string, int> s_Areas = new Dictionary<string, int> { { "Walkable", 0 }, { "Not Walkable", 1 }, { "Jump", 2 } };
 
         // Stand-in setter: names an area, as Unity's Navigation settings do.
@@ -39,6 +41,7 @@ namespace UnityEngine.AI
 
         public float remainingDistance => m_HasDestination ? Vector3.Distance(transform.position, m_Destination) : 0f;
 
+        // Moves the agent there and clears its destination.
         public bool Warp(Vector3 newPosition)
         {
             transform.position = newPosition;
@@ -46,10 +49,8 @@ namespace UnityEngine.AI
             return true;
         }
 
-        public bool CalculatePath(Vector3 targetPosition, NavMeshPath path)
-        {
-            return isOnNavMesh;
-        }
+        // The path itself is not made: src/ only asks whether there is one.
+        public bool CalculatePath(Vector3 targetPosition, NavMeshPath path) => isOnNavMesh;
     }
 
     public class NavMeshObstacle : Behaviour

@@ -1,31 +1,19 @@
-// Stands in for Unity's UnityEngine.EventSystems event data (BaseEventData, PointerEventData, RaycastResult): plain holders.
-using System.Collections.Generic;
-
+// Stands in for Unity's UnityEngine.EventSystems event data (BaseEventData, PointerEventData, RaycastResult): plain
+// holders of what the input module sets.
 namespace UnityEngine.EventSystems
 {
     public class BaseEventData
     {
-        private readonly EventSystem m_EventSystem;
+        // The event system is not kept: nothing here asks for it back.
+        internal BaseEventData(EventSystem eventSystem) { }
 
-        public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
-
-        public GameObject selectedObject
-        {
-            get { return m_EventSystem.currentSelectedGameObject; }
-            set { m_EventSystem.SetSelectedGameObject(value, this); }
-        }
+        public GameObject selectedObject { get; set; }
     }
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left = 0 }
-
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
-        // The objects the pointer is over, from pointerEnter up to the root.
-        public List<GameObject> hovered = new List<GameObject>();
-
-        public GameObject pointerEnter { get; set; }
         public GameObject pointerPress { get; set; }
         public GameObject rawPointerPress { get; set; }
         public RaycastResult pointerCurrentRaycast { get; set; }
@@ -36,13 +24,11 @@ namespace UnityEngine.EventSystems
         public Vector2 pressPosition { get; set; }
         public float clickTime { get; set; }
         public int clickCount { get; set; }
-        public InputButton button { get; set; }
     }
 
+    // A UI raycast hits nothing here, so a result holds no object.
     public struct RaycastResult
     {
-        public GameObject gameObject { get; set; }
-        public float distance;
-        public int depth;
+        public GameObject gameObject { get; }
     }
 }

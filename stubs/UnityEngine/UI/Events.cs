@@ -9,25 +9,21 @@ namespace UnityEngine.Events
 
     public abstract class UnityEventBase
     {
-        private readonly List<Delegate> m_Calls = new List<Delegate>();
+        internal readonly List<Delegate> m_Calls = new List<Delegate>();
 
-        protected void AddCall(Delegate call) { m_Calls.Add(call); }
-
-        public void RemoveAllListeners() { m_Calls.Clear(); }
-
-        // A copy, so that a listener may add or remove listeners while the event runs, as in Unity.
-        protected Delegate[] GetCalls() { return m_Calls.ToArray(); }
+        public void RemoveAllListeners() => m_Calls.Clear();
     }
 
+    // Invoke calls a copy of the listeners, so that one may add or remove listeners while the event runs.
     public class UnityEvent : UnityEventBase
     {
-        public void AddListener(UnityAction call) { AddCall(call); }
-        public void Invoke() { foreach (UnityAction call in GetCalls()) call(); }
+        public void AddListener(UnityAction call) => m_Calls.Add(call);
+        internal void Invoke() { foreach (UnityAction call in m_Calls.ToArray()) call(); }
     }
 
     public class UnityEvent<T0> : UnityEventBase
     {
-        public void AddListener(UnityAction<T0> call) { AddCall(call); }
-        public void Invoke(T0 arg0) { foreach (UnityAction<T0> call in GetCalls()) call(arg0); }
+        public void AddListener(UnityAction<T0> call) => m_Calls.Add(call);
+        internal void Invoke(T0 arg0) { foreach (UnityAction<T0> call in m_Calls.ToArray()) call(arg0); }
     }
 }

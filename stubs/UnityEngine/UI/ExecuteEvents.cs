@@ -1,5 +1,5 @@
-// Stands in for Unity's UnityEngine.EventSystems.ExecuteEvents: finds the handler interface on the target's
-// active components and calls it.
+// Stands in for Unity's UnityEngine.EventSystems.ExecuteEvents: sends a pointer event to the components of an object
+// that handle it.
 using System;
 using System.Collections.Generic;
 
@@ -9,31 +9,18 @@ namespace UnityEngine.EventSystems
     {
         public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
 
-        public static T ValidateEventData<T>(BaseEventData data) where T : class
-        {
-            if (!(data is T))
-                throw new ArgumentException("Invalid type: " + data.GetType() + " passed to event expecting " + typeof(T));
-            return data as T;
-        }
+        public static EventFunction<IPointerDownHandler> pointerDownHandler { get; } = (h, data) => h.OnPointerDown((PointerEventData)data);
+        public static EventFunction<IPointerUpHandler> pointerUpHandler { get; } = (h, data) => h.OnPointerUp((PointerEventData)data);
+        public static EventFunction<IPointerClickHandler> pointerClickHandler { get; } = (h, data) => h.OnPointerClick((PointerEventData)data);
 
-        public static EventFunction<IPointerEnterHandler> pointerEnterHandler { get; } = (handler, eventData) => handler.OnPointerEnter(ValidateEventData<PointerEventData>(eventData));
-        public static EventFunction<IPointerExitHandler> pointerExitHandler { get; } = (handler, eventData) => handler.OnPointerExit(ValidateEventData<PointerEventData>(eventData));
-        public static EventFunction<IPointerDownHandler> pointerDownHandler { get; } = (handler, eventData) => handler.OnPointerDown(ValidateEventData<PointerEventData>(eventData));
-        public static EventFunction<IPointerUpHandler> pointerUpHandler { get; } = (handler, eventData) => handler.OnPointerUp(ValidateEventData<PointerEventData>(eventData));
-        public static EventFunction<IPointerClickHandler> pointerClickHandler { get; } = (handler, eventData) => handler.OnPointerClick(ValidateEventData<PointerEventData>(eventData));
-
-        // Calls functor on every active component of target that implements T; true when there was one.
+        // Calls functor on each active and enabled component of target that handles T (an exception is logged, as
+        // from any script); true when there was one.
         public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
         {
-            List<T> handlers = new List<T>();
-            if (target != null && target.activeInHierarchy)
-            {
-                foreach (Component component in target.GetComponents<Component>())
-                {
-                    if (component is T handler && (!(component is Behaviour behaviour) || behaviour.isActiveAndEnabled))
-                        handlers.Add(handler);
-                }
-            }
+            if (target == null || !target.activeInHierarchy) return false;
+            var handlers = new List<T>();
+            foreach (Component c in target.GetComponents<Component>())
+                if (c is T handler && (!(c is Behaviour b) || b.isActiveAndEnabled)) handlers.Add(handler);
             foreach (T handler in handlers)
             {
                 try { functor(handler, eventData); }
@@ -42,14 +29,11 @@ namespace UnityEngine.EventSystems
             return handlers.Count > 0;
         }
 
-        // Executes on root, then on each parent in turn, until an object handles it; returns that object.
+        // Executes on root, else on the nearest parent that handles it; returns the object that did, or null.
         public static GameObject ExecuteHierarchy<T>(GameObject root, BaseEventData eventData, EventFunction<T> callbackFunction) where T : IEventSystemHandler
         {
             for (Transform t = root == null ? null : root.transform; t != null; t = t.parent)
-            {
-                if (Execute(t.gameObject, eventData, callbackFunction))
-                    return t.gameObject;
-            }
+                if (Execute(t.gameObject, eventData, callbackFunction)) return t.gameObject;
             return null;
         }
     }

@@ -1,51 +1,32 @@
-// Stands in for Unity's UnityEngine.UI graphics (Graphic, MaskableGraphic, Text, Image): they hold what is set
-// and draw nothing.
+// Stands in for Unity's UnityEngine.UI graphics (Graphic, Text, Image): they hold what is set and draw nothing.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
     public abstract class Graphic : UIBehaviour
     {
-        private RectTransform m_RectTransform;
+        public Color color { get; set; } = Color.white;
 
-        public virtual Color color { get; set; } = Color.white;
+        public bool raycastTarget { get; set; } = true;
 
-        public virtual bool raycastTarget { get; set; } = true;
-
-        public RectTransform rectTransform
-        {
-            get
-            {
-                if (m_RectTransform == null) // a Graphic requires a RectTransform, as Unity adds it with the component
-                    m_RectTransform = GetComponent<RectTransform>() ?? gameObject.AddComponent<RectTransform>();
-                return m_RectTransform;
-            }
-        }
+        // A UI graphic lies on a RectTransform: one is added when the object has a plain Transform.
+        public RectTransform rectTransform => GetComponent<RectTransform>() ?? gameObject.AddComponent<RectTransform>();
     }
 
-    public abstract class MaskableGraphic : Graphic { }
-
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
-        private string m_Text = string.Empty;
+        string m_Text = "";
 
-        public virtual string text
-        {
-            get { return m_Text; }
-            set { m_Text = value ?? string.Empty; }
-        }
+        public string text { get => m_Text; set => m_Text = value ?? ""; }
     }
 
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
-        private float m_FillAmount = 1f;
+        float m_FillAmount = 1f;
 
         public Sprite sprite { get; set; }
 
-        public float fillAmount
-        {
-            get { return m_FillAmount; }
-            set { m_FillAmount = Mathf.Clamp01(value); }
-        }
+        // Kept within [0, 1].
+        public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
     }
 }

@@ -10,18 +10,12 @@ namespace UnityEngine.UI
 
         public Scrollbar verticalScrollbar { get; set; }
 
-        public float horizontalNormalizedPosition { get; set; }
+        public Vector2 normalizedPosition { get; set; }
 
-        public float verticalNormalizedPosition { get; set; }
-
-        public Vector2 normalizedPosition
+        public float verticalNormalizedPosition
         {
-            get { return new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition); }
-            set
-            {
-                horizontalNormalizedPosition = value.x;
-                verticalNormalizedPosition = value.y;
-            }
+            get => normalizedPosition.y;
+            set => normalizedPosition = new Vector2(normalizedPosition.x, value);
         }
     }
 }

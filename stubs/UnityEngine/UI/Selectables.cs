@@ -10,120 +10,92 @@ namespace UnityEngine.UI
     {
         public bool interactable { get; set; } = true;
 
-        public Graphic targetGraphic { get; set; }
+        public Image image { get; set; }
 
-        public Image image
-        {
-            get { return targetGraphic as Image; }
-            set { targetGraphic = value; }
-        }
-
-        public virtual bool IsInteractable() { return interactable; }
+        public bool IsInteractable() => interactable;
     }
 
+    // A click that reaches an active, interactable button invokes onClick.
     public class Button : Selectable, IPointerClickHandler
     {
-        public class ButtonClickedEvent : UnityEvent { }
+        public UnityEvent onClick { get; } = new UnityEvent();
 
-        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
-
-        public virtual void OnPointerClick(PointerEventData eventData)
+        public void OnPointerClick(PointerEventData eventData)
         {
-            if (eventData.button == PointerEventData.InputButton.Left && IsActive() && IsInteractable())
-                onClick.Invoke();
+            if (IsActive() && IsInteractable()) onClick.Invoke();
         }
     }
 
+    // A click that reaches an active, interactable toggle turns it over; a change of isOn is told to onValueChanged.
     public class Toggle : Selectable, IPointerClickHandler
     {
-        public class ToggleEvent : UnityEvent<bool> { }
+        public UnityEvent<bool> onValueChanged = new UnityEvent<bool>();
 
-        public ToggleEvent onValueChanged = new ToggleEvent();
-
-        private bool m_IsOn;
+        bool m_IsOn;
 
         public bool isOn
         {
-            get { return m_IsOn; }
+            get => m_IsOn;
             set
             {
-                if (m_IsOn == value)
-                    return;
+                if (m_IsOn == value) return;
                 m_IsOn = value;
-                onValueChanged.Invoke(m_IsOn);
+                onValueChanged.Invoke(value);
             }
         }
 
-        public virtual void OnPointerClick(PointerEventData eventData)
+        public void OnPointerClick(PointerEventData eventData)
         {
-            if (eventData.button == PointerEventData.InputButton.Left && IsActive() && IsInteractable())
-                isOn = !isOn;
+            if (IsActive() && IsInteractable()) isOn = !isOn;
         }
     }
 
+    // value is kept within [minValue, maxValue]; a change is told to onValueChanged.
     public class Slider : Selectable
     {
-        public class SliderEvent : UnityEvent<float> { }
+        float m_MinValue, m_MaxValue = 1f, m_Value;
 
-        private float m_MinValue;
-        private float m_MaxValue = 1f;
-        private float m_Value;
+        public UnityEvent<float> onValueChanged { get; } = new UnityEvent<float>();
 
-        public SliderEvent onValueChanged { get; set; } = new SliderEvent();
+        public float minValue { get => m_MinValue; set { m_MinValue = value; this.value = m_Value; } }
 
-        public float minValue
+        public float maxValue { get => m_MaxValue; set { m_MaxValue = value; this.value = m_Value; } }
+
+        public float value
         {
-            get { return m_MinValue; }
-            set { m_MinValue = value; Set(m_Value); }
-        }
-
-        public float maxValue
-        {
-            get { return m_MaxValue; }
-            set { m_MaxValue = value; Set(m_Value); }
-        }
-
-        public virtual float value
-        {
-            get { return m_Value; }
-            set { Set(value); }
-        }
-
-        // Clamps into [minValue, maxValue]; a change is told to onValueChanged.
-        protected virtual void Set(float input)
-        {
-            float newValue = Mathf.Clamp(input, m_MinValue, m_MaxValue);
-            if (m_Value == newValue)
-                return;
-            m_Value = newValue;
-            onValueChanged.Invoke(newValue);
+            get => m_Value;
+            set
+            {
+                float clamped = Mathf.Clamp(value, m_MinValue, m_MaxValue);
+                if (clamped == m_Value) return;
+                m_Value = clamped;
+                onValueChanged.Invoke(clamped);
+            }
         }
     }
 
+    // value is an index into options; a change is told to onValueChanged.
     public class Dropdown : Selectable
     {
         public class OptionData
         {
             public OptionData(string text) { this.text = text; }
 
-            public string text { get; set; }
+            internal string text { get; }
         }
 
-        public class DropdownEvent : UnityEvent<int> { }
-
-        private int m_Value;
+        int m_Value;
 
         public List<OptionData> options { get; set; } = new List<OptionData>();
 
-        public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
+        public UnityEvent<int> onValueChanged { get; } = new UnityEvent<int>();
 
         public int value
         {
-            get { return m_Value; }
+            get => m_Value;
             set
             {
-                if (value == m_Value || options.Count == 0)
-                    return;
+                if (value == m_Value || options.Count == 0) return;
                 m_Value = Mathf.Clamp(value, 0, options.Count - 1);
                 onValueChanged.Invoke(m_Value);
             }
@@ -131,8 +103,7 @@ namespace UnityEngine.UI
 
         public void AddOptions(List<string> options)
         {
-            foreach (string option in options)
-                this.options.Add(new OptionData(option));
+            foreach (string option in options) this.options.Add(new OptionData(option));
         }
 
         public void ClearOptions()

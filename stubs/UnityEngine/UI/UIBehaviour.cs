@@ -1,14 +1,10 @@
-// Stands in for Unity's UnityEngine.EventSystems.UIBehaviour: the lifecycle hooks that UI components override.
+// Stands in for Unity's UnityEngine.EventSystems.UIBehaviour: the base of the UI components (src/ overrides its Start).
 namespace UnityEngine.EventSystems
 {
     public abstract class UIBehaviour : MonoBehaviour
     {
-        protected virtual void OnEnable() { }
-
         protected virtual void Start() { }
 
-        protected virtual void OnDisable() { }
-
-        public virtual bool IsActive() { return isActiveAndEnabled; }
+        internal bool IsActive() => isActiveAndEnabled;
     }
 }

@@ -16,7 +16,7 @@ public class SpriteCustomRender : MonoBehaviour
     }
 
     [Tooltip("受击闪色")]
-    public Color HittedFlashColor = new Color(1f, 0.3f, 0.3f, 1f);
+    public Color HittedFlashColor = Color.white;
     [Tooltip("受击闪色持续时间")]
     public float HittedFlashTime = 0.1f;
     [Tooltip("击晕时持续闪烁的颜色")]
@@ -25,10 +25,6 @@ public class SpriteCustomRender : MonoBehaviour
     public Color UnstoppableOLColor = new Color(1f, 0.8f, 0.2f, 1f);
     [Tooltip("持续闪烁的间隔时间")]
     public float KeepFlashBreakTime = 0.15f;
-    [Tooltip("描边图像（若没有，描边以描边色表现在主图像上）")]
-    public SpriteRenderer OutlineSprite;
-    [Tooltip("描边色")]
-    public Color OutlineColor = new Color(1f, 1f, 1f, 1f);
 
     protected SpriteRenderer m_MySprite;
     protected Color m_OriColor = Color.white;
@@ -148,16 +144,12 @@ public class SpriteCustomRender : MonoBehaviour
     }
     #endregion
 
-    /// <summary> 开关一次描边 </summary>
+    /// <summary> 开关一次描边（描边以白色表现在主图像上） </summary>
     public void Z_ToggleOutlineOnce(bool toggle)
     {
-        if (OutlineSprite)
+        if (m_MySprite)
         {
-            OutlineSprite.enabled = toggle;
-        }
-        else if (m_MySprite)
-        {
-            m_MySprite.color = toggle ? OutlineColor : m_OriColor;
+            m_MySprite.color = toggle ? Color.white : m_OriColor;
         }
     }
 

@@ -25,10 +25,6 @@ public class ChangableRoomArea : MonoBehaviour
 
     protected virtual void Start()
     {
-        if (MyDungRoom == null)
-        {
-            MyDungRoom = GetComponentInParent<DungeonRoom>();
-        }
     }
 
     /// <summary> 收集区域内需要渲染排序的物体和带动画的Gizmos </summary>

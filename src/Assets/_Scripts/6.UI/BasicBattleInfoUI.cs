@@ -8,8 +8,7 @@ public class BasicBattleInfoUI : BasicUI
     /// <summary>
     /// 管理本UI的战斗信息管理器
     /// </summary>
-    [HideInInspector]
-    public BattleInfoShowMng MyMng;
+    protected BattleInfoShowMng MyMng;
 
     /// <summary>
     /// 生成后初始化：取得管理器，并按给定倍数缩放

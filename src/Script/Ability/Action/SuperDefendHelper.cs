@@ -13,7 +13,7 @@ public class SuperDefendHelper : MonoBehaviour
     public event SuperDefendHandle SuperDefendEvent;
 
     [HideInInspector] public Player RelativePlayer;
-    [HideInInspector] public bool IsJudging;
+    protected bool IsJudging;
     /// <summary> 本次检测是否通过盾反条件 </summary>
     [HideInInspector] public bool IfPassCondThisTime;
 

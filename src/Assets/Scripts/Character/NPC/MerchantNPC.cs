@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using VIDE_Data;
 
 /// <summary>
 /// 商业NPC ： 拥有出售复数装备的能力

@@ -15,10 +15,6 @@ public class LootBoxThief : Enemy
     public float FakeUnlockShowTime = 2f;
     [Tooltip("开锁失败动画状态名")]
     public string UnlockFailStateName = "UnlockFail";
-    [Tooltip("开锁所需时间（开锁进度条）")]
-    public float UnlockTime = 5f;
-    [Tooltip("行为树中当前开锁点位的变量名")]
-    public string BTUnlockPosVarName = "CurUnlockPos";
 
     protected List<RoomLootBox> m_TargetBoxList = new List<RoomLootBox>();
     protected List<Transform> m_UnlockPosList = new List<Transform>();
@@ -40,7 +36,7 @@ public class LootBoxThief : Enemy
     {
         if (MyBT && m_CurBoxIndex < m_UnlockPosList.Count)
         {
-            MyBT.SetVariableValue(BTUnlockPosVarName, m_UnlockPosList[m_CurBoxIndex].gameObject);
+            MyBT.SetVariableValue("CurUnlockPos", m_UnlockPosList[m_CurBoxIndex].gameObject);
         }
     }
 
@@ -91,8 +87,21 @@ public class LootBoxThief : Enemy
         CurTargetBox.SetLockEffectUnlocking(true);
         if (m_FightRoom)
         {
-            m_FightRoom.ShowUnlockProcessBar(UnlockTime);
+            m_FightRoom.ShowUnlockProcessBar(GetUnlockAbDuration());
         }
+    }
+
+    //开锁进度条按开锁技能自身的维持时间显示
+    protected float GetUnlockAbDuration()
+    {
+        for (int i = 0; i < MyAbilityList.Count; i++)
+        {
+            if (MyAbilityList[i] is EnemyAbility.LootThiefUnlock)
+            {
+                return MyAbilityList[i].DurationTime;
+            }
+        }
+        return 0;
     }
 
     /// <summary> 开锁完成，当前补给箱被偷走 </summary>

@@ -17,9 +17,6 @@ namespace MMArchiveData
 
         public Dictionary<int, int> TechProcess;
 
-        //玩家信息部分
-        public int PlayerWeapon01ID;
-
         public List<int> UnlockedTalentIDList = new List<int>();
         public List<int> UnlockedEquipmentIDList = new List<int>();
 
@@ -33,8 +30,6 @@ namespace MMArchiveData
             this.HammondEmblem = data.HammondEmblem;
 
             this.TechProcess = data.TechProcess;
-
-            this.PlayerWeapon01ID = data.PlayerWeapon01ID;
 
             this.UnlockedTalentIDList = data.AllUnlockedTalentIDList;
             this.UnlockedEquipmentIDList = data.CurUnlockedEquipmentIDList;

@@ -1,11 +1,10 @@
 using System.Collections;
 using UnityEngine;
 using DG.Tweening;
-using PathologicalGames;
 
 /// <summary>
 /// 玩家残影：生成时复制玩家当前的图像，按指定透明度/颜色显示一段时间（可渐隐）后回收
-/// 由Player从GpCompPool生成
+/// 由Player从GpCompPool生成，到时由Player回收（DespawnFakeImage）
 /// </summary>
 public class FakePlayerImage : MonoBehaviour
 {
@@ -16,13 +15,11 @@ public class FakePlayerImage : MonoBehaviour
     [Tooltip("默认残影持续时间（连续残影使用）")]
     public float DefaultLastTime = 0.3f;
 
-    protected SpawnPool m_MyPool;
     protected Tweener m_FadeTw;
     protected Coroutine m_LifeCoro;
 
-    protected virtual void OnSpawned(SpawnPool pool)
+    protected virtual void OnSpawned()
     {
-        m_MyPool = pool;
         ShowImage(Color.white, DefaultAlpha, DefaultLastTime, true);
     }
 
@@ -69,9 +66,6 @@ public class FakePlayerImage : MonoBehaviour
     {
         yield return new WaitForSeconds(lastTime);
         m_LifeCoro = null;
-        if (m_MyPool != null && m_MyPool.IsSpawned(transform))
-        {
-            m_MyPool.Despawn(transform);
-        }
+        MetalMindGameManager.PlayerSc.DespawnFakeImage(transform);
     }
 }

@@ -1834,7 +1834,7 @@ public class MachineLabUI : MonoBehaviour {
             { 
                 InventoryDetailPanel.CompareProperty(EID, Equipment.EquipmentType.Weapon);
                 //set new weight
-                PayloadChange(MyPlayer.TotalMass - int.Parse(MetalMindGameManager.GMInstance.GetEDataByID(EID)[4])
+                PayloadChange(MyPlayer.TotalMass - int.Parse(MetalMindGameManager.GMInstance.GetEDataByID(EID)[5])
                 + CurSelectedInvenBox.StoredEquipment.Mass, m_expectMaxPayload);
             }
         }

@@ -16,8 +16,6 @@ public class AbActBlowPieceGizFly : BasicAbAction
     public float ForceInCenter = 40f;
     [Tooltip ("范围补正")]
     public float RangeParam = 0.2f;
-    [Tooltip ("效果存在时间")]
-    public float EffectLifeTime = 0.5f;
     #endregion
 
     #region 行为
@@ -31,7 +29,7 @@ public class AbActBlowPieceGizFly : BasicAbAction
         Transform ProColliderTarn = EffectPool.Spawn (Pre_PhyCollider);
         ProColliderTarn.position = gameObject.transform.position;
         EffectCollider effectCollider = ProColliderTarn.GetComponent<EffectCollider>();
-        effectCollider.InitEffectCollider (EffectRange, ForceInCenter, RangeParam, EffectLifeTime);
+        effectCollider.InitEffectCollider (EffectRange, ForceInCenter, RangeParam, 0.5f);
         #endregion
     }
     #endregion

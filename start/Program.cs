@@ -1,0 +1,82 @@
+using System;
+using System.Globalization;
+using UnityEngine;
+
+namespace MetalMindStart
+{
+    // The start of the game: Unity's player. It starts the game, then reads standard input as the keyboard and mouse,
+    // a line at a time, playing 60 frames a second of game time, and prints the player log, a line per entry.
+    public static class Program
+    {
+        const float FrameTime = 1f / 60f;
+
+        public static void Main()
+        {
+            Application.logMessageReceived += PrintLog;
+            Game.Start();
+            UnityHost.Step(FrameTime);
+            string line;
+            while (!UnityHost.QuitRequested && (line = Console.ReadLine()) != null) Play(line.Trim());
+        }
+
+        static void PrintLog(string text, string stackTrace, LogType type)
+        {
+            string[] lines = text.Replace("\r", "").Split('\n', StringSplitOptions.RemoveEmptyEntries);
+            string entry = lines.Length == 0 ? "" : lines[0] + (lines.Length > 1 ? " " + lines[1].Trim() : "");
+            Console.Out.WriteLine(type == LogType.Log ? entry : type + ": " + entry);
+        }
+
+        // One line of input: a key pressed for a frame, a key held, a click on a button, or frames with no input.
+        static void Play(string line)
+        {
+            string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 2 && words[0] == "wait" && Seconds(words[1], out float wait)) Frames(wait);
+            else if (words.Length == 2 && words[0] == "click") Click(words[1]);
+            else if (words.Length == 3 && words[0] == "hold" && Key(words[1], out KeyCode held) && Seconds(words[2], out float time))
+            {
+                Press(held, true);
+                Frames(time);
+                Press(held, false);
+                UnityHost.Step(FrameTime);
+            }
+            else if (words.Length == 1 && Key(words[0], out KeyCode key))
+            {
+                Press(key, true);
+                UnityHost.Step(FrameTime);
+                Press(key, false);
+                UnityHost.Step(FrameTime);
+            }
+            else Console.Out.WriteLine("input: '" + line + "' is not a key, hold KEY SECONDS, click NAME or wait SECONDS: skipped");
+        }
+
+        static bool Key(string name, out KeyCode key) => Enum.TryParse(name, false, out key) && Enum.IsDefined(typeof(KeyCode), key);
+        static bool Seconds(string text, out float seconds) =>
+            float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds) && seconds >= 0f;
+
+        static void Frames(float seconds)
+        {
+            for (int i = 0; i < Mathf.RoundToInt(seconds / FrameTime) && !UnityHost.QuitRequested; i++) UnityHost.Step(FrameTime);
+        }
+
+        // A key down or up; W, A, S and D move the Horizontal and Vertical axes, as the project's input settings do.
+        static void Press(KeyCode key, bool down)
+        {
+            Input.SetKey(key, down);
+            float value = down ? 1f : 0f;
+            switch (key)
+            {
+                case KeyCode.W: Input.SetAxis("Vertical", value); break;
+                case KeyCode.S: Input.SetAxis("Vertical", -value); break;
+                case KeyCode.D: Input.SetAxis("Horizontal", value); break;
+                case KeyCode.A: Input.SetAxis("Horizontal", -value); break;
+            }
+        }
+
+        // The cursor clicks the active button of that name: the click goes to its object's handlers, as the input module sends it.
+        static void Click(string name)
+        {
+            if (!Buttons.Click(name)) Console.Out.WriteLine("input: no active button '" + name + "': skipped");
+            else UnityHost.Step(FrameTime);
+        }
+    }
+}

@@ -1,0 +1,50 @@
+using System.Collections.Generic;
+using UnityEngine;
+using static MetalMindStart.Inspector;
+
+namespace MetalMindStart
+{
+    // The title scene, the first of the build: what lives across scenes (DontDestroyOnLoad), the title page with its
+    // opening animation and buttons, and the option page, closed until the option button opens it.
+    public static class TitleScene
+    {
+        // Made once, with the first scene: their Awake keeps them across the scene loads.
+        public static void BuildCrossSceneObjects()
+        {
+            Wire(Make<TotalMMManager>("TotalMMManager"));
+            Wire(Make<SettingRecordMng>("SettingRecordMng"));
+            Wire(Make<VirtualCursorManager>("VirtualCursorManager"));
+            Wire(Make<AudioManager>("AudioManager"));
+        }
+
+        // The settings menu of the title page and of the pause menu, closed until opened.
+        public static SettingMenu SettingPage(Transform parent)
+        {
+            var option = Child("OptionPage", parent).AddComponent<SettingMenu>();
+            option.gameObject.SetActive(false);
+            option.SubPage_GraphSettingRoot = Wire(Part<GraphSetting>(option, "GraphSetting"));
+            Wire(option);
+            foreach (string language in new[] { "中文", "English", "日本語" })
+                option.SubPage_GameSettingRoot.LanguageSelector.options.Add(new UnityEngine.UI.Dropdown.OptionData(language));
+            return option;
+        }
+
+        public static void Build()
+        {
+            Make<UITextManager>("UITextManager");
+            var title = Make<TitleInterfaceMng>("TitleInterface");
+            title.OptionInterface = SettingPage(title.transform);
+            Wire(title);
+            // the buttons' persistent listeners, as the scene binds them
+            title.StartButton.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(title.StartGame);
+            title.OptionButton.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(title.OpenOption);
+            title.QuitButton.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(title.QuitGame);
+            // the logo's opening animation, which plays once the root shows: its clip calls the logo's sound, then the title
+            var opening = new RuntimeAnimatorController { DefaultState = "Opening" };
+            opening.StateEvents["Opening"] = new List<(float, string)> { (0.1f, "PlayLogoSFX"), (0.5f, "ShowTitle") };
+            title.RootObj.AddComponent<Animator>().runtimeAnimatorController = opening;
+            title.RootObj.AddComponent<TitleInterfaceAnimEvent>().MyMng = title;
+            Open();
+        }
+    }
+}
