@@ -35,6 +35,7 @@ namespace MetalMindStart
         {
             ApplyProjectSettings();
             Prefabs.RegisterResources();
+            Dialogues.Register();
             RegisterScenes();
             TitleScene.BuildCrossSceneObjects();
             Inspector.Open();

@@ -7,6 +7,14 @@ namespace MetalMindStart
     // The machine lab's UI as the main level holds it.
     public static class LabUI
     {
+        // The lab's machine that a room holds (the origin room, the tutorial's lab room), which the player uses with E.
+        public static MachineLabMachine Machine(Component room)
+        {
+            var mlm = Part<MachineLabMachine>(room, "MachineLab");
+            mlm.InteractAreaSprite.AddComponent<SpriteCustomRender>();
+            return mlm;
+        }
+
         public static void Dress(MachineLabUI lab, UIManager ui, LootManager loot)
         {
             Wire(lab);

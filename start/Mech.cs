@@ -32,6 +32,9 @@ namespace MetalMindStart
             var gun = Gear<Weapon.BasicWeapon>(id);
             gun.DefFirePosition.gameObject.AddComponent<FirePositionDetect>();
             gun.MySprite.AddComponent<WeaponAnimEvent>();
+            // its animator controller: the states that the scripts play and the tags that they check
+            gun.EquipmentAnim.runtimeAnimatorController = new RuntimeAnimatorController { DefaultState = "Idle" };
+            foreach (string state in new[] { "Idle", "Fire" }) gun.EquipmentAnim.runtimeAnimatorController.StateTags[state] = state;
             return gun;
         }
 

@@ -34,16 +34,16 @@ namespace MetalMindStart
             else if (words.Length == 2 && words[0] == "click") Click(words[1]);
             else if (words.Length == 3 && words[0] == "hold" && Key(words[1], out KeyCode held) && Seconds(words[2], out float time))
             {
-                Press(held, true);
+                Keyboard.Set(held, true);
                 Frames(time);
-                Press(held, false);
+                Keyboard.Set(held, false);
                 UnityHost.Step(FrameTime);
             }
             else if (words.Length == 1 && Key(words[0], out KeyCode key))
             {
-                Press(key, true);
+                Keyboard.Set(key, true);
                 UnityHost.Step(FrameTime);
-                Press(key, false);
+                Keyboard.Set(key, false);
                 UnityHost.Step(FrameTime);
             }
             else Console.Out.WriteLine("input: '" + line + "' is not a key, hold KEY SECONDS, click NAME or wait SECONDS: skipped");
@@ -56,20 +56,6 @@ namespace MetalMindStart
         static void Frames(float seconds)
         {
             for (int i = 0; i < Mathf.RoundToInt(seconds / FrameTime) && !UnityHost.QuitRequested; i++) UnityHost.Step(FrameTime);
-        }
-
-        // A key down or up; W, A, S and D move the Horizontal and Vertical axes, as the project's input settings do.
-        static void Press(KeyCode key, bool down)
-        {
-            Input.SetKey(key, down);
-            float value = down ? 1f : 0f;
-            switch (key)
-            {
-                case KeyCode.W: Input.SetAxis("Vertical", value); break;
-                case KeyCode.S: Input.SetAxis("Vertical", -value); break;
-                case KeyCode.D: Input.SetAxis("Horizontal", value); break;
-                case KeyCode.A: Input.SetAxis("Horizontal", -value); break;
-            }
         }
 
         // The cursor clicks the active button of that name: the click goes to its object's handlers, as the input module sends it.

@@ -34,8 +34,7 @@ namespace MetalMindStart
             origin.PlayerCabin = Part<OriRoomCabin>(origin, "Cabin");
             origin.PlayerCabin.MyOriRoom = origin;
             origin.PoorRobot.AddComponent<OriRoomPoorRobAnimEvent>().MyOriRoom = origin;
-            origin.Mlm = Part<MachineLabMachine>(origin, "MachineLab");
-            origin.Mlm.InteractAreaSprite.AddComponent<SpriteCustomRender>();
+            origin.Mlm = LabUI.Machine(origin);
         }
 
         // An enemy of the enemy table's row `id`, with the parts its avatar finds by name, on the enemy layer.

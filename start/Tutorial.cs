@@ -26,8 +26,7 @@ namespace MetalMindStart
             pre.TutorialGuideBrickList.Add(Part<EffectAnimObj>(pre, "GuideBrick")); // to the warehouse
             Place<TutorialWareHouse>();
             var lab = Place<TutorialLabRoom>();
-            lab.Mlm = Part<MachineLabMachine>(lab, "MachineLab");
-            lab.Mlm.InteractAreaSprite.AddComponent<SpriteCustomRender>();
+            lab.Mlm = LabUI.Machine(lab);
             lab.IfClearedAtBegin = true; // no fight there: it closes its doors itself when the tutorial needs it
             Place<TutorialRangeRoom>();
             Place<TutorialTrapRoom>();

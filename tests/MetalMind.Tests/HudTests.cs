@@ -208,7 +208,7 @@ public class HudTests
         MetalMindGameManager.PlayerSc = InactiveUI<Player>("player");
         var dialogue = DialogueUI();
         var npc = NPC<BasicNPC>();
-        VD.Dialogues[npc.MyDialogue] = new List<VD.NodeData> {
+        VD.Dialogues[npc.MyDialogue.assignedDialogue = "npc"] = new List<VD.NodeData> {
             Node(false, new[] { 1 }, "Hello, pilot."),
             Node(true, new[] { 2, -1 }, "Show me your wares.", "Bye."),
             Node(false, new[] { -1 }, "Have a look.") };
@@ -243,7 +243,7 @@ public class HudTests
         var rob = tutorial.TutorialRob = NPC<TutorialNPC>();
         var nodes = new List<VD.NodeData>();
         for (int i = 0; i < 40; i++) nodes.Add(Node(false, new[] { -1 }, "node " + i));
-        VD.Dialogues[rob.MyDialogue] = nodes;
+        VD.Dialogues[rob.MyDialogue.assignedDialogue = "Hank"] = nodes;
         rob.gameObject.SetActive(true);
         tutorial.MyWareHouse = InactiveUI<TutorialWareHouse>("WareHouse");
         UnityHost.Step();

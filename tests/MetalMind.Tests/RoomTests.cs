@@ -518,7 +518,7 @@ public class RoomTests
         merchant.EquipmentLootNum = 2;
         merchant.MerChantNPCArticle = new List<MerchantNPC.St_Arti_MerchantNPC> {
             new MerchantNPC.St_Arti_MerchantNPC { ArticleType = MerchantNPC.TypeOfArticle.NotEnoughCash, NodeIndexList = new List<int> { 1 } } };
-        VIDE_Data.VD.Dialogues[merchant.MyDialogue] = new List<VIDE_Data.VD.NodeData> {
+        VIDE_Data.VD.Dialogues[merchant.MyDialogue.assignedDialogue = "merchant"] = new List<VIDE_Data.VD.NodeData> {
             new VIDE_Data.VD.NodeData { comments = new[] { "Welcome." } }, new VIDE_Data.VD.NodeData { comments = new[] { "No metal, no gear." } } };
         merchant.gameObject.SetActive(true);
         UnityHost.Step();

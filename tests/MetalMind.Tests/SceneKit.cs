@@ -231,12 +231,28 @@ public static class SceneKit
             }
     }
 
-    // A key pressed for one frame and released the next.
+    // A key pressed for one frame and released the next, as the start reads the keyboard.
     public static void Press(KeyCode key)
     {
-        Input.SetKey(key, true);
+        MetalMindStart.Keyboard.Set(key, true);
         UnityHost.Step();
-        Input.SetKey(key, false);
+        MetalMindStart.Keyboard.Set(key, false);
+        UnityHost.Step();
+    }
+
+    // A key held down for the time, then released.
+    public static void Hold(KeyCode key, float seconds)
+    {
+        MetalMindStart.Keyboard.Set(key, true);
+        Wait(seconds);
+        MetalMindStart.Keyboard.Set(key, false);
+        UnityHost.Step();
+    }
+
+    // The cursor's click on the active button of that name.
+    public static void Click(string button)
+    {
+        Assert.True(MetalMindStart.Buttons.Click(button), "no active button " + button);
         UnityHost.Step();
     }
 

@@ -78,7 +78,7 @@ public class StartTests
         tutorial.EnterToTutorialLevel();
         UnityHost.Run(60); // Hank is made with the rooms: what he says comes with him
         var talk = Enumerable.Range(0, 22).Select(i => new VIDE_Data.VD.NodeData { comments = new[] { i == 0 ? "Wake up, pilot." : "Node " + i } }).ToList();
-        VIDE_Data.VD.Dialogues[tutorial.TutorialRob.MyDialogue] = talk;
+        VIDE_Data.VD.Dialogues[tutorial.TutorialRob.MyDialogue.assignedDialogue] = talk;
         UnityHost.Run(400);
         NoErrors();
         return tutorial;

@@ -1,6 +1,7 @@
 // Replaces VIDE Dialogues' VD runtime (namespace VIDE_Data): a small working replacement of the dialogue state that
-// src/ drives (begin, next, end, current node, node-change and end events). A dialogue's nodes are
-// held in VD.Dialogues per VIDE_Assign; the VIDE editor's dialogue files are not read.
+// src/ drives (begin, next, end, current node, node-change and end events). A dialogue is a list of nodes held in
+// VD.Dialogues under its name, which a VIDE_Assign names; the start gives the game's dialogues, the VIDE editor's files
+// are not read, and their languages are the editor's: SetCurrentLanguage changes no text here.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -17,13 +18,17 @@ namespace VIDE_Data
             public Sprite sprite;
             // Node that each comment leads to; -1 (or none) ends the dialogue.
             public int[] nextNodes = new int[0];
+            // An action node: it calls this method on the scripts of the object named actionObject (the dialogue's own
+            // object when empty), then goes on to its first next node without showing anything.
+            public string actionMethod = "";
+            public string actionObject = "";
         }
 
         public delegate void NodeChange(NodeData data);
         public static event NodeChange OnNodeChange;
         public static event NodeChange OnEnd;
 
-        public static readonly Dictionary<VIDE_Assign, List<NodeData>> Dialogues = new Dictionary<VIDE_Assign, List<NodeData>>();
+        public static readonly Dictionary<string, List<NodeData>> Dialogues = new Dictionary<string, List<NodeData>>();
         public static bool isActive { get; private set; }
         public static NodeData nodeData { get; private set; }
         public static VIDE_Assign assigned { get; private set; }
@@ -45,9 +50,7 @@ namespace VIDE_Data
                 OnNodeChange?.Invoke(nodeData);
                 return;
             }
-            int next = index < nodeData.nextNodes.Length ? nodeData.nextNodes[index] : -1;
-            if (next < 0) OnEnd?.Invoke(nodeData);
-            else GoTo(next);
+            GoTo(index < nodeData.nextNodes.Length ? nodeData.nextNodes[index] : -1);
         }
 
         public static void EndDialogue()
@@ -61,15 +64,25 @@ namespace VIDE_Data
 
         static void GoTo(int node)
         {
-            if (!Dialogues.TryGetValue(assigned, out List<NodeData> nodes) || node >= nodes.Count)
+            VIDE_Assign dialogue = assigned;
+            if (node < 0 || !Dialogues.TryGetValue(dialogue.assignedDialogue, out List<NodeData> nodes) || node >= nodes.Count)
             {
-                nodeData = new NodeData();
+                nodeData = nodeData ?? new NodeData();
                 OnEnd?.Invoke(nodeData);
                 return;
             }
             nodeData = nodes[node];
             nodeData.commentIndex = 0;
-            OnNodeChange?.Invoke(nodeData);
+            if (nodeData.actionMethod == "")
+            {
+                OnNodeChange?.Invoke(nodeData);
+                return;
+            }
+            GameObject target = nodeData.actionObject == "" ? dialogue.gameObject
+                : System.Array.Find(Object.FindObjectsOfType<MonoBehaviour>(), mb => mb.name == nodeData.actionObject)?.gameObject;
+            NodeData action = nodeData;
+            foreach (MonoBehaviour mb in target.GetComponents<MonoBehaviour>()) PlayerLoop.CallMessage(mb, action.actionMethod);
+            if (isActive && assigned == dialogue && nodeData == action) GoTo(action.nextNodes.Length > 0 ? action.nextNodes[0] : -1);
         }
     }
 }
