@@ -28,8 +28,10 @@ namespace MetalMindStart
             bornMng.BornPlacePrefab = born.gameObject;
             bornMng.BornPlaceTrans = Child("BornPlaceTrans", bornMng.transform).transform;
             bornMng.BornPlaceTrans.position = new Vector3(40f, 12f, 0f);
+            LabUI.BornPlaceNPCs(bornMng);
             var icons = Make<IconManager>("IconManager");
             Make<BuffPrefabBase>("BuffPrefabBase").PlayerDotPrefab = Inactive<DurationBuff>("PlayerDot").gameObject;
+            Mech.Buffs((BuffPrefabBase)Object.FindObjectOfType(typeof(BuffPrefabBase), true));
             Make<ColorDef>("ColorDef");
             var loot = Make<LootManager>("LootManager");
             Make<TechUpgradeManager>("TechUpgradeManager");

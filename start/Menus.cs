@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using VIDE_Data;
 using static MetalMindStart.Inspector;
 
 namespace MetalMindStart
@@ -19,6 +21,63 @@ namespace MetalMindStart
                 ui.LMapManager.MiniMapNearbyRoomList.Add(Part<Image>(ui.LMapManager, "Nearby" + i));
             }
             ui.LMapManager.GenerLMRoom = lmRoom.gameObject;
+            // the map's panels, shown by Tab in the dungeon
+            foreach (GameObject panel in new[] { ui.LMapManager.BackgroundImage, ui.LMapManager.MapScroll.gameObject, ui.LMapManager.AdditionBackground, ui.LMapManager.OverviewKeytipRoot })
+                panel.SetActive(false);
+            // the map's tags: the map itself (0) and the overview of the mech (1)
+            TagButtonManager mapTags = ui.LMapManager.MapTagButtonManager;
+            foreach (string name in new[] { "MapTag_Map", "MapTag_Overview" })
+            {
+                var tag = Add<MapTagButton>(Child(name, mapTags.transform));
+                (tag.TagIndex, tag.MyMapManager) = (mapTags.TagButtonList.Count, ui.LMapManager);
+                mapTags.TagButtonList.Add(Wire(tag));
+            }
+            // the help book, which the pause menu's help opens too: a tag and a content page for each subject
+            TutorialBookMng book = ui.TutorBookMng;
+            foreach (string subject in new[] { "BaseIntro", "Armor", "Engine", "Core", "Weapon", "MapTransport", "CarryWeight" })
+            {
+                book.TagButtonList.Add(Part<TutorialBookTag>(book.MainPart.transform, "TutTag_" + subject));
+                book.DetailScrollRectList.Add(Part<ScrollRect>(book.MainPart.transform, "TutCont_" + subject));
+            }
+            // the pause menu, hidden until Escape calls it out
+            var pause = Made<MainPauseMenu>();
+            pause.HelpPage = book;
+            Wire(pause).Background.SetActive(false);
+            pause.PrimaryMenuRoot.SetActive(false);
+            // the announcement board, closed, its community links hidden until it shows them; the announcement that it
+            // shows at the top of the screen
+            AnnouncementBoardMng board = ui.AnnBoardMng;
+            foreach (Component part in new Component[] { board.MainPart.transform, board.Btn_Twitter, board.Btn_Weibo, board.Btn_QQ, board.Btn_Discord })
+                part.gameObject.SetActive(false);
+            board.SimpleAnnBoxPre = Wire(Inactive<SimpleAnnounceWordUIBox>("SimpleAnnBox")).gameObject;
+            // the dialogue box with a choice box for each of the player's answers
+            var dialogue = Wire(Made<DialogueUIManager>());
+            for (int i = 0; i < 3; i++) dialogue.ChoiceBoxList.Add(Part<DialogueChoiceBox>(dialogue.DialogueBoxRoot.transform, "Choice" + i));
+            CommunityRobot(Made<MMDungeonGenerator>().OriginRoomPrefab.GetComponent<OriginDungRoom>());
+        }
+
+        // The scene's manager of that type, made before the menus.
+        static T Made<T>() where T : Object => (T)Object.FindObjectOfType(typeof(T), true);
+
+        // The robot of the origin room who shows the community's links on the announcement board, when the player asks.
+        public static EATestRobot CommunityRobot(OriginDungRoom origin)
+        {
+            var robot = Add<EATestRobot>(Child("EATestRobot", origin.transform));
+            robot.transform.localPosition = new Vector3(4f, 2f, 0f);
+            robot.MyDialogue = robot.gameObject.AddComponent<VIDE_Assign>();
+            robot.MyDialogue.assignedDialogue = "EATestRobot";
+            robot.TriggerActType = InteractiveObj.TypeOfTriggerAct.ActiveTrigger;
+            robot.MainTrigger = robot.gameObject.AddComponent<BoxCollider>();
+            Wire(robot).InteractAreaSprite.AddComponent<SpriteCustomRender>();
+            origin.RelativeNPCList.Add(robot);
+            VD.Dialogues["EATestRobot"] = new List<VD.NodeData>
+            {
+                new VD.NodeData { tag = "EA Robot", comments = new[] { "Hello, pilot." }, nextNodes = new[] { 1 } },
+                new VD.NodeData { isPlayer = true, comments = new[] { "Where do the pilots meet?", "Bye." }, nextNodes = new[] { 2, -1 } },
+                new VD.NodeData { actionMethod = "ShowCommunityLinkBoard", nextNodes = new[] { 3 } },
+                new VD.NodeData { tag = "EA Robot", comments = new[] { "Here are our links." }, nextNodes = new[] { -1 } },
+            };
+            return robot;
         }
     }
 }

@@ -18,6 +18,7 @@ namespace MetalMindStart
                     Resources.Register("Dungeon/RoomComponents/Doors/" + kind + dir, door.gameObject);
                 }
             Mech.RegisterInUse();
+            LabUI.RegisterResources();
         }
     }
 }

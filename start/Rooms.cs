@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using BehaviorDesigner.Runtime;
+using BehaviorDesigner.Runtime.Tasks;
 using UnityEngine;
 using static MetalMindStart.Inspector;
 
@@ -8,36 +11,175 @@ namespace MetalMindStart
     public static class Rooms
     {
         // The first level as the dungeon generator's inspector holds it: the origin room with its landing cabin and lab
-        // machine, one normal room with a wave of the enemy of row 1001, the boss room and the end room, the roads.
+        // machine, cleared from the start; the normal room with two waves of scouts (row 1001), its loot and its portal
+        // down to the level's dog house; the boss room with RobGorilla, the merchant's room and the end room; the roads.
         public static void FirstLevel(MMDungeonGenerator gen)
         {
             var level = Wire(Inactive<PropertyForPlacingRoom>("Level1"));
             level.NormalRoomPreNumInfo.Add(new PropertyForPlacingRoom.DunRoomNumInfo { RoomCount = 1 });
-            level.BossRoomPreList.Add(Room<BasicBossRoom>(DungeonRoom.ClassOfRoom.BossRoom).gameObject);
+            level.BossRoomPreList.Add(BossRoom().gameObject);
             var end = Room<EndRoom>(DungeonRoom.ClassOfRoom.EndRoom);
             level.EndRoomPrefab = end.gameObject;
             end.RelNPC = Part<BasicNPC>(end, "NPC");
             end.RelNPC.InteractAreaSprite.AddComponent<SpriteCustomRender>();
-            (level.MainPath1Length, level.NormalRoomTargetNum) = (2, 1);
+            level.LvSpecURPreList.Add(Doghouse().gameObject);
+            level.LvSpecURNum = 1;
+            (level.MainPath1Length, level.NormalRoomTargetNum) = (5, 5); // the shortest main path: four normal rooms, and one aside
             gen.LevelPropList.Add(level);
             Roads(gen);
-            var normal = Room<NormalDungRoom>(DungeonRoom.ClassOfRoom.Normal); // one wave of one enemy (row 1001)
-            var wave = Part<RoomActions.SpawnSpecificWaveEnemy>(normal, "Wave");
-            Child("SpawnPoint", wave.transform);
-            wave.BaseWaveEnemyInfoList.Add(new RoomActions.SpawnSpecificWaveEnemy.SpawnEnemyInfo { IfFixedEnemyPrefab = true, EnemyID = 1001 });
-            normal.SpawnSpecWaveEActList.Add(wave);
-            gen.NormalRoomPreGroupList.Add(new MMDungeonGenerator.RoomPreGroup { RoomPreList = { normal.gameObject } });
-            gen.EnemyPrefabList.Add(Enemy<global::Enemy>(1001).gameObject);
+            gen.NormalRoomPreGroupList.Add(new MMDungeonGenerator.RoomPreGroup { RoomPreList = { NormalRoom().gameObject } });
+            gen.EnemyPrefabList.Add(Scout().gameObject);
             gen.EnemySpawnEffectPre = Wire(Inactive<EnemySpawnEffect>("SpawnEffect")).gameObject;
+            gen.MerchantRoomPrefab = MerchantRoom().gameObject;
             var origin = Room<OriginDungRoom>(DungeonRoom.ClassOfRoom.Origin);
             gen.OriginRoomPrefab = origin.gameObject;
+            origin.IfClearedAtBegin = true;
             origin.PlayerCabin = Part<OriRoomCabin>(origin, "Cabin");
             origin.PlayerCabin.MyOriRoom = origin;
             origin.PoorRobot.AddComponent<OriRoomPoorRobAnimEvent>().MyOriRoom = origin;
             origin.Mlm = LabUI.Machine(origin);
         }
 
-        // An enemy of the enemy table's row `id`, with the parts its avatar finds by name, on the enemy layer.
+        // A child of the owner placed at its local position.
+        static Transform Place(Component owner, string name, Vector3 at)
+        {
+            var t = Child(name, owner.transform).transform;
+            t.localPosition = at;
+            return t;
+        }
+
+        // The normal room: two waves of a scout each, the player its target: the first in the far corner, the second
+        // (which comes when the first is killed) by the centre, within a scout's range of each door; a currency box and
+        // a gear box dropped once cleared; the portal to an under room, unused until the level links one.
+        static NormalDungRoom NormalRoom()
+        {
+            return Room<NormalDungRoom>(DungeonRoom.ClassOfRoom.Normal, room =>
+            {
+                room.SpawnSpecWaveEActList.Add(Wave(room, "Wave0", new Vector3(5f, 4f, 0f)));
+                room.SpawnSpecWaveEActList.Add(Wave(room, "Wave1", new Vector3(0f, 0.5f, 0f)));
+                foreach (var (kind, x) in new[] { (LootManager.ClassOfLoot.Currency, 2f), (LootManager.ClassOfLoot.Equipment, -2f) })
+                {
+                    var loot = Part<RActSpawnLoot>(room, kind + "Loot");
+                    loot.OriginLootClass = kind;
+                    loot.LootBoxDropPos = Place(loot, "DropPos", new Vector3(x, -2f, 0f));
+                    room.RoomLootActList.Add(loot);
+                }
+                room.URPortal = Portal<URPortal_Up>(room);
+            });
+        }
+
+        // A wave of one scout (row 1001) at its spawn point, the player its target.
+        static RoomActions.SpawnSpecificWaveEnemy Wave(DungeonRoom room, string name, Vector3 at)
+        {
+            var wave = Part<RoomActions.SpawnSpecificWaveEnemy>(room, name);
+            Place(wave, "SpawnPoint", at);
+            wave.BaseWaveEnemyInfoList.Add(new RoomActions.SpawnSpecificWaveEnemy.SpawnEnemyInfo { IfFixedEnemyPrefab = true, EnemyID = 1001 });
+            wave.IfAutoAssignPlayerTarget = true;
+            return wave;
+        }
+
+        // A portal between a room and an under room, with its animator's event receiver and where the player arrives.
+        static T Portal<T>(DungeonRoom room) where T : UnderRoomPortal
+        {
+            var portal = Add<T>(Child(typeof(T).Name, room.transform));
+            portal.TransportEffectPre = Wire(Inactive<EffectAnimObj>("PortalTransportEffect")).gameObject;
+            Wire(portal, 6, "LinkedRoom"); // linked by the generator
+            portal.transform.localPosition = new Vector3(3f, 3f, 0f);
+            portal.TriggerActType = InteractiveObj.TypeOfTriggerAct.ActiveTrigger;
+            portal.MainSpAnimator.gameObject.AddComponent<URPortalAnimEvent>();
+            portal.InteractAreaSprite.AddComponent<SpriteCustomRender>();
+            portal.ArriveTrans = Place(portal, "Arrive", new Vector3(0f, -2f, 0f));
+            return portal;
+        }
+
+        // The first level's own under room: the dog house, whose door lets out a scout once the player comes down.
+        static UR_Doghouse Doghouse()
+        {
+            return Room<UR_Doghouse>(DungeonRoom.ClassOfRoom.UnderRoom, room =>
+            {
+                room.URPortal = Portal<URPortal_Down>(room);
+                room.Door = Part<BasicGizmos>(room, "Door");
+                room.SpawnSpecWaveEActList.Add(Wave(room, "Wave", new Vector3(-2f, 2f, 0f)));
+            });
+        }
+
+        // The boss room, two and a half times as large as the others: RobGorilla (row 9001) comes on stage at its centre.
+        static BasicBossRoom BossRoom()
+        {
+            var boss = Enemy<RobGorilla>(9001);
+            (boss.EnemyClass, boss.IfHasMyHPBar) = (global::Enemy.TotalClassOfEnermy.Boss, false);
+            // its graph: the first stage's branch, which times the stage; the variables that the stages set
+            boss.MyBT.RootTasks.Add(new BtCdtCheckBossStage { TargetBossStage = BasicBoss.StageOfBoss.Stage01 });
+            boss.MyBT.SetVariable("Stage01SwingTimes", new SharedInt());
+            boss.MyBT.SetVariable("ThrowStoneCount", new SharedInt());
+            return Room<BasicBossRoom>(DungeonRoom.ClassOfRoom.BossRoom, room =>
+            {
+                room.BossPrefab = boss.gameObject;
+                room.BossSpawnTrans = Place(room, "BossSpawn", Vector3.zero);
+            }, 2.5f);
+        }
+
+        // The merchant's room, with no fight: the merchant sells two pieces of gear, and says the lines of his dialogue's nodes.
+        static MerchantRoom MerchantRoom()
+        {
+            return Room<MerchantRoom>(DungeonRoom.ClassOfRoom.MerchantRoom, room =>
+            {
+                room.IfClearedAtBegin = true;
+                var merchant = room.MyMerchantNPC = NPC<MerchantNPC>(room, "Merchant", "MerchantNPC");
+                merchant.EquipmentLootNum = 2;
+                foreach (var (article, node) in Dialogues.MerchantArticles)
+                    merchant.MerChantNPCArticle.Add(new MerchantNPC.St_Arti_MerchantNPC { ArticleType = article, NodeIndexList = new List<int> { node } });
+            });
+        }
+
+        // An NPC of a room, which the player talks to with E: its dialogue (of that name) on its own object.
+        static T NPC<T>(Component room, string name, string dialogue) where T : BasicNPC
+        {
+            var npc = Add<T>(Child(name, room.transform));
+            npc.MyDialogue = Add<VIDE_Assign>(npc.gameObject);
+            npc.MyDialogue.assignedDialogue = dialogue;
+            npc.TriggerActType = InteractiveObj.TypeOfTriggerAct.ActiveTrigger;
+            npc.MainTrigger = npc.gameObject.AddComponent<BoxCollider>();
+            Wire(npc).InteractAreaSprite.AddComponent<SpriteCustomRender>();
+            return npc;
+        }
+
+        // The scout (row 1001): it follows its target a while, then shoots it once in range. Its graph: the follow
+        // ability, the distance check (its attack range), the attack's cool-down check and the attack.
+        static global::Enemy Scout()
+        {
+            var scout = Enemy<global::Enemy>(1001);
+            var follow = Add<AbActEnemyKeepFollowTarget>(Child("Follow", scout.transform));
+            (follow.KeepFollowTime, follow.MaxDisBeforeFail) = (2f, 20f);
+            var chase = Ability<EnemyAbility.EnemyAb_ActThenKeepFollow>(scout, follow, "Chase", 0f);
+            chase.KeepFollowAct = follow;
+            var launch = Add<AbActEnemyLaunchPro>(Child("Launch", scout.transform));
+            launch.TheProPre = Mech.Bullet(5).gameObject;
+            launch.AssignedLaunchPos = Place(scout, "Muzzle", new Vector3(0.5f, 0.5f, 0f));
+            var atk = Ability<EnemyAbility.EnemyNormalAtk>(scout, launch, "NormalAtk", 3f);
+            (atk.LaunchProAct, atk.IfForceFaceToTarget) = (launch, true);
+            var clips = scout.BaseSprite.GetComponent<EnemyAnimEvent>();
+            clips.NormalAtkAb = atk;
+            clips.AbActListRelatedWithAnimEvent.Add(follow);
+            scout.MyBT.RootTasks.AddRange(new Task[] { new ExeEnemyAbility { EnemyAbIndex = 0 },
+                new BtCdtCheckTargetDis { SearchedObjList = new SharedGameObjectList { Name = "SearchedObjList" }, AssignedDistance = 5f },
+                new BtCdtCheckEnemyAbCD { EnemyAbIndex = 1 }, new ExeEnemyAbility { EnemyAbIndex = 1 } });
+            return scout;
+        }
+
+        // An ability of the enemy beside its action, playing the body state named, with its cool-down.
+        static T Ability<T>(global::Enemy e, BasicAbAction act, string state, float cd) where T : EnemyAbility.BasicEnemyAbility
+        {
+            var ab = Add<T>(act.gameObject);
+            ab.TargetBodyAnimStateName = state;
+            ab.EnemyAbActionList.Add(act);
+            ab.OriCDTime = cd;
+            e.MyAbilityList.Add(ab);
+            return ab;
+        }
+
+        // An enemy of the enemy table's row `id`, with the parts its avatar finds by name, on the enemy layer; its radar
+        // looks for the player; its tree holds the radar's variables.
         public static T Enemy<T>(int id) where T : global::Enemy
         {
             var e = Inactive<T>("Rob" + id);
@@ -49,14 +191,19 @@ namespace MetalMindStart
             e.BaseSprite = Part<SpriteRenderer>(e.BodyPart.transform, "BodySprite");
             e.BaseSprite.gameObject.AddComponent<Animator>();
             e.BaseSprite.gameObject.AddComponent<SpriteCustomRender>();
-            e.BaseSprite.gameObject.AddComponent<EnemyAnimEvent>();
+            Add<EnemyAnimEvent>(e.BaseSprite.gameObject);
             e.BasePoint = Part<AvaSelfCollDetecter>(e, "BasePoint").transform;
             e.LogicCollider = Part<AvaSelfCollDetecter>(e, "LogicCollider").gameObject;
             e.LogicCollider.layer = 12;
             e.LogicCollider.AddComponent<SphereCollider>();
-            e.HPBarPos = Part<Transform>(e, "HPBarPos");
+            e.HPBarPos = Place(e, "HPBarPos", new Vector3(0f, 1.5f, 0f));
+            e.MyRadar = Part<RadarDetecter>(e, "Radar");
+            e.MyRadar.TargetObjLayerMask = 1 << 10;
+            e.MyRadar.SearchCollider = e.MyRadar.gameObject.AddComponent<SphereCollider>();
             e.MyAgent = e.gameObject.AddComponent<UnityEngine.AI.NavMeshAgent>();
-            e.MyBT = Wire(e.gameObject.AddComponent<BehaviorDesigner.Runtime.BehaviorTree>());
+            e.MyBT = Wire(e.gameObject.AddComponent<BehaviorTree>());
+            e.MyBT.SetVariable("SearchedObjList", new SharedGameObjectList { Value = new List<GameObject>() });
+            e.MyBT.SetVariable("SearchedObjDisList", new SharedFloatList { Value = new List<float>() });
             return Wire(e, 0);
         }
 
@@ -70,21 +217,25 @@ namespace MetalMindStart
             return tpm;
         }
 
-        // A room as the level's prefab holds it: four original and four new door areas (each with its exit trigger).
-        public static T Room<T>(DungeonRoom.ClassOfRoom roomClass, int depth = 2) where T : DungeonRoom
+        // A room as the level's prefab holds it: four original and four new door areas (each with its exit trigger and
+        // the place where the player comes in, at its side: up, down, left, right; 12 by 10 units times the size).
+        public static T Room<T>(DungeonRoom.ClassOfRoom roomClass, System.Action<T> parts = null, float size = 1f, int depth = 2) where T : DungeonRoom
         {
             var room = Inactive<T>(typeof(T).Name);
             room.RoomClass = roomClass;
             room.DoorOriAreaParent = Part<Transform>(room, "OriArea");
             room.DoorNewAreaParent = Part<Transform>(room, "NewArea");
+            var sides = new[] { new Vector3(0f, 5f, 0f), new Vector3(0f, -5f, 0f), new Vector3(-6f, 0f, 0f), new Vector3(6f, 0f, 0f) };
             for (int i = 0; i < 4; i++)
             {
                 Part<ChangableRoomArea>(room.DoorOriAreaParent, "Ori" + i);
                 var area = Part<RoomNewArea>(room.DoorNewAreaParent, "New" + i);
                 area.NewAreaDir = (RoomNewArea.DirOfNewArea)i;
-                area.PosForEnterRoom = area.transform;
+                area.PosForEnterRoom = Place(area, "EnterPos", sides[i] * 0.8f * size);
                 area.ExitTriggerArea = Part<RoomExitTriggerArea>(area, "Exit" + i);
+                area.ExitTriggerArea.transform.localPosition = sides[i] * size;
             }
+            parts?.Invoke(room);
             return Wire(room, depth);
         }
 

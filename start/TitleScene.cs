@@ -15,6 +15,7 @@ namespace MetalMindStart
             Wire(Make<SettingRecordMng>("SettingRecordMng"));
             Wire(Make<VirtualCursorManager>("VirtualCursorManager"));
             Wire(Make<AudioManager>("AudioManager"));
+            BattleUI.Sounds((AudioManager)Object.FindObjectOfType(typeof(AudioManager), true));
         }
 
         // The settings menu of the title page and of the pause menu, closed until opened.
@@ -23,9 +24,27 @@ namespace MetalMindStart
             var option = Child("OptionPage", parent).AddComponent<SettingMenu>();
             option.gameObject.SetActive(false);
             option.SubPage_GraphSettingRoot = Wire(Part<GraphSetting>(option, "GraphSetting"));
+            // the sound page's buttons: the page, the volume each adjusts and which way, as their inspector says
+            SoundSetting sound = option.SubPage_SoundSettingRoot = Add<SoundSetting>(Child("SubPage_SoundSettingRoot", option.transform));
+            SoundVolButton Volume(string name, SoundVolButton.ClassOfAdjustSound volume, SoundVolButton.TypeOfAdjusting way)
+            {
+                var button = Add<SoundVolButton>(Child(name, sound.transform));
+                (button.SettingPage, button.SoundClass, button.AdjustingType) = (sound, volume, way);
+                return Wire(button);
+            }
+            sound.TotalVolButton_Low = Volume("TotalVolButton_Low", SoundVolButton.ClassOfAdjustSound.TotalVolume, SoundVolButton.TypeOfAdjusting.Lower);
+            sound.TotalVolButton_High = Volume("TotalVolButton_High", SoundVolButton.ClassOfAdjustSound.TotalVolume, SoundVolButton.TypeOfAdjusting.Higher);
+            sound.MusicVolButton_Low = Volume("MusicVolButton_Low", SoundVolButton.ClassOfAdjustSound.MusicVolume, SoundVolButton.TypeOfAdjusting.Lower);
+            sound.MusicVolButton_High = Volume("MusicVolButton_High", SoundVolButton.ClassOfAdjustSound.MusicVolume, SoundVolButton.TypeOfAdjusting.Higher);
+            sound.SEVolButton_Low = Volume("SEVolButton_Low", SoundVolButton.ClassOfAdjustSound.SEVolume, SoundVolButton.TypeOfAdjusting.Lower);
+            sound.SEVolButton_High = Volume("SEVolButton_High", SoundVolButton.ClassOfAdjustSound.SEVolume, SoundVolButton.TypeOfAdjusting.Higher);
+            Wire(sound);
             Wire(option);
             foreach (string language in new[] { "中文", "English", "日本語" })
                 option.SubPage_GameSettingRoot.LanguageSelector.options.Add(new UnityEngine.UI.Dropdown.OptionData(language));
+            // the sub pages and their confirm and back buttons, hidden until a sub page is chosen
+            foreach (Component part in new Component[] { option.SubPage_GameSettingRoot, option.SubPage_GraphSettingRoot, option.SubPage_SoundSettingRoot, option.Btn_Comfirm, option.Btn_Back })
+                part.gameObject.SetActive(false);
             return option;
         }
 

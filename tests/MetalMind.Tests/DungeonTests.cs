@@ -4,56 +4,33 @@ using UnityEngine;
 using Xunit;
 using static SceneKit;
 
-// The dungeon generator of issue 5, run through the game's own room classes.
+// The dungeon's generation: the first level laid out from the rocket's launch, and cleared when the player leaves it.
 public class DungeonTests
 {
     [Fact]
-    public void GeneratedLevelJoinsItsRoomsOnCoordinatesAndIsClearedAfterwards()
+    public void TheFirstLevelJoinsItsRoomsOnCoordinatesAndIsClearedWhenThePlayerGivesUp()
     {
-        UnityHost.Reset();
-        MetalMindGameManager.GMInstance = new GameObject("gm").AddComponent<MetalMindGameManager>();
-        BuffPrefabBase.Instance = new GameObject("buffs").AddComponent<BuffPrefabBase>();
-        Doors();
-
-        var propGo = new GameObject("level1");
-        propGo.SetActive(false);
-        var prop = propGo.AddComponent<PropertyForPlacingRoom>();
-        prop.NormalRoomPreNumInfo = new List<PropertyForPlacingRoom.DunRoomNumInfo> { new PropertyForPlacingRoom.DunRoomNumInfo { RoomCount = 2 } };
-        prop.BossRoomPreList = new List<GameObject> { RoomPrefab<BasicBossRoom>("boss", DungeonRoom.ClassOfRoom.BossRoom) };
-        prop.EndRoomPrefab = RoomPrefab<DungeonRoom>("end", DungeonRoom.ClassOfRoom.EndRoom);
-        prop.LvSpecURPreList = new List<GameObject>();
-        prop.MainPath1Length = 5;
-        prop.NormalRoomTargetNum = 8;
-
-        var genGo = new GameObject("generator");
-        genGo.SetActive(false);
-        var gen = genGo.AddComponent<MMDungeonGenerator>();
-        gen.LevelPropList = new List<PropertyForPlacingRoom> { prop };
-        gen.OriginRoomPrefab = RoomPrefab<OriginDungRoom>("origin", DungeonRoom.ClassOfRoom.Origin);
-        gen.NormalRoomPreGroupList = new List<MMDungeonGenerator.RoomPreGroup> { new MMDungeonGenerator.RoomPreGroup {
-            RoomPreList = new List<GameObject> { RoomPrefab<NormalDungRoom>("normalA", DungeonRoom.ClassOfRoom.Normal),
-                RoomPrefab<NormalDungRoom>("normalB", DungeonRoom.ClassOfRoom.Normal) } } };
-        gen.GeneralURPreList = new List<GameObject>();
-        gen.EnemyPrefabList = new List<GameObject>();
-        UnityEngine.Random.InitState(7);
-        genGo.SetActive(true);
-
-        gen.SelectLevelIndex(1);
-        gen.GenerateTheDungeon();
-
+        NewGame();
+        Random.InitState(7);
+        PlayMainLevel();
+        EnterDungeon();
+        var gen = MMDungeonGenerator.MMDGIns;
         var rooms = gen.PlaceSituationDict.Values.ToList();
-        Assert.Equal(1 + 8 + 2, rooms.Count); // origin, normal rooms, boss room, end room
+        Assert.Equal(1 + 5 + 1 + 1 + 1, rooms.Count); // origin, normal rooms, merchant's room, boss room, end room
         Assert.Same(gen.OriginDungRoom, gen.GetARoomByCoordinate(new[] { 0, 0 }));
         Assert.Equal(5, gen.CurBossRoom.PathCostToOriginRoom);
+        Assert.Contains(gen.TheMerchantRoom, rooms);
 
         // every door leads to the room on the next coordinate, which leads back; all rooms reachable from the origin
         var reached = new HashSet<DungeonRoom> { gen.OriginDungRoom };
         var toVisit = new Queue<DungeonRoom>(reached);
-        while (toVisit.Count > 0) {
+        while (toVisit.Count > 0)
+        {
             var room = toVisit.Dequeue();
             Assert.Same(room, gen.GetARoomByCoordinate(room.Coordinate));
             var around = new[] { room.Coord_Up, room.Coord_Down, room.Coord_Left, room.Coord_Right };
-            for (int t = 0; t < 4; t++) {
+            for (int t = 0; t < 4; t++)
+            {
                 var linked = room.LinkedDungRoomArray[t];
                 if (linked == null) continue;
                 Assert.Same(linked, gen.GetARoomByCoordinate(around[t]));
@@ -62,11 +39,19 @@ public class DungeonTests
             }
         }
         Assert.Equal(rooms.Count, reached.Count);
+        var dog = Object.FindObjectOfType<UR_Doghouse>(); // the level's under room, off the coordinates, by a normal room's portal
+        Assert.Contains(dog.URPortal.LinkedRoom, rooms);
+        Assert.Equal(dog, dog.URPortal.LinkedRoom.URPortal.LinkedRoom);
 
-        gen.DestroyAllDungeonObj();
-        gen.CleanFormerLevelData();
+        Press(KeyCode.Escape); // the pause menu: give up, and confirm
+        Click("GiveUpButton");
+        Click("LeftButton");
+        Wait(5f);
         Assert.Empty(gen.PlaceSituationDict);
         Assert.False(gen.IfTheCoordHasARoom(new[] { 0, 0 }));
         Assert.Null(gen.OriginDungRoom);
+        Assert.Null(Object.FindObjectOfType<DungeonRoom>());
+        Assert.Equal(MetalMindGameManager.PartOfGame.AtBornPlace, MetalMindGameManager.GMInstance.GamePart);
+        NoErrors();
     }
 }

@@ -1,15 +1,198 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using VIDE_Data;
+using MetalMindStart;
 using Xunit;
 using static SceneKit;
 
-// The battle HUD, the settings menus, NPC dialogue and the tutorial, run through the game's own code.
+// The menus and the HUD of the main level, run from the game's start: the settings, the pause menu and its help book,
+// the dialogue, the map, the announcements; and the tutorial (its tests kept with their set-ups until it is rewritten).
 public class HudTests
 {
+    // The cursor held down over the active button of that name for the time (its input module sends the down every
+    // frame), then let go.
+    static void HoldButton(string name, float seconds)
+    {
+        GameObject button = UnityEngine.Object.FindObjectsOfType<Selectable>().Last(b => b.name == name && b.isActiveAndEnabled).gameObject;
+        for (int i = 0; i < Mathf.CeilToInt(seconds * 60f); i++)
+        {
+            ExecuteEvents.Execute(button, new PointerEventData(EventSystem.current) { pointerId = -1 }, ExecuteEvents.pointerDownHandler);
+            UnityHost.Step();
+        }
+        ExecuteEvents.Execute(button, new PointerEventData(EventSystem.current) { pointerId = -1 }, ExecuteEvents.pointerUpHandler);
+        UnityHost.Step();
+    }
+
+    [Fact]
+    public void SettingsChangedOnTheTitleAreSavedOnLeavingAndReadByTheMainLevelWhosePauseMenuHidesTheEnemysBarAndMark()
+    {
+        NewGame();
+        UnityEngine.Random.InitState(1); // the dungeon's layout: the first fight's enemy out of view
+        Game.Start();
+        Wait(5); // the title, with no settings saved yet: the defaults, at full volume
+        TitleInterfaceMng title = TitleInterfaceMng.TitleInfMngIns;
+        Click("OptionButton");
+        Click("Btn_SoundSetting");
+        HoldButton("TotalVolButton_Low", 1f); // 30% a second
+        Assert.Equal("70%", title.OptionInterface.SubPage_SoundSettingRoot.TotalVolValueTex.text);
+        Click("Btn_Back");
+        Click("Btn_GameSetting");
+        Click("LanguageSelector");
+        Click("中文");
+        Assert.Equal(("开始游戏", "游戏设置"), (title.StartButton.RelText.text, title.OptionInterface.Btn_GameSetting.RelText.text));
+        Click("ToggleBattleInfor");
+        Click("Btn_Back");
+        Click("Btn_SubPageBack"); // leaving the option page saves the settings
+        Assert.False(title.OptionInterface.gameObject.activeSelf);
+
+        Click("StartButton");
+        Wait(5); // the main level reads them
+        SettingMenu menu = MainPauseMenu.InsMenu.Second_SettingPage;
+        Assert.Equal("70%", menu.SubPage_SoundSettingRoot.TotalVolValueTex.text);
+        Assert.Equal(0.7f, AudioManager.AudioMngIns.FinalBGMVol, 2);
+        Assert.Equal(TotalMMManager.LanguageOfGame.Chinese, TotalMMManager.TotalMMMng.GameLanguage);
+        Assert.False(menu.SubPage_GameSettingRoot.ToggleBattleInfor.isOn);
+
+        // the first fight of the dungeon: the enemy's HP bar and its mark at the screen's edge (out of view) show; a hit
+        // shows no number (battle info off)
+        EnterDungeon();
+        WalkInto(MMDungeonGenerator.MMDGIns.OriginDungRoom.ActivedNewAreaList.First(door => door.LinkedRoom is NormalDungRoom).ExitTriggerArea);
+        Wait(1f);
+        foreach (EnemySpawnEffect effect in UnityEngine.Object.FindObjectsOfType<EnemySpawnEffect>()) effect.NoneParaFun01(); // its clip's event
+        Wait(1f);
+        var enemy = (Enemy)MetalMindGameManager.PlayerSc.RelativeDungRoom.CurRoomAliveEnemyList.Single();
+        Assert.True(enemy.MyHPBar && enemy.MyPosTip);
+        Weapon.BasicWeapon gun = MetalMindGameManager.PlayerSc.CurrentWeapon;
+        Press(KeyCode.Mouse0);
+        gun.MySprite.GetComponent<WeaponAnimEvent>().ExecuteFireAct(); // the fire clip's event launches the bullet
+        ((AbActWeaponLaunchPro)gun.MyFireAb.CurrentFireAct).SpawnedPro.OnTriggerEnter(enemy.LogicCollider.GetComponent<Collider>());
+        Assert.True(enemy.ShieldValue + enemy.StructValue < enemy.MaxShieldValue + enemy.MaxStructValue);
+        Assert.Null(BattleInfoShowMng.BIMInstance.BattleTextParent.GetComponentInChildren<BattleInfoText>());
+        // the pause menu's settings turn the bar and the mark off
+        Press(KeyCode.Escape);
+        Click("SettingButton");
+        Click("Btn_GameSetting");
+        Click("ToggleEnemyHP");
+        Click("ToggleEnemyPos");
+        Assert.False(enemy.MyHPBar || enemy.MyPosTip);
+        NoErrors();
+    }
+
+    [Fact]
+    public void ThePauseMenusHelpOpensTheHelpBookAtItsFirstPageAndItsTagsTurnThePagesTillEscapeClosesIt()
+    {
+        NewGame();
+        PlayMainLevel();
+        UIManager ui = UIManager.UIMInstance;
+        TutorialBookMng book = ui.TutorBookMng;
+        Press(KeyCode.Escape);
+        Click("HelpButton");
+        Assert.True(book.MainPart.activeSelf);
+        Assert.False(MainPauseMenu.InsMenu.PrimaryMenuRoot.activeSelf);
+        Assert.Equal((UIManager.TotalModuleOfUI.TutorialBook, 0f), (ui.CurUITotalModule, Time.timeScale));
+        bool[] Pages() => book.MyTagList.Select(tag => tag.RelativeContentPanel.activeSelf).ToArray();
+        Assert.Equal(new[] { true, false, false, false, false, false, false }, Pages());
+        Click("TutTag_Armor");
+        Assert.Equal(new[] { false, true, false, false, false, false, false }, Pages());
+
+        Press(KeyCode.Escape);
+        Assert.False(book.MainPart.activeSelf);
+        Assert.Equal((UIManager.TotalModuleOfUI.Null, 1f), (ui.CurUITotalModule, Time.timeScale));
+        NoErrors();
+    }
+
+    [Fact]
+    public void TheOriginRoomsRobotTalksAndShowsTheCommunityBoardOnlyOnTheAnswerThatAsksThenHandsTheControlsBack()
+    {
+        NewGame();
+        PlayMainLevel();
+        EnterDungeon();
+        Player player = MetalMindGameManager.PlayerSc;
+        DialogueUIManager dialogue = DialogueUIManager.DialogueMng;
+        AnnouncementBoardMng board = UIManager.UIMInstance.AnnBoardMng;
+        WalkInto(UnityEngine.Object.FindObjectsOfType<EATestRobot>().Single());
+        void TalkToTheAnswers()
+        {
+            Press(KeyCode.E);
+            Assert.True(dialogue.DialogueBoxRoot.activeSelf);
+            Assert.Equal(("Hello, pilot.", "EA Robot"), (dialogue.NPCContainer.Comment.text, dialogue.NPCContainer.TalkerName.text));
+            Assert.Equal(Player.PlayerTotalActPermit.BanAll, player.PlayerTotalActPermitState);
+            Press(KeyCode.E);
+            Assert.False(dialogue.NPCContainer.gameObject.activeSelf);
+            Assert.Equal(new[] { "Where do the pilots meet?", "Bye." }, dialogue.ChoiceBoxList.Where(box => box.gameObject.activeSelf).Select(box => box.RelText.text));
+        }
+
+        TalkToTheAnswers();
+        Click("Choice1");
+        Assert.False(dialogue.DialogueBoxRoot.activeSelf || board.MainPart.activeSelf);
+        Wait(0.5f);
+        Assert.Equal(Player.PlayerTotalActPermit.Free, player.PlayerTotalActPermitState);
+
+        TalkToTheAnswers();
+        Click("Choice0");
+        Assert.Equal("Here are our links.", dialogue.NPCContainer.Comment.text);
+        Assert.True(board.MainPart.activeSelf && board.Btn_Discord.gameObject.activeSelf);
+        Press(KeyCode.E);
+        Assert.False(dialogue.DialogueBoxRoot.activeSelf);
+        Wait(0.5f);
+        Assert.Equal(Player.PlayerTotalActPermit.Free, player.PlayerTotalActPermitState);
+        Press(KeyCode.Escape); // the board closes
+        Assert.False(board.MainPart.activeSelf);
+        Assert.Equal(UIManager.TotalModuleOfUI.Null, UIManager.UIMInstance.CurUITotalModule);
+        NoErrors();
+    }
+
+    [Fact]
+    public void TabOpensTheMapInTheDungeonOnlyWhoseTagsTurnToTheOverviewAndBackAndEscapeClosesIt()
+    {
+        NewGame();
+        PlayMainLevel();
+        UIManager ui = UIManager.UIMInstance;
+        LittleMapManager map = ui.LMapManager;
+        Press(KeyCode.Tab); // no map at the born place
+        Assert.False(map.MapScroll.gameObject.activeSelf);
+        EnterDungeon();
+        Player player = MetalMindGameManager.PlayerSc;
+        Press(KeyCode.Tab);
+        Assert.True(map.MapScroll.gameObject.activeSelf && map.MapTagButtonManager.gameObject.activeSelf);
+        Assert.Equal((UIManager.TotalModuleOfUI.MapScroll, Player.PlayerTotalActPermit.BanAll), (ui.CurUITotalModule, player.PlayerTotalActPermitState));
+        Click("MapTag_Overview");
+        Assert.Equal((LittleMapManager.ModuleOfLMapInterface.Inventory, false, true), (map.LMapModule, map.MapScroll.gameObject.activeSelf, map.AdditionBackground.activeSelf));
+        Click("MapTag_Map");
+        Assert.Equal((LittleMapManager.ModuleOfLMapInterface.LittleMap, true, false), (map.LMapModule, map.MapScroll.gameObject.activeSelf, map.AdditionBackground.activeSelf));
+
+        Press(KeyCode.Escape);
+        Assert.False(map.MapScroll.gameObject.activeSelf);
+        Assert.Equal((UIManager.TotalModuleOfUI.Null, Player.PlayerTotalActPermit.Free), (ui.CurUITotalModule, player.PlayerTotalActPermitState));
+        NoErrors();
+    }
+
+    [Fact]
+    public void YShowsAnAnnouncementThreeAtMostTheOldestGivingWayAndEachGoesAfterItsLifetime()
+    {
+        NewGame();
+        PlayMainLevel();
+        AnnouncementBoardMng board = UIManager.UIMInstance.AnnBoardMng;
+        Press(KeyCode.Y);
+        SimpleAnnounceWordUIBox first = board.CurAnnBoxList.Single();
+        Assert.Equal("Annnnnnnnn", first.ContentText.text);
+        Assert.Same(board.SimpleAnnBoxParent, first.transform.parent);
+        for (int i = 0; i < 3; i++) Press(KeyCode.Y);
+        Assert.Equal(3, board.CurAnnBoxList.Count);
+        Assert.DoesNotContain(first, board.CurAnnBoxList);
+        Wait(3f);
+        Assert.Empty(board.CurAnnBoxList);
+        Assert.False(UIManager.UIMInstance.UIPool.IsSpawned(first.transform));
+        NoErrors();
+    }
+
+    // ---- the tutorial's tests and their set-ups, kept as they are until the tutorial's tests are rewritten ----
+
     // As the inspector would, on an inactive object: every empty list is made, every empty UI reference (texts, images, toggles, buttons, pages,
     // objects) gets its own child, wired in turn. The caller activates the root once all is set.
     static T Wire<T>(T comp, params Type[] above) where T : Component
@@ -91,87 +274,6 @@ public class HudTests
         return mng;
     }
 
-    static Enemy MakeEnemy()
-    {
-        var enemy = InactiveUI<Enemy>("enemy");
-        enemy.MaxShieldValue = enemy.ShieldValue = 20;
-        enemy.MaxStructValue = enemy.StructValue = 80;
-        enemy.HPBarPos = new GameObject("HPBarPos").transform;
-        enemy.HPBarPos.SetParent(enemy.transform);
-        enemy.HPBarPos.localPosition = new Vector3(0f, 1f, 0f);
-        enemy.BodyStruct = BasicAvatar.StructOfBody.Whole;
-        // what Enemy.InitAvatar takes from its body sprite
-        typeof(BasicAvatar).GetField("BaseSpriteCR", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(enemy, enemy.gameObject.AddComponent<SpriteCustomRender>());
-        return enemy;
-    }
-
-    [Fact]
-    public void DamageToAnEnemyShowsANumberAndItsHPBarFollowsIt()
-    {
-        NewScene();
-        var (gm, _) = MainLevel();
-        Settings(TotalMMManager.GameBaseScene.MainLevel);
-        var mng = BattleInfo();
-        UnityHost.Step(); // its Start reads the settings of the title's first run
-        NoErrors();
-        var enemy = MakeEnemy();
-        enemy.transform.position = new Vector3(2f, 0f, 0f);
-        mng.SpawnEnemyHPBar(enemy); // Enemy.InitMyHpBar, when the player is in its room
-        var shooter = InactiveUI<Player>("player");
-
-        enemy.Hurt(shooter, BasicAvatar.TypeOfDmgOrHeal.Normal, 30, enemy.transform.position, false);
-
-        // 20 shield then 10 structure lost; the number 30 floats up from the enemy, then goes back to the pool
-        Assert.Equal((0, 70), (enemy.ShieldValue, enemy.StructValue));
-        var text = mng.BattleTextParent.GetComponentInChildren<BattleInfoText>();
-        Assert.Equal("30", text.MyText.text);
-        Assert.Equal(0f, enemy.MyHPBar.ShieldBar.fillAmount);
-        Assert.Equal(0.875f, enemy.MyHPBar.StructBar.fillAmount);
-        enemy.transform.position = new Vector3(-3f, 4f, 0f);
-        UnityHost.Run(90);
-        Assert.Equal(0.875f, enemy.MyHPBar.StructEffectBar.fillAmount, 3);
-        Assert.True(enemy.MyHPBar.transform.localPosition == new Vector3(-6f, 10f, 0f)); // parent scaled by 0.5
-        Assert.False(gm.UIPool.IsSpawned(text.transform));
-        NoErrors();
-    }
-
-    [Fact]
-    public void ChangedSettingsAreSavedOnLeavingAndAppliedOnTheNextRead()
-    {
-        NewScene();
-        var menu = Settings(TotalMMManager.GameBaseScene.TitleScene); // first run: defaults, full volume
-        string dataPath = Application.persistentDataPath;
-        Assert.Equal(1f, AudioManager.GlobalVolRate);
-
-        menu.Btn_SoundSetting.ExePFunc_ConfirmButtonClick();
-        UnityHost.Step();
-        var lower = menu.SubPage_SoundSettingRoot.TotalVolButton_Low;
-        lower.AdjustingType = SoundVolButton.TypeOfAdjusting.Lower; // as its inspector says
-        for (int i = 0; i < 60; i++) { lower.ExePFunc_ConfirmButtonDown(); UnityHost.Step(); } // held for a second
-        Assert.Equal(0.7f, AudioManager.GlobalVolRate, 2);
-        menu.Btn_Back.ExePFunc_ConfirmButtonClick();
-        menu.Btn_GameSetting.ExePFunc_ConfirmButtonClick();
-        UnityHost.Step();
-        menu.SubPage_GameSettingRoot.LanguageSelector.value = 0; // 中文
-        menu.SubPage_GameSettingRoot.ToggleBattleInfor.isOn = false;
-        Assert.Equal("确认", UITextManager.Confirm);
-        menu.Btn_Back.ExePFunc_ConfirmButtonClick();
-        menu.Btn_SubPageBack.ExePFunc_ConfirmButtonClick(); // leaves the option page, which saves
-        Assert.False(menu.gameObject.activeSelf);
-
-        // the next start of the game reads the file and applies it
-        UnityHost.Reset();
-        menu = Settings(TotalMMManager.GameBaseScene.TitleScene, dataPath);
-        Assert.Equal(0.7f, AudioManager.GlobalVolRate, 2);
-        Assert.Equal(0.7f, AudioManager.AudioMngIns.FinalBGMVol, 2);
-        Assert.Equal("70%", menu.SubPage_SoundSettingRoot.TotalVolValueTex.text);
-        Assert.Equal(TotalMMManager.LanguageOfGame.Chinese, TotalMMManager.TotalMMMng.GameLanguage);
-        Assert.False(menu.SubPage_GameSettingRoot.IfShowBattleInfo);
-        Assert.False(SettingRecordMng.GameSettingMngIns.CurReadGSettingData.IfShownBattleInfo);
-        NoErrors();
-        UnityHost.Reset();
-    }
-
     static VD.NodeData Node(bool isPlayer, int[] next, params string[] comments) =>
         new VD.NodeData { isPlayer = isPlayer, comments = comments, nextNodes = next, tag = isPlayer ? "" : "Hank" };
 
@@ -198,40 +300,6 @@ public class HudTests
         npc.MyDialogue = npc.gameObject.AddComponent<VIDE_Assign>();
         npc.IfAutoEnterTalkAnim = false;
         return npc;
-    }
-
-    [Fact]
-    public void TalkingToAnNPCRunsItsNodesAndTheChosenBranch()
-    {
-        NewScene();
-        MainLevel();
-        MetalMindGameManager.PlayerSc = InactiveUI<Player>("player");
-        var dialogue = DialogueUI();
-        var npc = NPC<BasicNPC>();
-        VD.Dialogues[npc.MyDialogue.assignedDialogue = "npc"] = new List<VD.NodeData> {
-            Node(false, new[] { 1 }, "Hello, pilot."),
-            Node(true, new[] { 2, -1 }, "Show me your wares.", "Bye."),
-            Node(false, new[] { -1 }, "Have a look.") };
-        npc.gameObject.SetActive(true);
-        UnityHost.Step();
-        npc.ActiveNPC();
-        Assert.False(dialogue.DialogueBoxRoot.activeSelf);
-
-        npc.StartMyDialogue(); // its interaction, once the player's actions are suspended (the mech's part)
-        Assert.True(dialogue.IsInDialogue && dialogue.DialogueBoxRoot.activeSelf);
-        Assert.Equal(("Hello, pilot.", "Hank"), (dialogue.NPCContainer.Comment.text, dialogue.NPCContainer.TalkerName.text));
-
-        Press(KeyCode.E);
-        Assert.False(dialogue.NPCContainer.gameObject.activeSelf);
-        Assert.Equal("Bye.", dialogue.ChoiceBoxList[1].RelText.text);
-        dialogue.ChoiceBoxList[0].ExePFunc_ConfirmButtonClick();
-        Assert.Equal("Have a look.", dialogue.NPCContainer.Comment.text);
-        Assert.False(dialogue.ChoiceBoxList[0].gameObject.activeSelf);
-
-        Press(KeyCode.E);
-        Assert.False(dialogue.IsInDialogue || dialogue.DialogueBoxRoot.activeSelf);
-        UnityHost.Run(20); // the NPC hands the controls back
-        NoErrors();
     }
 
     // The tutorial's manager, its book, and Hank (TutorialNPC) whose 40 nodes each say "node <index>", ready for the player.
@@ -286,33 +354,6 @@ public class HudTests
         NoErrors();
     }
 
-    [Fact]
-    public void TurningOffEnemyHPAndBattleInfoInThePauseMenuHidesThem()
-    {
-        NewScene();
-        var (gm, _) = MainLevel();
-        var menu = Settings(TotalMMManager.GameBaseScene.MainLevel);
-        var mng = BattleInfo();
-        UnityHost.Step();
-        var enemy = MakeEnemy();
-        mng.SpawnEnemyHPBar(enemy);
-        var bar = enemy.MyHPBar;
-
-        menu.Btn_GameSetting.ExePFunc_ConfirmButtonClick();
-        UnityHost.Step();
-        menu.SubPage_GameSettingRoot.ToggleEnemyHP.isOn = false;
-        menu.SubPage_GameSettingRoot.ToggleBattleInfor.isOn = false;
-
-        Assert.Null(enemy.MyHPBar);
-        Assert.False(gm.UIPool.IsSpawned(bar.transform));
-        mng.SpawnEnemyHPBar(enemy);
-        Assert.Null(enemy.MyHPBar);
-        enemy.Hurt(InactiveUI<Player>("player"), BasicAvatar.TypeOfDmgOrHeal.Normal, 10, enemy.transform.position, false);
-        Assert.Equal(10, enemy.ShieldValue);
-        Assert.Null(mng.BattleTextParent.GetComponentInChildren<BattleInfoText>());
-        NoErrors();
-    }
-
     // An enemy prefab (the enemy table's row `id`) with the parts its avatar finds by name, and where its HP bar floats.
     static T Foe<T>(int id) where T : Enemy
     {
@@ -351,79 +392,6 @@ public class HudTests
         room.gameObject.SetActive(true);
         UnityHost.Step();
         return (room, menu, player);
-    }
-
-    // A boss room whose boss (RobGorilla, row 9001) stands 0.5 screen heights above the player and the camera.
-    static (BasicBossRoom, SettingMenu, Player) BossRoom() => InRoom<BasicBossRoom>(DungeonRoom.ClassOfRoom.BossRoom, room =>
-    {
-        var boss = Foe<RobGorilla>(9001);
-        (boss.EnemyClass, boss.IfHasMyHPBar) = (Enemy.TotalClassOfEnermy.Boss, false);
-        foreach (string v in new[] { "Stage01SwingTimes", "ThrowStoneCount" }) boss.MyBT.SetVariable(v, new SharedInt());
-        (room.BossPrefab, room.BossSpawnTrans) = (boss.gameObject, new GameObject("BossSpawn").transform);
-        room.BossSpawnTrans.position = new Vector3(0f, 6f, 0f);
-    });
-
-    [Fact]
-    public void EnteringTheBossRoomBringsTheBossOnStageThenItsBarsFollowItsHPUntilItsDefeat()
-    {
-        var (room, _, player) = BossRoom();
-        var mng = BattleInfoShowMng.BIMInstance;
-        room.OnPlayerEnterRoom();
-        var boss = (RobGorilla)room.CurMainBoss;
-        Assert.Equal(Player.PlayerTotalActPermit.BanAll, player.PlayerTotalActPermitState);
-        UnityHost.Run(60 * 4); // 1.25 s of waiting, the camera's 1.25 s move to the boss and 0.8 s: the boss comes on stage
-        Assert.True(boss.BaseSprite.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("OnStage"));
-        Assert.False(mng.TheBossIndieHPBar.gameObject.activeSelf);
-        boss.EnemyAnimEvent.FinishBossOnStage(); // the on-stage clip's end
-        Assert.True(mng.TheBossIndieHPBar.gameObject.activeSelf);
-        UnityHost.Run(60 * 2);
-        Assert.Equal(Player.PlayerTotalActPermit.Free, player.PlayerTotalActPermitState);
-        Assert.Equal(BasicBoss.StageOfBoss.Stage01, boss.BossStage);
-
-        // its shield takes 70% of a hit (row 9001), its knock-down bar fills by the loss and starts again once full
-        var bar = mng.TheBossIndieHPBar;
-        boss.Hurt(player, BasicAvatar.TypeOfDmgOrHeal.Normal, 100, boss.transform.position, false);
-        UnityHost.Run(60);
-        Assert.Equal((0.65f, 1f, 0.7f), (bar.ShieldBar.fillAmount, bar.StructBar.fillAmount, bar.BossHitDownBar.fillAmount));
-        boss.Hurt(player, BasicAvatar.TypeOfDmgOrHeal.Normal, 300, boss.transform.position, false);
-        UnityHost.Run(60);
-        Assert.Equal((0f, 0.9f, 0.8f), (bar.ShieldBar.fillAmount, bar.StructBar.fillAmount, bar.BossHitDownBar.fillAmount));
-
-        boss.Hurt(player, BasicAvatar.TypeOfDmgOrHeal.Normal, 2000, boss.transform.position, false);
-        Assert.False(bar.gameObject.activeSelf);
-        Assert.True(room.IsCleared && room.HasDefeatedBoss);
-        Assert.Equal(Player.PlayerTotalActPermit.BanAll, player.PlayerTotalActPermitState); // the camera looks at the fallen boss
-        boss.EnemyAnimEvent.OnEndDeath(); // the death clip's end
-        UnityHost.Run(70);
-        Assert.Equal(Player.PlayerTotalActPermit.Free, player.PlayerTotalActPermitState);
-        NoErrors();
-    }
-
-    [Fact]
-    public void AnEnemyOutOfTheCamerasViewHasAMarkAtTheScreenEdgeUntilItComesIntoView()
-    {
-        var (room, menu, _) = BossRoom();
-        room.OnPlayerEnterRoom();
-        UnityHost.Step();
-        UnityHost.Step();
-        var boss = room.CurMainBoss;
-        var tip = boss.MyPosTip;
-        Assert.True(tip.transform.localPosition == new Vector3(0f, 530f, 0f)); // the top edge of the 1080 screen, 10 inside it, pointing up
-        Assert.Equal(0f, tip.RotateParent.localEulerAngles.z);
-        UnityHost.Run(60 * 3); // the camera moves to the boss
-        Assert.Null(boss.MyPosTip);
-        Assert.False(MetalMindGameManager.GMInstance.UIPool.IsSpawned(tip.transform));
-
-        boss.transform.position += new Vector3(12f, 0f, 0f);
-        UnityHost.Run(2);
-        Assert.True(boss.MyPosTip.transform.localPosition == new Vector3(950f, 0f, 0f)); // the right edge, pointing right
-        Assert.Equal(270f, boss.MyPosTip.RotateParent.localEulerAngles.z, 3); // its arrow
-        menu.Btn_GameSetting.ExePFunc_ConfirmButtonClick();
-        UnityHost.Step();
-        menu.SubPage_GameSettingRoot.ToggleEnemyPos.isOn = false; // the pause menu's setting
-        UnityHost.Step();
-        Assert.Null(boss.MyPosTip);
-        NoErrors();
     }
 
     [Fact]

@@ -1,10 +1,7 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using MetalMindStart;
 using Xunit;
 using static SceneKit;
@@ -13,19 +10,50 @@ using static SceneKit;
 public class StartTests
 {
     [Fact]
-    public void StartButtonLeadsThroughTheLoadingSceneToTheMainLevel()
+    public void TheTitleShowsItsButtonsAfterTheLogoAndStartLeadsThroughTheLoadingSceneToTheMainLevel()
     {
         NewGame();
         Game.Start();
-        UnityHost.Run(300); // the logo's opening, then the title's buttons show
-        Assert.True(Buttons.Click("StartButton"));
-        UnityHost.Run(1);
+        Wait(1f);
+        TitleInterfaceMng title = TitleInterfaceMng.TitleInfMngIns;
+        Assert.False(title.RootObj.activeSelf || title.StartButton.gameObject.activeSelf);
+        Wait(4f); // the logo's opening, then the title's buttons show
+        Assert.True(title.TitleLogoObj.activeSelf && title.StartButton.gameObject.activeSelf);
+        Click("StartButton");
         Assert.Equal("LoadingScene", SceneManager.GetActiveScene().name);
         Assert.Equal(TotalMMManager.GameBaseScene.LoadingScene, TotalMMManager.TotalMMMng.CurBaseScene);
 
         UnityHost.Run(3);
         Assert.Equal("MainLevel", SceneManager.GetActiveScene().name);
         Assert.Equal(TotalMMManager.GameBaseScene.MainLevel, TotalMMManager.TotalMMMng.CurBaseScene);
+        NoErrors();
+    }
+
+    [Fact]
+    public void EscapeGoesBackFromTheOptionsSubPageAndPageToTheTitleWhereEscapeOrTheQuitButtonQuitsTheGame()
+    {
+        NewGame();
+        Game.Start();
+        Wait(5f);
+        SettingMenu option = TitleInterfaceMng.TitleInfMngIns.OptionInterface;
+        Click("OptionButton");
+        Click("Btn_GameSetting");
+        Assert.True(option.SubPage_GameSettingRoot.gameObject.activeSelf);
+        Press(KeyCode.Escape);
+        Assert.False(option.SubPage_GameSettingRoot.gameObject.activeSelf);
+        Assert.True(option.gameObject.activeSelf);
+        Press(KeyCode.Escape);
+        Assert.False(option.gameObject.activeSelf);
+        Assert.False(UnityHost.QuitRequested);
+        Press(KeyCode.Escape);
+        Assert.True(UnityHost.QuitRequested);
+        NoErrors();
+
+        NewGame();
+        Game.Start();
+        Wait(5f);
+        Click("QuitButton");
+        Assert.True(UnityHost.QuitRequested);
         NoErrors();
     }
 
@@ -52,6 +80,7 @@ public class StartTests
         Assert.Equal(new List<int> { 12302 }, LootManager.LootMngIns.CurUnlockedEIDList);
         var saved = (MMArchiveData.MMArchive)IOHelper.GetData(Application.persistentDataPath + "/Save/MMArchive.sav", typeof(MMArchiveData.MMArchive));
         Assert.False(saved.IsFirstTimeToEnterGame);
+        NoErrors();
     }
 
     [Fact]
@@ -141,6 +170,7 @@ public class StartTests
         Assert.Equal(Player.PlayerTotalActPermit.Free, player.PlayerTotalActPermitState);
         Assert.Null(BornPlaceManager.BornPlaceMIns.TheBornPlace);
         Assert.Same(origin, player.RelativeDungRoom);
+        NoErrors();
     }
 
     [Fact]
@@ -155,6 +185,7 @@ public class StartTests
         Player player = MetalMindGameManager.PlayerSc;
         Assert.Equal(10301, player.Weapon01.EquipmentID);
         Assert.Null(player.Weapon02);
+        NoErrors();
     }
 
     [Fact]
@@ -177,7 +208,6 @@ public class StartTests
             effect.MyAnimEvent.OnEffectAnimEnd(); // the death screens' animations end, one after the other
         }
         UnityHost.Run(500);
-        NoErrors();
 
         MetalMindGameManager gm = MetalMindGameManager.GMInstance;
         Assert.Equal((MetalMindGameManager.GameTotalState.Ongoing, MetalMindGameManager.PartOfGame.AtBornPlace), (gm.GameState, gm.GamePart));
@@ -187,6 +217,7 @@ public class StartTests
         // back at the born place the archive is saved: the metal is lost with the run
         var saved = (MMArchiveData.MMArchive)IOHelper.GetData(Application.persistentDataPath + "/Save/MMArchive.sav", typeof(MMArchiveData.MMArchive));
         Assert.Equal(0, saved.SynMetalNum);
+        NoErrors();
     }
 
     [Fact]
@@ -198,18 +229,18 @@ public class StartTests
         MMDungeonGenerator gen = MMDungeonGenerator.MMDGIns;
         Player player = MetalMindGameManager.PlayerSc;
         OriginDungRoom origin = gen.OriginDungRoom;
-        DungeonRoom next = origin.LinkedDungRoomArray.Single(r => r != null);
+        RoomNewArea door = origin.ActivedNewAreaList[0];
+        DungeonRoom next = door.LinkedRoom;
         LittleMapRoom OnMap(DungeonRoom room) => UnityEngine.Object.FindObjectsOfType<LittleMapRoom>().Single(m => m.RelativeDungRoom == room);
         Assert.Equal((LittleMapRoom.StateOfRoom.PlayerInside, LittleMapRoom.StateOfRoom.UnExplored), (OnMap(origin).RoomState, OnMap(next).RoomState));
         Assert.Equal(new DungeonRoom[] { origin }, gen.DiscoveredRoomList);
 
-        RoomNewArea door = origin.ActivedNewAreaList.Single();
-        door.ExitTriggerArea.gameObject.BroadcastMessage("OnTriggerEnter", player.LogicCollider.GetComponent<Collider>(), SendMessageOptions.DontRequireReceiver);
+        WalkInto(door.ExitTriggerArea);
         UnityHost.Run(100);
-        NoErrors();
         Assert.Same(next, player.RelativeDungRoom);
         Assert.Equal(door.LinkedPos.position, player.transform.position);
         Assert.Equal((LittleMapRoom.StateOfRoom.Normal, LittleMapRoom.StateOfRoom.PlayerInside), (OnMap(origin).RoomState, OnMap(next).RoomState));
         Assert.Equal(new DungeonRoom[] { origin, next }, gen.DiscoveredRoomList);
+        NoErrors();
     }
 }

@@ -21,4 +21,6 @@ namespace BehaviorDesigner.Runtime
     }
 
     public class SharedGameObjectList : SharedVariable<List<GameObject>> { }
+
+    public class SharedInt : SharedVariable<int> { }
 }

@@ -22,6 +22,9 @@ namespace UnityEngine
             s_Prefabs[path] = prefab;
         }
 
+        // Stand-in entry: a prefab that another prefab holds and that is not under Resources (a gun's bullet): an asset too.
+        public static void RegisterHeld(GameObject prefab) => PlayerLoop.MakeAsset(prefab);
+
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
         public static Object Load(string path, Type systemTypeInstance)
         {

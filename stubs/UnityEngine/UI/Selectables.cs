@@ -74,8 +74,10 @@ namespace UnityEngine.UI
         }
     }
 
-    // value is an index into options; a change is told to onValueChanged.
-    public class Dropdown : Selectable
+    // value is an index into options; a change is told to onValueChanged. A click that reaches it shows its list: an
+    // item for each option (a toggle named by the option's text, where Unity names it "Item i: text"), whose click
+    // chooses that option and hides the list.
+    public class Dropdown : Selectable, IPointerClickHandler
     {
         public class OptionData
         {
@@ -98,6 +100,22 @@ namespace UnityEngine.UI
                 if (value == m_Value || options.Count == 0) return;
                 m_Value = Mathf.Clamp(value, 0, options.Count - 1);
                 onValueChanged.Invoke(m_Value);
+            }
+        }
+
+        GameObject m_List;
+
+        public void OnPointerClick(PointerEventData eventData)
+        {
+            if (!IsActive() || !IsInteractable() || m_List != null) return;
+            m_List = new GameObject("Dropdown List", typeof(RectTransform));
+            m_List.transform.SetParent(transform, false);
+            for (int i = 0; i < options.Count; i++)
+            {
+                int index = i;
+                var item = new GameObject(options[i].text, typeof(RectTransform));
+                item.transform.SetParent(m_List.transform, false);
+                item.AddComponent<Toggle>().onValueChanged.AddListener(on => { value = index; Object.Destroy(m_List); m_List = null; });
             }
         }
 
