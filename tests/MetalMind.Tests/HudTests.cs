@@ -32,7 +32,6 @@ public class HudTests
     public void SettingsChangedOnTheTitleAreSavedOnLeavingAndReadByTheMainLevelWhosePauseMenuHidesTheEnemysBarAndMark()
     {
         NewGame();
-        UnityEngine.Random.InitState(1); // the dungeon's layout: the first fight's enemy out of view
         Game.Start();
         Wait(5); // the title, with no settings saved yet: the defaults, at full volume
         TitleInterfaceMng title = TitleInterfaceMng.TitleInfMngIns;

@@ -13,30 +13,15 @@ public class RoomTests
     internal static OriginDungRoom Dungeon(int seed = 1, int metal = 0)
     {
         NewGame();
-        Random.InitState(seed);
         if (metal > 0)
         {
             var archive = new MMArchiveData.MMArchive();
             archive.UpdateArchive(new MMArchiveManager.ArchiveDataStruct { SynMetalNum = metal, CurUnlockedEquipmentIDList = new List<int>(), AllUnlockedTalentIDList = new List<int>() });
             Save("/Save", "/MMArchive.sav", archive);
         }
-        PlayMainLevelAsFirstRun();
-        EnterDungeon();
+        PlayMainLevel();
+        EnterDungeon(seed);
         return MMDungeonGenerator.MMDGIns.OriginDungRoom;
-    }
-
-    // SceneKit.PlayMainLevel with the settings that a first run saves (damage numbers, enemy HP bars and position marks
-    // shown) but English: what PlayMainLevel should save.
-    static void PlayMainLevelAsFirstRun()
-    {
-        var settings = new MMArchiveData.GameSettingData();
-        settings.UpdateGameSettingData(new SettingRecordMng.SettingDataStruct { LanguageIndex = 1, TotalVolume = 1f, MusicVolume = 1f, SEVolume = 1f,
-            IfShowWeaponHUD = true, IfShowEnemyHP = true, IfShownBattleInfo = true, IfShowEnemyPos = true });
-        Save("/GameSetting", "/MMGameSetting.sav", settings);
-        MetalMindStart.Game.Start();
-        UnityHost.Run(10);
-        UnityEngine.SceneManagement.SceneManager.LoadScene("MainLevel");
-        UnityHost.Run(300);
     }
 
     // The player walks out of his room through the door that leads to the room, into it.
@@ -271,8 +256,7 @@ public class RoomTests
     public void ARoomsTrapShootsThePlayerAfterItsFirstBreakAndAgainAfterEachKeepTimeAndStopsWhenHeLeaves()
     {
         NewGame();
-        Random.InitState(3); // the merchant's room is next to the origin room
-        PlayMainLevelAsFirstRun();
+        PlayMainLevel();
         // a turret in the merchant's room, which the first level doesn't hold: a shot every half second once its first
         // break (1 s) is over
         var roomPre = MMDungeonGenerator.MMDGIns.MerchantRoomPrefab.GetComponent<DungeonRoom>();
@@ -287,7 +271,7 @@ public class RoomTests
         (launch.ProPre, launch.LaunchPos, launch.ProCamp) = (MetalMindStart.Mech.Bullet(15).gameObject, turret.transform, Projectile.BasicProjectile.CampOfProjectile.EnermyPro);
         ab.TrapActions.Add(ab.CoreAction = launch);
         turret.TrapAbilitiesList.Add(ab);
-        EnterDungeon();
+        EnterDungeon(3); // the merchant's room is next to the origin room
         var (origin, room) = (MMDungeonGenerator.MMDGIns.OriginDungRoom, MMDungeonGenerator.MMDGIns.TheMerchantRoom);
         var trap = Assert.Single(room.RoomTrapList);
         var pool = MetalMindGameManager.GMInstance.EnermyProjectilePool;

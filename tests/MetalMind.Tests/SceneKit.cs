@@ -259,13 +259,14 @@ public static class SceneKit
     // ---- the game as the start runs it; the test plays the host's part (keys, clicks, triggers, clip events) ----
 
     // A new game: an empty world, no talk of a former one going on, no tutorial done (statics of the game and the
-    // dialogue plug-in), the saves in a fresh folder.
+    // dialogue plug-in), the saves in a fresh folder, on a machine in English.
     public static void NewGame()
     {
         NewScene();
         VIDE_Data.VD.EndDialogue();
         TutorialManager.HasCompletedTutorial = false;
         FreshDataFolder("MMTests");
+        System.Globalization.CultureInfo.CurrentUICulture = new System.Globalization.CultureInfo("en");
     }
 
     // A file of the saves, as the game writes it (the archive, the settings).
@@ -275,17 +276,14 @@ public static class SceneKit
         IOHelper.SetData(Application.persistentDataPath + folder + file, data);
     }
 
-    // The main level, entered from the game's start with settings saved before (in English), played until the player
-    // stands at the born place.
+    // The game as a first run plays it (its default settings, in the machine's language, English here): from the title's
+    // start button through the loading scene into the main level, played until the player stands at the born place.
     public static void PlayMainLevel()
     {
-        var settings = new MMArchiveData.GameSettingData();
-        settings.UpdateGameSettingData(new SettingRecordMng.SettingDataStruct { LanguageIndex = 1, TotalVolume = 1f, MusicVolume = 1f, SEVolume = 1f });
-        Save("/GameSetting", "/MMGameSetting.sav", settings);
         MetalMindStart.Game.Start();
-        UnityHost.Run(10);
-        UnityEngine.SceneManagement.SceneManager.LoadScene("MainLevel");
-        UnityHost.Run(300);
+        Wait(5f); // the logo's opening, then the title's buttons
+        Click("StartButton");
+        Wait(5f);
         NoErrors();
     }
 
@@ -296,9 +294,11 @@ public static class SceneKit
         area.gameObject.BroadcastMessage("OnTriggerEnter", MetalMindGameManager.PlayerSc.LogicCollider.GetComponent<Collider>(), SendMessageOptions.DontRequireReceiver);
 
     // From the born place into the first level: the player walks into the rocket's entrance and presses E; the clips of
-    // the rocket's launch, of the origin room's robot and of the landing cabin end (the host's events).
-    public static void EnterDungeon()
+    // the rocket's launch, of the origin room's robot and of the landing cabin end (the host's events). The seed of the
+    // machine's randomness fixes the level's layout and its drops.
+    public static void EnterDungeon(int seed = 1)
     {
+        UnityEngine.Random.InitState(seed);
         BornPlace born = BornPlaceManager.BornPlaceMIns.TheBornPlace;
         WalkInto(born.GetComponentsInChildren<LevelEntranceTriggerArea>().Single(a => a.TargetEnterLevel == LevelEntranceTriggerArea.TargetLevelOfEnter.Dungeon));
         Press(KeyCode.E);
