@@ -5,10 +5,11 @@ using UnityEngine;
 namespace MetalMindStart
 {
     // The start of the game: Unity's player. It starts the game, then reads standard input as the keyboard and mouse,
-    // a line at a time, playing 60 frames a second of game time, and prints the player log, a line per entry.
+    // a line at a time, playing 60 frames a second of game time, and prints the player log, a line per entry. The mouse
+    // moves the cursor onto a UI button by its name (point), clicks it (click) or holds it clicked (hold NAME SECONDS).
     public static class Program
     {
-        const float FrameTime = 1f / 60f;
+        public const float FrameTime = 1f / 60f;
 
         public static void Main()
         {
@@ -31,7 +32,9 @@ namespace MetalMindStart
         {
             string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 2 && words[0] == "wait" && Seconds(words[1], out float wait)) Frames(wait);
-            else if (words.Length == 2 && words[0] == "click") Click(words[1]);
+            else if (words.Length == 2 && words[0] == "click") Cursor(words[1], b => Buttons.Click(b));
+            else if (words.Length == 2 && words[0] == "point") Cursor(words[1], Buttons.Point);
+            else if (words.Length == 3 && words[0] == "hold" && !Key(words[1], out _) && Seconds(words[2], out float pressed)) Cursor(words[1], b => Buttons.Hold(b, pressed));
             else if (words.Length == 3 && words[0] == "hold" && Key(words[1], out KeyCode held) && Seconds(words[2], out float time))
             {
                 Keyboard.Set(held, true);
@@ -46,7 +49,7 @@ namespace MetalMindStart
                 Keyboard.Set(key, false);
                 UnityHost.Step(FrameTime);
             }
-            else Console.Out.WriteLine("input: '" + line + "' is not a key, hold KEY SECONDS, click NAME or wait SECONDS: skipped");
+            else Console.Out.WriteLine("input: '" + line + "' is not a key, hold KEY SECONDS, point NAME, click NAME, hold NAME SECONDS or wait SECONDS: skipped");
         }
 
         static bool Key(string name, out KeyCode key) => Enum.TryParse(name, false, out key) && Enum.IsDefined(typeof(KeyCode), key);
@@ -58,11 +61,16 @@ namespace MetalMindStart
             for (int i = 0; i < Mathf.RoundToInt(seconds / FrameTime) && !UnityHost.QuitRequested; i++) UnityHost.Step(FrameTime);
         }
 
-        // The cursor clicks the active button of that name: the click goes to its object's handlers, as the input module sends it.
-        static void Click(string name)
+        // The cursor on the active button of that name: moved onto it, clicked or held.
+        static void Cursor(string name, Action<GameObject> act)
         {
-            if (!Buttons.Click(name)) Console.Out.WriteLine("input: no active button '" + name + "': skipped");
-            else UnityHost.Step(FrameTime);
+            GameObject button = Buttons.Find(name);
+            if (!button) Console.Out.WriteLine("input: no active button '" + name + "': skipped");
+            else
+            {
+                act(button);
+                UnityHost.Step(FrameTime);
+            }
         }
     }
 }

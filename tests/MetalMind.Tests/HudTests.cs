@@ -14,20 +14,6 @@ using static SceneKit;
 // the dialogue, the map, the announcements; and the tutorial (its tests kept with their set-ups until it is rewritten).
 public class HudTests
 {
-    // The cursor held down over the active button of that name for the time (its input module sends the down every
-    // frame), then let go.
-    static void HoldButton(string name, float seconds)
-    {
-        GameObject button = UnityEngine.Object.FindObjectsOfType<Selectable>().Last(b => b.name == name && b.isActiveAndEnabled).gameObject;
-        for (int i = 0; i < Mathf.CeilToInt(seconds * 60f); i++)
-        {
-            ExecuteEvents.Execute(button, new PointerEventData(EventSystem.current) { pointerId = -1 }, ExecuteEvents.pointerDownHandler);
-            UnityHost.Step();
-        }
-        ExecuteEvents.Execute(button, new PointerEventData(EventSystem.current) { pointerId = -1 }, ExecuteEvents.pointerUpHandler);
-        UnityHost.Step();
-    }
-
     [Fact]
     public void SettingsChangedOnTheTitleAreSavedOnLeavingAndReadByTheMainLevelWhosePauseMenuHidesTheEnemysBarAndMark()
     {
@@ -37,7 +23,7 @@ public class HudTests
         TitleInterfaceMng title = TitleInterfaceMng.TitleInfMngIns;
         Click("OptionButton");
         Click("Btn_SoundSetting");
-        HoldButton("TotalVolButton_Low", 1f); // 30% a second
+        HoldClick("TotalVolButton_Low", 1f); // 30% a second
         Assert.Equal("70%", title.OptionInterface.SubPage_SoundSettingRoot.TotalVolValueTex.text);
         Click("Btn_Back");
         Click("Btn_GameSetting");

@@ -47,42 +47,6 @@ public class LabTests
         Wait(0.5f);
     }
 
-    // The active button of that name, where the cursor goes.
-    static GameObject Button(string name)
-    {
-        Selectable button = Object.FindObjectsOfType<Selectable>().LastOrDefault(b => b.name == name && b.isActiveAndEnabled);
-        Assert.True(button, "no active button " + name);
-        return button.gameObject;
-    }
-
-    // The virtual cursor's input module: a pointer event on the button (pointer -1: the left button, -2: the right one).
-    static void Send<T>(GameObject button, ExecuteEvents.EventFunction<T> pointerEvent, int pointer = -1) where T : IEventSystemHandler =>
-        ExecuteEvents.Execute(button, new PointerEventData(EventSystem.current) { pointerId = pointer }, pointerEvent);
-
-    // The cursor moves onto the button.
-    static void Point(string name)
-    {
-        Send(Button(name), ExecuteEvents.pointerEnterHandler);
-        UnityHost.Step();
-    }
-
-    // The cursor onto the button, whose mouse button is clicked and held down (a pointer-down each frame) then let go:
-    // the left one confirms, the right one takes back.
-    static void HoldClick(GameObject button, float seconds, bool confirm = true)
-    {
-        int pointer = confirm ? -1 : -2;
-        Send(button, ExecuteEvents.pointerEnterHandler);
-        Send(button, ExecuteEvents.pointerClickHandler, pointer);
-        UnityHost.Step();
-        for (int frame = 0; frame < seconds * 60f; frame++)
-        {
-            Send(button, ExecuteEvents.pointerDownHandler, pointer);
-            UnityHost.Step();
-        }
-        Send(button, ExecuteEvents.pointerUpHandler, pointer);
-        Wait(0.6f);
-    }
-
     static string TipShown() => UIManager.UIMInstance.GeneralPureTextTipBox.gameObject.activeSelf
         ? UIManager.UIMInstance.GeneralPureTextTipBox.InfoText.text : null;
 
@@ -148,8 +112,8 @@ public class LabTests
         Press(KeyCode.Keypad2);
         MachineWorks(mlm);
         Click("TalentPoolTag");   // talents of 13 mass in all: 93 of the 100 carried, 40 of them shields
-        for (int level = 0; level < 3; level++) HoldClick(Button("Talent10001"), 1.2f);
-        HoldClick(Button("Talent11001"), 1.2f);
+        for (int level = 0; level < 3; level++) HoldClick("Talent10001", 1.2f);
+        HoldClick("Talent11001", 1.2f);
         Click("TransformTag");
 
         Point("Weapon1Slot");
@@ -232,7 +196,7 @@ public class LabTests
         TechUpgradeManager tech = TechUpgradeManager.TechUpgradeManagerIns;
         Assert.True(tech.RootNode.gameObject.activeInHierarchy);
 
-        HoldClick(Button("EnergyTech"), 1.2f);
+        HoldClick("EnergyTech", 1.2f);
 
         Assert.Equal(1, tech.TechUpgradeProcess[4]);
         Assert.Equal(15, CurrencyMng.CurrencyMngIns.HammondEmblemNum);
@@ -255,21 +219,21 @@ public class LabTests
         TechUpgradeManager tech = TechUpgradeManager.TechUpgradeManagerIns;
         CurrencyMng cash = CurrencyMng.CurrencyMngIns;
 
-        HoldClick(Button("EnergyTech"), 1.2f);
-        HoldClick(Button("EnergyTech"), 1.2f);
+        HoldClick("EnergyTech", 1.2f);
+        HoldClick("EnergyTech", 1.2f);
         Assert.Equal(UITextManager.Tech_MaxLv, TipShown());
         Assert.Equal(3, tech.TechUpgradeProcess[4]);
         Click("ExitButton");
-        HoldClick(Button("ArmorTech"), 1.2f);
+        HoldClick("ArmorTech", 1.2f);
         Assert.Equal(UITextManager.NoEnoughCash, TipShown());
         Assert.Equal(0, tech.TechUpgradeProcess[1]);
         Assert.Equal(5, cash.HammondEmblemNum);
         Click("ExitButton");
-        HoldClick(Button("ArmorTech"), 1.2f, confirm: false);
+        HoldClick("ArmorTech", 1.2f, confirm: false);
         Assert.Equal(UITextManager.Tech_MinLv, TipShown());
         Click("ExitButton");
 
-        HoldClick(Button("EnergyTech"), 1.2f, confirm: false);
+        HoldClick("EnergyTech", 1.2f, confirm: false);
         Assert.Equal(2, tech.TechUpgradeProcess[4]);
         Assert.Equal(15, cash.HammondEmblemNum);
         NoErrors();
@@ -333,23 +297,23 @@ public class LabTests
         BasicTalentPAbBoxUI box = MachineLabUI.Instance.TalentPoolManager.FixPAbDict[10001];
         int mass = player.TotalMass;
 
-        HoldClick(Button("Talent10001"), 1.2f);
+        HoldClick("Talent10001", 1.2f);
         Assert.True(box.HasBeenInstalled);
         Assert.Equal(15, cash.SecDataNum);
         Assert.Equal(mass + 5, player.TotalMass);
-        HoldClick(Button("Talent10001"), 1.2f);
+        HoldClick("Talent10001", 1.2f);
         Assert.Equal(2, box.CurPAbLevel);
         Assert.Equal(5, cash.SecDataNum);
         Assert.Equal(mass + 7, player.TotalMass);
-        HoldClick(Button("Talent10001"), 1.2f);
+        HoldClick("Talent10001", 1.2f);
         Assert.Equal(UITextManager.NoEnoughCash, TipShown());
         Assert.Equal(2, box.CurPAbLevel);
         Click("ExitButton");
 
-        HoldClick(Button("Talent10001"), 1.7f, confirm: false);
+        HoldClick("Talent10001", 1.7f, confirm: false);
         Assert.Equal(1, box.CurPAbLevel);
         Assert.Equal(15, cash.SecDataNum);
-        HoldClick(Button("Talent10001"), 1.7f, confirm: false);
+        HoldClick("Talent10001", 1.7f, confirm: false);
         Assert.False(box.HasBeenInstalled);
         Assert.Equal(35, cash.SecDataNum);
         Assert.Equal(mass, player.TotalMass);

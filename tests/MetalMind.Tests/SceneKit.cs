@@ -249,10 +249,34 @@ public static class SceneKit
         UnityHost.Step();
     }
 
+    // The active button of that name, where the cursor goes.
+    public static GameObject Button(string name)
+    {
+        GameObject button = MetalMindStart.Buttons.Find(name);
+        Assert.True(button, "no active button " + name);
+        return button;
+    }
+
     // The cursor's click on the active button of that name.
     public static void Click(string button)
     {
-        Assert.True(MetalMindStart.Buttons.Click(button), "no active button " + button);
+        MetalMindStart.Buttons.Click(Button(button));
+        UnityHost.Step();
+    }
+
+    // The cursor moves onto the button.
+    public static void Point(string button)
+    {
+        MetalMindStart.Buttons.Point(Button(button));
+        UnityHost.Step();
+    }
+
+    // The cursor onto the button, its mouse button clicked and held down for the time, then let go: the left one
+    // confirms, the right one takes back.
+    public static void HoldClick(string button, float seconds, bool confirm = true) => HoldClick(Button(button), seconds, confirm);
+    public static void HoldClick(GameObject button, float seconds, bool confirm = true)
+    {
+        MetalMindStart.Buttons.Hold(button, seconds, confirm ? -1 : -2);
         UnityHost.Step();
     }
 
