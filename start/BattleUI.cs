@@ -9,6 +9,10 @@ namespace MetalMindStart
     {
         public static void Dress(UIManager ui, BattleInfoShowMng battleInfo, IconManager icons, LootManager loot)
         {
+            // the tip box of the lab's and the battle's messages, of the lab's kind, which the tips call; closed until shown
+            ui.GeneralPureTextTipBox = Part<PureTextTipForMachineLab>(ui, "GeneralPureTextTipBox");
+            ui.GeneralPureTextTipBox.gameObject.SetActive(false);
+            Wire(ui);
             icons.InterKeyObj = Inactive<Image>("InteractionKeyTip").gameObject; // the key tip over what the player may use
             // the marks at the screen's edge toward what is out of view: an enemy, a portal, anything else
             icons.EnemyPosMarkUI = Wire(Inactive<EnemyPosTip>("EnemyPosMark")).gameObject;
@@ -23,21 +27,20 @@ namespace MetalMindStart
             battleInfo.TheBossIndieHPBar = Part<BossIndieHPBar>(battleInfo, "BossHPBar");
             battleInfo.TheBossIndieHPBar.gameObject.SetActive(false); // shown once a boss is on stage
             battleInfo.CurrencyInfoPre = Wire(Inactive<CurrencyInfoTip>("CurrencyTip")).gameObject;
-            // the tip box of the lab's and the battle's messages, of the lab's kind, which the tips call; closed until shown
-            ui.GeneralPureTextTipBox.gameObject.SetActive(false);
-            ui.GeneralPureTextTipBox = Part<PureTextTipForMachineLab>(ui, "GeneralPureTextTipBox");
-            ui.GeneralPureTextTipBox.gameObject.SetActive(false);
             Loot(loot);
         }
 
         // The loot boxes that rooms drop, and the panels of the loot and of the merchant's goods, closed until opened.
         static void Loot(LootManager loot)
         {
+            Wire(loot);
             loot.CurrLootBoxPre = LootBox<CurrencyLootBox>();
             loot.ELootBoxPre = LootBox<EquipmentLootBox>();
             loot.PAbLootBoxPre = LootBox<PAbLootBox>();
             LootInfoListMng mng = loot.LootInfoMng;
             mng.WLootButtonPre = mng.ALootButtonPre = mng.ELootButtonPre = mng.CLootButtonPre = Wire(Inactive<ELootButton>("ELootButton")).gameObject;
+            // the detail panels of the gear under the cursor, of the mech's own, and of the merchant's goods
+            foreach (EquipmentDetailPanel panel in new[] { mng.EDetailPanel, mng.EquippedEDteailPanel, mng.MerDetailBoxRootNode }) LabUI.DetailBoxes(panel);
             // the gear loot panel holds its list, its sell button and its rewards, its animation
             foreach (Component part in new Component[] { mng.LootEListTrans, mng.EquipSellButton, mng.EquipSellSMReward, mng.EquipSellSDReward, mng.TotalELootUIAnim })
                 part.transform.SetParent(mng.TotalELootPanel.transform, false);

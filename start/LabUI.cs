@@ -109,9 +109,12 @@ namespace MetalMindStart
         }
 
         // A detail panel's boxes, in the order weapon, armour, engine, core: their lines from the name to the story, the
-        // values compared, the armour's structure bar.
-        static void DetailBoxes(EquipmentDetailPanel panel)
+        // values compared, the armour's structure bar; the active skill's cost and the per-point line each in a group of its
+        // own, which the panel hides with them.
+        internal static void DetailBoxes(EquipmentDetailPanel panel)
         {
+            foreach (Text line in new[] { panel.ElecCostTxt, panel.PerPointAbTile })
+                line.transform.SetParent(Child(line.name + "Group", panel.transform).transform, false);
             foreach ((string name, int lines, int compared) in new[] { ("WeaponBox", 10, 7), ("ArmorBox", 8, 4), ("EngineBox", 8, 4), ("CoreBox", 6, 3) })
             {
                 var box = Part<EquipmentDetailTextBox>(panel.ContentParent, name);

@@ -30,17 +30,17 @@ namespace MetalMindStart
             bornMng.BornPlaceTrans.position = new Vector3(40f, 12f, 0f);
             LabUI.BornPlaceNPCs(bornMng);
             var icons = Make<IconManager>("IconManager");
-            Make<BuffPrefabBase>("BuffPrefabBase").PlayerDotPrefab = Inactive<DurationBuff>("PlayerDot").gameObject;
-            Mech.Buffs((BuffPrefabBase)Object.FindObjectOfType(typeof(BuffPrefabBase), true));
+            Mech.Buffs(Make<BuffPrefabBase>("BuffPrefabBase"));
             Make<ColorDef>("ColorDef");
             var loot = Make<LootManager>("LootManager");
             Make<TechUpgradeManager>("TechUpgradeManager");
             var battleInfo = Make<BattleInfoShowMng>("BattleInfoShowMng");
             Make<CurrencyMng>("CurrencyMng");
             var gen = Make<MMDungeonGenerator>("MMDungeonGenerator");
-            Make<DialogueUIManager>("DialogueUIManager");
+            var dialogue = Make<DialogueUIManager>("DialogueUIManager");
             var tutorial = Make<TutorialManager>("TutorialManager");
-            Make<MainPauseMenu>("MainPauseMenu").Second_SettingPage = TitleScene.SettingPage(ui.transform);
+            var pause = Make<MainPauseMenu>("MainPauseMenu");
+            pause.Second_SettingPage = TitleScene.SettingPage(ui.transform);
             var cam = Make<CameraController>("MainCamera");
             cam.gameObject.AddComponent<Camera>();
             cam.gameObject.tag = "MainCamera";
@@ -49,9 +49,10 @@ namespace MetalMindStart
             gm.PlayerRobotFrame = PlayerFrame().gameObject;
             FirstLevel(gen);
             Tutorial.TutorialLevel(gen, tutorial);
-            LabUI.Dress(lab, ui, loot);
-            Menus.Dress(ui);
             BattleUI.Dress(ui, battleInfo, icons, loot);
+            LabUI.Dress(lab, ui, loot);
+            Menus.Dress(ui, pause, dialogue, gen.OriginRoomPrefab.GetComponent<OriginDungRoom>());
+            HeatBoxes(ui.WeaponStateBoxMng, ui.AAbStateBoxMng);
             WireScene("EnemyPool", "EnermyProjectilePool", "EffectPool", "GizmosPool", "MerchantRoomPrefab");
             Open();
         }

@@ -52,7 +52,12 @@ namespace MetalMindStart
             gun.DefFirePosition.gameObject.AddComponent<FirePositionDetect>();
             gun.MySprite.AddComponent<WeaponAnimEvent>();
             // its animator controller: the states that the scripts play and the tags that they check
-            foreach (string state in new[] { "Idle", "Fire" }) gun.EquipmentAnim.runtimeAnimatorController.StateTags[state] = state;
+            RuntimeAnimatorController controller = gun.EquipmentAnim.runtimeAnimatorController;
+            foreach (string state in new[] { "Idle", "Fire" }) controller.StateTags[state] = state;
+            // a closed gun opens when it is to, and is idle again once its open clip has played
+            controller.Transitions.Add(("TransformClose", "Transform_Open", "TransformOpen"));
+            controller.Transitions.Add(("TransformOpen", "", "Idle"));
+            controller.StateLengths["TransformOpen"] = 0.5f;
             return gun;
         }
 

@@ -9,7 +9,7 @@ namespace MetalMindStart
     // The main level's menus and maps as its UI holds them.
     public static class Menus
     {
-        public static void Dress(UIManager ui)
+        public static void Dress(UIManager ui, MainPauseMenu pause, DialogueUIManager dialogue, OriginDungRoom origin)
         {
             Wire(ui);
             // the little map: its room prefab with a link each way, the mini map's roads and nearby rooms (up, down, left, right)
@@ -40,7 +40,6 @@ namespace MetalMindStart
                 book.DetailScrollRectList.Add(Part<ScrollRect>(book.MainPart.transform, "TutCont_" + subject));
             }
             // the pause menu, hidden until Escape calls it out
-            var pause = Made<MainPauseMenu>();
             pause.HelpPage = book;
             Wire(pause).Background.SetActive(false);
             pause.PrimaryMenuRoot.SetActive(false);
@@ -51,13 +50,10 @@ namespace MetalMindStart
                 part.gameObject.SetActive(false);
             board.SimpleAnnBoxPre = Wire(Inactive<SimpleAnnounceWordUIBox>("SimpleAnnBox")).gameObject;
             // the dialogue box with a choice box for each of the player's answers
-            var dialogue = Wire(Made<DialogueUIManager>());
+            Wire(dialogue);
             for (int i = 0; i < 3; i++) dialogue.ChoiceBoxList.Add(Part<DialogueChoiceBox>(dialogue.DialogueBoxRoot.transform, "Choice" + i));
-            CommunityRobot(Made<MMDungeonGenerator>().OriginRoomPrefab.GetComponent<OriginDungRoom>());
+            CommunityRobot(origin);
         }
-
-        // The scene's manager of that type, made before the menus.
-        static T Made<T>() where T : Object => (T)Object.FindObjectOfType(typeof(T), true);
 
         // The robot of the origin room who shows the community's links on the announcement board, when the player asks.
         public static EATestRobot CommunityRobot(OriginDungRoom origin)

@@ -103,7 +103,6 @@ public class MechTests
         var (inHand, other) = (Mech.Weapon02, Mech.Weapon01);
         Press(KeyCode.R);
         Assert.True(inHand.EquipmentAnim.GetCurrentAnimatorStateInfo(0).IsName("TransformClose"));
-        Boxes.SWBanTipAnim.enabled = false; // the refusal tip's clip is over (its animator off, as the scene holds it)
         Press(KeyCode.R); // while the guns transform: refused, with its tip
         Assert.True(Boxes.SWBanTipAnim.enabled);
         var close = inHand.MySprite.GetComponent<WeaponAnimEvent>(); // the close clip's events, then the open clip's
@@ -117,6 +116,16 @@ public class MechTests
         Assert.Equal(Weapon.BasicWeapon.StateOfWeaponWork.Stored, inHand.WeaponWorkState);
         Assert.Equal(8, Shoot().CurProDmg); // the first rookie gun fires now
         Assert.Equal(0.05f, Boxes.WB01.HeatBarImage.fillAmount, 3);
+
+        Wait(1f);
+        Press(KeyCode.R); // and back to the second, once its open clip has played
+        other.MySprite.GetComponent<WeaponAnimEvent>().EnterWeaponCloseAnim();
+        other.MySprite.GetComponent<WeaponAnimEvent>().ExitWeaponCloseAnim();
+        close.EnterWeaponOpenAnim();
+        close.ExitWeaponOpenAnim();
+        Wait(0.5f);
+        Assert.Equal((inHand, 2), (Mech.CurrentWeapon, Mech.CurrentWeaponIndex));
+        Assert.Equal(8, Shoot().CurProDmg);
         NoErrors();
     }
 
@@ -131,7 +140,6 @@ public class MechTests
         Assert.Single(Mech.VEffectTrans_Center.GetComponentsInChildren<EffectAnimObj>()); // the vent's effect on the mech
         Assert.True(Boxes.PlayerDissHeatCDImg.enabled);
         Shoot();
-        Boxes.ActiveCoolDisableAnim.enabled = false; // the refusal tip's clip is over
         Press(KeyCode.Mouse1); // in its cool-down: refused, with its tip
         Assert.Equal(5f, gun.CurHeatValue, 0);
         Assert.True(Boxes.ActiveCoolDisableAnim.enabled);
@@ -173,7 +181,6 @@ public class MechTests
         Assert.True(Mech.CanMove);
         Wait(0.2f);
         Assert.False(dash.IsInCD);
-        UIManager.UIMInstance.AAbStateBoxMng.EngineSkillDisAnim.enabled = false; // the refusal tip's clip is over
         Press(KeyCode.Space); // too little electricity left: refused, with its tip
         Assert.Equal(BasicBEActiveAb.StateOfSkillRelease.NotWorking, dash.SkillReleaseState);
         Assert.True(UIManager.UIMInstance.AAbStateBoxMng.EngineSkillDisAnim.enabled);

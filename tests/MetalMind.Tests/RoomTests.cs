@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using static SceneKit;
 
@@ -180,6 +181,28 @@ public class RoomTests
         Assert.Empty(ui.CurrentELootList);
         Assert.True(ui.TotalELootUIAnim.RelAnim.GetBool("Recycle"));
         Assert.Equal(new[] { id }, MachineLabUI.Instance.StoredEIDList);
+        NoErrors();
+    }
+
+    [Fact]
+    public void LeftAltInTheGearLootListComparesTheGunUnderTheCursorWithTheMechsOtherGunInTurn()
+    {
+        Dungeon(12); // a gun in the first room's gear box
+        Clear(WalkTo(FirstRoom()));
+        var ui = LootManager.LootMngIns.LootInfoMng;
+        Open(Box<EquipmentLootBox>());
+        ui.TotalELootUIAnim.OpenComplete();
+        var button = Assert.Single(ui.CurrentELootList);
+        Assert.Equal(Equipment.EquipmentType.Weapon, button.EType);
+        Point(button.name); // its detail, beside the mech's gun in hand
+        Text own = ui.EquippedEDteailPanel.DetailBoxList[0].TextList[0];
+        Player player = MetalMindGameManager.PlayerSc;
+        var (inHand, other) = player.CurrentWeapon == player.Weapon01 ? (player.Weapon01, player.Weapon02) : (player.Weapon02, player.Weapon01);
+        Assert.Equal(inHand.EquipmentName, own.text);
+        Press(KeyCode.LeftAlt);
+        Assert.Equal(other.EquipmentName, own.text);
+        Press(KeyCode.LeftAlt);
+        Assert.Equal(inHand.EquipmentName, own.text);
         NoErrors();
     }
 

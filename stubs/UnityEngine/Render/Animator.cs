@@ -1,6 +1,7 @@
 // Stands in for Unity's Animator, AnimatorStateInfo and RuntimeAnimatorController: parameters held,
-// the state is the one last played, else the default one (transitions are not run), its time taken from Time.time;
-// a state's clip events are sent to the animator's object as its time passes them (SendClipEvents, each frame).
+// the state is the one last played, else the default one, its time taken from Time.time; the controller's transitions
+// are taken when the state is read or a parameter set; a state's clip events are sent to the animator's object as its
+// time passes them (SendClipEvents, each frame).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -13,6 +14,9 @@ namespace UnityEngine
         public readonly Dictionary<string, float> StateLengths = new Dictionary<string, float>();
         // Per state, its clip's events: the time in seconds and the method called on the animator's object.
         public readonly Dictionary<string, List<(float time, string function)>> StateEvents = new Dictionary<string, List<(float, string)>>();
+        // Transitions: from a state (any when empty) to another once its bool parameter is true, or, with none, once the
+        // state's clip has played its length.
+        public readonly List<(string from, string parameter, string to)> Transitions = new List<(string, string, string)>();
     }
 
     public struct AnimatorStateInfo
@@ -49,11 +53,11 @@ namespace UnityEngine
         }
         public bool isInitialized => runtimeAnimatorController != null;
 
-        public void SetBool(string name, bool value) { m_Bools[name] = value; }
+        public void SetBool(string name, bool value) { m_Bools[name] = value; TakeTransitions(); }
         public bool GetBool(string name) => m_Bools.TryGetValue(name, out bool value) && value;
         public void SetFloat(string name, float value) { m_Floats[name] = value; }
         public float GetFloat(string name) => m_Floats.TryGetValue(name, out float value) ? value : 0f;
-        public void SetTrigger(string name) { m_Bools[name] = true; }
+        public void SetTrigger(string name) { m_Bools[name] = true; TakeTransitions(); }
         public void ResetTrigger(string name) { m_Bools[name] = false; }
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
@@ -77,8 +81,26 @@ namespace UnityEngine
             m_StateStartTime = Time.time;
         }
 
+        // Goes on through the transitions whose conditions hold, as the controller's state machine does.
+        void TakeTransitions()
+        {
+            if (m_Controller == null) return;
+            for (int step = 0; step < 8; step++)
+            {
+                string state = m_State ?? m_Controller.DefaultState;
+                var t = m_Controller.Transitions.Find(x => (x.from == "" || x.from == state) && x.to != state && (x.parameter == ""
+                    ? m_Controller.StateLengths.TryGetValue(state, out float length) && (Time.time - m_StateStartTime) * speed >= length
+                    : GetBool(x.parameter)));
+                if (t.to == null) return;
+                float start = t.parameter == "" ? m_StateStartTime + m_Controller.StateLengths[state] / speed : Time.time;
+                Play(t.to, 0, 0f);
+                m_StateStartTime = start;
+            }
+        }
+
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
+            TakeTransitions();
             string state = m_State ?? runtimeAnimatorController?.DefaultState ?? "";
             float length = 1f;
             string tag = "";
