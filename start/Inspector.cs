@@ -88,13 +88,14 @@ namespace MetalMindStart
         public static SpawnPool Pool(string name) =>
             UnityEngine.Object.FindObjectsOfType<SpawnPool>().FirstOrDefault(p => p.name == name) ?? new GameObject(name).AddComponent<SpawnPool>();
 
-        // A sound effect or music prefab, as the sound fields hold.
+        // A sound effect or music prefab, as the sound fields hold (an asset: the managers that live across scenes hold sounds).
         public static GameObject Sound() => Audio<SoundEffectObj>();
         static GameObject Audio<T>() where T : BasicAudioObj
         {
             var se = Inactive<T>(typeof(T).Name);
             Wire(se).MyAS = se.gameObject.AddComponent<AudioSource>();
             se.MyAS.clip = new AudioClip { length = 0.5f };
+            Resources.RegisterHeld(se.gameObject);
             return se.gameObject;
         }
 

@@ -22,7 +22,8 @@ namespace UnityEngine
             s_Prefabs[path] = prefab;
         }
 
-        // Stand-in entry: a prefab that another prefab holds and that is not under Resources (a gun's bullet): an asset too.
+        // Stand-in entry: a prefab that is not under Resources but that a prefab or a scene's object holds (a gun's bullet,
+        // a sound): an asset too, which no scene load destroys.
         public static void RegisterHeld(GameObject prefab) => PlayerLoop.MakeAsset(prefab);
 
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
