@@ -45,8 +45,10 @@ namespace MetalMindStart
             foreach (Transform node in new[] { scan.FixedPAbParentNode, scan.RandomPAbParentNode, scan.ChipParentNode })
                 Part<ImageTextBox>(node, "Box");
             scan.TalentBoxPre = Wire(Inactive<ImageTextBox>("TalentLine")).gameObject; // a line more for each talent past the first
-            foreach (string slot in new[] { "ArmorSlot", "CoreSlot", "EngineSlot", "Weapon1Slot", "Weapon2Slot" })
-                Part<EquippedGearBox>(lab.EquippedEBoxParent, slot);
+            // the equipped slots, each of the kind of gear it takes (an empty slot shows the store's gear of its kind)
+            foreach ((string slot, Equipment.EquipmentType kind) in new[] { ("ArmorSlot", Equipment.EquipmentType.Armor), ("CoreSlot", Equipment.EquipmentType.Core),
+                ("EngineSlot", Equipment.EquipmentType.Engine), ("Weapon1Slot", Equipment.EquipmentType.Weapon), ("Weapon2Slot", Equipment.EquipmentType.Weapon) })
+                Part<EquippedGearBox>(lab.EquippedEBoxParent, slot).EType = kind;
             lab.InventoryScrollRect.verticalScrollbar = Part<Scrollbar>(lab.InventoryScrollRect, "Scrollbar");
             DetailBoxes(lab.InventoryDetailPanel);
             DetailBoxes(lab.EquippedGearDetailPanel);

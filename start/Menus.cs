@@ -21,6 +21,8 @@ namespace MetalMindStart
                 ui.LMapManager.MiniMapNearbyRoomList.Add(Part<Image>(ui.LMapManager, "Nearby" + i));
             }
             ui.LMapManager.GenerLMRoom = lmRoom.gameObject;
+            // its transfer's button, which takes the player to the room's transport machine
+            lmRoom.MyLMTransfer.gameObject.AddComponent<Button>().onClick.AddListener(lmRoom.MyLMTransfer.Button_OnClick);
             // the map's panels, shown by Tab in the dungeon
             foreach (GameObject panel in new[] { ui.LMapManager.BackgroundImage, ui.LMapManager.MapScroll.gameObject, ui.LMapManager.AdditionBackground, ui.LMapManager.OverviewKeytipRoot })
                 panel.SetActive(false);

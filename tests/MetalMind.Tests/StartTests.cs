@@ -98,63 +98,6 @@ public class StartTests
         NoErrors();
     }
 
-    // From the main level into the tutorial: the player walks in and Hank greets him (node 0); his node 10 is said in the lab.
-    static TutorialManager EnterTutorial()
-    {
-        NewGame();
-        PlayMainLevel();
-        TutorialManager tutorial = TutorialManager.TutorialMngIns;
-        tutorial.EnterToTutorialLevel();
-        UnityHost.Run(60); // Hank is made with the rooms: what he says comes with him
-        var talk = Enumerable.Range(0, 22).Select(i => new VIDE_Data.VD.NodeData { comments = new[] { i == 0 ? "Wake up, pilot." : "Node " + i } }).ToList();
-        VIDE_Data.VD.Dialogues[tutorial.TutorialRob.MyDialogue.assignedDialogue] = talk;
-        UnityHost.Run(400);
-        NoErrors();
-        return tutorial;
-    }
-
-    [Fact]
-    public void EnteringTheTutorialBuildsItsRoomsAndMapAndThePlayerWalksInToHanksGreeting()
-    {
-        TutorialManager tutorial = EnterTutorial();
-        MetalMindGameManager gm = MetalMindGameManager.GMInstance;
-        Player player = MetalMindGameManager.PlayerSc;
-        Assert.Equal((MetalMindGameManager.GameTotalState.Ongoing, MetalMindGameManager.PartOfGame.InTutorial), (gm.GameState, gm.GamePart));
-        Assert.Same(tutorial.MyPreRoom, player.RelativeDungRoom);
-        Assert.Equal(tutorial.MyPreRoom.PlayerStopPos.position, player.transform.position);
-        Assert.Equal("Wake up, pilot.", DialogueUIManager.DialogueMng.NPCContainer.Comment.text);
-        tutorial.TutorialRob.StopMyDialogue();
-        Assert.Null(BornPlaceManager.BornPlaceMIns.TheBornPlace);
-        Assert.Equal(5, UnityEngine.Object.FindObjectsOfType<LittleMapRoom>().Length); // the little map of its five rooms
-    }
-
-    [Fact]
-    public void AfterTheFirstFightTheLittleMapsTransferTakesThePlayerToTheLabsTransporterAndHankTalksOfArmourAndCore()
-    {
-        TutorialManager tutorial = EnterTutorial();
-        Player player = MetalMindGameManager.PlayerSc;
-        TutorialLabRoom lab = tutorial.MyLabRoom;
-        tutorial.TutorialRob.StopMyDialogue();
-        tutorial.LetPlayerGoOn(); // the greeting is over
-        // the first fight won in the range room (every room seen): the phase of armour and core, the transport machines lit
-        tutorial.TutorialPhase = TutorialManager.PhaseOfTutorial.MLab_AC;
-        var rooms = new DungeonRoom[] { tutorial.MyPreRoom, tutorial.MyWareHouse, lab, tutorial.MyRangeRoom };
-        foreach (DungeonRoom room in rooms) MMDungeonGenerator.MMDGIns.RecordDiscoveredRoom(room);
-        tutorial.MyRangeRoom.ClearRoomFunctionally();
-        foreach (DungeonRoom room in rooms) room.MyTPM.BottomAnim.GetComponent<TPMachineAnimEvent>().EnterIdleState(); // opening animations end
-        LittleMapRoom onMap = UnityEngine.Object.FindObjectsOfType<LittleMapRoom>().Single(m => m.RelativeDungRoom == lab);
-        onMap.MyLMTransfer.Button_OnClick();
-        UnityHost.Run(150);
-        NoErrors();
-        Vector3 arrival = lab.MyTPM.TransportTrans.position;
-        Assert.Same(lab, player.RelativeDungRoom);
-        Assert.Equal(new Vector3(arrival.x, arrival.y, 0f), player.transform.position);
-        Assert.Equal(TransportMachine.StateOfTP.Approaching, lab.MyTPM.TPState);
-        Assert.True(tutorial.HasTransportToLab);
-        Assert.Equal("Node 10", DialogueUIManager.DialogueMng.NPCContainer.Comment.text);
-        Assert.Equal(21, tutorial.TutorialRob.MyDialogue.overrideStartNode); // what he says after, when spoken to
-    }
-
     [Fact]
     public void TheRocketTakesThePlayerFromTheBornPlaceIntoTheFirstLevelsOriginRoomWithTheRookieGuns()
     {

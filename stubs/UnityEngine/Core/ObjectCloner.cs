@@ -1,5 +1,6 @@
 // The copy behind Object.Instantiate (a pool's Spawn, always at a given position and rotation): the GameObject with
-// its children and components, their serialized fields copied, references into the original hierarchy re-pointed into the copy.
+// its children and components, their serialized fields copied, references into the original hierarchy re-pointed into the copy
+// (an event's calls too, as Unity's persistent calls are).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -65,6 +66,7 @@ namespace UnityEngine
                     bool serialized = (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsInitOnly && Serializable(f.FieldType);
                     if (!serialized && !engine) continue;
                     object value = serialized ? CloneValue(f.GetValue(source), map, depth) : f.GetValue(source);
+                    if (value is Events.UnityEventBase calls) value = calls.Copy(target => map.TryGetValue(target, out object mapped) ? mapped : target);
                     if (value != Skip) f.SetValue(target, value);
                 }
             }

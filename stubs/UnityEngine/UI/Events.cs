@@ -9,9 +9,19 @@ namespace UnityEngine.Events
 
     public abstract class UnityEventBase
     {
-        internal readonly List<Delegate> m_Calls = new List<Delegate>();
+        internal List<Delegate> m_Calls = new List<Delegate>();
 
         public void RemoveAllListeners() => m_Calls.Clear();
+
+        // A copy for an object's copy: each call goes to the object that the remap gives for its target.
+        internal UnityEventBase Copy(Func<object, object> remap)
+        {
+            var copy = (UnityEventBase)MemberwiseClone();
+            copy.m_Calls = new List<Delegate>();
+            foreach (Delegate call in m_Calls)
+                copy.m_Calls.Add(call.Target == null ? call : Delegate.CreateDelegate(call.GetType(), remap(call.Target), call.Method));
+            return copy;
+        }
     }
 
     // Invoke calls a copy of the listeners, so that one may add or remove listeners while the event runs.

@@ -239,7 +239,7 @@ public class BodyEquipment : Equipment
     protected override void LateUpdate()
     {
         base.LateUpdate();
-        if (TotalState == EquipmentState.InActive)
+        if (TotalState == EquipmentState.Locked)
         {
             return;
         }

@@ -122,6 +122,9 @@ public class TutorialRangeRoom : BasicTutorialRoom
         }
 
         DecidedSpawnWaveEActList.Add(curEnemyWaveAct);
+        //生成完毕的事件触发一次后即清空，每次生成前重新登记
+        curEnemyWaveAct.OnSpawnCompletedEvent -= OnEnemySpawnCompleted;
+        curEnemyWaveAct.OnSpawnCompletedEvent += OnEnemySpawnCompleted;
         curEnemyWaveAct.SpawnTheWaveEnemyByEffect();
 
         MMDungeonGenerator.MMDGIns.ToggleAllDiscoveredRoomTPM(false);
