@@ -2,6 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 using static RoomTests;
+using static MetalMindStart.Inspector;
 using static SceneKit;
 
 // Jobs of the enemies, their behaviour trees, the bosses and the player's drones, and the battle HUD over them, from the
@@ -122,21 +123,21 @@ public class EnemyTests
     // strikes what its radar finds.
     static AttendentAm Drone(int dmg)
     {
-        var am = MetalMindStart.Inspector.Inactive<AttendentAm>("AM00A");
+        var am = Inactive<AttendentAm>("AM00A");
         am.gameObject.layer = 15;
-        am.MySprite = am.BaseSprite = MetalMindStart.Inspector.Add<SpriteRenderer>(MetalMindStart.Inspector.Child("Sprite", am.transform));
+        am.MySprite = am.BaseSprite = Add<SpriteRenderer>(Child("Sprite", am.transform));
         am.AmAnimator = am.MySprite.gameObject.AddComponent<Animator>();
         am.MySprite.gameObject.AddComponent<AutomataAnimEvent>();
-        am.BasePoint = MetalMindStart.Inspector.Add<AvaSelfCollDetecter>(MetalMindStart.Inspector.Child("BasePoint", am.transform)).transform;
-        MetalMindStart.Inspector.Child("BuffGroup", am.transform);
+        am.BasePoint = Add<AvaSelfCollDetecter>(Child("BasePoint", am.transform)).transform;
+        Child("BuffGroup", am.transform);
         (am.IfHasCallAnim, am.CampTag, am.CallBackType, am.FixedOriAtkDmg) = (false, Automata.TagOfCamp.Player, Automata.TypeOfCallBack.Mechanical, dmg);
         (am.IfSearchTargetBySelf, am.SearchEnerBreakTime) = (true, 0.5f);
-        am.Radar = MetalMindStart.Inspector.Add<RadarDetecter>(MetalMindStart.Inspector.Child("Radar", am.transform));
+        am.Radar = Add<RadarDetecter>(Child("Radar", am.transform));
         am.Radar.TargetObjLayerMask = 1 << 12;
         am.Radar.SearchCollider = am.Radar.gameObject.AddComponent<SphereCollider>();
-        var follow = am.MovementAction = MetalMindStart.Inspector.Add<AutomataAttendantFollowAction>(MetalMindStart.Inspector.Child("Follow", am.transform));
+        var follow = am.MovementAction = Add<AutomataAttendantFollowAction>(Child("Follow", am.transform));
         follow.WorkOnInit = true;
-        var atk = MetalMindStart.Inspector.Add<AutomataP2PAtk>(MetalMindStart.Inspector.Child("Atk", am.transform));
+        var atk = Add<AutomataP2PAtk>(Child("Atk", am.transform));
         (atk.TriggerAtkType, atk.AtkAnimType, atk.MaxDisBtwTarget) = (BasicAutomataAtkAction.TypeOfTriggerAtk.BySelf, BasicAutomataAtkAction.TypeOfAtkAnim.None, 10f);
         follow.RelativeAutomata = atk.RelativeAutomata = am;
         am.AtkAction = atk;

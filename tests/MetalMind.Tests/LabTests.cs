@@ -26,17 +26,6 @@ public class LabTests
         return mlm;
     }
 
-    // The machine's work clips reach their events: the bracket starts, the gear is operated on, the door opens again.
-    static void MachineWorks(MachineLabMachine mlm)
-    {
-        mlm.MyAnimEvent.PlayBracketWorkAnim();
-        Wait(0.5f);
-        mlm.MyAnimEvent.OperateTheEquipment();
-        Wait(0.5f);
-        mlm.MyAnimEvent.OnWorkAnimEnd();
-        Wait(0.6f);
-    }
-
     // Walk into the NPC and press E to talk, then E again for the next line.
     static void TalkTo(BasicNPC npc)
     {

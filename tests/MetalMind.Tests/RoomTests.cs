@@ -3,6 +3,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static MetalMindStart.Inspector;
 using static SceneKit;
 
 // Jobs of the dungeon rooms in play (enemy waves, doors, loot, the merchant, gizmos, traps, under rooms), from the
@@ -23,15 +24,6 @@ public class RoomTests
         PlayMainLevel();
         EnterDungeon(seed);
         return MMDungeonGenerator.MMDGIns.OriginDungRoom;
-    }
-
-    // The player walks out of his room through the door that leads to the room, into it.
-    internal static T WalkTo<T>(T room) where T : DungeonRoom
-    {
-        WalkInto(MetalMindGameManager.PlayerSc.RelativeDungRoom.ActivedNewAreaList.First(a => a.LinkedRoom == room).ExitTriggerArea);
-        Wait(1.5f); // the curtain falls and rises
-        Assert.Equal(room, MetalMindGameManager.PlayerSc.RelativeDungRoom);
-        return room;
     }
 
     // The first normal room, next to the origin room.
@@ -283,14 +275,14 @@ public class RoomTests
         // a turret in the merchant's room, which the first level doesn't hold: a shot every half second once its first
         // break (1 s) is over
         var roomPre = MMDungeonGenerator.MMDGIns.MerchantRoomPrefab.GetComponent<DungeonRoom>();
-        var group = MetalMindStart.Inspector.Child("Traps", roomPre.transform).transform;
+        var group = Child("Traps", roomPre.transform).transform;
         roomPre.TrapParentGroup.Add(group);
-        var turret = MetalMindStart.Inspector.Add<BasicTrap>(MetalMindStart.Inspector.Child("Turret", group));
+        var turret = Add<BasicTrap>(Child("Turret", group));
         turret.MyAnimator = turret.gameObject.AddComponent<Animator>();
         turret.BaseSprite = turret.gameObject.AddComponent<SpriteRenderer>();
-        var ab = MetalMindStart.Inspector.Add<TrapAbility.BasicTrapAbility>(MetalMindStart.Inspector.Child("Shoot", turret.transform));
+        var ab = Add<TrapAbility.BasicTrapAbility>(Child("Shoot", turret.transform));
         (ab.AbExeType, ab.KeepTime_AutoLoopHasKeepT, ab.TrapTargetAnimBName) = (TrapAbility.BasicTrapAbility.TypeOfAbExecution.AutoLoop_HasKeepTime, 0.5f, "Fire");
-        var launch = MetalMindStart.Inspector.Add<AbActTrapLaunchProjectile>(ab.gameObject);
+        var launch = Add<AbActTrapLaunchProjectile>(ab.gameObject);
         (launch.ProPre, launch.LaunchPos, launch.ProCamp) = (MetalMindStart.Mech.Bullet(15).gameObject, turret.transform, Projectile.BasicProjectile.CampOfProjectile.EnermyPro);
         ab.TrapActions.Add(ab.CoreAction = launch);
         turret.TrapAbilitiesList.Add(ab);
@@ -322,12 +314,12 @@ public class RoomTests
     // A breakable crate, as a gizmo spawner's prefab holds it: its broken stages played by its animator.
     static BreakAbleGizmos Crate(BreakAbleGizmos.TypeOfDmgSourceLim takes)
     {
-        var crate = MetalMindStart.Inspector.Inactive<BreakAbleGizmos>("Crate");
+        var crate = Inactive<BreakAbleGizmos>("Crate");
         crate.gameObject.layer = 20; // breakable things
         crate.gameObject.AddComponent<BoxCollider>();
         (crate.GizmosTotalType, crate.DmgSourceLim, crate.DamageTakingType, crate.MaxHP) = (BasicGizmos.TotalTypeOfGiz.BreakableVirtual, takes, BreakAbleGizmos.TypeOfDamageTaking.ActualValue, 20);
         crate.IfFromSpawn = crate.IfHasAnim = crate.IfHasBrokenProgress = true;
-        crate.BaseSprite = MetalMindStart.Inspector.Add<SpriteRenderer>(MetalMindStart.Inspector.Child("Sprite", crate.transform));
+        crate.BaseSprite = Add<SpriteRenderer>(Child("Sprite", crate.transform));
         crate.GizAnimator = crate.BaseSprite.gameObject.AddComponent<Animator>();
         crate.BaseSprite.gameObject.AddComponent<GizmosAnimEvent>();
         var giz = MetalMindGameManager.GMInstance.GizmosPool.Spawn(crate.gameObject).GetComponent<BreakAbleGizmos>();

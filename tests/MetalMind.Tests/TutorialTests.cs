@@ -35,14 +35,6 @@ public class TutorialTests
         Wait(0.5f);
     }
 
-    // The player walks out of his room through the door to the room.
-    static void WalkTo(DungeonRoom room)
-    {
-        WalkInto(Player.RelativeDungRoom.ActivedNewAreaList.First(a => a.LinkedRoom == room).ExitTriggerArea);
-        Wait(1.5f); // the curtain falls and rises
-        Assert.Same(room, Player.RelativeDungRoom);
-    }
-
     // The gear box's appearing clip ends, the player opens it (E, its opening clip's event), takes its gear into the
     // lab's store by a click on the loot panel; the panel's and the box's clips end.
     static int Take(RoomLootBox box)
@@ -95,12 +87,7 @@ public class TutorialTests
             Point(slot);
             Point("EquipmentBox(Clone)");
             Press(KeyCode.Keypad1);
-            mlm.MyAnimEvent.PlayBracketWorkAnim();
-            Wait(0.5f);
-            mlm.MyAnimEvent.OperateTheEquipment();
-            Wait(0.5f);
-            mlm.MyAnimEvent.OnWorkAnimEnd();
-            Wait(0.6f);
+            MachineWorks(mlm);
         }
     }
 
