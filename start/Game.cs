@@ -9,7 +9,7 @@ namespace MetalMindStart
     public static class Game
     {
         // The layer names of the project's Tags and Layers settings, and its navigation areas, which scripts read by name.
-        public static void ApplyProjectSettings()
+        static void ApplyProjectSettings()
         {
             LayerMask.SetLayerName(10, "Player");
             LayerMask.SetLayerName(11, "Obstacle");
@@ -17,7 +17,7 @@ namespace MetalMindStart
             UnityEngine.AI.NavMesh.SetAreaName(3, "Cliff");
         }
 
-        public static void RegisterScenes()
+        static void RegisterScenes()
         {
             SceneManager.RegisterScene("TitleScene", () => Load("TitleScene", TitleScene.Build));
             SceneManager.RegisterScene("LoadingScene", () => Load("LoadingScene", () => { Inspector.Wire(Inspector.Make<LoadingScene>("LoadingScene")); Inspector.Open(); }));

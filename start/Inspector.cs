@@ -85,7 +85,7 @@ namespace MetalMindStart
             t.IsArray && t.GetArrayRank() == 1 ? Array.CreateInstance(t.GetElementType(), 0) : null;
 
         // The scene's pool of that name: one object at the scene's root, that every field of that name points at.
-        public static SpawnPool Pool(string name) =>
+        static SpawnPool Pool(string name) =>
             UnityEngine.Object.FindObjectsOfType<SpawnPool>().FirstOrDefault(p => p.name == name) ?? new GameObject(name).AddComponent<SpawnPool>();
 
         // A sound effect or music prefab, as the sound fields hold (an asset: the managers that live across scenes hold sounds).

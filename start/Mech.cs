@@ -36,7 +36,7 @@ namespace MetalMindStart
         }
 
         // A gun, which fires bullets of the damage and heat that its table row gives.
-        public static Weapon.BasicWeapon Gun(int id, int dmg, float heat)
+        static Weapon.BasicWeapon Gun(int id, int dmg, float heat)
         {
             var gun = Gear<Weapon.BasicWeapon>(id, w =>
             {
@@ -64,7 +64,7 @@ namespace MetalMindStart
         // The origin armour. Its skill (F): its body clip "Parry" opens the parry at its first event and closes it at its
         // second; a parried bullet does no harm and clears the gun's heat. Its passive: when its shield is hurt, the mech
         // moves 50% faster for 2 s (cool-down 5 s).
-        public static BasicArmor OriginArmor(int id) => Gear<BasicArmor>(id, a =>
+        static BasicArmor OriginArmor(int id) => Gear<BasicArmor>(id, a =>
         {
             var aab = a.MyActiveAbility = Add<BasicBEActiveAb>(Child("ParryAAb", a.transform));
             aab.SkillBodyAnimStateName = "Parry";
@@ -88,7 +88,7 @@ namespace MetalMindStart
 
         // An engine with its skill (Space): its body clip "Dash" calls the dash toward the aim, then the fake images of
         // the mech behind it; it costs electricity, and the mech can't be hurt until the clip ends.
-        public static BasicEngine Engine(int id, float dashTime) => Gear<BasicEngine>(id, e =>
+        static BasicEngine Engine(int id, float dashTime) => Gear<BasicEngine>(id, e =>
         {
             var aab = e.MyActiveAbility = Add<BasicBEActiveAb>(Child("DashAAb", e.transform));
             aab.SkillBodyAnimStateName = "Dash";

@@ -58,7 +58,7 @@ namespace MetalMindStart
         }
 
         // The robot of the origin room who shows the community's links on the announcement board, when the player asks.
-        public static EATestRobot CommunityRobot(OriginDungRoom origin)
+        static EATestRobot CommunityRobot(OriginDungRoom origin)
         {
             var robot = Add<EATestRobot>(Child("EATestRobot", origin.transform));
             robot.transform.localPosition = new Vector3(4f, 2f, 0f);
