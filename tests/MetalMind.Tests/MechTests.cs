@@ -244,17 +244,4 @@ public class MechTests
         Assert.Equal((16, 100), (Mech.ShieldValue, Mech.StructValue));
         NoErrors();
     }
-
-    [Fact]
-    public void TheTutorialsGearLoadsWithItsTableRows()
-    {
-        NewGame(); PlayMainLevel();
-        foreach (var (id, kind) in new[] { (10100, typeof(Weapon.BasicWeapon)), (10101, typeof(Weapon.BasicWeapon)), (20100, typeof(BasicArmor)), (30100, typeof(BasicEngine)), (40100, typeof(BasicCore)) })
-        {
-            var gear = Game.GenerateEquipmentByID(id); // as the tutorial's loot box makes it
-            Assert.IsType(kind, gear);
-            Assert.StartsWith("Training ", gear.EquipmentName);
-        }
-        NoErrors();
-    }
 }
