@@ -104,12 +104,28 @@ namespace MetalMindStart
         }
 
         // The boss room, two and a half times as large as the others: RobGorilla (row 9001) comes on stage at its centre.
+        // In its first stage it swings at the player, in its second it throws stones at him as many times as the stage
+        // sets, then swings again.
         static BasicBossRoom BossRoom()
         {
-            var boss = Enemy<RobGorilla>(9001);
+            var boss = Enemy<RobGorilla, RobGorillaAnimEvent>(9001);
             (boss.EnemyClass, boss.IfHasMyHPBar) = (global::Enemy.TotalClassOfEnermy.Boss, false);
-            // its graph: the first stage's branch, which times the stage; the variables that the stages set
-            boss.MyBT.RootTasks.Add(new BtCdtCheckBossStage { TargetBossStage = BasicBoss.StageOfBoss.Stage01 });
+            var clips = (RobGorillaAnimEvent)boss.BaseSprite.GetComponent<EnemyAnimEvent>();
+            clips.DoubleSwingDashAb = DoubleSwing(boss);
+            clips.ThrowStoneAb = ThrowStone(boss, clips);
+            // the swoop, where its receiver spawns the swoop's dust (its blow and its branch are not built: no job reaches them)
+            var swoop = Add<AbActEnemyLaunchPro>(Child("Swoop", boss.transform));
+            swoop.AssignedLaunchPos = Place(boss, "SwoopPos", new Vector3(1.5f, 0f, 0f));
+            clips.SwoopAb = Ability<EnemyAbility.BasicEnemyAbility>(boss, swoop, "Swoop", 0f);
+            clips.RotateDashParticle = Part<ParticleEffectGo>(boss, "RotateDashParticle");
+            // its graph: each stage's branch, the stage's check (which times the stage) and its ability. The stand-in runs
+            // them as one sequence, which a failed check ends: the second stage's branch follows the first's, and runs
+            // once the stage has turned during the swing (the boss times its first stage only while its check holds),
+            // once for each throw that the stage may set.
+            boss.MyBT.RootTasks.AddRange(new Task[] { new BtCdtCheckBossStage { TargetBossStage = BasicBoss.StageOfBoss.Stage01 }, new ExeEnemyAbility { EnemyAbIndex = 0 } });
+            for (int i = 0; i < boss.MaxThrowStoneCount; i++)
+                boss.MyBT.RootTasks.AddRange(new Task[] { new BtCdtCheckBossStage { TargetBossStage = BasicBoss.StageOfBoss.Stage02 }, new ExeEnemyAbility { EnemyAbIndex = 1 } });
+            // the variables that the stages set
             boss.MyBT.SetVariable("Stage01SwingTimes", new SharedInt());
             boss.MyBT.SetVariable("ThrowStoneCount", new SharedInt());
             return Room<BasicBossRoom>(DungeonRoom.ClassOfRoom.BossRoom, room =>
@@ -117,6 +133,56 @@ namespace MetalMindStart
                 room.BossPrefab = boss.gameObject;
                 room.BossSpawnTrans = Place(room, "BossSpawn", Vector3.zero);
             }, 2.5f);
+        }
+
+        // The double swing (ability 0): its clip's events dash the boss at the player, strike with its fist, dash it again
+        // turned toward him, strike again, and end it.
+        static EnemyAbility.DoubleSwingDash DoubleSwing(RobGorilla boss)
+        {
+            var dashes = new AbAct_RoGorilla_Dash[2];
+            for (int i = 0; i < 2; i++)
+            {
+                var dash = dashes[i] = Add<AbAct_RoGorilla_Dash>(Child("SwingDash0" + (i + 1), boss.transform));
+                (dash.DashV1, dash.DashTime1, dash.DashV2) = (12f, 0.25f, 4f);
+                dash.RelatSmokeEffect = Child("Smoke", dash.transform);
+            }
+            dashes[1].DashVecType = AbActDashOnce.VecTypeOfDash.ByOutside; // turned by the ability
+            var swing = Ability<EnemyAbility.DoubleSwingDash>(boss, dashes[0], "DoubleSwing", 0f);
+            (swing.DashAct01, swing.DashAct02, swing.IfForceFaceToTarget) = (dashes[0], dashes[1], true);
+            swing.EnemyAbActionList.Add(dashes[1]);
+            var fist = Place(boss, "Fist", new Vector3(1.5f, 0.5f, 0f));
+            foreach (var kind in new[] { RobGorillaMeleePro.TypeOfGorillaMelee.Swing01, RobGorillaMeleePro.TypeOfGorillaMelee.Swing02 })
+            {
+                var blow = Add<AbActEnemyLaunchPro>(Child(kind.ToString(), boss.transform));
+                (blow.TheProPre, blow.AssignedLaunchPos, blow.IfProFollowLaunchPos) = (Melee(kind, 10).gameObject, fist, true);
+                swing.EnemyAbActionList.Add(blow);
+            }
+            return swing;
+        }
+
+        // A blow of the gorilla, of its kind: a hit area with no sprite, which follows the fist until the clip ends the blow.
+        static RobGorillaMeleePro Melee(RobGorillaMeleePro.TypeOfGorillaMelee kind, int dmg)
+        {
+            var pro = Inactive<RobGorillaMeleePro>("Gorilla" + kind);
+            Wire(pro, 0, "MySprite");
+            pro.ProjCollList.Add(pro.gameObject.AddComponent<SphereCollider>());
+            pro.TriggerByHitTargetLayerList.Add(pro.gameObject.AddComponent<Projectile.ProActHurtHittedAva>());
+            (pro.GorillaMeleeType, pro.ProjectileType, pro.LifeTimeType) = (kind, Projectile.BasicProjectile.TypeOfProjectile.MeleeRange, Projectile.BasicProjectile.TypeOfLifeTime.ByMechanical);
+            (pro.ExtraOriDmg, pro.DisappearAnim) = (dmg, false);
+            return pro;
+        }
+
+        // The stone throw (ability 1): its clip's first event keeps the boss aimed at the player (the receiver's first
+        // action), the throw hurls a stone at him and stops the aim, its end counts the throw.
+        static EnemyAbility.BasicEnemyAbility ThrowStone(RobGorilla boss, RobGorillaAnimEvent clips)
+        {
+            var aim = Add<AbActAvaKeepAimTarget>(Child("ThrowStone", boss.transform));
+            var hurl = Add<AbActEnemyLaunchPro>(Child("Hurl", boss.transform));
+            (hurl.TheProPre, hurl.AssignedLaunchPos) = (Mech.Bullet(8).gameObject, Place(boss, "Hand", new Vector3(0.5f, 1.5f, 0f)));
+            var ab = Ability<EnemyAbility.BasicEnemyAbility>(boss, aim, "ThrowStone", 0f);
+            ab.EnemyAbActionList.Add(hurl);
+            clips.AbActListRelatedWithAnimEvent.Add(aim);
+            return ab;
         }
 
         // The merchant's room, with no fight: the merchant sells two pieces of gear, and says the lines of his dialogue's nodes.
@@ -179,8 +245,10 @@ namespace MetalMindStart
         }
 
         // An enemy of the enemy table's row `id`, with the parts its avatar finds by name, on the enemy layer; its radar
-        // looks for the player; its tree holds the radar's variables.
-        public static T Enemy<T>(int id) where T : global::Enemy
+        // looks for the player; its tree holds the radar's variables; its body's clips send their events to a receiver
+        // of the given kind.
+        public static T Enemy<T>(int id) where T : global::Enemy => Enemy<T, EnemyAnimEvent>(id);
+        public static T Enemy<T, TClips>(int id) where T : global::Enemy where TClips : EnemyAnimEvent
         {
             var e = Inactive<T>("Rob" + id);
             e.gameObject.layer = 12;
@@ -191,7 +259,7 @@ namespace MetalMindStart
             e.BaseSprite = Part<SpriteRenderer>(e.BodyPart.transform, "BodySprite");
             e.BaseSprite.gameObject.AddComponent<Animator>();
             e.BaseSprite.gameObject.AddComponent<SpriteCustomRender>();
-            Add<EnemyAnimEvent>(e.BaseSprite.gameObject);
+            Add<TClips>(e.BaseSprite.gameObject);
             e.BasePoint = Part<AvaSelfCollDetecter>(e, "BasePoint").transform;
             e.LogicCollider = Part<AvaSelfCollDetecter>(e, "LogicCollider").gameObject;
             e.LogicCollider.layer = 12;

@@ -77,19 +77,26 @@ public class EnemyTests
         NoErrors();
     }
 
-    [Fact]
-    public void TheBossComesOnStageMarkedWhileOutOfViewThenItsBarsFollowItsHPItsStagesTurnAndItsDefeatClearsItsRoom()
+    // The player clears the main path's normal rooms and walks on into the boss room, where the boss is spawned.
+    static (BasicBossRoom, RobGorilla) BossRoom()
     {
         Dungeon();
         var gen = MMDungeonGenerator.MMDGIns;
         var room = gen.CurBossRoom;
-        for (int cost = 1; cost < room.PathCostToOriginRoom; cost++) // the main path's normal rooms, on to the boss room
+        for (int cost = 1; cost < room.PathCostToOriginRoom; cost++)
             Clear(WalkTo(gen.PlaceSituationDict.Values.Single(r => r.SortIndex[0] == 0 && r.PathCostToOriginRoom == cost)));
         var player = MetalMindGameManager.PlayerSc;
         WalkInto(player.RelativeDungRoom.ActivedNewAreaList.First(a => a.LinkedRoom == room).ExitTriggerArea);
         while (player.RelativeDungRoom != room) UnityHost.Step(); // the curtain falls: the player comes in
         UnityHost.Step();
-        var boss = (RobGorilla)room.CurMainBoss;
+        return (room, (RobGorilla)room.CurMainBoss);
+    }
+
+    [Fact]
+    public void TheBossComesOnStageMarkedWhileOutOfViewThenItsBarsFollowItsHPItsStagesTurnAndItsDefeatClearsItsRoom()
+    {
+        var (room, boss) = BossRoom();
+        var player = MetalMindGameManager.PlayerSc;
         var mark = boss.MyPosTip; // out of view from the door
         Assert.Equal(BattleInfoShowMng.BIMInstance.EnemyPosTipParent, mark.transform.parent);
         Assert.Equal(Player.PlayerTotalActPermit.BanAll, player.PlayerTotalActPermitState);
@@ -116,6 +123,59 @@ public class EnemyTests
         boss.EnemyAnimEvent.OnEndDeath(); // the death clip's end
         Wait(1.2f);
         Assert.Equal(Player.PlayerTotalActPermit.Free, player.PlayerTotalActPermitState);
+        NoErrors();
+    }
+
+    // The one projectile of the enemies in flight: the enemy's blow or shot hits the player (the host's trigger), who
+    // loses the damage less his shield's void rate 0.2.
+    static T HitsThePlayer<T>(int dmg) where T : Projectile.BasicProjectile
+    {
+        var pro = MetalMindGameManager.GMInstance.EnermyProjectilePool.GetComponentsInChildren<T>().Single();
+        var player = MetalMindGameManager.PlayerSc;
+        int health = player.StructValue + player.ShieldValue;
+        pro.gameObject.BroadcastMessage("OnTriggerEnter", player.LogicCollider.GetComponent<Collider>(), SendMessageOptions.DontRequireReceiver);
+        Assert.Equal(health - dmg * 4 / 5, player.StructValue + player.ShieldValue);
+        return pro;
+    }
+
+    [Fact]
+    public void TheBossSwingsAtThePlayerInItsFirstStageThenThrowsStonesAtHimInItsSecondThenSwingsAgain()
+    {
+        var (_, boss) = BossRoom();
+        var clips = (RobGorillaAnimEvent)boss.EnemyAnimEvent;
+        var body = boss.BaseSprite.GetComponent<Animator>();
+        Wait(3.5f);
+        clips.FinishBossOnStage(); // the on-stage clip's end
+        Wait(2f); // the camera goes back to the player, the boss starts: its tree picks its swing
+        Assert.True(body.GetCurrentAnimatorStateInfo(0).IsName("DoubleSwing"));
+        clips.FirstSwingDash(); // the swing clip's events: a dash at the player, a blow of the fist, its end
+        Wait(0.3f);
+        clips.FirstSwingAtk();
+        Assert.Equal(RobGorillaMeleePro.TypeOfGorillaMelee.Swing01, HitsThePlayer<RobGorillaMeleePro>(10).GorillaMeleeType);
+        clips.EndFirstSwingAtk();
+        clips.SecondSwingDash(); // the second dash, turned toward the player, and blow
+        Wait(0.3f);
+        clips.SecondSwingAtk();
+        Assert.Equal(RobGorillaMeleePro.TypeOfGorillaMelee.Swing02, HitsThePlayer<RobGorillaMeleePro>(10).GorillaMeleeType);
+        clips.EndSecondSwingAtk();
+        Assert.Empty(MetalMindGameManager.GMInstance.EnermyProjectilePool.GetComponentsInChildren<RobGorillaMeleePro>());
+        clips.EndDoubleSwing();
+        Wait(15f); // it swings again, longer than its first stage's longest time
+        Assert.Equal(BasicBoss.StageOfBoss.Stage02, boss.BossStage);
+        clips.EndDoubleSwing();
+        int throws = 0;
+        for (Wait(0.2f); boss.BossStage == BasicBoss.StageOfBoss.Stage02 && throws < 3; Wait(0.5f), throws++)
+        {
+            Assert.True(body.GetCurrentAnimatorStateInfo(0).IsName("ThrowStone"));
+            clips.ExeAbActByIndex(0); // the throw clip's events: the boss aims, throws a stone at the player, ends
+            clips.ThrowStone();
+            clips.FailureAbActByIndex(0);
+            HitsThePlayer<Projectile.BasicProjectile>(8);
+            clips.EndThrowStone();
+        }
+        Assert.Equal(((BehaviorDesigner.Runtime.SharedInt)boss.MyBT.GetVariable("ThrowStoneCount")).Value, throws); // the throws its second stage set
+        Assert.Equal(BasicBoss.StageOfBoss.Stage01, boss.BossStage);
+        Assert.True(body.GetCurrentAnimatorStateInfo(0).IsName("DoubleSwing"));
         NoErrors();
     }
 

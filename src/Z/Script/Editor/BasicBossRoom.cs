@@ -91,6 +91,8 @@ public class BasicBossRoom : DungeonRoom
 
             CurMainBoss.ActiveAndGetReady();
 
+            CurMainBoss.ForceToGetAvaAsTarget(MetalMindGameManager.PlayerSc);
+
             CurMainBoss.ToggleExeBTMainPartPermission(false,this.gameObject);
 
             MetalMindGameManager.GMInstance.TogglePlayerActionPermit(false,this.gameObject);
