@@ -30,6 +30,27 @@ namespace MetalMindStart
                 Say("Merchant", "Just looking, then?", -1),
                 Say("Merchant", "I have nothing left to sell.", -1),
             };
+            // the rookie engineer (ER102): he turns to the player and offers to overload his machine; let him, and he starts
+            // it (the dialogue ends while it works). After the blast he talks again: for nothing (5) he gives currency, for gear
+            // (6) he is glad; once he has given, he has no more (14)
+            VD.Dialogues["NPCRookieEngineer"] = new List<VD.NodeData>
+            {
+                Act("TowardPlayerAndTalk", 1),
+                Say("Rookie Engineer", "Overloaded, this machine might make gear. Shall I try?", 2),
+                new VD.NodeData { isPlayer = true, comments = new[] { "Go ahead.", "Not now." }, nextNodes = new[] { 3, 4 } },
+                Act("EnterOverloadAnim", -1),
+                Say("Rookie Engineer", "Come back if you change your mind.", -1),
+                Act("TowardPlayerAndTalk", 7),
+                Act("TowardPlayerAndTalk", 11),
+                Say("Rookie Engineer", "It blew up. Nothing came out.", 8),
+                Say("Rookie Engineer", "Take this for your trouble.", 9),
+                Act("GiveCurrencyReward", 10),
+                Say("Rookie Engineer", "Good luck down there.", -1),
+                Say("Rookie Engineer", "It worked! The gear is yours.", 12),
+                Say("Rookie Engineer", "I'd better not push my luck again.", -1),
+                Say("Rookie Engineer", "The machine is done for.", -1),
+                Act("TowardPlayerAndTalk", 13),
+            };
         }
     }
 }

@@ -12,7 +12,8 @@ namespace MetalMindStart
     {
         // The first level as the dungeon generator's inspector holds it: the origin room with its landing cabin and lab
         // machine, cleared from the start; the normal room with two waves of scouts (row 1001), its loot and its portal
-        // down to the level's dog house; the boss room with RobGorilla, the merchant's room and the end room; the roads.
+        // down to an under room (the level's own dog house, or ER102, which any level may hold); the boss room with
+        // RobGorilla, the merchant's room and the end room; the roads.
         public static void FirstLevel(MMDungeonGenerator gen)
         {
             var level = Wire(Inactive<PropertyForPlacingRoom>("Level1"));
@@ -24,6 +25,8 @@ namespace MetalMindStart
             end.RelNPC.InteractAreaSprite.AddComponent<SpriteCustomRender>();
             level.LvSpecURPreList.Add(Doghouse().gameObject);
             level.LvSpecURNum = 1;
+            gen.GeneralURPreList.Add(ER102().gameObject);
+            level.GeneralURNum = 1;
             (level.MainPath1Length, level.NormalRoomTargetNum) = (5, 5); // the shortest main path: four normal rooms, and one aside
             gen.LevelPropList.Add(level);
             Roads(gen);
@@ -57,15 +60,19 @@ namespace MetalMindStart
             {
                 room.SpawnSpecWaveEActList.Add(Wave(room, "Wave0", new Vector3(5f, 4f, 0f)));
                 room.SpawnSpecWaveEActList.Add(Wave(room, "Wave1", new Vector3(0f, 0.5f, 0f)));
-                foreach (var (kind, x) in new[] { (LootManager.ClassOfLoot.Currency, 2f), (LootManager.ClassOfLoot.Equipment, -2f) })
-                {
-                    var loot = Part<RActSpawnLoot>(room, kind + "Loot");
-                    loot.OriginLootClass = kind;
-                    loot.LootBoxDropPos = Place(loot, "DropPos", new Vector3(x, -2f, 0f));
-                    room.RoomLootActList.Add(loot);
-                }
+                Loot(room, LootManager.ClassOfLoot.Currency, 2f);
+                Loot(room, LootManager.ClassOfLoot.Equipment, -2f);
                 room.URPortal = Portal<URPortal_Up>(room);
             });
+        }
+
+        // A loot action of the room, of the kind, which drops its box at its place below the centre.
+        static void Loot(DungeonRoom room, LootManager.ClassOfLoot kind, float x)
+        {
+            var loot = Part<RActSpawnLoot>(room, kind + "Loot");
+            loot.OriginLootClass = kind;
+            loot.LootBoxDropPos = Place(loot, "DropPos", new Vector3(x, -2f, 0f));
+            room.RoomLootActList.Add(loot);
         }
 
         // A wave of one scout (row 1001) at its spawn point, the player its target.
@@ -100,6 +107,31 @@ namespace MetalMindStart
                 room.URPortal = Portal<URPortal_Down>(room);
                 room.Door = Part<BasicGizmos>(room, "Door");
                 room.SpawnSpecWaveEActList.Add(Wave(room, "Wave", new Vector3(-2f, 2f, 0f)));
+            });
+        }
+
+        // An under room that any level may hold: ER102, the rookie engineer's, with no fight (its portal opens once the
+        // player is down). Let him, and he overloads his machine: its clips send the current along its pipe, blow it up
+        // (gear, the room's first loot, or nothing) and have him talk again; for nothing he gives currency, the second.
+        // He marks the map's icon himself.
+        static UnderRoom ER102()
+        {
+            return Room<UnderRoom>(DungeonRoom.ClassOfRoom.UnderRoom, room =>
+            {
+                room.URPortal = Portal<URPortal_Down>(room);
+                (room.IfClearedAtBegin, room.ChangeIconOnceComplete) = (true, false);
+                Loot(room, LootManager.ClassOfLoot.Equipment, -2f);
+                Loot(room, LootManager.ClassOfLoot.Currency, 2f);
+                var facility = Part<ER102Facility>(room, "Facility");
+                facility.transform.localPosition = new Vector3(-3f, 2f, 0f);
+                facility.GizAnimator.gameObject.AddComponent<ER102FacilityAnimEvent>().MyFacility = facility;
+                var npc = facility.MyEngineer = NPC<NPCRookieEngineer>(room, "RookieEngineer", "NPCRookieEngineer");
+                npc.MyFacility = facility;
+                npc.EquipmentPos = Place(facility, "EquipmentPos", new Vector3(0f, -1f, 0f));
+                npc.PipeTrans = Place(facility, "Pipe", new Vector3(1f, 1f, 0f));
+                npc.CurrentEffectPre = Wire(Inactive<EffectAnimObj>("CurrentEffect")).gameObject;
+                npc.SmokeEffectPre = Wire(Inactive<EffectAnimObj>("SmokeEffect")).gameObject;
+                room.RelativeNPCList.Add(npc);
             });
         }
 

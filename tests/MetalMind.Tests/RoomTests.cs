@@ -236,7 +236,7 @@ public class RoomTests
     [Fact]
     public void TheClearedRoomsPortalCarriesThePlayerDownToTheDoghouseWhoseQuestLetsOutAWaveAndOnceClearedReopensThePortalAndMarksTheMap()
     {
-        Dungeon(6); // the dog house's portal is in the first room
+        Dungeon(2); // the dog house's portal is in the first room
         var room = WalkTo(FirstRoom());
         var portal = (URPortal_Up)room.URPortal;
         var dog = (UR_Doghouse)portal.LinkedRoom;
@@ -261,6 +261,55 @@ public class RoomTests
         Assert.Equal(UnderRoom.StateOfQuest.Completed, dog.QuestState);
         Assert.Equal(UnderRoomPortal.StateOfTP.Opening, dog.URPortal.TPState);
         Assert.StartsWith("EventRoomComplete", DoorIcon(room));
+        NoErrors();
+    }
+
+    [Fact]
+    public void TheRookieEngineerDownTheClearedRoomsPortalOverloadsHisMachineWhenLetAndForNothingGivesCurrencyAndMarksTheMap()
+    {
+        Dungeon(5); // ER102's portal is in the first room; the machine's blast gives nothing
+        var room = WalkTo(FirstRoom());
+        var portal = (URPortal_Up)room.URPortal;
+        Clear(room);
+        portal.MainSpAnimator.GetComponent<URPortalAnimEvent>().EnterIdleState(); // the opening clip ends
+        WalkInto(portal);
+        Press(KeyCode.E);
+        Wait(1.3f);
+        WalkOutOf(portal); // carried away
+        Wait(1.5f);
+        var (er, player, talk) = ((UnderRoom)portal.LinkedRoom, MetalMindGameManager.PlayerSc, DialogueUIManager.DialogueMng);
+        Assert.Same(er, player.RelativeDungRoom);
+        Assert.Equal(UnderRoomPortal.StateOfTP.Opening, er.URPortal.TPState); // no fight down here
+        var npc = (NPCRookieEngineer)Assert.Single(er.RelativeNPCList);
+        WalkInto(npc);
+        Press(KeyCode.E); // he turns to the player and talks
+        Assert.Equal("Overloaded, this machine might make gear. Shall I try?", talk.NPCContainer.Comment.text);
+        Assert.True(npc.MyAnimator.GetBool("Talk"));
+        Assert.Equal(Player.PlayerTotalActPermit.BanAll, player.PlayerTotalActPermitState);
+        Assert.DoesNotContain("Complete", DoorIcon(room));
+        Press(KeyCode.E);
+        Click("Choice0"); // "Go ahead."
+        Assert.True(npc.MyAnimator.GetBool("Work"));
+        Wait(0.5f);
+        Assert.True(npc.MyFacility.GizAnimator.GetBool("Work"));
+        Assert.StartsWith("EventRoomComplete", DoorIcon(room));
+
+        // the machine's clips: the current along its pipe, the blast, his talk after it
+        var clips = npc.MyFacility.GizAnimator.GetComponent<ER102FacilityAnimEvent>();
+        clips.SpawnCurrentEffect();
+        clips.WhenExplode();
+        clips.TalkAfterOverload();
+        Wait(1.1f);
+        Assert.Equal("It blew up. Nothing came out.", talk.NPCContainer.Comment.text);
+        Assert.Null(er.RoomLootActList[0].SpawnedLootBox); // no gear
+        Press(KeyCode.E);
+        Press(KeyCode.E); // "Take this for your trouble."
+        Assert.Equal(er.transform.Find("CurrencyLoot/DropPos").position, er.RoomLootActList[1].SpawnedLootBox.transform.position);
+        Press(KeyCode.E);
+        Wait(0.5f);
+        Assert.Equal(Player.PlayerTotalActPermit.Free, player.PlayerTotalActPermitState);
+        Press(KeyCode.E); // talked to again, he has no more
+        Assert.Equal("The machine is done for.", talk.NPCContainer.Comment.text);
         NoErrors();
     }
 

@@ -111,6 +111,10 @@ public static class SceneKit
     public static void WalkInto(Component area) =>
         area.gameObject.BroadcastMessage("OnTriggerEnter", MetalMindGameManager.PlayerSc.LogicCollider.GetComponent<Collider>(), SendMessageOptions.DontRequireReceiver);
 
+    // The host's part: the player's mech leaves the area's trigger.
+    public static void WalkOutOf(Component area) =>
+        area.gameObject.BroadcastMessage("OnTriggerExit", MetalMindGameManager.PlayerSc.LogicCollider.GetComponent<Collider>(), SendMessageOptions.DontRequireReceiver);
+
     // The player walks out of his room through the door that leads to the room, into it.
     public static T WalkTo<T>(T room) where T : DungeonRoom
     {
