@@ -139,9 +139,8 @@ public class TutorialTests
         TransferToLab();
     }
 
-    // Through the tutorial to the trap room: the stages above, the armour and core fitted, the second fight, the engine
-    // taken and fitted; Hank's word (E) takes the player to the trap room, where his word (E) and book (Escape) come.
-    static void ToTheTrapRoom()
+    // Into the tutorial, through its intro, the warehouse and the lab's guns, and the first fight won.
+    static void ThroughTheFirstFight()
     {
         Enter();
         Intro();
@@ -149,6 +148,13 @@ public class TutorialTests
         LabGuns();
         foreach (Enemy target in FirstTargets()) Kill(target);
         Wait(0.5f);
+    }
+
+    // Through the tutorial to the trap room: the stages above, the armour and core fitted, the second fight, the engine
+    // taken and fitted; Hank's word (E) takes the player to the trap room, where his word (E) and book (Escape) come.
+    static void ToTheTrapRoom()
+    {
+        ThroughTheFirstFight();
         ArmourAndCore();
         Press(KeyCode.E);
         OpenLab();
@@ -306,12 +312,7 @@ public class TutorialTests
     public void OnceTheArmourAndCoreAreTakenTheMapsTransferTakesThePlayerToTheLabsTransporterAndHankTalksOfThem()
     {
         NewGame();
-        Enter();
-        Intro();
-        Warehouse();
-        LabGuns();
-        foreach (Enemy target in FirstTargets()) Kill(target);
-        Wait(0.5f);
+        ThroughTheFirstFight();
         Press(KeyCode.E); // Hank drops the armour and the core
         LittleMapManager map = UIManager.UIMInstance.LMapManager;
         Press(KeyCode.Tab); // no map till they are taken
