@@ -254,6 +254,10 @@ public class TutorialTests
         Assert.Equal("Both guns first, pilot.", Hank);
         Assert.Equal(UIManager.TotalModuleOfUI.MachineLab, UIManager.UIMInstance.CurUITotalModule);
         Press(KeyCode.E);
+        Point("Weapon1Slot");
+        Point("EquipmentBox(Clone)");
+        Hold(KeyCode.F, 3f); // F held on a tutorial gun: it is not recycled
+        Assert.Equal(new[] { 10100, 10101 }, lab.StoredEIDList.OrderBy(id => id));
         Fit("Weapon1Slot");
         Assert.Equal((TutorialManager.PhaseOfTutorial.MLab_W, 0, 1), (Tutorial.TutorialPhase, lab.W01TipPos.childCount, lab.W02TipPos.childCount));
         Fit("Weapon2Slot");
@@ -346,6 +350,7 @@ public class TutorialTests
         Assert.Same(room, Player.RelativeDungRoom);
         Assert.Equal(room.PlayerStartPos.position, Player.transform.position);
         Assert.Equal((20100, 40100, 30100), (Player.ArmorMode.EquipmentID, Player.CoreMode.EquipmentID, Player.EngineMode.EquipmentID));
+        Assert.Equal((200, 200), (Player.EngineMode.MaxCarryWeight, Player.CurMaxCarryWeight)); // the payload's limit, as the engine's row gives it
         Assert.Equal("Ready? Run!", Hank);
         var end = room.GetComponentInChildren<TurorialTrapRoomFinalArea>();
         WalkInto(end); // before the ray runs: nothing

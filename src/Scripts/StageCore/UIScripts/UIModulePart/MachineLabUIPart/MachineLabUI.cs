@@ -1475,7 +1475,7 @@ public class MachineLabUI : MonoBehaviour {
         CurSelectedInvenEID = selectedEBox.EID;
         CurSelectInventoryEq = selectedEBox.StoredEquipment;
         CanEquipFlag = true;
-        CanDecomposeFlag = true;
+        CanDecomposeFlag = CheckGearDestroyCondition();
         CanUnloadFlag = false;
 
         // 打开库存中装备数值详情页面
