@@ -52,6 +52,16 @@ public class StartTests
         NewGame();
         Game.Start();
         Wait(5f);
+        Click("OptionButton");
+        Click("Btn_SubPageBack"); // the page left by its back button: Escape on the title then quits
+        Assert.False(TitleInterfaceMng.TitleInfMngIns.OptionInterface.gameObject.activeSelf);
+        Press(KeyCode.Escape);
+        Assert.True(UnityHost.QuitRequested);
+        NoErrors();
+
+        NewGame();
+        Game.Start();
+        Wait(5f);
         Click("QuitButton");
         Assert.True(UnityHost.QuitRequested);
         NoErrors();

@@ -313,6 +313,7 @@ public class SettingMenu : MonoBehaviour
 
         Btn_Comfirm.gameObject.SetActive(false);
         Btn_Back.gameObject.SetActive(false);
+        TitleInterfaceMng.TitleInfMngIns.CurTitleInterfaceModule = TitleInterfaceMng.ModuleOfTitleInterface.Origin;
     }
 
     #endregion TitleUI Related
