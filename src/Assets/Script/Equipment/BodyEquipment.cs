@@ -227,7 +227,7 @@ public class BodyEquipment : Equipment
     protected override void Update()
     {
         base.Update();
-        if (TotalState == EquipmentState.InActive)
+        if (TotalState == EquipmentState.Locked)
         {
             return;
         }

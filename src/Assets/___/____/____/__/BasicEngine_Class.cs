@@ -258,7 +258,7 @@ public class BasicEngine : BodyEquipment
     {
         base.Update();
 
-        if(TotalState == Equipment.EquipmentState.Locked)
+        if(TotalState == EquipmentState.Locked)
         {
             return;
         }

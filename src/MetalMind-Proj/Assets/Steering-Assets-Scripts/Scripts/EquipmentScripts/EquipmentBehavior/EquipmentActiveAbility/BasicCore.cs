@@ -114,7 +114,7 @@ public class BasicCore : Equipment
     protected override void Update()
     {
         
-        if (TotalState == Equipment.EquipmentState.InActive)
+        if (TotalState == EquipmentState.Locked)
         {
             return;
         }
