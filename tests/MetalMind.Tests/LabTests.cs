@@ -100,7 +100,7 @@ public class LabTests
         Point("Weapon1Slot");
         Press(KeyCode.Keypad2);
         MachineWorks(mlm);
-        Click("TalentPoolTag");   // talents of 13 mass in all: 93 of the 100 carried, 40 of them shields
+        Click("TalentPoolTag");   // talents of 13 mass in all: 193 of the 200 carried, 40 of them shields
         for (int level = 0; level < 3; level++) HoldClick("Talent10001", 1.2f);
         HoldClick("Talent11001", 1.2f);
         Click("TransformTag");
@@ -118,7 +118,7 @@ public class LabTests
         Assert.Equal(3, CurrencyMng.CurrencyMngIns.SynMetalNum);   // a metal a shield
         MachineWorks(mlm);
         Assert.Equal(10102, player.Weapon01.EquipmentID);
-        Assert.Equal(100, player.TotalMass);
+        Assert.Equal(200, player.TotalMass);
         NoErrors();
     }
 
@@ -157,13 +157,13 @@ public class LabTests
         MachineWorks(mlm);
         Point("EquipmentBox(Clone)");
         Text equippedName = lab.EquippedGearDetailPanel.DetailBoxList[0].TextList[0];
-        RectTransform change = lab.WeightChangePartRect;   // the weight bar's part that the change takes, out of 100
+        RectTransform change = lab.WeightChangePartRect;   // the weight bar's part that the change takes, 100 wide for the 200 carried
         Assert.Equal("--", equippedName.text);              // slot 1 is empty: the stored gun adds its mass
-        Assert.Equal(90f - 100f, change.offsetMax.x);
+        Assert.Equal(95f - 100f, change.offsetMax.x);
 
         Press(KeyCode.LeftShift);
         Assert.Equal("Rookie Gun II", equippedName.text);   // in place of the gun in slot 2: the same mass
-        Assert.Equal(80f - 100f, change.offsetMax.x);
+        Assert.Equal(90f - 100f, change.offsetMax.x);
         Press(KeyCode.LeftShift);
         Assert.Equal("--", equippedName.text);
 
