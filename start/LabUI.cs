@@ -49,7 +49,9 @@ namespace MetalMindStart
             foreach ((string slot, Equipment.EquipmentType kind) in new[] { ("ArmorSlot", Equipment.EquipmentType.Armor), ("CoreSlot", Equipment.EquipmentType.Core),
                 ("EngineSlot", Equipment.EquipmentType.Engine), ("Weapon1Slot", Equipment.EquipmentType.Weapon), ("Weapon2Slot", Equipment.EquipmentType.Weapon) })
                 Part<EquippedGearBox>(lab.EquippedEBoxParent, slot).EType = kind;
+            // the inventory's scroll area: its scrollbar, and the gear boxes' parent as its content
             lab.InventoryScrollRect.verticalScrollbar = Part<Scrollbar>(lab.InventoryScrollRect, "Scrollbar");
+            lab.InventoryScrollRect.content = (RectTransform)lab.ContainerParent;
             DetailBoxes(lab.InventoryDetailPanel);
             DetailBoxes(lab.EquippedGearDetailPanel);
             foreach (GameObject bar in new[] { lab.CarryWeightBar, lab.ShieldBar, lab.StructBar, lab.ElectricityBar })

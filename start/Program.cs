@@ -6,7 +6,8 @@ namespace MetalMindStart
 {
     // The start of the game: Unity's player. It starts the game, then reads standard input as the keyboard and mouse,
     // a line at a time, playing 60 frames a second of game time, and prints the player log, a line per entry. The mouse
-    // moves the cursor onto a UI button by its name (point), clicks it (click) or holds it clicked (hold NAME SECONDS).
+    // moves the cursor onto a UI button by its name (point), clicks it (click) or holds it clicked (hold NAME SECONDS);
+    // its wheel turns for a frame (wheel AMOUNT).
     public static class Program
     {
         public const float FrameTime = 1f / 60f;
@@ -27,12 +28,12 @@ namespace MetalMindStart
             Console.Out.WriteLine(type == LogType.Log ? entry : type + ": " + entry);
         }
 
-        // One line of input: a key pressed for a frame, a key held, a click on a button, or frames with no input.
+        // One line of input: a key pressed for a frame, a key held, a click on a button, the wheel, or frames with no input.
         static void Play(string line)
         {
             string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 2 && words[0] == "wait" && Seconds(words[1], out float wait)) Frames(wait);
-            else if (words.Length == 2 && words[0] == "click") Cursor(words[1], b => Buttons.Click(b));
+            else if (words.Length == 2 && words[0] == "click") Cursor(words[1], Buttons.Click);
             else if (words.Length == 2 && words[0] == "point") Cursor(words[1], Buttons.Point);
             else if (words.Length == 3 && words[0] == "hold" && !Key(words[1], out _) && Seconds(words[2], out float pressed)) Cursor(words[1], b => Buttons.Hold(b, pressed));
             else if (words.Length == 3 && words[0] == "hold" && Key(words[1], out KeyCode held) && Seconds(words[2], out float time))
@@ -42,6 +43,12 @@ namespace MetalMindStart
                 Keyboard.Set(held, false);
                 UnityHost.Step(FrameTime);
             }
+            else if (words.Length == 2 && words[0] == "wheel" && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float amount))
+            {
+                Keyboard.Wheel(amount);
+                UnityHost.Step(FrameTime);
+                Keyboard.Wheel(0f);
+            }
             else if (words.Length == 1 && Key(words[0], out KeyCode key))
             {
                 Keyboard.Set(key, true);
@@ -49,7 +56,7 @@ namespace MetalMindStart
                 Keyboard.Set(key, false);
                 UnityHost.Step(FrameTime);
             }
-            else Console.Out.WriteLine("input: '" + line + "' is not a key, hold KEY SECONDS, point NAME, click NAME, hold NAME SECONDS or wait SECONDS: skipped");
+            else Console.Out.WriteLine("input: '" + line + "' is not a key, hold KEY SECONDS, point NAME, click NAME, hold NAME SECONDS, wheel AMOUNT or wait SECONDS: skipped");
         }
 
         static bool Key(string name, out KeyCode key) => Enum.TryParse(name, false, out key) && Enum.IsDefined(typeof(KeyCode), key);

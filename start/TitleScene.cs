@@ -13,7 +13,12 @@ namespace MetalMindStart
         {
             Wire(Make<TotalMMManager>("TotalMMManager"));
             Wire(Make<SettingRecordMng>("SettingRecordMng"));
-            Wire(Make<VirtualCursorManager>("VirtualCursorManager"));
+            // Unity's EventSystem object, under the cursor's manager as it lives across scenes, with the game's input module
+            var cursor = Make<VirtualCursorManager>("VirtualCursorManager");
+            GameObject events = Child("EventSystem", cursor.transform);
+            events.AddComponent<UnityEngine.EventSystems.EventSystem>();
+            cursor.VCursorInputMd = Add<VirtualCursorInputModule>(events);
+            Wire(cursor);
             Wire(Make<AudioManager>("AudioManager"));
             BattleUI.Sounds((AudioManager)Object.FindObjectOfType(typeof(AudioManager), true));
         }

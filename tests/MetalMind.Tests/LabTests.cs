@@ -61,6 +61,24 @@ public class LabTests
     }
 
     [Fact]
+    public void TheMouseWheelScrollsTheInventoryShownBesideTheSlotUnderTheCursor()
+    {
+        NewGame();
+        EnterLab();
+        ScrollRect inventory = MachineLabUI.Instance.InventoryScrollRect;
+        Point("Weapon1Slot");
+        Wait(0.1f);
+        Assert.True(inventory.gameObject.activeSelf);
+        Assert.Equal(1f, inventory.verticalNormalizedPosition);   // at its top
+        MetalMindStart.Keyboard.Wheel(-0.1f);
+        UnityHost.Step();
+        MetalMindStart.Keyboard.Wheel(0f);
+        UnityHost.Step();
+        Assert.True(inventory.verticalNormalizedPosition < 1f);
+        NoErrors();
+    }
+
+    [Fact]
     public void TheKeypadUnloadsAGunToTheStoreAndInstallsItInPlaceOfTheOtherOnceTheMachineHasWorked()
     {
         NewGame();

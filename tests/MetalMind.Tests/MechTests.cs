@@ -37,7 +37,7 @@ public class MechTests
     }
 
     [Fact]
-    public void MoveKeysWalkTheMechAndItStopsWhenTheyAreReleased()
+    public void MoveKeysWalkTheMechByTheKeysStillDownAndItStopsWhenTheyAreReleased()
     {
         NewGame(); PlayMainLevel(); EnterDungeon();
         var body = Mech.GetComponent<Rigidbody>();
@@ -47,7 +47,13 @@ public class MechTests
         Assert.True(Mech.EngineMode.CurMoveSpeed > 0f);
         Assert.Equal(Vector3.left * Mech.EngineMode.CurMoveSpeed, body.velocity);
         Assert.Equal(BasicEngine.TowardOfEngine.Left, Mech.EngineMode.EngineToward);
-        MetalMindStart.Keyboard.Set(KeyCode.A, false);
+        MetalMindStart.Keyboard.Set(KeyCode.D, true); // A and D held: no way to go
+        Wait(0.1f);
+        Assert.Equal(Vector3.zero, body.velocity);
+        MetalMindStart.Keyboard.Set(KeyCode.A, false); // D still held: right
+        Wait(0.1f);
+        Assert.Equal(Vector3.right * Mech.EngineMode.CurMoveSpeed, body.velocity);
+        MetalMindStart.Keyboard.Set(KeyCode.D, false);
         Wait(0.1f);
         Assert.Equal(Player.StateOfPlayerMove.Idle, Mech.PlayerMoveState);
         Assert.Equal(Vector3.zero, body.velocity);

@@ -70,7 +70,7 @@ public static class SceneKit
     public static void HoldClick(string button, float seconds, bool confirm = true) => HoldClick(Button(button), seconds, confirm);
     public static void HoldClick(GameObject button, float seconds, bool confirm = true)
     {
-        MetalMindStart.Buttons.Hold(button, seconds, confirm ? -1 : -2);
+        MetalMindStart.Buttons.Hold(button, seconds, confirm ? KeyCode.Mouse0 : KeyCode.Mouse1);
         UnityHost.Step();
     }
 

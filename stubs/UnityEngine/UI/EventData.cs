@@ -14,6 +14,7 @@ namespace UnityEngine.EventSystems
     {
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
+        public GameObject pointerEnter { get; set; }
         public GameObject pointerPress { get; set; }
         public GameObject rawPointerPress { get; set; }
         public RaycastResult pointerCurrentRaycast { get; set; }
@@ -26,9 +27,9 @@ namespace UnityEngine.EventSystems
         public int clickCount { get; set; }
     }
 
-    // A UI raycast hits nothing here, so a result holds no object.
+    // The object that a UI raycast hit.
     public struct RaycastResult
     {
-        public GameObject gameObject { get; }
+        public GameObject gameObject { get; set; }
     }
 }

@@ -13,6 +13,7 @@ namespace UnityEngine.EventSystems
         public static EventFunction<IPointerUpHandler> pointerUpHandler { get; } = (h, data) => h.OnPointerUp((PointerEventData)data);
         public static EventFunction<IPointerClickHandler> pointerClickHandler { get; } = (h, data) => h.OnPointerClick((PointerEventData)data);
         public static EventFunction<IPointerEnterHandler> pointerEnterHandler { get; } = (h, data) => h.OnPointerEnter((PointerEventData)data);
+        public static EventFunction<IPointerExitHandler> pointerExitHandler { get; } = (h, data) => h.OnPointerExit((PointerEventData)data);
 
         // Calls functor on each active and enabled component of target that handles T (an exception is logged, as
         // from any script); true when there was one.

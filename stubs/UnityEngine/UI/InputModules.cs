@@ -1,6 +1,6 @@
 // Stands in for Unity's UnityEngine.EventSystems.BaseInputModule and PointerInputModule, as VirtualCursorInputModule
-// builds on them: the raycast results, the pointer data and the move. UI raycasts hit nothing here (see EventSystem),
-// so the pointer is over no object and no enter or exit is sent.
+// builds on them: the raycast results, the pointer data and the move, which sends exit and enter as the object under the
+// pointer changes (what the UI raycast finds: see EventSystem).
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -29,7 +29,21 @@ namespace UnityEngine.EventSystems
             return true;
         }
 
-        // Enter and exit follow the object under the pointer: there is none here.
-        protected virtual void ProcessMove(PointerEventData pointerEvent) { }
+        // Enter and exit follow the object under the pointer, as Unity's HandlePointerExitAndEnter sends them: exit to the
+        // object left and its parents, enter to the object reached and its parents, up to the parent that both share.
+        protected virtual void ProcessMove(PointerEventData pointerEvent)
+        {
+            GameObject left = pointerEvent.pointerEnter, reached = pointerEvent.pointerCurrentRaycast.gameObject;
+            if (left == reached) return;
+            Transform shared = null;
+            for (Transform t = left ? left.transform : null; t != null && shared == null; t = t.parent)
+                for (Transform r = reached ? reached.transform : null; r != null && shared == null; r = r.parent)
+                    if (r == t) shared = t;
+            for (Transform t = left ? left.transform : null; t != null && t != shared; t = t.parent)
+                ExecuteEvents.Execute(t.gameObject, pointerEvent, ExecuteEvents.pointerExitHandler);
+            pointerEvent.pointerEnter = reached;
+            for (Transform t = reached ? reached.transform : null; t != null && t != shared; t = t.parent)
+                ExecuteEvents.Execute(t.gameObject, pointerEvent, ExecuteEvents.pointerEnterHandler);
+        }
     }
 }
