@@ -10,10 +10,10 @@ namespace MetalMindStart
     // the roads between them.
     public static class Rooms
     {
-        // The first level as the dungeon generator's inspector holds it: the origin room with its landing cabin and lab
-        // machine, cleared from the start; the normal room with two waves of scouts (row 1001), its loot and its portal
-        // down to an under room (the level's own dog house, or ER102, which any level may hold); the boss room with
-        // RobGorilla, the merchant's room and the end room; the roads.
+        // The first level as the dungeon generator's inspector holds it: the origin room with its landing cabin, lab
+        // machine and transport machine, cleared from the start; the normal room with two waves of scouts (row 1001),
+        // its loot and its portal down to an under room (the level's own dog house, or ER102, which any level may hold);
+        // the boss room with RobGorilla, the merchant's room and the end room; the roads.
         public static void FirstLevel(MMDungeonGenerator gen)
         {
             var level = Wire(Inactive<PropertyForPlacingRoom>("Level1"));
@@ -41,6 +41,7 @@ namespace MetalMindStart
             origin.PlayerCabin.MyOriRoom = origin;
             origin.PoorRobot.AddComponent<OriRoomPoorRobAnimEvent>().MyOriRoom = origin;
             origin.Mlm = LabUI.Machine(origin);
+            origin.MyTPM = Transporter(origin, "TPM", new Vector3(-4f, -3f, 0f));
         }
 
         // A child of the owner placed at its local position.
@@ -67,12 +68,13 @@ namespace MetalMindStart
         }
 
         // A loot action of the room, of the kind, which drops its box at its place below the centre.
-        static void Loot(DungeonRoom room, LootManager.ClassOfLoot kind, float x)
+        static RActSpawnLoot Loot(DungeonRoom room, LootManager.ClassOfLoot kind, float x)
         {
             var loot = Part<RActSpawnLoot>(room, kind + "Loot");
             loot.OriginLootClass = kind;
             loot.LootBoxDropPos = Place(loot, "DropPos", new Vector3(x, -2f, 0f));
             room.RoomLootActList.Add(loot);
+            return loot;
         }
 
         // A wave of one scout (row 1001) at its spawn point, the player its target.
@@ -99,7 +101,8 @@ namespace MetalMindStart
             return portal;
         }
 
-        // The first level's own under room: the dog house, whose door lets out a scout once the player comes down.
+        // The first level's own under room: the dog house, whose door lets out a scout once the player comes down; once
+        // it is killed, the room drops its gear box.
         static UR_Doghouse Doghouse()
         {
             return Room<UR_Doghouse>(DungeonRoom.ClassOfRoom.UnderRoom, room =>
@@ -107,13 +110,14 @@ namespace MetalMindStart
                 room.URPortal = Portal<URPortal_Down>(room);
                 room.Door = Part<BasicGizmos>(room, "Door");
                 room.SpawnSpecWaveEActList.Add(Wave(room, "Wave", new Vector3(-2f, 2f, 0f)));
+                Loot(room, LootManager.ClassOfLoot.Equipment, 2f);
             });
         }
 
         // An under room that any level may hold: ER102, the rookie engineer's, with no fight (its portal opens once the
         // player is down). Let him, and he overloads his machine: its clips send the current along its pipe, blow it up
-        // (gear, the room's first loot, or nothing) and have him talk again; for nothing he gives currency, the second.
-        // He marks the map's icon himself.
+        // (gear, the room's first loot, or nothing) and have him talk again; for nothing he gives currency, the second
+        // (an under room's currency is the fixed value its loot holds: 50 metal). He marks the map's icon himself.
         static UnderRoom ER102()
         {
             return Room<UnderRoom>(DungeonRoom.ClassOfRoom.UnderRoom, room =>
@@ -121,7 +125,8 @@ namespace MetalMindStart
                 room.URPortal = Portal<URPortal_Down>(room);
                 (room.IfClearedAtBegin, room.ChangeIconOnceComplete) = (true, false);
                 Loot(room, LootManager.ClassOfLoot.Equipment, -2f);
-                Loot(room, LootManager.ClassOfLoot.Currency, 2f);
+                Loot(room, LootManager.ClassOfLoot.Currency, 2f).LootCurrencyList.Add(
+                    new RActSpawnLoot.LootCurrencyInfo { CurrencyType = CurrencyMng.TypeOfCurrency.SyntheticMetal, CurrencyNum = 50 });
                 var facility = Part<ER102Facility>(room, "Facility");
                 facility.transform.localPosition = new Vector3(-3f, 2f, 0f);
                 facility.GizAnimator.gameObject.AddComponent<ER102FacilityAnimEvent>().MyFacility = facility;
@@ -193,6 +198,8 @@ namespace MetalMindStart
         }
 
         // A blow of the gorilla, of its kind: a hit area with no sprite, which follows the fist until the clip ends the blow.
+        // It knocks what it hits back along its way (6 a second, for 0.3 s), which can't move meanwhile (the first level
+        // of hit-back).
         static RobGorillaMeleePro Melee(RobGorillaMeleePro.TypeOfGorillaMelee kind, int dmg)
         {
             var pro = Inactive<RobGorillaMeleePro>("Gorilla" + kind);
@@ -201,6 +208,7 @@ namespace MetalMindStart
             pro.TriggerByHitTargetLayerList.Add(pro.gameObject.AddComponent<Projectile.ProActHurtHittedAva>());
             (pro.GorillaMeleeType, pro.ProjectileType, pro.LifeTimeType) = (kind, Projectile.BasicProjectile.TypeOfProjectile.MeleeRange, Projectile.BasicProjectile.TypeOfLifeTime.ByMechanical);
             (pro.ExtraOriDmg, pro.DisappearAnim) = (dmg, false);
+            (pro.HitBehavLimLevel, pro.ExtraOriHitForceV, pro.ExtraOriHitTime) = (Projectile.BasicProjectile.LevelOfHitBehavLim.Lv1, 6f, 0.3f);
             return pro;
         }
 
@@ -217,7 +225,8 @@ namespace MetalMindStart
             return ab;
         }
 
-        // The merchant's room, with no fight: the merchant sells two pieces of gear, and says the lines of his dialogue's nodes.
+        // The merchant's room, with no fight: the merchant sells two pieces of gear, and says the lines of his dialogue's
+        // nodes; its transport machine; its turret; two breakable crates, one of which only enemies can break.
         static MerchantRoom MerchantRoom()
         {
             return Room<MerchantRoom>(DungeonRoom.ClassOfRoom.MerchantRoom, room =>
@@ -227,7 +236,47 @@ namespace MetalMindStart
                 merchant.EquipmentLootNum = 2;
                 foreach (var (article, node) in Dialogues.MerchantArticles)
                     merchant.MerChantNPCArticle.Add(new MerchantNPC.St_Arti_MerchantNPC { ArticleType = article, NodeIndexList = new List<int> { node } });
+                room.MyTPM = Transporter(room, "TPM", new Vector3(-4f, -3f, 0f));
+                Turret(room, new Vector3(-4f, 3f, 0f));
+                var crates = Place(room, "Gizmos", Vector3.zero);
+                room.OriSortObjParentGroup.Add(crates);
+                room.OriAnimedGizParentGroup.Add(crates);
+                Crate(crates, "Crate", new Vector3(3f, -2f, 0f), BreakAbleGizmos.TypeOfDmgSourceLim.Unlim);
+                Crate(crates, "EnemyCrate", new Vector3(4f, -2f, 0f), BreakAbleGizmos.TypeOfDmgSourceLim.OnlyEnemy);
             });
+        }
+
+        // A turret of the room, in its trap group, which works while the player is in the room: once its first break
+        // (1 s) is over, it plays its fire state and shoots a bullet (15) every half second.
+        static void Turret(DungeonRoom room, Vector3 at)
+        {
+            var group = Place(room, "Traps", Vector3.zero);
+            room.TrapParentGroup.Add(group);
+            var turret = Add<BasicTrap>(Place(group, "Turret", at).gameObject);
+            turret.MyAnimator = turret.gameObject.AddComponent<Animator>();
+            turret.BaseSprite = turret.gameObject.AddComponent<SpriteRenderer>();
+            var ab = Add<TrapAbility.BasicTrapAbility>(Child("Shoot", turret.transform));
+            (ab.AbExeType, ab.KeepTime_AutoLoopHasKeepT, ab.TrapTargetAnimBName) = (TrapAbility.BasicTrapAbility.TypeOfAbExecution.AutoLoop_HasKeepTime, 0.5f, "Fire");
+            var launch = Add<AbActTrapLaunchProjectile>(ab.gameObject);
+            (launch.ProPre, launch.LaunchPos, launch.ProCamp) = (Mech.Bullet(15).gameObject, turret.transform, Projectile.BasicProjectile.CampOfProjectile.EnermyPro);
+            ab.TrapActions.Add(ab.CoreAction = launch);
+            turret.TrapAbilitiesList.Add(ab);
+        }
+
+        // A breakable crate in the room's gizmos group (sorted and animated with the room), on the layer of breakable
+        // things: 20 HP, its broken stages and its break-down played by its animator, whose clips send their events to
+        // its receiver; `takes` says whose shots break it.
+        static void Crate(Transform group, string name, Vector3 at, BreakAbleGizmos.TypeOfDmgSourceLim takes)
+        {
+            var crate = Add<BreakAbleGizmos>(Place(group, name, at).gameObject);
+            crate.gameObject.layer = 20;
+            crate.gameObject.AddComponent<BoxCollider>();
+            (crate.GizmosTotalType, crate.DmgSourceLim, crate.DamageTakingType, crate.MaxHP) = (BasicGizmos.TotalTypeOfGiz.BreakableVirtual, takes, BreakAbleGizmos.TypeOfDamageTaking.ActualValue, 20);
+            crate.IfHasAnim = crate.IfHasBrokenProgress = true;
+            crate.BaseSprite = Add<SpriteRenderer>(Child("Sprite", crate.transform));
+            crate.GizAnimator = crate.BaseSprite.gameObject.AddComponent<Animator>();
+            crate.BaseSprite.gameObject.AddComponent<GizmosAnimEvent>();
+            crate.BasePoint = Child("BasePoint", crate.transform).transform;
         }
 
         // An NPC of a room, which the player talks to with E: its dialogue (of that name) on its own object.
@@ -307,10 +356,11 @@ namespace MetalMindStart
             return Wire(e, 0);
         }
 
-        // A transport machine, with its animators' event receiver.
-        public static TransportMachine Transporter(Component owner, string name)
+        // A transport machine, with its animators' event receiver, at its place.
+        public static TransportMachine Transporter(Component owner, string name, Vector3 at = default)
         {
             var tpm = Part<TransportMachine>(owner, name);
+            tpm.transform.localPosition = at;
             tpm.PillarPart.AddComponent<BasicObj>();
             tpm.InteractAreaSprite.AddComponent<SpriteCustomRender>();
             tpm.BottomAnim.gameObject.AddComponent<TPMachineAnimEvent>();
