@@ -11,7 +11,6 @@ public class DungeonTests
     public void TheFirstLevelJoinsItsRoomsOnCoordinatesAndIsClearedWhenThePlayerGivesUp()
     {
         NewGame();
-        Random.InitState(7);
         PlayMainLevel();
         EnterDungeon();
         var gen = MMDungeonGenerator.MMDGIns;

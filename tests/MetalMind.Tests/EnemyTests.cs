@@ -77,21 +77,6 @@ public class EnemyTests
         NoErrors();
     }
 
-    // The player clears the main path's normal rooms and walks on into the boss room, where the boss is spawned.
-    static (BasicBossRoom, RobGorilla) BossRoom()
-    {
-        Dungeon();
-        var gen = MMDungeonGenerator.MMDGIns;
-        var room = gen.CurBossRoom;
-        for (int cost = 1; cost < room.PathCostToOriginRoom; cost++)
-            Clear(WalkTo(gen.PlaceSituationDict.Values.Single(r => r.SortIndex[0] == 0 && r.PathCostToOriginRoom == cost)));
-        var player = MetalMindGameManager.PlayerSc;
-        WalkInto(player.RelativeDungRoom.ActivedNewAreaList.First(a => a.LinkedRoom == room).ExitTriggerArea);
-        while (player.RelativeDungRoom != room) UnityHost.Step(); // the curtain falls: the player comes in
-        UnityHost.Step();
-        return (room, (RobGorilla)room.CurMainBoss);
-    }
-
     [Fact]
     public void TheBossComesOnStageMarkedWhileOutOfViewThenItsBarsFollowItsHPItsStagesTurnAndItsDefeatClearsItsRoom()
     {

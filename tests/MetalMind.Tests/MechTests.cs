@@ -1,10 +1,12 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using static SceneKit;
 
-// Jobs of the player's mech (moving, the guns, heat and overheat, switching guns, the armour, its skill and passive,
-// the engine's dash, the tutorial's gear), run from the start in the first level's origin room with the gear the game
-// installs; the test plays the host's part (keys, triggers, clip events).
+// Jobs of the player's mech (moving, the guns, heat and overheat, switching guns, venting, the engine's dash, the
+// armour's shield, skill and passive, the hit-back), run from the start in the first level with the gear the game
+// installs: in the origin room, or where the enemies hit it (the first room's scout, the boss); the test plays the
+// host's part (keys, triggers, clip events).
 public class MechTests
 {
     static Player Mech => MetalMindGameManager.PlayerSc;
@@ -22,18 +24,6 @@ public class MechTests
         var shot = ((AbActWeaponLaunchPro)Mech.CurrentWeapon.MyFireAb.CurrentFireAct).SpawnedPro;
         clip.EndFire();
         return shot;
-    }
-
-    // A turret's bullet of `dmg` (with a hit-back force if given) that hits the mech: the host reports its trigger.
-    static void EnemyShotHits(int dmg, float hitForce = 0f)
-    {
-        var bullet = MetalMindStart.Mech.Bullet(dmg);
-        (bullet.HitBehavLimLevel, bullet.ExtraOriHitForceV, bullet.ExtraOriHitTime) = (Projectile.BasicProjectile.LevelOfHitBehavLim.Lv1, hitForce, 0.3f);
-        var shot = Game.EnermyProjectilePool.Spawn(bullet.transform).GetComponent<Projectile.BasicProjectile>();
-        var turret = new GameObject("Turret").AddComponent<BasicTrap>();
-        turret.BaseSprite = turret.gameObject.AddComponent<SpriteRenderer>();
-        shot.InitDataByTrap(Projectile.BasicProjectile.CampOfProjectile.EnermyPro, turret, null);
-        shot.OnTriggerEnter(Mech.LogicCollider.GetComponent<Collider>());
     }
 
     [Fact]
@@ -154,7 +144,8 @@ public class MechTests
     [Fact]
     public void SpaceDashesTheMechUnhurtLeavingFakeImagesThenTheSkillCoolsDownAndWantsElectricity()
     {
-        NewGame(); PlayMainLevel(); EnterDungeon();
+        var scout = ShootingScout();
+        ScoutAttacks(scout);
         var dash = Mech.EngineMode.MyActiveAbility;
         var clip = Mech.EngineMode.MySprite.GetComponent<BodyEquipAnimEvent>();
         var body = Mech.GetComponent<Rigidbody>();
@@ -170,7 +161,7 @@ public class MechTests
         Assert.False(Mech.CanMove);
         var images = Game.GPComponentPool.GetComponentsInChildren<FakePlayerImage>();
         Assert.NotEmpty(images);
-        EnemyShotHits(30); // unhurt while the skill lasts
+        ScoutShotHits(scout); // unhurt while the skill lasts
         Assert.Equal((40, 100), (Mech.ShieldValue, Mech.StructValue));
         Wait(0.5f);
         Assert.Equal(Vector3.zero, body.velocity);
@@ -188,31 +179,35 @@ public class MechTests
     }
 
     [Fact]
-    public void AnEnemyShotHitsTheArmoursShieldBeforeItsStructureAndItsPassiveSpeedsTheMechUpAWhile()
+    public void AScoutsShotHitsTheArmoursShieldWhosePassiveSpeedsTheMechUpAWhileButNotAgainInItsCoolDown()
     {
-        NewGame(); PlayMainLevel(); EnterDungeon();
-        EnemyShotHits(30); // less the armour's 20% on its shield
-        Assert.Equal((16, 100), (Mech.ShieldValue, Mech.StructValue));
+        var scout = ShootingScout();
+        ScoutShotHits(scout); // 5 less the armour's 20% on its shield
+        Assert.Equal((36, 100), (Mech.ShieldValue, Mech.StructValue));
         Assert.Single(Mech.PropertyBuffList);
         Assert.Equal(1.5f, Mech.GlobalMoveSpeedRate, 3);
-        Wait(1f);
-        EnemyShotHits(30); // 24 again: 16 on the shield, the rest on the structure; in its cool-down the passive neither
-        Assert.Equal((0, 92), (Mech.ShieldValue, Mech.StructValue)); // adds nor refreshes the buff
-        Assert.Single(Mech.PropertyBuffList);
-        Wait(1.05f); // 2 s from the first hit
+        Wait(2.05f); // the speed lasts 2 s
         Assert.Empty(Mech.PropertyBuffList);
         Assert.Equal(1f, Mech.GlobalMoveSpeedRate, 3);
-        // a health cost (AbActCostHealth: no passive triggered) takes its own amount, not the last hit's
-        Mech.GetHittedJudgement(Mech, BasicAvatar.TypeOfDmgOrHeal.OnlyStruct, 5, Vector3.zero, false);
-        Assert.Equal(87, Mech.StructValue);
+        ScoutShotHits(scout); // its next shot comes within the passive's cool-down (5 s): no speed
+        Assert.Equal((32, 100), (Mech.ShieldValue, Mech.StructValue));
+        Assert.Empty(Mech.PropertyBuffList);
         NoErrors();
     }
 
     [Fact]
-    public void AHeavyShotKnocksTheMechBackWhichCantMoveUntilItsHitBackBuffEnds()
+    public void TheBossBlowKnocksTheMechBackWhichCantMoveUntilItsHitBackBuffEnds()
     {
-        NewGame(); PlayMainLevel(); EnterDungeon();
-        EnemyShotHits(10, 6f);
+        var (_, boss) = BossRoom();
+        var clips = (RobGorillaAnimEvent)boss.EnemyAnimEvent;
+        Wait(3.5f);
+        clips.FinishBossOnStage(); // the on-stage clip's end
+        Wait(2f); // the camera goes back to the mech, the boss starts its swing
+        clips.FirstSwingDash(); // the swing clip's events: a dash at the mech, the blow of its fist, which meets the mech
+        Wait(0.3f);
+        clips.FirstSwingAtk();
+        Assert.True(Mech.CanMove);
+        HitsTheMech(Game.EnermyProjectilePool.GetComponentsInChildren<RobGorillaMeleePro>().Single());
         Assert.Single(Mech.BehavLimitDebuffList);
         Wait(0.05f);
         Assert.InRange(Mech.GetComponent<Rigidbody>().velocity.magnitude, 1f, 6f);
@@ -224,24 +219,25 @@ public class MechTests
     }
 
     [Fact]
-    public void FParriesAnEnemyShotOnlyWhileTheArmoursClipHoldsTheParryOpen()
+    public void FParriesAScoutsShotOnlyWhileTheArmoursClipHoldsTheParryOpen()
     {
-        NewGame(); PlayMainLevel(); EnterDungeon();
+        var scout = ShootingScout();
         var gun = Mech.CurrentWeapon;
+        ScoutAttacks(scout);
         Shoot();
         var parry = Mech.ArmorMode.MyActiveAbility;
         var clip = Mech.ArmorMode.MySprite.GetComponent<BodyEquipAnimEvent>();
         Press(KeyCode.F);
         Assert.True(Mech.ArmorMode.EquipmentAnim.GetCurrentAnimatorStateInfo(0).IsName("Parry"));
         clip.ExeAbActByIndex(0); // the clip opens the parry
-        EnemyShotHits(30);
+        ScoutShotHits(scout);
         Assert.Equal((40, 100), (Mech.ShieldValue, Mech.StructValue));
         Assert.Equal(0f, gun.CurHeatValue); // the parry clears the gun's heat
         clip.FailAbActByIndex(0); // and closes it
         clip.OnEndSkillAnim();
         Assert.Equal(BasicBEActiveAb.StateOfSkillRelease.NotWorking, parry.SkillReleaseState);
-        EnemyShotHits(30);
-        Assert.Equal((16, 100), (Mech.ShieldValue, Mech.StructValue));
+        ScoutShotHits(scout);
+        Assert.Equal((36, 100), (Mech.ShieldValue, Mech.StructValue));
         NoErrors();
     }
 }

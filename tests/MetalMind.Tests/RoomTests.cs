@@ -3,76 +3,12 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using static MetalMindStart.Inspector;
 using static SceneKit;
 
 // Jobs of the dungeon rooms in play (enemy waves, doors, loot, the merchant, gizmos, traps, under rooms), from the
 // game's start; the test plays the host's part (triggers, keys, clicks, clip events).
 public class RoomTests
 {
-    // From the start into the first level's origin room. The seed fixes the level's layout and its random drops; the
-    // metal, if any, is what a former game saved.
-    internal static OriginDungRoom Dungeon(int seed = 1, int metal = 0)
-    {
-        NewGame();
-        if (metal > 0)
-        {
-            var archive = new MMArchiveData.MMArchive();
-            archive.UpdateArchive(new MMArchiveManager.ArchiveDataStruct { SynMetalNum = metal, CurUnlockedEquipmentIDList = new List<int>(), AllUnlockedTalentIDList = new List<int>() });
-            Save("/Save", "/MMArchive.sav", archive);
-        }
-        PlayMainLevel();
-        EnterDungeon(seed);
-        return MMDungeonGenerator.MMDGIns.OriginDungRoom;
-    }
-
-    // The first normal room, next to the origin room.
-    internal static NormalDungRoom FirstRoom() =>
-        (NormalDungRoom)MMDungeonGenerator.MMDGIns.OriginDungRoom.ActivedNewAreaList.Select(a => a.LinkedRoom).First(r => r is NormalDungRoom);
-
-    // The clips of the wave's spawn effects end: its enemies come out.
-    internal static Enemy[] Spawn(RoomActions.SpawnSpecificWaveEnemy wave)
-    {
-        foreach (var effect in Object.FindObjectsOfType<EnemySpawnEffect>().Where(e => e.SpawnEnemyRoomAct == wave))
-        {
-            effect.NoneParaFun01();
-            effect.DisappearSelf();
-        }
-        return wave.SpawnedEnemyThisWave.ToArray();
-    }
-
-    // The player fires his gun (the fire clip's event) and the bullet hits the target (none while the gun overheats).
-    static void Fire(Component target)
-    {
-        var pool = MetalMindGameManager.GMInstance.PlayerProjectilePool;
-        var flying = pool.GetComponentsInChildren<Projectile.BasicProjectile>();
-        MetalMindStart.Keyboard.Set(KeyCode.Mouse0, true);
-        UnityHost.Step();
-        MetalMindGameManager.PlayerSc.CurrentWeapon.MySprite.GetComponent<WeaponAnimEvent>().ExecuteFireAct();
-        MetalMindStart.Keyboard.Set(KeyCode.Mouse0, false);
-        foreach (var bullet in pool.GetComponentsInChildren<Projectile.BasicProjectile>().Except(flying))
-            bullet.gameObject.BroadcastMessage("OnTriggerEnter", target.GetComponentInChildren<Collider>(), SendMessageOptions.DontRequireReceiver);
-        Wait(0.25f);
-    }
-
-    // The player fires at the target until it is down.
-    internal static void Shoot(Component target, System.Func<bool> down)
-    {
-        for (int shot = 0; shot < 400 && !down(); shot++) Fire(target);
-        Assert.True(down());
-    }
-
-    internal static void Kill(Enemy enemy) => Shoot(enemy.LogicCollider.transform, () => enemy.AvatarTotalState == BasicAvatar.TotalStateOfAvatar.Dead);
-
-    // The player clears the room he is in: each wave comes out and he shoots it down.
-    internal static void Clear(DungeonRoom room)
-    {
-        foreach (var wave in room.SpawnSpecWaveEActList)
-            foreach (var enemy in Spawn(wave)) Kill(enemy);
-        Wait(0.5f);
-        Assert.True(room.IsCleared);
-    }
-
     // The box's appearing clip ends, the player walks to it and presses E, its opening clip sends its event.
     static void Open(RoomLootBox box)
     {
@@ -234,7 +170,7 @@ public class RoomTests
     }
 
     [Fact]
-    public void TheClearedRoomsPortalCarriesThePlayerDownToTheDoghouseWhoseQuestLetsOutAWaveAndOnceClearedReopensThePortalAndMarksTheMap()
+    public void TheClearedRoomsPortalCarriesThePlayerDownToTheDoghouseWhoseQuestLetsOutAWaveAndOnceClearedDropsItsLootReopensThePortalAndMarksTheMap()
     {
         Dungeon(2); // the dog house's portal is in the first room
         var room = WalkTo(FirstRoom());
@@ -261,11 +197,12 @@ public class RoomTests
         Assert.Equal(UnderRoom.StateOfQuest.Completed, dog.QuestState);
         Assert.Equal(UnderRoomPortal.StateOfTP.Opening, dog.URPortal.TPState);
         Assert.StartsWith("EventRoomComplete", DoorIcon(room));
+        Assert.Equal(dog.transform.Find("EquipmentLoot/DropPos").position, dog.RoomLootActList[0].SpawnedLootBox.transform.position); // its loot, dropped
         NoErrors();
     }
 
     [Fact]
-    public void TheRookieEngineerDownTheClearedRoomsPortalOverloadsHisMachineWhenLetAndForNothingGivesCurrencyAndMarksTheMap()
+    public void TheRookieEngineerDownTheClearedRoomsPortalOverloadsHisMachineWhenLetAndForNothingGivesCurrencyThatThePlayerTakesAndMarksTheMap()
     {
         Dungeon(5); // ER102's portal is in the first room; the machine's blast gives nothing
         var room = WalkTo(FirstRoom());
@@ -310,6 +247,10 @@ public class RoomTests
         Assert.Equal(Player.PlayerTotalActPermit.Free, player.PlayerTotalActPermitState);
         Press(KeyCode.E); // talked to again, he has no more
         Assert.Equal("The machine is done for.", talk.NPCContainer.Comment.text);
+        Press(KeyCode.E);
+        Wait(0.5f);
+        Open((CurrencyLootBox)er.RoomLootActList[1].SpawnedLootBox); // the player takes the reward: the room's 50 metal
+        Assert.Equal(50, CurrencyMng.CurrencyMngIns.SynMetalNum);
         NoErrors();
     }
 
@@ -317,26 +258,10 @@ public class RoomTests
     static string DoorIcon(DungeonRoom room) => Object.FindObjectsOfType<LittleMapRoom>().Single(r => r.RelativeDungRoom == room).SpawnedDoorIcon.name;
 
     [Fact]
-    public void ARoomsTrapShootsThePlayerAfterItsFirstBreakAndAgainAfterEachKeepTimeAndStopsWhenHeLeaves()
+    public void TheMerchantRoomsTurretShootsThePlayerAfterItsFirstBreakAndAgainAfterEachKeepTimeAndStopsWhenHeLeaves()
     {
-        NewGame();
-        PlayMainLevel();
-        // a turret in the merchant's room, which the first level doesn't hold: a shot every half second once its first
-        // break (1 s) is over
-        var roomPre = MMDungeonGenerator.MMDGIns.MerchantRoomPrefab.GetComponent<DungeonRoom>();
-        var group = Child("Traps", roomPre.transform).transform;
-        roomPre.TrapParentGroup.Add(group);
-        var turret = Add<BasicTrap>(Child("Turret", group));
-        turret.MyAnimator = turret.gameObject.AddComponent<Animator>();
-        turret.BaseSprite = turret.gameObject.AddComponent<SpriteRenderer>();
-        var ab = Add<TrapAbility.BasicTrapAbility>(Child("Shoot", turret.transform));
-        (ab.AbExeType, ab.KeepTime_AutoLoopHasKeepT, ab.TrapTargetAnimBName) = (TrapAbility.BasicTrapAbility.TypeOfAbExecution.AutoLoop_HasKeepTime, 0.5f, "Fire");
-        var launch = Add<AbActTrapLaunchProjectile>(ab.gameObject);
-        (launch.ProPre, launch.LaunchPos, launch.ProCamp) = (MetalMindStart.Mech.Bullet(15).gameObject, turret.transform, Projectile.BasicProjectile.CampOfProjectile.EnermyPro);
-        ab.TrapActions.Add(ab.CoreAction = launch);
-        turret.TrapAbilitiesList.Add(ab);
-        EnterDungeon(3); // the merchant's room is next to the origin room
-        var (origin, room) = (MMDungeonGenerator.MMDGIns.OriginDungRoom, MMDungeonGenerator.MMDGIns.TheMerchantRoom);
+        var origin = Dungeon(3); // the merchant's room is next to the origin room
+        var room = MMDungeonGenerator.MMDGIns.TheMerchantRoom;
         var trap = Assert.Single(room.RoomTrapList);
         var pool = MetalMindGameManager.GMInstance.EnermyProjectilePool;
         var player = MetalMindGameManager.PlayerSc;
@@ -348,7 +273,7 @@ public class RoomTests
         Assert.True(trap.MyAnimator.GetBool("Fire"));
         var shot = Assert.Single(pool.GetComponentsInChildren<Projectile.BasicProjectile>());
         int health = player.StructValue + player.ShieldValue;
-        shot.gameObject.BroadcastMessage("OnTriggerEnter", player.LogicCollider.GetComponent<Collider>(), SendMessageOptions.DontRequireReceiver);
+        HitsTheMech(shot);
         Assert.Equal(health - 12, player.StructValue + player.ShieldValue); // 15 less the origin armour's shield void rate 0.2
         Wait(0.5f);
         Assert.Single(pool.GetComponentsInChildren<Projectile.BasicProjectile>()); // the next shot
@@ -360,30 +285,14 @@ public class RoomTests
         NoErrors();
     }
 
-    // A breakable crate, as a gizmo spawner's prefab holds it: its broken stages played by its animator.
-    static BreakAbleGizmos Crate(BreakAbleGizmos.TypeOfDmgSourceLim takes)
-    {
-        var crate = Inactive<BreakAbleGizmos>("Crate");
-        crate.gameObject.layer = 20; // breakable things
-        crate.gameObject.AddComponent<BoxCollider>();
-        (crate.GizmosTotalType, crate.DmgSourceLim, crate.DamageTakingType, crate.MaxHP) = (BasicGizmos.TotalTypeOfGiz.BreakableVirtual, takes, BreakAbleGizmos.TypeOfDamageTaking.ActualValue, 20);
-        crate.IfFromSpawn = crate.IfHasAnim = crate.IfHasBrokenProgress = true;
-        crate.BaseSprite = Add<SpriteRenderer>(Child("Sprite", crate.transform));
-        crate.GizAnimator = crate.BaseSprite.gameObject.AddComponent<Animator>();
-        crate.BaseSprite.gameObject.AddComponent<GizmosAnimEvent>();
-        var giz = MetalMindGameManager.GMInstance.GizmosPool.Spawn(crate.gameObject).GetComponent<BreakAbleGizmos>();
-        giz.transform.position = MetalMindGameManager.PlayerSc.transform.position + new Vector3(3f, 0f, 0f);
-        return giz;
-    }
-
     [Fact]
-    public void ABreakableGoesThroughItsBrokenStagesUnderThePlayersShotsAndLeavesItsPoolButOneForEnemiesOnlyTakesNone()
+    public void TheMerchantRoomsCrateGoesThroughItsBrokenStagesUnderThePlayersShotsAndLeavesTheRoomButTheOneForEnemiesTakesNone()
     {
-        Dungeon();
-        var pool = MetalMindGameManager.GMInstance.GizmosPool;
-        var crate = Crate(BreakAbleGizmos.TypeOfDmgSourceLim.Unlim);
-        var enemies = Crate(BreakAbleGizmos.TypeOfDmgSourceLim.OnlyEnemy);
-        UnityHost.Step();
+        Dungeon(3);
+        var room = WalkTo(MMDungeonGenerator.MMDGIns.TheMerchantRoom);
+        var crate = room.transform.Find("Gizmos/Crate").GetComponent<BreakAbleGizmos>();
+        var enemies = room.transform.Find("Gizmos/EnemyCrate").GetComponent<BreakAbleGizmos>();
+        Assert.True(crate.GizAnimator.enabled); // animated while the player is in the room
         Fire(enemies);
         Assert.Equal((20, BreakAbleGizmos.StateOfBreak.Intact), (enemies.CurHP, enemies.BreakState));
 
@@ -394,7 +303,9 @@ public class RoomTests
         Assert.True(crate.GizAnimator.GetBool("BreakDown"));
         crate.BaseSprite.GetComponent<GizmosAnimEvent>().EnterDestroyedState(); // the break-down clip's event
         Wait(0.2f);
-        Assert.False(pool.IsSpawned(crate.transform));
+        Assert.DoesNotContain(crate, room.NeedSortRenderObjList); // out of the room's sorting, off its floor
+        Assert.DoesNotContain(crate, MetalMindGameManager.GMInstance.OrderRenderSortObjList);
+        Assert.Equal(20f, crate.transform.localPosition.z);
         NoErrors();
     }
 }

@@ -5,8 +5,9 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// What the test files share: the game played as the start runs it, the host's part (keys, the cursor, triggers), and
-// the errors the host logs. Use with `using static SceneKit;`.
+// What the test files share: the game played as the start runs it, the host's part (keys, the cursor, triggers), the
+// errors the host logs, and the flows of the dungeon (its rooms, their waves, the fights). Use with
+// `using static SceneKit;`.
 public static class SceneKit
 {
     // Exceptions and errors the host logs (from Start/Update/coroutines too): NewScene clears them, NoErrors checks them.
@@ -155,5 +156,126 @@ public static class SceneKit
         origin.PlayerCabin.SpawnLandEffect();
         UnityHost.Run(200);
         NoErrors();
+    }
+
+    // ---- the dungeon's shared flows: the rooms, their waves and the fights ----
+
+    // From the start into the first level's origin room. The seed fixes the level's layout and its random drops; the
+    // metal, if any, is what a former game saved.
+    public static OriginDungRoom Dungeon(int seed = 1, int metal = 0)
+    {
+        NewGame();
+        if (metal > 0)
+        {
+            var archive = new MMArchiveData.MMArchive();
+            archive.UpdateArchive(new MMArchiveManager.ArchiveDataStruct { SynMetalNum = metal, CurUnlockedEquipmentIDList = new List<int>(), AllUnlockedTalentIDList = new List<int>() });
+            Save("/Save", "/MMArchive.sav", archive);
+        }
+        PlayMainLevel();
+        EnterDungeon(seed);
+        return MMDungeonGenerator.MMDGIns.OriginDungRoom;
+    }
+
+    // The first normal room, next to the origin room.
+    public static NormalDungRoom FirstRoom() =>
+        (NormalDungRoom)MMDungeonGenerator.MMDGIns.OriginDungRoom.ActivedNewAreaList.Select(a => a.LinkedRoom).First(r => r is NormalDungRoom);
+
+    // The clips of the wave's spawn effects end: its enemies come out.
+    public static Enemy[] Spawn(RoomActions.SpawnSpecificWaveEnemy wave)
+    {
+        foreach (var effect in UnityEngine.Object.FindObjectsOfType<EnemySpawnEffect>().Where(e => e.SpawnEnemyRoomAct == wave))
+        {
+            effect.NoneParaFun01();
+            effect.DisappearSelf();
+        }
+        return wave.SpawnedEnemyThisWave.ToArray();
+    }
+
+    // The player fires his gun (the fire clip's event) and the bullet hits the target.
+    public static void Fire(Component target)
+    {
+        var pool = MetalMindGameManager.GMInstance.PlayerProjectilePool;
+        var flying = pool.GetComponentsInChildren<Projectile.BasicProjectile>();
+        MetalMindStart.Keyboard.Set(KeyCode.Mouse0, true);
+        UnityHost.Step();
+        MetalMindGameManager.PlayerSc.CurrentWeapon.MySprite.GetComponent<WeaponAnimEvent>().ExecuteFireAct();
+        MetalMindStart.Keyboard.Set(KeyCode.Mouse0, false);
+        foreach (var bullet in pool.GetComponentsInChildren<Projectile.BasicProjectile>().Except(flying))
+            bullet.gameObject.BroadcastMessage("OnTriggerEnter", target.GetComponentInChildren<Collider>(), SendMessageOptions.DontRequireReceiver);
+        Wait(0.25f);
+    }
+
+    // The player fires at the target until it is down.
+    public static void Shoot(Component target, System.Func<bool> down)
+    {
+        for (int shot = 0; shot < 400 && !down(); shot++) Fire(target);
+        Assert.True(down());
+    }
+
+    public static void Kill(Enemy enemy) => Shoot(enemy.LogicCollider.transform, () => enemy.AvatarTotalState == BasicAvatar.TotalStateOfAvatar.Dead);
+
+    // The player clears the room he is in: each wave comes out and he shoots it down.
+    public static void Clear(DungeonRoom room)
+    {
+        foreach (var wave in room.SpawnSpecWaveEActList)
+            foreach (var enemy in Spawn(wave)) Kill(enemy);
+        Wait(0.5f);
+        Assert.True(room.IsCleared);
+    }
+
+    // The player clears the main path's normal rooms and walks on into the boss room, where the boss is spawned.
+    public static (BasicBossRoom, RobGorilla) BossRoom()
+    {
+        Dungeon();
+        var gen = MMDungeonGenerator.MMDGIns;
+        var room = gen.CurBossRoom;
+        for (int cost = 1; cost < room.PathCostToOriginRoom; cost++)
+            Clear(WalkTo(gen.PlaceSituationDict.Values.Single(r => r.SortIndex[0] == 0 && r.PathCostToOriginRoom == cost)));
+        var player = MetalMindGameManager.PlayerSc;
+        WalkInto(player.RelativeDungRoom.ActivedNewAreaList.First(a => a.LinkedRoom == room).ExitTriggerArea);
+        while (player.RelativeDungRoom != room) UnityHost.Step(); // the curtain falls: the player comes in
+        UnityHost.Step();
+        return (room, (RobGorilla)room.CurMainBoss);
+    }
+
+    // The host's part: the enemy's bullet or blow meets the player's mech.
+    public static void HitsTheMech(Component pro) =>
+        pro.gameObject.BroadcastMessage("OnTriggerEnter", MetalMindGameManager.PlayerSc.LogicCollider.GetComponent<Collider>(), SendMessageOptions.DontRequireReceiver);
+
+    // The first room's scout that shoots: the player walks in and kills the first wave's scout; the second wave's
+    // comes out by the centre, within its range of him.
+    public static Enemy ShootingScout()
+    {
+        Dungeon();
+        var room = WalkTo(FirstRoom());
+        Kill(Spawn(room.SpawnSpecWaveEActList[0]).Single());
+        return Spawn(room.SpawnSpecWaveEActList[1]).Single();
+    }
+
+    // The scout's tree runs until it attacks: each time its chase clip plays, the clip's event starts its follow; once
+    // the follow ends with the player in its range and its attack cooled down, it plays its attack.
+    public static void ScoutAttacks(Enemy scout)
+    {
+        var body = scout.BaseSprite.GetComponent<Animator>();
+        var follow = scout.EnemyAnimEvent.AbActListRelatedWithAnimEvent[0];
+        for (int frame = 0; frame < 900 && !body.GetCurrentAnimatorStateInfo(0).IsName("NormalAtk"); frame++)
+        {
+            if (body.GetCurrentAnimatorStateInfo(0).IsName("Chase") && follow.AbActionState != BasicAbAction.StateOfAbAction.Running)
+                scout.EnemyAnimEvent.ExeAbActByIndex(0);
+            UnityHost.Step();
+        }
+        Assert.True(body.GetCurrentAnimatorStateInfo(0).IsName("NormalAtk"));
+    }
+
+    // A scout's shot hits the mech: once it attacks, its attack clip's event launches its bullet, which meets the mech
+    // (the host's trigger), and the clip ends.
+    public static void ScoutShotHits(Enemy scout)
+    {
+        ScoutAttacks(scout);
+        var pool = MetalMindGameManager.GMInstance.EnermyProjectilePool;
+        var flying = pool.GetComponentsInChildren<Projectile.BasicProjectile>();
+        scout.EnemyAnimEvent.ExecuteAttack();
+        HitsTheMech(pool.GetComponentsInChildren<Projectile.BasicProjectile>().Except(flying).Single());
+        scout.EnemyAnimEvent.EndAttack();
     }
 }

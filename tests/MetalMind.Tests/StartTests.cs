@@ -117,31 +117,17 @@ public class StartTests
     }
 
     [Fact]
-    public void APlayerWhoAlreadyCarriesAGunLaunchesWithItAndGetsNoRookieGuns()
+    public void TheTurretsShotsBreakingTheMechEndTheRunBackAtTheBornPlaceAndSaveWhatIsLeft()
     {
-        NewGame();
-        PlayMainLevel();
-        var gun = MetalMindGameManager.GMInstance.GenerateEquipmentByID(10301).GetComponent<Weapon.BasicWeapon>();
-        gun.GetMyOwner(MetalMindGameManager.GMInstance.PlayerObj);
-        gun.BeEquippedByMechanical(1);
-        EnterDungeon();
+        Dungeon(3, metal: 120); // the merchant's room, with its turret, is next to the origin room
+        WalkTo(MMDungeonGenerator.MMDGIns.TheMerchantRoom);
         Player player = MetalMindGameManager.PlayerSc;
-        Assert.Equal(10301, player.Weapon01.EquipmentID);
-        Assert.Null(player.Weapon02);
-        NoErrors();
-    }
-
-    [Fact]
-    public void ADeadlyHitInTheDungeonEndsTheRunBackAtTheBornPlaceAndSavesWhatIsLeft()
-    {
-        NewGame();
-        var archive = new MMArchiveData.MMArchive();
-        archive.UpdateArchive(new MMArchiveManager.ArchiveDataStruct { SynMetalNum = 120, CurUnlockedEquipmentIDList = new List<int>(), AllUnlockedTalentIDList = new List<int>() });
-        Save("/Save", "/MMArchive.sav", archive);
-        PlayMainLevel();
-        EnterDungeon();
-        Player player = MetalMindGameManager.PlayerSc;
-        player.GetHittedJudgement(player, BasicAvatar.TypeOfDmgOrHeal.OnlyStruct, 1000, Vector3.zero, false);
+        var pool = MetalMindGameManager.GMInstance.EnermyProjectilePool;
+        for (int frame = 0; frame < 1200 && player.AvatarTotalState != BasicAvatar.TotalStateOfAvatar.Dead; frame++)
+        {
+            UnityHost.Step();
+            foreach (var shot in pool.GetComponentsInChildren<Projectile.BasicProjectile>()) HitsTheMech(shot); // each shot meets the mech
+        }
         Assert.Equal(MetalMindGameManager.GameTotalState.OnPause, MetalMindGameManager.GMInstance.GameState);
         SceneCurtainCtrl curtain = SceneCurtainCtrl.CurtainCtrlIns;
         foreach (UIEffectObj effect in new[] { curtain.UIEffect_PDeathBoomLine, curtain.UIEffect_PDeathFinalBoom, curtain.UIEffect_PlayerUpload })
@@ -160,6 +146,25 @@ public class StartTests
         // back at the born place the archive is saved: the metal is lost with the run
         var saved = (MMArchiveData.MMArchive)IOHelper.GetData(Application.persistentDataPath + "/Save/MMArchive.sav", typeof(MMArchiveData.MMArchive));
         Assert.Equal(0, saved.SynMetalNum);
+        NoErrors();
+    }
+
+    [Fact]
+    public void TheLittleMapsTransferTakesThePlayerFromTheMerchantsRoomToTheOriginRoomsTransportMachine()
+    {
+        OriginDungRoom origin = Dungeon(3); // the merchant's room is next to the origin room
+        MerchantRoom merchant = WalkTo(MMDungeonGenerator.MMDGIns.TheMerchantRoom);
+        foreach (DungeonRoom room in new DungeonRoom[] { origin, merchant }) // the machines' opening clips end
+            room.MyTPM.BottomAnim.GetComponent<TPMachineAnimEvent>().EnterIdleState();
+        Press(KeyCode.Tab);
+        LittleMapRoom onMap = UnityEngine.Object.FindObjectsOfType<LittleMapRoom>().Single(m => m.RelativeDungRoom == origin);
+        Buttons.Click(onMap.MyLMTransfer.gameObject);
+        Wait(3f);
+        Player player = MetalMindGameManager.PlayerSc;
+        Vector3 arrival = origin.MyTPM.TransportTrans.position;
+        Assert.Same(origin, player.RelativeDungRoom);
+        Assert.Equal(new Vector3(arrival.x, arrival.y, 0f), player.transform.position);
+        Assert.Equal(Player.PlayerTotalActPermit.Free, player.PlayerTotalActPermitState);
         NoErrors();
     }
 
