@@ -155,6 +155,7 @@ namespace MetalMindStart
             var unlockBox = TalentBox(Inactive<TalentUnlockBoxUI>("TalentUnlockBox"), 0, false);
             unlockBox.GetComponent<Button>().image = unlockBox.gameObject.AddComponent<Image>();
             talents.TalentUnlockBoxPre = unlockBox.gameObject;
+            talents.TalentUnlockPanel.gameObject.SetActive(false); // opened later, by its NPC
         }
 
         // A talent's box, with its level points if it has levels; it holds no effect on the carry weight, shield or structure.

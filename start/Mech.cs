@@ -152,7 +152,8 @@ namespace MetalMindStart
 
         // The battle HUD's boxes of the mech as the main level holds them (the HUD's part of the scene, for BattleUI.Dress):
         // the heat bars 200 wide, the overheat clips and count-downs hidden, the vent's cool-down image hidden, the tips'
-        // animators off until a refusal plays them (their clips' ends switch them off again).
+        // animators (a refusal's, a cool-down's end) off until the game plays them: each tip's clip (1 s) keys its
+        // animator's enabled off at its end, so the next one plays it again.
         public static void HeatBoxes(WeaponStateBoxManager boxes, BodyEAbBoxManager skills)
         {
             foreach (WeaponStateBox box in new[] { boxes.WB01, boxes.WB02 })
@@ -162,8 +163,15 @@ namespace MetalMindStart
                 box.OverHeatTimer.enabled = false;
             }
             boxes.PlayerDissHeatCDImg.enabled = false;
-            foreach (Animator tip in new[] { boxes.SWBanTipAnim, boxes.ActiveCoolCompleteTip, boxes.ActiveCoolDisableAnim, skills.ArmorSkillDisAnim, skills.EngineSkillDisAnim })
+            foreach (Animator tip in new[] { boxes.SWBanTipAnim, boxes.ActiveCoolCompleteTip, boxes.ActiveCoolDisableAnim, skills.ArmorSkillDisAnim,
+                skills.EngineSkillDisAnim, skills.ArmorAbBox.CoolCompleteTip, skills.EngineAbBox.CoolCompleteTip })
+            {
+                var clip = new RuntimeAnimatorController { DefaultState = "Tip" };
+                clip.StateLengths["Tip"] = 1f;
+                clip.DisabledAtEnd.Add("Tip");
+                tip.runtimeAnimatorController = clip;
                 tip.enabled = false;
+            }
         }
 
         // An effect prefab (its clip and sprite blank).

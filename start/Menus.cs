@@ -21,6 +21,7 @@ namespace MetalMindStart
                 ui.LMapManager.MiniMapNearbyRoomList.Add(Part<Image>(ui.LMapManager, "Nearby" + i));
             }
             ui.LMapManager.GenerLMRoom = lmRoom.gameObject;
+            ui.LMapManager.MapScrollSpeed = 1f; // W, A, S, D scroll the open map: its whole length a second
             // its transfer's button, which takes the player to the room's transport machine
             lmRoom.MyLMTransfer.gameObject.AddComponent<Button>().onClick.AddListener(lmRoom.MyLMTransfer.Button_OnClick);
             // the map's panels, shown by Tab in the dungeon
@@ -50,6 +51,11 @@ namespace MetalMindStart
             AnnouncementBoardMng board = ui.AnnBoardMng;
             foreach (Component part in new Component[] { board.MainPart.transform, board.Btn_Twitter, board.Btn_Weibo, board.Btn_QQ, board.Btn_Discord })
                 part.gameObject.SetActive(false);
+            // the links' persistent listeners, as the scene binds them: each button opens its community's page
+            board.Btn_Twitter.GetComponent<Button>().onClick.AddListener(board.OpenTwitter);
+            board.Btn_Weibo.GetComponent<Button>().onClick.AddListener(board.OpenWeibo);
+            board.Btn_QQ.GetComponent<Button>().onClick.AddListener(board.OpenQQ);
+            board.Btn_Discord.GetComponent<Button>().onClick.AddListener(board.OpenDiscord);
             board.SimpleAnnBoxPre = Wire(Inactive<SimpleAnnounceWordUIBox>("SimpleAnnBox")).gameObject;
             // the dialogue box with a choice box for each of the player's answers
             Wire(dialogue);

@@ -58,6 +58,10 @@ namespace MetalMindStart
             title.StartButton.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(title.StartGame);
             title.OptionButton.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(title.OpenOption);
             title.QuitButton.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(title.QuitGame);
+            title.Btn_Discord.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(title.OpenDiscord);
+            title.Btn_QQ.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(title.OpenQQ);
+            title.Btn_Twitter.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(title.OpenTwitter);
+            title.Btn_Weibo.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(title.OpenWeibo);
             // the logo's opening animation, which plays once the root shows: its clip calls the logo's sound, then the title
             var opening = new RuntimeAnimatorController { DefaultState = "Opening" };
             opening.StateEvents["Opening"] = new List<(float, string)> { (0.1f, "PlayLogoSFX"), (0.5f, "ShowTitle") };

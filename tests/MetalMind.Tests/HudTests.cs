@@ -120,6 +120,8 @@ public class HudTests
         Assert.False(dialogue.DialogueBoxRoot.activeSelf);
         Wait(0.5f);
         Assert.Equal(Player.PlayerTotalActPermit.Free, player.PlayerTotalActPermitState);
+        Assert.Equal(new[] { "https://discord.com/invite/EXAMPLE", "https://twitter.com/examplestudio" }, // its links open their pages
+            StartTests.LinksOpened(() => { Click("Btn_Discord"); Click("Btn_Twitter"); }));
         Press(KeyCode.Escape); // the board closes
         Assert.False(board.MainPart.activeSelf);
         Assert.Equal(UIManager.TotalModuleOfUI.Null, UIManager.UIMInstance.CurUITotalModule);
@@ -140,6 +142,10 @@ public class HudTests
         Press(KeyCode.Tab);
         Assert.True(map.MapScroll.gameObject.activeSelf && map.MapTagButtonManager.gameObject.activeSelf);
         Assert.Equal((UIManager.TotalModuleOfUI.MapScroll, Player.PlayerTotalActPermit.BanAll), (ui.CurUITotalModule, player.PlayerTotalActPermitState));
+        Hold(KeyCode.D, 0.5f); // D, then W, scroll the map
+        Hold(KeyCode.W, 0.25f);
+        Assert.Equal(0.5f, map.MapScroll.normalizedPosition.x, 3);
+        Assert.Equal(0.25f, map.MapScroll.normalizedPosition.y, 3);
         Click("MapTag_Overview");
         Assert.Equal((LittleMapManager.ModuleOfLMapInterface.Inventory, false, true), (map.LMapModule, map.MapScroll.gameObject.activeSelf, map.AdditionBackground.activeSelf));
         Click("MapTag_Map");

@@ -317,8 +317,10 @@ public class LabTests
         PlayMainLevel();
         LootManager loot = LootManager.LootMngIns;
         Assert.DoesNotContain(21001, loot.HeatDissPAbIDList);
-        TalkTo(BornPlaceManager.BornPlaceMIns.UnlockTalNPC);
         TalentUnlockPanel panel = MachineLabUI.Instance.TalentPoolManager.TalentUnlockPanel;
+        Assert.False(panel.gameObject.activeInHierarchy); // closed until he opens it
+        TalkTo(BornPlaceManager.BornPlaceMIns.UnlockTalNPC);
+        Assert.True(panel.gameObject.activeInHierarchy);
         Assert.Equal(UIManager.TotalModuleOfUI.TalentUnlock, UIManager.UIMInstance.CurUITotalModule);
         var heatSink = panel.HeatDissArea.GetComponentInChildren<TalentUnlockBoxUI>();
         var capacitor = panel.ElecArea.GetComponentInChildren<TalentUnlockBoxUI>();

@@ -118,7 +118,10 @@ public class MechTests
         Assert.Equal(0.05f, Boxes.WB01.HeatBarImage.fillAmount, 3);
 
         Wait(1f);
+        Assert.False(Boxes.SWBanTipAnim.enabled); // the tip's clip has ended
         Press(KeyCode.R); // and back to the second, once its open clip has played
+        Press(KeyCode.R); // refused again: its tip shows again
+        Assert.True(Boxes.SWBanTipAnim.enabled);
         other.MySprite.GetComponent<WeaponAnimEvent>().EnterWeaponCloseAnim();
         other.MySprite.GetComponent<WeaponAnimEvent>().ExitWeaponCloseAnim();
         close.EnterWeaponOpenAnim();
@@ -140,10 +143,14 @@ public class MechTests
         Assert.Single(Mech.VEffectTrans_Center.GetComponentsInChildren<EffectAnimObj>()); // the vent's effect on the mech
         Assert.True(Boxes.PlayerDissHeatCDImg.enabled);
         Shoot();
-        Press(KeyCode.Mouse1); // in its cool-down: refused, with its tip
+        Press(KeyCode.Mouse1); // in its cool-down: refused, with its tip, whose clip's end hides it till the next
         Assert.Equal(5f, gun.CurHeatValue, 0);
         Assert.True(Boxes.ActiveCoolDisableAnim.enabled);
-        Wait(6f);
+        Wait(1f);
+        Assert.False(Boxes.ActiveCoolDisableAnim.enabled);
+        Press(KeyCode.Mouse1);
+        Assert.True(Boxes.ActiveCoolDisableAnim.enabled);
+        Wait(5f);
         Assert.False(Boxes.PlayerDissHeatCDImg.enabled);
         Shoot();
         Press(KeyCode.Mouse1);
@@ -181,9 +188,14 @@ public class MechTests
         Assert.True(Mech.CanMove);
         Wait(0.2f);
         Assert.False(dash.IsInCD);
-        Press(KeyCode.Space); // too little electricity left: refused, with its tip
+        Press(KeyCode.Space); // too little electricity left: refused, with its tip, whose clip's end hides it till the next
         Assert.Equal(BasicBEActiveAb.StateOfSkillRelease.NotWorking, dash.SkillReleaseState);
-        Assert.True(UIManager.UIMInstance.AAbStateBoxMng.EngineSkillDisAnim.enabled);
+        var tip = UIManager.UIMInstance.AAbStateBoxMng.EngineSkillDisAnim;
+        Assert.True(tip.enabled);
+        Wait(1f);
+        Assert.False(tip.enabled);
+        Press(KeyCode.Space);
+        Assert.True(tip.enabled);
         NoErrors();
     }
 

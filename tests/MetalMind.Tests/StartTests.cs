@@ -9,6 +9,17 @@ using static SceneKit;
 // The start of the game: the title scene, the loading scene and the main level, built as their scenes hold them.
 public class StartTests
 {
+    // The pages that the clicks open: the host logs each address it is asked to open.
+    internal static List<string> LinksOpened(System.Action clicks)
+    {
+        var opened = new List<string>();
+        Application.LogCallback log = (text, _, _) => { if (text.StartsWith("Application.OpenURL: ")) opened.Add(text.Substring(21)); };
+        Application.logMessageReceived += log;
+        clicks();
+        Application.logMessageReceived -= log;
+        return opened;
+    }
+
     [Fact]
     public void TheTitleShowsItsButtonsAfterTheLogoAndStartLeadsThroughTheLoadingSceneToTheMainLevel()
     {
@@ -54,6 +65,18 @@ public class StartTests
         Wait(5f);
         Click("QuitButton");
         Assert.True(UnityHost.QuitRequested);
+        NoErrors();
+    }
+
+    [Fact]
+    public void TheTitlesCommunityButtonsOpenTheirPages()
+    {
+        NewGame();
+        Game.Start();
+        Wait(5f);
+        Assert.Equal(new[] { "https://discord.com/invite/EXAMPLE_INVITE", "https://qm.qq.com/cgi-bin/qm/qr?k=YOUR_QQ_GROUP_KEY&jump_from=webapi",
+            "https://twitter.com/example_studio", "https://weibo.com/example-studio" },
+            LinksOpened(() => { foreach (string button in new[] { "Btn_Discord", "Btn_QQ", "Btn_Twitter", "Btn_Weibo" }) Click(button); }));
         NoErrors();
     }
 

@@ -1,7 +1,7 @@
 // Stands in for Unity's Animator, AnimatorStateInfo and RuntimeAnimatorController: parameters held,
 // the state is the one last played, else the default one, its time taken from Time.time; the controller's transitions
 // are taken when the state is read or a parameter set; a state's clip events are sent to the animator's object as its
-// time passes them (SendClipEvents, each frame).
+// time passes them, and a clip that keys the Animator's enabled off switches it off at its end (SendClipEvents, each frame).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -17,6 +17,8 @@ namespace UnityEngine
         // Transitions: from a state (any when empty) to another once its bool parameter is true, or, with none, once the
         // state's clip has played its length.
         public readonly List<(string from, string parameter, string to)> Transitions = new List<(string, string, string)>();
+        // The states whose clip keys the Animator's enabled off at its end (its length, in StateLengths).
+        public readonly List<string> DisabledAtEnd = new List<string>();
     }
 
     public struct AnimatorStateInfo
@@ -48,7 +50,7 @@ namespace UnityEngine
             set
             {
                 m_Controller = value;
-                if (value != null && value.StateEvents.Count > 0 && !s_WithEvents.Contains(this)) s_WithEvents.Add(this);
+                if (value != null && (value.StateEvents.Count > 0 || value.DisabledAtEnd.Count > 0) && !s_WithEvents.Contains(this)) s_WithEvents.Add(this);
             }
         }
         public bool isInitialized => runtimeAnimatorController != null;
@@ -118,8 +120,9 @@ namespace UnityEngine
             };
         }
 
-        // Played by the frame loop after Update: an animator that wakes starts its default state again, and each
-        // event whose time the state has passed since the last frame calls its method on the object's scripts.
+        // Played by the frame loop after Update: an animator that wakes starts its default state again, each event whose
+        // time the state has passed since the last frame calls its method on the object's scripts, and a state whose clip
+        // keys the Animator's enabled off switches it off once it has played its length.
         internal static void SendClipEvents()
         {
             s_WithEvents.RemoveAll(a => a.m_Destroyed);
@@ -130,12 +133,14 @@ namespace UnityEngine
                 a.m_WasPlaying = playing;
                 if (!playing) continue;
                 string state = a.m_State ?? a.m_Controller.DefaultState;
-                if (!a.m_Controller.StateEvents.TryGetValue(state, out var events)) continue;
                 float now = (Time.time - a.m_StateStartTime) * a.speed;
-                foreach (var (time, function) in events)
-                    if (time > a.m_EventsSentUntil && time <= now)
-                        foreach (MonoBehaviour mb in a.gameObject.GetComponents<MonoBehaviour>()) PlayerLoop.CallMessage(mb, function);
+                if (a.m_Controller.StateEvents.TryGetValue(state, out var events))
+                    foreach (var (time, function) in events)
+                        if (time > a.m_EventsSentUntil && time <= now)
+                            foreach (MonoBehaviour mb in a.gameObject.GetComponents<MonoBehaviour>()) PlayerLoop.CallMessage(mb, function);
                 a.m_EventsSentUntil = now;
+                if (a.m_Controller.DisabledAtEnd.Contains(state) && a.m_Controller.StateLengths.TryGetValue(state, out float length) && now >= length)
+                    a.enabled = false;
             }
         }
     }
