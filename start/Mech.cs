@@ -7,13 +7,14 @@ namespace MetalMindStart
     public static class Mech
     {
         // The gear in use, which LootManager finds under Resources/Equipment/InUse: a prefab for each row of the
-        // equipment table (the tutorial's gear, the rookie guns, the origin armour and engine, the genre table's gear).
+        // equipment table (the tutorial's gear, the rookie guns, the origin armour and engine, the genre table's gear,
+        // of which the drones' genre's engine summons a drone).
         public static void RegisterInUse()
         {
             foreach (Equipment gear in new Equipment[] {
                 Gun(10100, 8, 5f), Gun(10101, 8, 5f), Gun(10102, 8, 5f), Gun(10103, 8, 5f), Gun(10301, 12, 6f), Gun(12302, 30, 12f),
                 OriginArmor(20000), Gear<BasicArmor>(20100), Gear<BasicArmor>(25201), Gear<BasicArmor>(25202),
-                Engine(30000, 0.2f), Engine(30100, 0.2f), Engine(33202, 0.3f),
+                Engine(30000, 0.2f), Engine(30100, 0.2f), SummonEngine(33202),
                 Gear<BasicCore>(40001), Gear<BasicCore>(40100), Gear<BasicCore>(44116) })
                 Resources.Register("Equipment/InUse/" + gear.name, gear.gameObject);
         }
@@ -105,6 +106,48 @@ namespace MetalMindStart
             clip.ToExeAbActList.Add(dash);
             clip.ToExeAbActList.Add(shadow);
         });
+
+        // The drones' genre's engine. Its skill (Space, AAb_SamuraiLegacy): its body clip "Summon" ends by summoning a
+        // floating katana (one a cast at the first level), which follows the mech and strikes what its radar finds; it
+        // costs electricity. The ability holds its slash's launch, whose prefab it sets by level: no clip of this gear plays it.
+        static BasicEngine SummonEngine(int id) => Gear<BasicEngine>(id, e =>
+        {
+            var aab = Add<BodyEqAAb.AAb_SamuraiLegacy>(Child("SamuraiLegacyAAb", e.transform));
+            e.MyActiveAbility = aab;
+            aab.SkillBodyAnimStateName = "Summon";
+            (aab.IfCostElec, aab.ElecFixedCost) = (true, 20f);
+            aab.SummonAmAct = Add<AbActSummonAm>(Child("SummonKatana", aab.transform));
+            aab.SummonAmAct.TheAmPrefab = Katana(6).gameObject;
+            Resources.RegisterHeld(aab.SummonAmAct.TheAmPrefab);
+            aab.AllAbActList.Add(aab.SummonAmAct);
+            aab.LaunchProAct = Add<AbActBodyEqLaunchPro>(Child("Slash", aab.transform));
+        });
+
+        // The floating katana (AM15), a drone of the player's camp: it follows its anchor by the mech, its radar searches
+        // the enemies' layer within 12 each half second, and it strikes the one found within 12 (its damage given), with
+        // no clip to wait for.
+        static FloatingKatana Katana(int dmg)
+        {
+            var am = Inactive<FloatingKatana>("AM15FloatingKatana");
+            am.gameObject.layer = 15;
+            am.MySprite = am.BaseSprite = Add<SpriteRenderer>(Child("Sprite", am.transform));
+            am.AmAnimator = am.MySprite.gameObject.AddComponent<Animator>();
+            am.MySprite.gameObject.AddComponent<AutomataAnimEvent>();
+            am.BasePoint = Add<AvaSelfCollDetecter>(Child("BasePoint", am.transform)).transform;
+            Child("BuffGroup", am.transform);
+            (am.IfHasCallAnim, am.CampTag, am.CallBackType, am.FixedOriAtkDmg) = (false, Automata.TagOfCamp.Player, Automata.TypeOfCallBack.Mechanical, dmg);
+            (am.IfSearchTargetBySelf, am.SearchEnerBreakTime) = (true, 0.5f);
+            am.Radar = Add<RadarDetecter>(Child("Radar", am.transform));
+            (am.Radar.TargetObjLayerMask, am.Radar.SearchRadius) = (1 << 12, 12f);
+            am.Radar.SearchCollider = am.Radar.gameObject.AddComponent<SphereCollider>();
+            var follow = am.MovementAction = Add<AutomataAttendantFollowAction>(Child("Follow", am.transform));
+            follow.WorkOnInit = true;
+            var atk = Add<AutomataP2PAtk>(Child("Atk", am.transform));
+            (atk.TriggerAtkType, atk.AtkAnimType, atk.MaxDisBtwTarget) = (BasicAutomataAtkAction.TypeOfTriggerAtk.BySelf, BasicAutomataAtkAction.TypeOfAtkAnim.None, 12f);
+            follow.RelativeAutomata = atk.RelativeAutomata = am;
+            am.AtkAction = atk;
+            return am;
+        }
 
         // A bullet whose hit on an avatar hurts it (ProActHurtHittedAva), with the damage and heat its inspector sets.
         public static Projectile.BasicProjectile Bullet(int dmg, float heat = 0f)

@@ -2,7 +2,6 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 using static RoomTests;
-using static MetalMindStart.Inspector;
 using static SceneKit;
 
 // Jobs of the enemies, their behaviour trees, the bosses and the player's drones, and the battle HUD over them, from the
@@ -179,47 +178,57 @@ public class EnemyTests
         NoErrors();
     }
 
-    // A drone prefab, which no gear of the first level summons: an attendant that follows its anchor by the player and
-    // strikes what its radar finds.
-    static AttendentAm Drone(int dmg)
-    {
-        var am = Inactive<AttendentAm>("AM00A");
-        am.gameObject.layer = 15;
-        am.MySprite = am.BaseSprite = Add<SpriteRenderer>(Child("Sprite", am.transform));
-        am.AmAnimator = am.MySprite.gameObject.AddComponent<Animator>();
-        am.MySprite.gameObject.AddComponent<AutomataAnimEvent>();
-        am.BasePoint = Add<AvaSelfCollDetecter>(Child("BasePoint", am.transform)).transform;
-        Child("BuffGroup", am.transform);
-        (am.IfHasCallAnim, am.CampTag, am.CallBackType, am.FixedOriAtkDmg) = (false, Automata.TagOfCamp.Player, Automata.TypeOfCallBack.Mechanical, dmg);
-        (am.IfSearchTargetBySelf, am.SearchEnerBreakTime) = (true, 0.5f);
-        am.Radar = Add<RadarDetecter>(Child("Radar", am.transform));
-        am.Radar.TargetObjLayerMask = 1 << 12;
-        am.Radar.SearchCollider = am.Radar.gameObject.AddComponent<SphereCollider>();
-        var follow = am.MovementAction = Add<AutomataAttendantFollowAction>(Child("Follow", am.transform));
-        follow.WorkOnInit = true;
-        var atk = Add<AutomataP2PAtk>(Child("Atk", am.transform));
-        (atk.TriggerAtkType, atk.AtkAnimType, atk.MaxDisBtwTarget) = (BasicAutomataAtkAction.TypeOfTriggerAtk.BySelf, BasicAutomataAtkAction.TypeOfAtkAnim.None, 10f);
-        follow.RelativeAutomata = atk.RelativeAutomata = am;
-        am.AtkAction = atk;
-        return am;
-    }
-
     [Fact]
-    public void ADroneFollowsThePlayerAndStrikesTheEnemyItsRadarFinds()
+    public void TheDronesEngineFittedInTheLabSummonsByItsSkillADroneThatFollowsThePlayerAndStrikesTheEnemyItsRadarFinds()
     {
-        var (_, scout) = Scout();
-        var player = MetalMindGameManager.PlayerSc;
-        var drone = player.AMManager.SpawnTheAutomata<BasicAvatar>(Drone(6).gameObject, player); // the summon of a gear
+        Dungeon(4); // the first room's gear box holds the drones' engine
+        OriginDungRoom origin = MMDungeonGenerator.MMDGIns.OriginDungRoom;
+        var room = WalkTo(FirstRoom());
+        Clear(room);
+        var box = Object.FindObjectsOfType<EquipmentLootBox>().Single();
+        Assert.Equal(33202, box.LootAction.LootEquipmentIDList.Single());
+        box.GetComponent<LootBoxAnimEvent>().OnAppearEnd(); // the box's clips; E opens it, a click takes the engine to the lab's store
+        WalkInto(box);
+        Press(KeyCode.E);
+        box.GetComponent<LootBoxAnimEvent>().OnExactlyOpened();
+        var loot = LootManager.LootMngIns.LootInfoMng;
+        loot.TotalELootUIAnim.OpenComplete();
+        Click(loot.CurrentELootList.Single().name);
+        Wait(0.7f);
+        loot.TotalELootUIAnim.CloseBox();
+
+        WalkTo(origin); // back to the lab's machine, where the keypad fits it in the engine's slot
+        WalkInto(origin.Mlm);
+        Press(KeyCode.E);
+        Wait(1.5f);
+        Point("EngineSlot");
+        Point("EquipmentBox(Clone)");
+        Press(KeyCode.Keypad1);
+        MachineWorks(origin.Mlm);
+        Player player = MetalMindGameManager.PlayerSc;
+        Assert.Equal(33202, player.EngineMode.EquipmentID);
+        Press(KeyCode.Escape);
+        Wait(0.5f);
+
+        Press(KeyCode.Space); // its skill: the end of its body clip summons the drone
+        Assert.True(player.EngineMode.EquipmentAnim.GetCurrentAnimatorStateInfo(0).IsName("Summon"));
+        player.EngineMode.MySprite.GetComponent<BodyEquipAnimEvent>().OnEndSkillAnim();
+        var drone = Assert.IsType<FloatingKatana>(Assert.Single(player.MyAutomataList));
         Wait(1f);
         Assert.Equal(Automata.TotalStateOfAM.Idle, drone.AMTotalState);
         Assert.InRange(Vector3.Distance(drone.transform.position, player.transform.position), 0f, 3f); // by its anchor
 
-        Wait(0.5f); // its radar searches: its collider touches the scout (the host's part)
+        WalkTo(room); // on through the cleared room into the next, whose first wave lets out a scout
+        var next = WalkTo((NormalDungRoom)room.ActivedNewAreaList.Select(a => a.LinkedRoom).First(r => r is NormalDungRoom && !r.IsCleared));
+        Enemy scout = Spawn(next.SpawnSpecWaveEActList[0]).First();
+        Assert.InRange(Vector3.Distance(drone.transform.position, player.transform.position), 0f, 3f); // it came along
+        Wait(0.5f); // its radar searches: its collider, which reaches the scout, touches it (the host's part)
         Assert.True(drone.Radar.SearchCollider.enabled);
+        Assert.InRange(Vector3.Distance(drone.Radar.transform.position, scout.transform.position), 0f, drone.Radar.SearchRadius);
         drone.Radar.gameObject.BroadcastMessage("OnTriggerEnter", scout.LogicCollider.GetComponent<Collider>(), SendMessageOptions.DontRequireReceiver);
         UnityHost.Run(3);
         Assert.Equal(scout, drone.CurTargetEnermy);
-        Assert.Equal(24, scout.StructValue); // 30 less the strike's 6
+        Assert.Equal(scout.MaxStructValue - 6, scout.StructValue); // the strike's 6
         NoErrors();
     }
 }

@@ -1,5 +1,6 @@
 // Stands in for UnityEngine.Application: paths (persistentDataPath from MM_PERSISTENT_DATA_PATH, else a
-// folder in the temp dir), system language, Quit and the log event.
+// folder in the temp dir), system language, Quit and the log event; OpenURL opens no browser: it logs the address
+// ("Application.OpenURL: ..."), which is the link opened in the host's log.
 using System;
 using System.Globalization;
 using System.IO;
