@@ -65,12 +65,9 @@ namespace MetalMindStart
         static GameObject LootBox<T>() where T : RoomLootBox
         {
             var box = Inactive<T>(typeof(T).Name);
-            box.TriggerActType = InteractiveObj.TypeOfTriggerAct.ActiveTrigger;
-            box.MainTrigger = box.gameObject.AddComponent<BoxCollider>();
             box.MainSpAnimator = box.gameObject.AddComponent<Animator>();
             Add<LootBoxAnimEvent>(box.gameObject).RelativeBox = box;
-            Wire(box, 0, "RecycleTransportEffect", "LockEffectPre", "SynMetalEffect", "SecDataEffect", "HmdEmblemEffect").InteractAreaSprite.AddComponent<SpriteCustomRender>();
-            return box.gameObject;
+            return Usable(box, 0, "RecycleTransportEffect", "LockEffectPre", "SynMetalEffect", "SecDataEffect", "HmdEmblemEffect").gameObject;
         }
 
         // The sounds of the battle that the audio manager (made with the title scene) plays.

@@ -51,6 +51,14 @@ namespace MetalMindStart
                 Say("Rookie Engineer", "The machine is done for.", -1),
                 Act("TowardPlayerAndTalk", 13),
             };
+            // the origin room's robot: asked where the pilots meet, he shows the community's links on the announcement board
+            VD.Dialogues["EATestRobot"] = new List<VD.NodeData>
+            {
+                Say("EA Robot", "Hello, pilot.", 1),
+                new VD.NodeData { isPlayer = true, comments = new[] { "Where do the pilots meet?", "Bye." }, nextNodes = new[] { 2, -1 } },
+                Act("ShowCommunityLinkBoard", 3),
+                Say("EA Robot", "Here are our links.", -1),
+            };
         }
     }
 }

@@ -88,6 +88,26 @@ namespace MetalMindStart
         static SpawnPool Pool(string name) =>
             UnityEngine.Object.FindObjectsOfType<SpawnPool>().FirstOrDefault(p => p.name == name) ?? new GameObject(name).AddComponent<SpawnPool>();
 
+        // An effect prefab (its clip and sprite blank).
+        public static GameObject Effect(string name) => Wire(Inactive<EffectAnimObj>(name)).gameObject;
+
+        // Something that the player uses with E once he stands in its trigger: its box trigger and its key tip's sprite,
+        // the inspector's fields filled (to the depth given, but the fields skipped).
+        public static T Usable<T>(T obj, int depth = 6, params string[] skip) where T : InteractiveObj
+        {
+            obj.TriggerActType = InteractiveObj.TypeOfTriggerAct.ActiveTrigger;
+            obj.MainTrigger = obj.gameObject.AddComponent<BoxCollider>();
+            Wire(obj, depth, skip).InteractAreaSprite.AddComponent<SpriteCustomRender>();
+            return obj;
+        }
+
+        // An NPC that the player talks to with E: its dialogue, if it has one, is the one of that name, on its own object.
+        public static T NPC<T>(T npc, string dialogue = null) where T : BasicNPC
+        {
+            if (dialogue != null) (npc.MyDialogue = Add<VIDE_Assign>(npc.gameObject)).assignedDialogue = dialogue;
+            return Usable(npc, 6, "MyDialogue");
+        }
+
         // A sound effect or music prefab, as the sound fields hold (an asset: the managers that live across scenes hold sounds).
         public static GameObject Sound() => Audio<SoundEffectObj>();
         static GameObject Audio<T>() where T : BasicAudioObj

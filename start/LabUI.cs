@@ -12,14 +12,11 @@ namespace MetalMindStart
         public static MachineLabMachine Machine(Component room)
         {
             var mlm = Add<MachineLabMachine>(Child("MachineLab", room.transform));
-            mlm.TriggerActType = InteractiveObj.TypeOfTriggerAct.ActiveTrigger;
-            mlm.MainTrigger = mlm.gameObject.AddComponent<BoxCollider>();
             // its door waits in Idle; the door's work clips send their events to the machine's receiver
             mlm.DoorAnimator = Add<Animator>(Child("Door", mlm.transform));
             mlm.DoorAnimator.runtimeAnimatorController = new RuntimeAnimatorController { DefaultState = "Idle" };
             mlm.MyAnimEvent = mlm.DoorAnimator.gameObject.AddComponent<TFAnimEvent>();
-            Wire(mlm).InteractAreaSprite.AddComponent<SpriteCustomRender>();
-            return mlm;
+            return Usable(mlm);
         }
 
         public static void Dress(MachineLabUI lab, UIManager ui, LootManager loot)
@@ -73,9 +70,9 @@ namespace MetalMindStart
         public static void BornPlaceNPCs(BornPlaceManager mng)
         {
             BornPlace born = mng.BornPlacePrefab.GetComponent<BornPlace>();
-            (mng.UnlockGearNPCPre, mng.SpawnUnlockGearNPC) = (NPC<UnlockGearNPC>("UnlockGearNPC", true), true);
-            (mng.UnlockTalentNPCPre, mng.SpawnUnlockTalNPC) = (NPC<UnlockTalentNPC>("UnlockTalentNPC", true), true);
-            (mng.TechNPC, mng.SpawnTechNPC) = (NPC<TechgradeNPC>("TechNPC", false), true);
+            (mng.UnlockGearNPCPre, mng.SpawnUnlockGearNPC) = (NPC(Inactive<UnlockGearNPC>("UnlockGearNPC"), "UnlockGearNPC").gameObject, true);
+            (mng.UnlockTalentNPCPre, mng.SpawnUnlockTalNPC) = (NPC(Inactive<UnlockTalentNPC>("UnlockTalentNPC"), "UnlockTalentNPC").gameObject, true);
+            (mng.TechNPC, mng.SpawnTechNPC) = (NPC(Inactive<TechgradeNPC>("TechNPC")).gameObject, true);
             born.UnlockGearNPCTrans.localPosition = new Vector3(-3f, -1f, 0f);
             born.UnlockTalentNPCTrans.localPosition = new Vector3(3f, -1f, 0f);
             born.TechNPCTrans.localPosition = new Vector3(5f, -3f, 0f);
@@ -90,17 +87,6 @@ namespace MetalMindStart
                 box.PAbBoxType = BasicTalentPAbBoxUI.TypeOfPAbBox.RandomPoolBox;
                 Resources.Register("UI/TalentPool/RandomPool/" + genre + "/RanPAbBox_" + id, box.gameObject);
             }
-        }
-
-        // An NPC prefab that the player talks to with E; its dialogue, if any, is the one of its name, on its own object.
-        static GameObject NPC<T>(string name, bool talks) where T : BasicNPC
-        {
-            var npc = Inactive<T>(name);
-            npc.TriggerActType = InteractiveObj.TypeOfTriggerAct.ActiveTrigger;
-            npc.MainTrigger = npc.gameObject.AddComponent<BoxCollider>();
-            if (talks) (npc.MyDialogue = npc.gameObject.AddComponent<VIDE_Assign>()).assignedDialogue = name;
-            Wire(npc, 6, "MyDialogue").InteractAreaSprite.AddComponent<SpriteCustomRender>();
-            return npc.gameObject;
         }
 
         // A tag of the manager's list, numbered from 1 in the list's order.

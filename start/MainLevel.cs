@@ -45,7 +45,7 @@ namespace MetalMindStart
             cam.gameObject.AddComponent<Camera>();
             cam.gameObject.tag = "MainCamera";
             gm.MainCamera = cam.gameObject;
-            gm.PlayerTransportEffect = Wire(Inactive<EffectAnimObj>("TransportEffect")).gameObject;
+            gm.PlayerTransportEffect = Effect("TransportEffect");
             gm.PlayerRobotFrame = PlayerFrame().gameObject;
             FirstLevel(gen);
             Tutorial.TutorialLevel(gen, tutorial);
@@ -63,9 +63,7 @@ namespace MetalMindStart
             var entrance = Part<LevelEntranceTriggerArea>(owner, name);
             entrance.transform.localPosition = at;
             entrance.TargetEnterLevel = target;
-            entrance.TriggerActType = InteractiveObj.TypeOfTriggerAct.ActiveTrigger;
-            entrance.MainTrigger = entrance.gameObject.AddComponent<BoxCollider>();
-            entrance.InteractAreaSprite.AddComponent<SpriteCustomRender>();
+            Usable(entrance);
             entrance.AutoMoveTrans.localPosition = new Vector3(-1f, 0f, 0f);
             return entrance;
         }

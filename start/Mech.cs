@@ -217,9 +217,6 @@ namespace MetalMindStart
             }
         }
 
-        // An effect prefab (its clip and sprite blank).
-        static GameObject Effect(string name) => Wire(Inactive<EffectAnimObj>(name)).gameObject;
-
         // The player's robot (PlayerRobotFrame), with the parts the avatar and its gear find by name, on the player layer,
         // its effects, sounds and fake image.
         public static Player PlayerFrame()

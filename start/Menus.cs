@@ -1,7 +1,5 @@
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using VIDE_Data;
 using static MetalMindStart.Inspector;
 
 namespace MetalMindStart
@@ -66,21 +64,9 @@ namespace MetalMindStart
         // The robot of the origin room who shows the community's links on the announcement board, when the player asks.
         static EATestRobot CommunityRobot(OriginDungRoom origin)
         {
-            var robot = Add<EATestRobot>(Child("EATestRobot", origin.transform));
+            var robot = NPC(Add<EATestRobot>(Child("EATestRobot", origin.transform)), "EATestRobot");
             robot.transform.localPosition = new Vector3(4f, 2f, 0f);
-            robot.MyDialogue = robot.gameObject.AddComponent<VIDE_Assign>();
-            robot.MyDialogue.assignedDialogue = "EATestRobot";
-            robot.TriggerActType = InteractiveObj.TypeOfTriggerAct.ActiveTrigger;
-            robot.MainTrigger = robot.gameObject.AddComponent<BoxCollider>();
-            Wire(robot).InteractAreaSprite.AddComponent<SpriteCustomRender>();
             origin.RelativeNPCList.Add(robot);
-            VD.Dialogues["EATestRobot"] = new List<VD.NodeData>
-            {
-                new VD.NodeData { tag = "EA Robot", comments = new[] { "Hello, pilot." }, nextNodes = new[] { 1 } },
-                new VD.NodeData { isPlayer = true, comments = new[] { "Where do the pilots meet?", "Bye." }, nextNodes = new[] { 2, -1 } },
-                new VD.NodeData { actionMethod = "ShowCommunityLinkBoard", nextNodes = new[] { 3 } },
-                new VD.NodeData { tag = "EA Robot", comments = new[] { "Here are our links." }, nextNodes = new[] { -1 } },
-            };
             return robot;
         }
     }

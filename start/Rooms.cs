@@ -59,31 +59,35 @@ namespace MetalMindStart
         {
             return Room<NormalDungRoom>(DungeonRoom.ClassOfRoom.Normal, room =>
             {
-                room.SpawnSpecWaveEActList.Add(Wave(room, "Wave0", new Vector3(5f, 4f, 0f)));
-                room.SpawnSpecWaveEActList.Add(Wave(room, "Wave1", new Vector3(0f, 0.5f, 0f)));
-                Loot(room, LootManager.ClassOfLoot.Currency, 2f);
-                Loot(room, LootManager.ClassOfLoot.Equipment, -2f);
+                Wave(room, "Wave0", 1001, new Vector3(5f, 4f, 0f));
+                Wave(room, "Wave1", 1001, new Vector3(0f, 0.5f, 0f));
+                Loot(room, LootManager.ClassOfLoot.Currency, new Vector3(2f, -2f, 0f));
+                Loot(room, LootManager.ClassOfLoot.Equipment, new Vector3(-2f, -2f, 0f));
                 room.URPortal = Portal<URPortal_Up>(room);
             });
         }
 
-        // A loot action of the room, of the kind, which drops its box at its place below the centre.
-        static RActSpawnLoot Loot(DungeonRoom room, LootManager.ClassOfLoot kind, float x)
+        // A loot action of the room, of the kind, which drops its box at its place.
+        public static RActSpawnLoot Loot(DungeonRoom room, LootManager.ClassOfLoot kind, Vector3 at)
         {
             var loot = Part<RActSpawnLoot>(room, kind + "Loot");
             loot.OriginLootClass = kind;
-            loot.LootBoxDropPos = Place(loot, "DropPos", new Vector3(x, -2f, 0f));
+            loot.LootBoxDropPos = Place(loot, "DropPos", at);
             room.RoomLootActList.Add(loot);
             return loot;
         }
 
-        // A wave of one scout (row 1001) at its spawn point, the player its target.
-        static RoomActions.SpawnSpecificWaveEnemy Wave(DungeonRoom room, string name, Vector3 at)
+        // A wave of the room: an enemy of the enemy table's row `id` at each spawn point, the player their target.
+        public static RoomActions.SpawnSpecificWaveEnemy Wave(DungeonRoom room, string name, int id, params Vector3[] at)
         {
             var wave = Part<RoomActions.SpawnSpecificWaveEnemy>(room, name);
-            Place(wave, "SpawnPoint", at);
-            wave.BaseWaveEnemyInfoList.Add(new RoomActions.SpawnSpecificWaveEnemy.SpawnEnemyInfo { IfFixedEnemyPrefab = true, EnemyID = 1001 });
+            foreach (Vector3 point in at)
+            {
+                Place(wave, "SpawnPoint", point);
+                wave.BaseWaveEnemyInfoList.Add(new RoomActions.SpawnSpecificWaveEnemy.SpawnEnemyInfo { IfFixedEnemyPrefab = true, EnemyID = id });
+            }
             wave.IfAutoAssignPlayerTarget = true;
+            room.SpawnSpecWaveEActList.Add(wave);
             return wave;
         }
 
@@ -91,12 +95,10 @@ namespace MetalMindStart
         static T Portal<T>(DungeonRoom room) where T : UnderRoomPortal
         {
             var portal = Add<T>(Child(typeof(T).Name, room.transform));
-            portal.TransportEffectPre = Wire(Inactive<EffectAnimObj>("PortalTransportEffect")).gameObject;
-            Wire(portal, 6, "LinkedRoom"); // linked by the generator
+            portal.TransportEffectPre = Effect("PortalTransportEffect");
+            Usable(portal, 6, "LinkedRoom"); // linked by the generator
             portal.transform.localPosition = new Vector3(3f, 3f, 0f);
-            portal.TriggerActType = InteractiveObj.TypeOfTriggerAct.ActiveTrigger;
             portal.MainSpAnimator.gameObject.AddComponent<URPortalAnimEvent>();
-            portal.InteractAreaSprite.AddComponent<SpriteCustomRender>();
             portal.ArriveTrans = Place(portal, "Arrive", new Vector3(0f, -2f, 0f));
             return portal;
         }
@@ -109,8 +111,8 @@ namespace MetalMindStart
             {
                 room.URPortal = Portal<URPortal_Down>(room);
                 room.Door = Part<BasicGizmos>(room, "Door");
-                room.SpawnSpecWaveEActList.Add(Wave(room, "Wave", new Vector3(-2f, 2f, 0f)));
-                Loot(room, LootManager.ClassOfLoot.Equipment, 2f);
+                Wave(room, "Wave", 1001, new Vector3(-2f, 2f, 0f));
+                Loot(room, LootManager.ClassOfLoot.Equipment, new Vector3(2f, -2f, 0f));
             });
         }
 
@@ -124,18 +126,17 @@ namespace MetalMindStart
             {
                 room.URPortal = Portal<URPortal_Down>(room);
                 (room.IfClearedAtBegin, room.ChangeIconOnceComplete) = (true, false);
-                Loot(room, LootManager.ClassOfLoot.Equipment, -2f);
-                Loot(room, LootManager.ClassOfLoot.Currency, 2f).LootCurrencyList.Add(
+                Loot(room, LootManager.ClassOfLoot.Equipment, new Vector3(-2f, -2f, 0f));
+                Loot(room, LootManager.ClassOfLoot.Currency, new Vector3(2f, -2f, 0f)).LootCurrencyList.Add(
                     new RActSpawnLoot.LootCurrencyInfo { CurrencyType = CurrencyMng.TypeOfCurrency.SyntheticMetal, CurrencyNum = 50 });
                 var facility = Part<ER102Facility>(room, "Facility");
                 facility.transform.localPosition = new Vector3(-3f, 2f, 0f);
                 facility.GizAnimator.gameObject.AddComponent<ER102FacilityAnimEvent>().MyFacility = facility;
-                var npc = facility.MyEngineer = NPC<NPCRookieEngineer>(room, "RookieEngineer", "NPCRookieEngineer");
+                var npc = facility.MyEngineer = NPC(Add<NPCRookieEngineer>(Child("RookieEngineer", room.transform)), "NPCRookieEngineer");
                 npc.MyFacility = facility;
                 npc.EquipmentPos = Place(facility, "EquipmentPos", new Vector3(0f, -1f, 0f));
                 npc.PipeTrans = Place(facility, "Pipe", new Vector3(1f, 1f, 0f));
-                npc.CurrentEffectPre = Wire(Inactive<EffectAnimObj>("CurrentEffect")).gameObject;
-                npc.SmokeEffectPre = Wire(Inactive<EffectAnimObj>("SmokeEffect")).gameObject;
+                (npc.CurrentEffectPre, npc.SmokeEffectPre) = (Effect("CurrentEffect"), Effect("SmokeEffect"));
                 room.RelativeNPCList.Add(npc);
             });
         }
@@ -232,7 +233,7 @@ namespace MetalMindStart
             return Room<MerchantRoom>(DungeonRoom.ClassOfRoom.MerchantRoom, room =>
             {
                 room.IfClearedAtBegin = true;
-                var merchant = room.MyMerchantNPC = NPC<MerchantNPC>(room, "Merchant", "MerchantNPC");
+                var merchant = room.MyMerchantNPC = NPC(Add<MerchantNPC>(Child("Merchant", room.transform)), "MerchantNPC");
                 merchant.EquipmentLootNum = 2;
                 foreach (var (article, node) in Dialogues.MerchantArticles)
                     merchant.MerChantNPCArticle.Add(new MerchantNPC.St_Arti_MerchantNPC { ArticleType = article, NodeIndexList = new List<int> { node } });
@@ -277,18 +278,6 @@ namespace MetalMindStart
             crate.GizAnimator = crate.BaseSprite.gameObject.AddComponent<Animator>();
             crate.BaseSprite.gameObject.AddComponent<GizmosAnimEvent>();
             crate.BasePoint = Child("BasePoint", crate.transform).transform;
-        }
-
-        // An NPC of a room, which the player talks to with E: its dialogue (of that name) on its own object.
-        static T NPC<T>(Component room, string name, string dialogue) where T : BasicNPC
-        {
-            var npc = Add<T>(Child(name, room.transform));
-            npc.MyDialogue = Add<VIDE_Assign>(npc.gameObject);
-            npc.MyDialogue.assignedDialogue = dialogue;
-            npc.TriggerActType = InteractiveObj.TypeOfTriggerAct.ActiveTrigger;
-            npc.MainTrigger = npc.gameObject.AddComponent<BoxCollider>();
-            Wire(npc).InteractAreaSprite.AddComponent<SpriteCustomRender>();
-            return npc;
         }
 
         // The scout (row 1001): it follows its target a while, then shoots it once in range. Its graph: the follow

@@ -38,8 +38,8 @@ namespace MetalMindStart
             var range = Place<TutorialRangeRoom>();
             var target = Target();
             gen.EnemyPrefabList.Add(target.gameObject);
-            range.EnemyWave_Combat01 = Targets(range, "Combat01", new Vector3(3f, 2f, 0f), new Vector3(3f, -2f, 0f));
-            range.EnemyWave_Combat02 = Targets(range, "Combat02", new Vector3(4f, 3f, 0f), new Vector3(2f, 0f, 0f), new Vector3(4f, -3f, 0f));
+            range.EnemyWave_Combat01 = Wave(range, "Combat01", 1000, new Vector3(3f, 2f, 0f), new Vector3(3f, -2f, 0f));
+            range.EnemyWave_Combat02 = Wave(range, "Combat02", 1000, new Vector3(4f, 3f, 0f), new Vector3(2f, 0f, 0f), new Vector3(4f, -3f, 0f));
             GearLoot(range, 20100, new Vector3(-2f, 2f, 0f));
             GearLoot(range, 40100, new Vector3(-2f, -2f, 0f));
             GearLoot(range, 30100, new Vector3(0f, 2f, 0f));
@@ -56,11 +56,7 @@ namespace MetalMindStart
             end.gameObject.AddComponent<BoxCollider>();
             trapRoom.TutorialGuideBrickList.Add(Part<EffectAnimObj>(trapRoom, "GuideBrick")); // to the end
             // Hank: the player talks to him with E; his dialogue is "Hank", on his own object
-            var hank = Inactive<TutorialNPC>("Hank");
-            hank.TriggerActType = InteractiveObj.TypeOfTriggerAct.ActiveTrigger;
-            hank.MainTrigger = hank.gameObject.AddComponent<BoxCollider>();
-            (hank.MyDialogue = Add<VIDE_Assign>(hank.gameObject)).assignedDialogue = "Hank";
-            Wire(hank).InteractAreaSprite.AddComponent<SpriteCustomRender>();
+            var hank = NPC(Inactive<TutorialNPC>("Hank"), "Hank");
             Add<TutorialRobNPCAnimEvent>(hank.MyAnimator.gameObject).RelNPC = hank; // his idle clip's events: he dozes off
             tutorial.TutorialNPCPrefab = hank.gameObject;
         }
@@ -82,20 +78,6 @@ namespace MetalMindStart
                 new BtCdtCheckTargetDis { SearchedObjList = new SharedGameObjectList { Name = "SearchedObjList" }, AssignedDistance = 10f },
                 new BtCdtCheckEnemyAbCD { EnemyAbIndex = 0 }, new ExeEnemyAbility { EnemyAbIndex = 0 } });
             return target;
-        }
-
-        // A wave of the range's targets, one at each spawn point, the player their target.
-        static RoomActions.SpawnSpecificWaveEnemy Targets(DungeonRoom room, string name, params Vector3[] at)
-        {
-            var wave = Part<RoomActions.SpawnSpecificWaveEnemy>(room, name);
-            foreach (Vector3 point in at)
-            {
-                Child("SpawnPoint", wave.transform).transform.localPosition = point;
-                wave.BaseWaveEnemyInfoList.Add(new RoomActions.SpawnSpecificWaveEnemy.SpawnEnemyInfo { IfFixedEnemyPrefab = true, EnemyID = 1000 });
-            }
-            wave.IfAutoAssignPlayerTarget = true;
-            room.SpawnSpecWaveEActList.Add(wave);
-            return wave;
         }
 
         // The trap room's ray, in its trap group but started by the tutorial: its ability, once the trap works, casts
@@ -130,12 +112,9 @@ namespace MetalMindStart
         // A gear box of the room's loot, which drops the gear given, at its place.
         static void GearLoot(DungeonRoom room, int id, Vector3 at)
         {
-            var loot = Part<RActSpawnLoot>(room, "Loot" + id);
-            (loot.OriginLootClass, loot.LootDecisionType) = (LootManager.ClassOfLoot.Equipment, RActSpawnLoot.TypeOfLootDecision.ByAssinedValue);
+            var loot = Loot(room, LootManager.ClassOfLoot.Equipment, at);
+            loot.LootDecisionType = RActSpawnLoot.TypeOfLootDecision.ByAssinedValue;
             loot.LootEquipmentIDList.Add(id);
-            loot.LootBoxDropPos = Child("DropPos", loot.transform).transform;
-            loot.LootBoxDropPos.localPosition = at;
-            room.RoomLootActList.Add(loot);
         }
     }
 }

@@ -1,7 +1,6 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using static RoomTests;
 using static SceneKit;
 
 // Jobs of the enemies, their behaviour trees, the bosses and the player's drones, and the battle HUD over them, from the

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using static RoomTests;
 using static SceneKit;
 
 // The tutorial, played from the game's start: the born place's entrance, Hank's talk and book, the warehouse's guns,
