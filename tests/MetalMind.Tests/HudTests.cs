@@ -12,8 +12,7 @@ public class HudTests
     public void SettingsChangedOnTheTitleAreSavedOnLeavingAndReadByTheMainLevelWhosePauseMenuHidesTheEnemysBarAndMark()
     {
         NewGame();
-        Game.Start();
-        Wait(5); // the title, with no settings saved yet: the defaults, at full volume
+        OpenTitle(); // the title, with no settings saved yet: the defaults, at full volume
         TitleInterfaceMng title = TitleInterfaceMng.TitleInfMngIns;
         Click("OptionButton");
         Click("Btn_SoundSetting");

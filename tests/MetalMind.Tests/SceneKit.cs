@@ -95,12 +95,18 @@ public static class SceneKit
         IOHelper.SetData(Application.persistentDataPath + folder + file, data);
     }
 
+    // The game started as Unity starts it, played until the title shows its buttons after the logo's opening.
+    public static void OpenTitle()
+    {
+        MetalMindStart.Game.Start();
+        Wait(5f);
+    }
+
     // The game as a first run plays it (its default settings, in the machine's language, English here): from the title's
     // start button through the loading scene into the main level, played until the player stands at the born place.
     public static void PlayMainLevel()
     {
-        MetalMindStart.Game.Start();
-        Wait(5f); // the logo's opening, then the title's buttons
+        OpenTitle();
         Click("StartButton");
         Wait(5f);
         NoErrors();

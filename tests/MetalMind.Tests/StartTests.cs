@@ -44,8 +44,7 @@ public class StartTests
     public void EscapeGoesBackFromTheOptionsSubPageAndPageToTheTitleWhereEscapeOrTheQuitButtonQuitsTheGame()
     {
         NewGame();
-        Game.Start();
-        Wait(5f);
+        OpenTitle();
         SettingMenu option = TitleInterfaceMng.TitleInfMngIns.OptionInterface;
         Click("OptionButton");
         Click("Btn_GameSetting");
@@ -61,8 +60,7 @@ public class StartTests
         NoErrors();
 
         NewGame();
-        Game.Start();
-        Wait(5f);
+        OpenTitle();
         Click("OptionButton");
         Click("Btn_SubPageBack"); // the page left by its back button: Escape on the title then quits
         Assert.False(TitleInterfaceMng.TitleInfMngIns.OptionInterface.gameObject.activeSelf);
@@ -71,8 +69,7 @@ public class StartTests
         NoErrors();
 
         NewGame();
-        Game.Start();
-        Wait(5f);
+        OpenTitle();
         Click("QuitButton");
         Assert.True(UnityHost.QuitRequested);
         NoErrors();
@@ -82,8 +79,7 @@ public class StartTests
     public void TheTitlesCommunityButtonsOpenTheirPages()
     {
         NewGame();
-        Game.Start();
-        Wait(5f);
+        OpenTitle();
         Assert.Equal(new[] { "https://discord.com/invite/EXAMPLE_INVITE", "https://qm.qq.com/cgi-bin/qm/qr?k=YOUR_QQ_GROUP_KEY&jump_from=webapi",
             "https://twitter.com/example_studio", "https://weibo.com/example-studio" },
             LinksOpened(() => { foreach (string button in new[] { "Btn_Discord", "Btn_QQ", "Btn_Twitter", "Btn_Weibo" }) Click(button); }));
