@@ -18,7 +18,24 @@ namespace MetalMindStart
 
         static float Axis(KeyCode positive, KeyCode negative) => (Input.GetKey(positive) ? 1f : 0f) - (Input.GetKey(negative) ? 1f : 0f);
 
-        // The mouse wheel turned by the amount (0: at rest), the Mouse ScrollWheel axis.
-        public static void Wheel(float amount) => Input.SetAxis("Mouse ScrollWheel", amount);
+        // A key pressed for one frame and released the next.
+        public static void Press(KeyCode key) => Hold(key, 0f);
+
+        // A key held down for the time (a frame at least), then released (seen the next frame).
+        public static void Hold(KeyCode key, float seconds)
+        {
+            Set(key, true);
+            Program.Frames(Mathf.Max(seconds, Program.FrameTime));
+            Set(key, false);
+            UnityHost.Step(Program.FrameTime);
+        }
+
+        // The mouse wheel turned by the amount for a frame (the Mouse ScrollWheel axis), then at rest.
+        public static void Wheel(float amount)
+        {
+            Input.SetAxis("Mouse ScrollWheel", amount);
+            UnityHost.Step(Program.FrameTime);
+            Input.SetAxis("Mouse ScrollWheel", 0f);
+        }
     }
 }

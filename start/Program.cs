@@ -36,26 +36,9 @@ namespace MetalMindStart
             else if (words.Length == 2 && words[0] == "click") Cursor(words[1], Buttons.Click);
             else if (words.Length == 2 && words[0] == "point") Cursor(words[1], Buttons.Point);
             else if (words.Length == 3 && words[0] == "hold" && !Key(words[1], out _) && Seconds(words[2], out float pressed)) Cursor(words[1], b => Buttons.Hold(b, pressed));
-            else if (words.Length == 3 && words[0] == "hold" && Key(words[1], out KeyCode held) && Seconds(words[2], out float time))
-            {
-                Keyboard.Set(held, true);
-                Frames(time);
-                Keyboard.Set(held, false);
-                UnityHost.Step(FrameTime);
-            }
-            else if (words.Length == 2 && words[0] == "wheel" && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float amount))
-            {
-                Keyboard.Wheel(amount);
-                UnityHost.Step(FrameTime);
-                Keyboard.Wheel(0f);
-            }
-            else if (words.Length == 1 && Key(words[0], out KeyCode key))
-            {
-                Keyboard.Set(key, true);
-                UnityHost.Step(FrameTime);
-                Keyboard.Set(key, false);
-                UnityHost.Step(FrameTime);
-            }
+            else if (words.Length == 3 && words[0] == "hold" && Key(words[1], out KeyCode held) && Seconds(words[2], out float time)) Keyboard.Hold(held, time);
+            else if (words.Length == 2 && words[0] == "wheel" && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float amount)) Keyboard.Wheel(amount);
+            else if (words.Length == 1 && Key(words[0], out KeyCode key)) Keyboard.Press(key);
             else Console.Out.WriteLine("input: '" + line + "' is not a key, hold KEY SECONDS, point NAME, click NAME, hold NAME SECONDS, wheel AMOUNT or wait SECONDS: skipped");
         }
 
@@ -63,7 +46,8 @@ namespace MetalMindStart
         static bool Seconds(string text, out float seconds) =>
             float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds) && seconds >= 0f;
 
-        static void Frames(float seconds)
+        // Frames of game time for the seconds (till the game quits).
+        internal static void Frames(float seconds)
         {
             for (int i = 0; i < Mathf.RoundToInt(seconds / FrameTime) && !UnityHost.QuitRequested; i++) UnityHost.Step(FrameTime);
         }

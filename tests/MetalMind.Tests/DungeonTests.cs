@@ -10,9 +10,7 @@ public class DungeonTests
     [Fact]
     public void TheFirstLevelJoinsItsRoomsOnCoordinatesAndIsClearedWhenThePlayerGivesUp()
     {
-        NewGame();
-        PlayMainLevel();
-        EnterDungeon();
+        Dungeon();
         var gen = MMDungeonGenerator.MMDGIns;
         var rooms = gen.PlaceSituationDict.Values.ToList();
         Assert.Equal(1 + 5 + 1 + 1 + 1, rooms.Count); // origin, normal rooms, merchant's room, boss room, end room

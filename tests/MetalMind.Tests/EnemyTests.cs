@@ -7,20 +7,10 @@ using static SceneKit;
 // game's start; the test plays the host's part (triggers, keys, clip events).
 public class EnemyTests
 {
-    // The first room's first scout, out of its spawn effect.
-    static (NormalDungRoom, Enemy) Scout()
-    {
-        Dungeon();
-        var room = WalkTo(FirstRoom());
-        return (room, Spawn(room.SpawnSpecWaveEActList[0]).Single());
-    }
-
     [Fact]
     public void TheScoutsTreeChasesThePlayerThenShootsHimOnceInRange()
     {
-        var (room, first) = Scout();
-        Kill(first);
-        var scout = Spawn(room.SpawnSpecWaveEActList[1]).Single(); // by the room's centre, within its range of the player
+        var scout = ShootingScout(); // by the room's centre, within its range of the player
         var anim = scout.BaseSprite.GetComponent<Animator>();
         var player = MetalMindGameManager.PlayerSc;
         Wait(0.2f); // its tree starts
@@ -36,7 +26,7 @@ public class EnemyTests
         var bullet = MetalMindGameManager.GMInstance.EnermyProjectilePool.GetComponentsInChildren<Projectile.BasicProjectile>().Single();
         Assert.Equal(Projectile.BasicProjectile.CampOfProjectile.EnermyPro, bullet.ProjectileCamp);
         int health = player.StructValue + player.ShieldValue;
-        bullet.gameObject.BroadcastMessage("OnTriggerEnter", player.LogicCollider.GetComponent<Collider>(), SendMessageOptions.DontRequireReceiver);
+        HitsTheMech(bullet);
         Assert.Equal(health - 4, player.StructValue + player.ShieldValue); // 5 less the origin armour's shield void rate 0.2
         scout.EnemyAnimEvent.EndAttack(); // the clip's end: the attack cools down
         Wait(0.5f);
@@ -116,7 +106,7 @@ public class EnemyTests
         var pro = MetalMindGameManager.GMInstance.EnermyProjectilePool.GetComponentsInChildren<T>().Single();
         var player = MetalMindGameManager.PlayerSc;
         int health = player.StructValue + player.ShieldValue;
-        pro.gameObject.BroadcastMessage("OnTriggerEnter", player.LogicCollider.GetComponent<Collider>(), SendMessageOptions.DontRequireReceiver);
+        HitsTheMech(pro);
         Assert.Equal(health - dmg * 4 / 5, player.StructValue + player.ShieldValue);
         return pro;
     }
@@ -124,16 +114,9 @@ public class EnemyTests
     [Fact]
     public void TheBossSwingsAtThePlayerInItsFirstStageThenThrowsStonesAtHimInItsSecondThenSwingsAgain()
     {
-        var (_, boss) = BossRoom();
-        var clips = (RobGorillaAnimEvent)boss.EnemyAnimEvent;
+        var (boss, clips) = BossSwings(); // its swing: a dash at the player, a blow of the fist, its end
         var body = boss.BaseSprite.GetComponent<Animator>();
-        Wait(3.5f);
-        clips.FinishBossOnStage(); // the on-stage clip's end
-        Wait(2f); // the camera goes back to the player, the boss starts: its tree picks its swing
         Assert.True(body.GetCurrentAnimatorStateInfo(0).IsName("DoubleSwing"));
-        clips.FirstSwingDash(); // the swing clip's events: a dash at the player, a blow of the fist, its end
-        Wait(0.3f);
-        clips.FirstSwingAtk();
         Assert.Equal(RobGorillaMeleePro.TypeOfGorillaMelee.Swing01, HitsThePlayer<RobGorillaMeleePro>(10).GorillaMeleeType);
         clips.EndFirstSwingAtk();
         clips.SecondSwingDash(); // the second dash, turned toward the player, and blow
@@ -169,26 +152,11 @@ public class EnemyTests
         OriginDungRoom origin = MMDungeonGenerator.MMDGIns.OriginDungRoom;
         var room = WalkTo(FirstRoom());
         Clear(room);
-        var box = Object.FindObjectsOfType<EquipmentLootBox>().Single();
-        Assert.Equal(33202, box.LootAction.LootEquipmentIDList.Single());
-        box.GetComponent<LootBoxAnimEvent>().OnAppearEnd(); // the box's clips; E opens it, a click takes the engine to the lab's store
-        WalkInto(box);
-        Press(KeyCode.E);
-        box.GetComponent<LootBoxAnimEvent>().OnExactlyOpened();
-        var loot = LootManager.LootMngIns.LootInfoMng;
-        loot.TotalELootUIAnim.OpenComplete();
-        Click(loot.CurrentELootList.Single().name);
-        Wait(0.7f);
-        loot.TotalELootUIAnim.CloseBox();
+        Assert.Equal(33202, Take(Object.FindObjectsOfType<EquipmentLootBox>().Single())); // taken to the lab's store
 
         WalkTo(origin); // back to the lab's machine, where the keypad fits it in the engine's slot
-        WalkInto(origin.Mlm);
-        Press(KeyCode.E);
-        Wait(1.5f);
-        Point("EngineSlot");
-        Point("EquipmentBox(Clone)");
-        Press(KeyCode.Keypad1);
-        MachineWorks(origin.Mlm);
+        OpenLab(origin.Mlm);
+        Fit("EngineSlot");
         Player player = MetalMindGameManager.PlayerSc;
         Assert.Equal(33202, player.EngineMode.EquipmentID);
         Press(KeyCode.Escape);

@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using MetalMindStart;
 using Xunit;
 using static SceneKit;
 
@@ -39,16 +38,10 @@ public class HudTests
         // the first fight of the dungeon: the enemy's HP bar and its mark at the screen's edge (out of view) show; a hit
         // shows no number (battle info off)
         EnterDungeon();
-        WalkInto(MMDungeonGenerator.MMDGIns.OriginDungRoom.ActivedNewAreaList.First(door => door.LinkedRoom is NormalDungRoom).ExitTriggerArea);
-        Wait(1f);
-        foreach (EnemySpawnEffect effect in UnityEngine.Object.FindObjectsOfType<EnemySpawnEffect>()) effect.NoneParaFun01(); // its clip's event
-        Wait(1f);
-        var enemy = (Enemy)MetalMindGameManager.PlayerSc.RelativeDungRoom.CurRoomAliveEnemyList.Single();
+        var enemy = Spawn(WalkTo(FirstRoom()).SpawnSpecWaveEActList[0]).Single();
+        Wait(1f); // it comes out
         Assert.True(enemy.MyHPBar && enemy.MyPosTip);
-        Weapon.BasicWeapon gun = MetalMindGameManager.PlayerSc.CurrentWeapon;
-        Press(KeyCode.Mouse0);
-        gun.MySprite.GetComponent<WeaponAnimEvent>().ExecuteFireAct(); // the fire clip's event launches the bullet
-        ((AbActWeaponLaunchPro)gun.MyFireAb.CurrentFireAct).SpawnedPro.OnTriggerEnter(enemy.LogicCollider.GetComponent<Collider>());
+        Fire(enemy.LogicCollider.transform);
         Assert.True(enemy.ShieldValue + enemy.StructValue < enemy.MaxShieldValue + enemy.MaxStructValue);
         Assert.Null(BattleInfoShowMng.BIMInstance.BattleTextParent.GetComponentInChildren<BattleInfoText>());
         // the pause menu's settings turn the bar and the mark off
@@ -87,9 +80,7 @@ public class HudTests
     [Fact]
     public void TheOriginRoomsRobotTalksAndShowsTheCommunityBoardOnlyOnTheAnswerThatAsksThenHandsTheControlsBack()
     {
-        NewGame();
-        PlayMainLevel();
-        EnterDungeon();
+        Dungeon();
         Player player = MetalMindGameManager.PlayerSc;
         DialogueUIManager dialogue = DialogueUIManager.DialogueMng;
         AnnouncementBoardMng board = UIManager.UIMInstance.AnnBoardMng;
@@ -120,7 +111,7 @@ public class HudTests
         Wait(0.5f);
         Assert.Equal(Player.PlayerTotalActPermit.Free, player.PlayerTotalActPermitState);
         Assert.Equal(new[] { "https://discord.com/invite/EXAMPLE", "https://twitter.com/examplestudio" }, // its links open their pages
-            StartTests.LinksOpened(() => { Click("Btn_Discord"); Click("Btn_Twitter"); }));
+            LinksOpened(() => { Click("Btn_Discord"); Click("Btn_Twitter"); }));
         Press(KeyCode.Escape); // the board closes
         Assert.False(board.MainPart.activeSelf);
         Assert.Equal(UIManager.TotalModuleOfUI.Null, UIManager.UIMInstance.CurUITotalModule);

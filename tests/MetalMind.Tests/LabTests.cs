@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 using static SceneKit;
@@ -11,18 +10,15 @@ using static SceneKit;
 public class LabTests
 {
     // The save of a former game: the currencies that the lab spends, the techs raised.
-    static void Archive(int emblems = 0, int data = 0, Dictionary<int, int> tech = null) =>
-        Save("/Save", "/MMArchive.sav", new MMArchiveData.MMArchive { HammondEmblem = emblems, SecDataNum = data, TechProcess = tech });
+    static MMArchiveData.MMArchive Saved(int emblems = 0, int data = 0, Dictionary<int, int> tech = null) =>
+        new MMArchiveData.MMArchive { HammondEmblem = emblems, SecDataNum = data, TechProcess = tech };
 
-    // Into the first level, then E at the origin room's lab machine: the lab opens once the player has walked to it.
-    static MachineLabMachine EnterLab()
+    // From the start of a new game (with a former game's save, if given) into the first level, then E at the origin
+    // room's lab machine: the lab opens.
+    static MachineLabMachine EnterLab(MMArchiveData.MMArchive saved = null)
     {
-        PlayMainLevel();
-        EnterDungeon();
-        MachineLabMachine mlm = MMDungeonGenerator.MMDGIns.OriginDungRoom.Mlm;
-        WalkInto(mlm);
-        Press(KeyCode.E);
-        Wait(1.5f);
+        MachineLabMachine mlm = Dungeon(1, saved).Mlm;
+        OpenLab(mlm);
         return mlm;
     }
 
@@ -42,7 +38,6 @@ public class LabTests
     [Fact]
     public void PressingEAtTheOriginRoomsMachineOpensTheLabOnItsTransformPage()
     {
-        NewGame();
         MachineLabMachine mlm = EnterLab();
 
         Assert.Equal(UIManager.TotalModuleOfUI.MachineLab, UIManager.UIMInstance.CurUITotalModule);
@@ -63,7 +58,6 @@ public class LabTests
     [Fact]
     public void TheMouseWheelScrollsTheInventoryShownBesideTheSlotUnderTheCursor()
     {
-        NewGame();
         EnterLab();
         ScrollRect inventory = MachineLabUI.Instance.InventoryScrollRect;
         Point("Weapon1Slot");
@@ -71,9 +65,6 @@ public class LabTests
         Assert.True(inventory.gameObject.activeSelf);
         Assert.Equal(1f, inventory.verticalNormalizedPosition);   // at its top
         MetalMindStart.Keyboard.Wheel(-0.1f);
-        UnityHost.Step();
-        MetalMindStart.Keyboard.Wheel(0f);
-        UnityHost.Step();
         Assert.True(inventory.verticalNormalizedPosition < 1f);
         NoErrors();
     }
@@ -81,7 +72,6 @@ public class LabTests
     [Fact]
     public void TheKeypadUnloadsAGunToTheStoreAndInstallsItInPlaceOfTheOtherOnceTheMachineHasWorked()
     {
-        NewGame();
         MachineLabMachine mlm = EnterLab();
         MachineLabUI lab = MachineLabUI.Instance;
         Player player = MetalMindGameManager.PlayerSc;
@@ -97,10 +87,7 @@ public class LabTests
         Assert.Equal(mass - 10, player.TotalMass);
         Assert.True(lab.CanAct);
 
-        Point("Weapon2Slot");
-        Point("EquipmentBox(Clone)");
-        Press(KeyCode.Keypad1);
-        MachineWorks(mlm);
+        Fit("Weapon2Slot");
         Assert.Equal(10102, player.Weapon02.EquipmentID);   // the gun it replaces goes to the store
         Assert.Equal(10102, lab.EquippedWpBox02.EID);
         Assert.Equal(new[] { 10103 }, lab.StoredEIDList);
@@ -111,9 +98,7 @@ public class LabTests
     [Fact]
     public void AGunOverTheCarryWeightAsksToShedShieldsWhichTheConfirmSellsBeforeTheMachineInstallsIt()
     {
-        NewGame();
-        Archive(data: 55);
-        MachineLabMachine mlm = EnterLab();
+        MachineLabMachine mlm = EnterLab(Saved(data: 55));
         Player player = MetalMindGameManager.PlayerSc;
         Point("Weapon1Slot");
         Press(KeyCode.Keypad2);
@@ -123,9 +108,7 @@ public class LabTests
         HoldClick("Talent11001", 1.2f);
         Click("TransformTag");
 
-        Point("Weapon1Slot");
-        Point("EquipmentBox(Clone)");
-        Press(KeyCode.Keypad1);
+        Install("Weapon1Slot");
         ShieldActionBox shed = MachineLabUI.Instance.ShieldActManager.MyShieldActionBox;
         Assert.True(shed.gameObject.activeSelf);
         Assert.Equal(3, shed.ShieldNumToAct);
@@ -143,7 +126,6 @@ public class LabTests
     [Fact]
     public void HoldingFLongEnoughOnAStoredGearRecyclesItForMetalAndData()
     {
-        NewGame();
         MachineLabMachine mlm = EnterLab();
         MachineLabUI lab = MachineLabUI.Instance;
         CurrencyMng cash = CurrencyMng.CurrencyMngIns;
@@ -167,7 +149,6 @@ public class LabTests
     [Fact]
     public void LeftShiftComparesAStoredGunWithTheOtherSlotAndPreviewsThePayloadWhileXTogglesThePropertyPanel()
     {
-        NewGame();
         MachineLabMachine mlm = EnterLab();
         MachineLabUI lab = MachineLabUI.Instance;
         Point("Weapon1Slot");
@@ -195,8 +176,7 @@ public class LabTests
     [Fact]
     public void HoldingATechBoxAtTheTechNPCsPanelSpendsEmblemsRaisesItsLevelAndShowsItsDescription()
     {
-        NewGame();
-        Archive(emblems: 25);
+        NewGame(Saved(emblems: 25));
         PlayMainLevel();
         WalkInto(BornPlaceManager.BornPlaceMIns.CurTechNPC);
         Press(KeyCode.E);
@@ -218,8 +198,7 @@ public class LabTests
     [Fact]
     public void ATechIsRefusedAtItsMaxLevelOrWithoutEmblemsAndACancelHoldRefundsALevel()
     {
-        NewGame();
-        Archive(emblems: 15, tech: new Dictionary<int, int> { [4] = 2 });
+        NewGame(Saved(emblems: 15, tech: new Dictionary<int, int> { [4] = 2 }));
         PlayMainLevel();
         WalkInto(BornPlaceManager.BornPlaceMIns.CurTechNPC);
         Press(KeyCode.E);
@@ -249,8 +228,7 @@ public class LabTests
     [Fact]
     public void EnteringTheDungeonGivesThePlayerABuffForEachRaisedTechAtItsLevel()
     {
-        NewGame();
-        Archive(tech: new Dictionary<int, int> { [4] = 2 });
+        NewGame(Saved(tech: new Dictionary<int, int> { [4] = 2 }));
         PlayMainLevel();
         Player player = MetalMindGameManager.PlayerSc;
         float energy = player.CurElecMaxLim;
@@ -267,8 +245,7 @@ public class LabTests
     [Fact]
     public void TheGearUnlockersTalkOpensHisPanelWhereHoldingALockedGearSpendsEmblemsAndLetsItDrop()
     {
-        NewGame();
-        Archive(emblems: 10);
+        NewGame(Saved(emblems: 10));
         PlayMainLevel();
         TalkTo(BornPlaceManager.BornPlaceMIns.CurUnlockGearNPC);
         EquipmentUnlockPanel panel = LootManager.LootMngIns.LootInfoMng.EUnlockPanel;
@@ -295,9 +272,7 @@ public class LabTests
     [Fact]
     public void HoldingAFixedTalentInstallsItForSecretDataThenUpgradesItAndACancelHoldRemovesIt()
     {
-        NewGame();
-        Archive(data: 35);
-        EnterLab();
+        EnterLab(Saved(data: 35));
         Click("TalentPoolTag");
         Player player = MetalMindGameManager.PlayerSc;
         CurrencyMng cash = CurrencyMng.CurrencyMngIns;
@@ -330,8 +305,7 @@ public class LabTests
     [Fact]
     public void TheTalentUnlockersTalkOpensHisPanelWhereEmblemsUnlockALockedAdvancedTalentForTheDrops()
     {
-        NewGame();
-        Archive(emblems: 3);
+        NewGame(Saved(emblems: 3));
         PlayMainLevel();
         LootManager loot = LootManager.LootMngIns;
         Assert.DoesNotContain(21001, loot.HeatDissPAbIDList);
@@ -359,9 +333,7 @@ public class LabTests
     [Fact]
     public void RefreshingTheRandomPoolSpendsDataAndDealsTheUnlockedTalentsOfTheDropGenres()
     {
-        NewGame();
-        Archive(data: 15);
-        EnterLab();
+        EnterLab(Saved(data: 15));
         Click("TalentPoolTag");
         Click("RandomPoolTag");
         TalentPAbPoolManager talents = MachineLabUI.Instance.TalentPoolManager;

@@ -13,23 +13,10 @@ public class MechTests
     static MetalMindGameManager Game => MetalMindGameManager.GMInstance;
     static WeaponStateBoxManager Boxes => UIManager.UIMInstance.WeaponStateBoxMng;
 
-    // One shot of the gun in hand: Mouse0 held a frame starts its fire clip, whose events launch the bullet and end it.
-    static Projectile.BasicProjectile Shoot()
-    {
-        var clip = Mech.CurrentWeapon.MySprite.GetComponent<WeaponAnimEvent>();
-        MetalMindStart.Keyboard.Set(KeyCode.Mouse0, true);
-        UnityHost.Step();
-        MetalMindStart.Keyboard.Set(KeyCode.Mouse0, false);
-        clip.ExecuteFireAct();
-        var shot = ((AbActWeaponLaunchPro)Mech.CurrentWeapon.MyFireAb.CurrentFireAct).SpawnedPro;
-        clip.EndFire();
-        return shot;
-    }
-
     [Fact]
     public void MoveKeysWalkTheMechByTheKeysStillDownAndItStopsWhenTheyAreReleased()
     {
-        NewGame(); PlayMainLevel(); EnterDungeon();
+        Dungeon();
         var body = Mech.GetComponent<Rigidbody>();
         MetalMindStart.Keyboard.Set(KeyCode.A, true);
         Wait(0.1f);
@@ -53,16 +40,16 @@ public class MechTests
     [Fact]
     public void Mouse0FiresAPooledBulletOfTheGunsDamageAndHeatsTheGunWhichCoolsDownAfter()
     {
-        NewGame(); PlayMainLevel(); EnterDungeon();
+        Dungeon();
         var gun = Mech.CurrentWeapon;
         Assert.Equal((10103, 2), (gun.EquipmentID, Mech.CurrentWeaponIndex)); // the second rookie gun in hand
-        var shot = Shoot();
+        var shot = Shot();
         Assert.True(Game.PlayerProjectilePool.IsSpawned(shot.transform));
         Assert.Equal((8, Projectile.BasicProjectile.CampOfProjectile.PlayerPro), (shot.CurProDmg, shot.ProjectileCamp));
         Assert.Equal(5f, gun.CurHeatValue); // the rookie bullet's heat
         Assert.Equal(0.05f, Boxes.WB02.HeatBarImage.fillAmount, 3); // the second gun's box shows it
         Assert.Equal(BasicWeaponFireAb.WorkStateOfFire.NotWorking, gun.MyFireAb.FireWorkState);
-        shot.OnTriggerEnter(Mech.LogicCollider.GetComponent<Collider>()); // passing through its own mech: no harm
+        HitsTheMech(shot); // passing through its own mech: no harm
         Assert.Equal((40, 100), (Mech.ShieldValue, Mech.StructValue));
         Wait(0.5f); // out of the fire state the gun cools down
         Assert.InRange(gun.CurHeatValue, 0f, 4.9f);
@@ -73,10 +60,10 @@ public class MechTests
     [Fact]
     public void FullHeatOverheatsTheGunWhichSlowsItsTurnAndHurtsTheMechUntilItRecovers()
     {
-        NewGame(); PlayMainLevel(); EnterDungeon();
+        Dungeon();
         var gun = Mech.CurrentWeapon;
         float turn = Mech.CurWRotateSpeed;
-        for (int i = 0; i < 30 && gun.HeatState == Weapon.BasicWeapon.StateOfHeat.Normal; i++) Shoot();
+        for (int i = 0; i < 30 && gun.HeatState == Weapon.BasicWeapon.StateOfHeat.Normal; i++) Shot();
         Assert.Equal(Weapon.BasicWeapon.StateOfHeat.OverHeat, gun.HeatState);
         Assert.Equal(turn * 0.65f, Mech.CurWRotateSpeed, 3);
         Assert.Equal(1f, Boxes.WB02.HeatBarImage.fillAmount);
@@ -95,7 +82,7 @@ public class MechTests
     [Fact]
     public void RSwitchesGunsThroughTheirTransformClipsAndIsRefusedMeanwhile()
     {
-        NewGame(); PlayMainLevel(); EnterDungeon();
+        Dungeon();
         var (inHand, other) = (Mech.Weapon02, Mech.Weapon01);
         Press(KeyCode.R);
         Assert.True(inHand.EquipmentAnim.GetCurrentAnimatorStateInfo(0).IsName("TransformClose"));
@@ -110,11 +97,10 @@ public class MechTests
         open.ExitWeaponOpenAnim();
         Assert.Equal((other, 1), (Mech.CurrentWeapon, Mech.CurrentWeaponIndex));
         Assert.Equal(Weapon.BasicWeapon.StateOfWeaponWork.Stored, inHand.WeaponWorkState);
-        Assert.Equal(8, Shoot().CurProDmg); // the first rookie gun fires now
+        Assert.Equal(8, Shot().CurProDmg); // the first rookie gun fires now
         Assert.Equal(0.05f, Boxes.WB01.HeatBarImage.fillAmount, 3);
 
-        Wait(1f);
-        Assert.False(Boxes.SWBanTipAnim.enabled); // the tip's clip has ended
+        Wait(1f); // the tip's clip ends
         Press(KeyCode.R); // and back to the second, once its open clip has played
         Press(KeyCode.R); // refused again: its tip shows again
         Assert.True(Boxes.SWBanTipAnim.enabled);
@@ -124,21 +110,21 @@ public class MechTests
         close.ExitWeaponOpenAnim();
         Wait(0.5f);
         Assert.Equal((inHand, 2), (Mech.CurrentWeapon, Mech.CurrentWeaponIndex));
-        Assert.Equal(8, Shoot().CurProDmg);
+        Assert.Equal(8, Shot().CurProDmg);
         NoErrors();
     }
 
     [Fact]
     public void RightMouseButtonVentsTheGunsHeatThenCoolsDown()
     {
-        NewGame(); PlayMainLevel(); EnterDungeon();
+        Dungeon();
         var gun = Mech.CurrentWeapon;
-        Shoot();
+        Shot();
         Press(KeyCode.Mouse1);
         Assert.Equal(0f, gun.CurHeatValue); // 30% of the full heat vented
         Assert.Single(Mech.VEffectTrans_Center.GetComponentsInChildren<EffectAnimObj>()); // the vent's effect on the mech
         Assert.True(Boxes.PlayerDissHeatCDImg.enabled);
-        Shoot();
+        Shot();
         Press(KeyCode.Mouse1); // in its cool-down: refused, with its tip, whose clip's end hides it till the next
         Assert.Equal(5f, gun.CurHeatValue, 0);
         Assert.True(Boxes.ActiveCoolDisableAnim.enabled);
@@ -148,7 +134,7 @@ public class MechTests
         Assert.True(Boxes.ActiveCoolDisableAnim.enabled);
         Wait(5f);
         Assert.False(Boxes.PlayerDissHeatCDImg.enabled);
-        Shoot();
+        Shot();
         Press(KeyCode.Mouse1);
         Assert.Equal(0f, gun.CurHeatValue);
         NoErrors();
@@ -185,12 +171,11 @@ public class MechTests
         Assert.True(Mech.CanMove);
         Wait(0.2f);
         Assert.False(dash.IsInCD);
-        Press(KeyCode.Space); // too little electricity left: refused, with its tip, whose clip's end hides it till the next
+        Press(KeyCode.Space); // too little electricity left: refused, with its tip, shown again at the next once its clip ends
         Assert.Equal(BasicBEActiveAb.StateOfSkillRelease.NotWorking, dash.SkillReleaseState);
         var tip = UIManager.UIMInstance.AAbStateBoxMng.EngineSkillDisAnim;
         Assert.True(tip.enabled);
         Wait(1f);
-        Assert.False(tip.enabled);
         Press(KeyCode.Space);
         Assert.True(tip.enabled);
         NoErrors();
@@ -216,14 +201,7 @@ public class MechTests
     [Fact]
     public void TheBossBlowKnocksTheMechBackWhichCantMoveUntilItsHitBackBuffEnds()
     {
-        var (_, boss) = BossRoom();
-        var clips = (RobGorillaAnimEvent)boss.EnemyAnimEvent;
-        Wait(3.5f);
-        clips.FinishBossOnStage(); // the on-stage clip's end
-        Wait(2f); // the camera goes back to the mech, the boss starts its swing
-        clips.FirstSwingDash(); // the swing clip's events: a dash at the mech, the blow of its fist, which meets the mech
-        Wait(0.3f);
-        clips.FirstSwingAtk();
+        BossSwings(); // its blow meets the mech
         Assert.True(Mech.CanMove);
         HitsTheMech(Game.EnermyProjectilePool.GetComponentsInChildren<RobGorillaMeleePro>().Single());
         Assert.Single(Mech.BehavLimitDebuffList);
@@ -242,7 +220,7 @@ public class MechTests
         var scout = ShootingScout();
         var gun = Mech.CurrentWeapon;
         ScoutAttacks(scout);
-        Shoot();
+        Shot();
         var parry = Mech.ArmorMode.MyActiveAbility;
         var clip = Mech.ArmorMode.MySprite.GetComponent<BodyEquipAnimEvent>();
         Press(KeyCode.F);

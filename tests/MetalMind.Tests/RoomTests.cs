@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -9,16 +8,6 @@ using static SceneKit;
 // game's start; the test plays the host's part (triggers, keys, clicks, clip events).
 public class RoomTests
 {
-    // The box's appearing clip ends, the player walks to it and presses E, its opening clip sends its event.
-    static void Open(RoomLootBox box)
-    {
-        box.GetComponent<LootBoxAnimEvent>().OnAppearEnd();
-        WalkInto(box);
-        Assert.Equal(box, MetalMindGameManager.PlayerSc.CurInteractObj);
-        Press(KeyCode.E);
-        box.GetComponent<LootBoxAnimEvent>().OnExactlyOpened();
-    }
-
     static T Box<T>() where T : RoomLootBox => Object.FindObjectsOfType<T>().Single();
 
     [Fact]
@@ -100,12 +89,12 @@ public class RoomTests
         var cash = CurrencyMng.CurrencyMngIns;
         int metal = cash.SynMetalNum;
         var second = Object.FindObjectsOfType<EquipmentLootBox>().Single(b => b != box);
-        int[] price = (int[])cash.GetGearRecyclePrice(second.LootAction.LootEquipmentIDList.Single()).Clone();
+        Assert.Equal(44116, second.LootAction.LootEquipmentIDList.Single()); // a core of quality 1: 100 metal, x0.8 for a core, x0.3 sold; 6 data a quality level
         Open(second);
         ui.TotalELootUIAnim.OpenComplete();
-        Assert.Equal((price[0].ToString(), price[1].ToString()), (ui.EquipSellSMReward.text, ui.EquipSellSDReward.text));
+        Assert.Equal(("24", "6"), (ui.EquipSellSMReward.text, ui.EquipSellSDReward.text));
         Click(ui.EquipSellButton.name);
-        Assert.Equal((metal + price[0], price[1]), (cash.SynMetalNum, cash.SecDataNum));
+        Assert.Equal((metal + 24, 6), (cash.SynMetalNum, cash.SecDataNum));
         Assert.Empty(ui.CurrentELootList);
         Assert.True(ui.TotalELootUIAnim.RelAnim.GetBool("Recycle"));
         Assert.Equal(new[] { id }, MachineLabUI.Instance.StoredEIDList);
@@ -137,7 +126,7 @@ public class RoomTests
     [Fact]
     public void TheMerchantSellsHisGearForMetalIntoTheLabStoreAndSaysSoWhenThePlayerCannotPay()
     {
-        Dungeon(3, metal: 150); // the merchant's room is next to the origin room, his goods cost 110 and 188
+        Dungeon(3, new MMArchiveData.MMArchive { SynMetalNum = 150 }); // the merchant's room is next to the origin room, his goods cost 110 and 188
         var merchant = WalkTo(MMDungeonGenerator.MMDGIns.TheMerchantRoom).MyMerchantNPC;
         WalkInto(merchant);
         Press(KeyCode.E);
@@ -180,11 +169,8 @@ public class RoomTests
         Clear(room);
         Assert.Equal(UnderRoomPortal.StateOfTP.Opening, portal.TPState);
         Assert.StartsWith("EventRoom", DoorIcon(room));
-        portal.MainSpAnimator.GetComponent<URPortalAnimEvent>().EnterIdleState(); // the opening clip ends
 
-        WalkInto(portal);
-        Press(KeyCode.E);
-        Wait(1.3f);
+        Down(portal);
         var player = MetalMindGameManager.PlayerSc;
         Assert.Equal((dog.URPortal.ArriveTrans.position, (DungeonRoom)dog), (player.transform.position, player.RelativeDungRoom));
         Wait(1.5f); // the quest starts: the portal behind closes, the dog house's door opens and lets out its wave
@@ -208,11 +194,7 @@ public class RoomTests
         var room = WalkTo(FirstRoom());
         var portal = (URPortal_Up)room.URPortal;
         Clear(room);
-        portal.MainSpAnimator.GetComponent<URPortalAnimEvent>().EnterIdleState(); // the opening clip ends
-        WalkInto(portal);
-        Press(KeyCode.E);
-        Wait(1.3f);
-        WalkOutOf(portal); // carried away
+        Down(portal);
         Wait(1.5f);
         var (er, player, talk) = ((UnderRoom)portal.LinkedRoom, MetalMindGameManager.PlayerSc, DialogueUIManager.DialogueMng);
         Assert.Same(er, player.RelativeDungRoom);
@@ -252,6 +234,17 @@ public class RoomTests
         Open((CurrencyLootBox)er.RoomLootActList[1].SpawnedLootBox); // the player takes the reward: the room's 50 metal
         Assert.Equal(50, CurrencyMng.CurrencyMngIns.SynMetalNum);
         NoErrors();
+    }
+
+    // The way down the cleared room's portal: its opening clip ends, the player walks into it and presses E, and is
+    // carried away.
+    static void Down(URPortal_Up portal)
+    {
+        portal.MainSpAnimator.GetComponent<URPortalAnimEvent>().EnterIdleState();
+        WalkInto(portal);
+        Press(KeyCode.E);
+        Wait(1.3f);
+        WalkOutOf(portal);
     }
 
     // The name of the portal icon on the little map's element of the room.

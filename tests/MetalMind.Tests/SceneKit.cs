@@ -26,23 +26,9 @@ public static class SceneKit
     static void FreshDataFolder(string owner) =>
         Environment.SetEnvironmentVariable("MM_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), owner, Guid.NewGuid().ToString("N")));
 
-    // A key pressed for one frame and released the next, as the start reads the keyboard.
-    public static void Press(KeyCode key)
-    {
-        MetalMindStart.Keyboard.Set(key, true);
-        UnityHost.Step();
-        MetalMindStart.Keyboard.Set(key, false);
-        UnityHost.Step();
-    }
-
-    // A key held down for the time, then released.
-    public static void Hold(KeyCode key, float seconds)
-    {
-        MetalMindStart.Keyboard.Set(key, true);
-        Wait(seconds);
-        MetalMindStart.Keyboard.Set(key, false);
-        UnityHost.Step();
-    }
+    // A key pressed for one frame and released the next, or held down for the time, as the start reads the keyboard.
+    public static void Press(KeyCode key) => MetalMindStart.Keyboard.Press(key);
+    public static void Hold(KeyCode key, float seconds) => MetalMindStart.Keyboard.Hold(key, seconds);
 
     // The active button of that name, where the cursor goes.
     public static GameObject Button(string name)
@@ -78,21 +64,35 @@ public static class SceneKit
     // ---- the game as the start runs it; the test plays the host's part (keys, clicks, triggers, clip events) ----
 
     // A new game: an empty world, no talk of a former one going on, no tutorial done (statics of the game and the
-    // dialogue plug-in), the saves in a fresh folder, on a machine in English.
-    public static void NewGame()
+    // dialogue plug-in), the saves in a fresh folder (with the archive of a former game, if given, as the game writes
+    // it), on a machine in English.
+    public static void NewGame(MMArchiveData.MMArchive saved = null)
     {
         NewScene();
         VIDE_Data.VD.EndDialogue();
         TutorialManager.HasCompletedTutorial = false;
         FreshDataFolder("MMTests");
+        if (saved != null)
+        {
+            IOHelper.CreateDirectory(Application.persistentDataPath + "/Save");
+            IOHelper.SetData(Application.persistentDataPath + "/Save/MMArchive.sav", saved);
+        }
         System.Globalization.CultureInfo.CurrentUICulture = new System.Globalization.CultureInfo("en");
     }
 
-    // A file of the saves, as the game writes it (the archive, the settings).
-    public static void Save(string folder, string file, object data)
+    // The archive that the game saved last.
+    public static MMArchiveData.MMArchive SavedArchive() =>
+        (MMArchiveData.MMArchive)IOHelper.GetData(Application.persistentDataPath + "/Save/MMArchive.sav", typeof(MMArchiveData.MMArchive));
+
+    // The pages that the clicks open: the host logs each address it is asked to open.
+    public static List<string> LinksOpened(Action clicks)
     {
-        IOHelper.CreateDirectory(Application.persistentDataPath + folder);
-        IOHelper.SetData(Application.persistentDataPath + folder + file, data);
+        var opened = new List<string>();
+        Application.LogCallback log = (text, _, _) => { if (text.StartsWith("Application.OpenURL: ")) opened.Add(text.Substring(21)); };
+        Application.logMessageReceived += log;
+        clicks();
+        Application.logMessageReceived -= log;
+        return opened;
     }
 
     // The game started as Unity starts it, played until the title shows its buttons after the logo's opening.
@@ -142,6 +142,44 @@ public static class SceneKit
         Wait(0.6f);
     }
 
+    // The player walks to the lab's machine, once he has his controls back, and presses E: the lab opens.
+    public static void OpenLab(MachineLabMachine mlm)
+    {
+        Wait(0.5f);
+        WalkInto(mlm);
+        Press(KeyCode.E);
+        Wait(2.5f);
+    }
+
+    // The lab's install: the cursor on the slot, then on the stored gear, Keypad1.
+    public static void Install(string slot)
+    {
+        Point(slot);
+        Point("EquipmentBox(Clone)");
+        Press(KeyCode.Keypad1);
+    }
+
+    // The stored gear fitted in each slot by the lab's install, once the lab's machine has worked.
+    public static void Fit(params string[] slots)
+    {
+        foreach (string slot in slots)
+        {
+            Install(slot);
+            MachineWorks(MachineLabUI.Instance.CurRelativeMLM);
+        }
+    }
+
+    // The little map's transfer: the transport machines of the rooms found end their opening clips, the map opens (Tab),
+    // the cursor clicks the room's transfer on it, and the player is carried there.
+    public static void TransferTo(DungeonRoom room)
+    {
+        foreach (DungeonRoom found in MMDungeonGenerator.MMDGIns.DiscoveredRoomList.Where(r => r.MyTPM))
+            found.MyTPM.BottomAnim.GetComponent<TPMachineAnimEvent>().EnterIdleState();
+        Press(KeyCode.Tab);
+        MetalMindStart.Buttons.Click(UnityEngine.Object.FindObjectsOfType<LittleMapRoom>().Single(m => m.RelativeDungRoom == room).MyLMTransfer.gameObject);
+        Wait(3f);
+    }
+
     // From the born place into the first level: the player walks into the rocket's entrance and presses E; the clips of
     // the rocket's launch, of the origin room's robot and of the landing cabin end (the host's events). The seed of the
     // machine's randomness fixes the level's layout and its drops.
@@ -166,17 +204,11 @@ public static class SceneKit
 
     // ---- the dungeon's shared flows: the rooms, their waves and the fights ----
 
-    // From the start into the first level's origin room. The seed fixes the level's layout and its random drops; the
-    // metal, if any, is what a former game saved.
-    public static OriginDungRoom Dungeon(int seed = 1, int metal = 0)
+    // From the start of a new game (with a former game's archive, if given) into the first level's origin room. The seed
+    // fixes the level's layout and its random drops.
+    public static OriginDungRoom Dungeon(int seed = 1, MMArchiveData.MMArchive saved = null)
     {
-        NewGame();
-        if (metal > 0)
-        {
-            var archive = new MMArchiveData.MMArchive();
-            archive.UpdateArchive(new MMArchiveManager.ArchiveDataStruct { SynMetalNum = metal, CurUnlockedEquipmentIDList = new List<int>(), AllUnlockedTalentIDList = new List<int>() });
-            Save("/Save", "/MMArchive.sav", archive);
-        }
+        NewGame(saved);
         PlayMainLevel();
         EnterDungeon(seed);
         return MMDungeonGenerator.MMDGIns.OriginDungRoom;
@@ -197,17 +229,24 @@ public static class SceneKit
         return wave.SpawnedEnemyThisWave.ToArray();
     }
 
-    // The player fires his gun (the fire clip's event) and the bullet hits the target.
-    public static void Fire(Component target)
+    // One shot of the gun in hand: Mouse0 held a frame starts its fire clip, whose events launch the bullet and end it.
+    public static Projectile.BasicProjectile Shot()
     {
-        var pool = MetalMindGameManager.GMInstance.PlayerProjectilePool;
-        var flying = pool.GetComponentsInChildren<Projectile.BasicProjectile>();
+        var gun = MetalMindGameManager.PlayerSc.CurrentWeapon;
+        var clip = gun.MySprite.GetComponent<WeaponAnimEvent>();
         MetalMindStart.Keyboard.Set(KeyCode.Mouse0, true);
         UnityHost.Step();
-        MetalMindGameManager.PlayerSc.CurrentWeapon.MySprite.GetComponent<WeaponAnimEvent>().ExecuteFireAct();
         MetalMindStart.Keyboard.Set(KeyCode.Mouse0, false);
-        foreach (var bullet in pool.GetComponentsInChildren<Projectile.BasicProjectile>().Except(flying))
-            bullet.gameObject.BroadcastMessage("OnTriggerEnter", target.GetComponentInChildren<Collider>(), SendMessageOptions.DontRequireReceiver);
+        clip.ExecuteFireAct();
+        var bullet = ((AbActWeaponLaunchPro)gun.MyFireAb.CurrentFireAct).SpawnedPro;
+        clip.EndFire();
+        return bullet;
+    }
+
+    // The player fires his gun and the bullet hits the target (the host's trigger).
+    public static void Fire(Component target)
+    {
+        Shot().gameObject.BroadcastMessage("OnTriggerEnter", target.GetComponentInChildren<Collider>(), SendMessageOptions.DontRequireReceiver);
         Wait(0.25f);
     }
 
@@ -219,6 +258,32 @@ public static class SceneKit
     }
 
     public static void Kill(Enemy enemy) => Shoot(enemy.LogicCollider.transform, () => enemy.AvatarTotalState == BasicAvatar.TotalStateOfAvatar.Dead);
+
+    // The loot box's appearing clip ends, the player walks to it and presses E, its opening clip sends its event.
+    public static void Open(RoomLootBox box)
+    {
+        box.GetComponent<LootBoxAnimEvent>().OnAppearEnd();
+        WalkInto(box);
+        Assert.Equal(box, MetalMindGameManager.PlayerSc.CurInteractObj);
+        Press(KeyCode.E);
+        box.GetComponent<LootBoxAnimEvent>().OnExactlyOpened();
+    }
+
+    // The gear box opened, its gear taken into the lab's store by a click on the loot panel; the panel's and the box's
+    // clips end. The gear's ID.
+    public static int Take(RoomLootBox box)
+    {
+        LootInfoListMng loot = LootManager.LootMngIns.LootInfoMng;
+        Open(box);
+        loot.TotalELootUIAnim.OpenComplete();
+        ELootButton gear = loot.CurrentELootList.Single();
+        Click(gear.name);
+        Wait(0.7f);
+        loot.TotalELootUIAnim.CloseBox();
+        box.GetComponent<LootBoxAnimEvent>().RecycleBox();
+        Wait(0.5f);
+        return gear.MyEquipmentID;
+    }
 
     // The player clears the room he is in: each wave comes out and he shoots it down.
     public static void Clear(DungeonRoom room)
@@ -248,13 +313,35 @@ public static class SceneKit
     public static void HitsTheMech(Component pro) =>
         pro.gameObject.BroadcastMessage("OnTriggerEnter", MetalMindGameManager.PlayerSc.LogicCollider.GetComponent<Collider>(), SendMessageOptions.DontRequireReceiver);
 
-    // The first room's scout that shoots: the player walks in and kills the first wave's scout; the second wave's
-    // comes out by the centre, within its range of him.
-    public static Enemy ShootingScout()
+    // The boss's first blow: it comes on stage (the on-stage clip's end), the camera goes back to the player, its tree
+    // picks its swing, whose clip's events dash it at the player and strike with its fist.
+    public static (RobGorilla, RobGorillaAnimEvent) BossSwings()
+    {
+        var (_, boss) = BossRoom();
+        var clips = (RobGorillaAnimEvent)boss.EnemyAnimEvent;
+        Wait(3.5f);
+        clips.FinishBossOnStage();
+        Wait(2f);
+        clips.FirstSwingDash();
+        Wait(0.3f);
+        clips.FirstSwingAtk();
+        return (boss, clips);
+    }
+
+    // The first room's first scout, out of its spawn effect once the player walks in.
+    public static (NormalDungRoom, Enemy) Scout()
     {
         Dungeon();
         var room = WalkTo(FirstRoom());
-        Kill(Spawn(room.SpawnSpecWaveEActList[0]).Single());
+        return (room, Spawn(room.SpawnSpecWaveEActList[0]).Single());
+    }
+
+    // The first room's scout that shoots: the player kills the first wave's scout; the second wave's comes out by the
+    // centre, within its range of him.
+    public static Enemy ShootingScout()
+    {
+        var (room, first) = Scout();
+        Kill(first);
         return Spawn(room.SpawnSpecWaveEActList[1]).Single();
     }
 

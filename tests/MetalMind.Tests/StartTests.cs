@@ -9,17 +9,6 @@ using static SceneKit;
 // The start of the game: the title scene, the loading scene and the main level, built as their scenes hold them.
 public class StartTests
 {
-    // The pages that the clicks open: the host logs each address it is asked to open.
-    internal static List<string> LinksOpened(System.Action clicks)
-    {
-        var opened = new List<string>();
-        Application.LogCallback log = (text, _, _) => { if (text.StartsWith("Application.OpenURL: ")) opened.Add(text.Substring(21)); };
-        Application.logMessageReceived += log;
-        clicks();
-        Application.logMessageReceived -= log;
-        return opened;
-    }
-
     [Fact]
     public void TheTitleShowsItsButtonsAfterTheLogoAndStartLeadsThroughTheLoadingSceneToTheMainLevel()
     {
@@ -89,13 +78,7 @@ public class StartTests
     [Fact]
     public void MainLevelStartReadsTheTablesAndTheArchiveAndPlacesThePlayerAtTheBornPlace()
     {
-        NewGame();
-        var archive = new MMArchiveData.MMArchive();
-        archive.UpdateArchive(new MMArchiveManager.ArchiveDataStruct
-        {
-            IsFirstTimeToEnterGame = true, SynMetalNum = 120, CurUnlockedEquipmentIDList = new List<int> { 12302, 10301, 99999 }, AllUnlockedTalentIDList = new List<int>(),
-        });
-        Save("/Save", "/MMArchive.sav", archive);
+        NewGame(new MMArchiveData.MMArchive { IsFirstTimeToEnterGame = true, SynMetalNum = 120, UnlockedEquipmentIDList = new List<int> { 12302, 10301, 99999 } });
         PlayMainLevel();
 
         MetalMindGameManager gm = MetalMindGameManager.GMInstance;
@@ -107,8 +90,7 @@ public class StartTests
         // the archive's values: of its unlocked gear, only what the table knows and has locked at first; the first entry is saved as done
         Assert.Equal(120, CurrencyMng.CurrencyMngIns.SynMetalNum);
         Assert.Equal(new List<int> { 12302 }, LootManager.LootMngIns.CurUnlockedEIDList);
-        var saved = (MMArchiveData.MMArchive)IOHelper.GetData(Application.persistentDataPath + "/Save/MMArchive.sav", typeof(MMArchiveData.MMArchive));
-        Assert.False(saved.IsFirstTimeToEnterGame);
+        Assert.False(SavedArchive().IsFirstTimeToEnterGame);
         NoErrors();
     }
 
@@ -130,9 +112,7 @@ public class StartTests
     [Fact]
     public void TheRocketTakesThePlayerFromTheBornPlaceIntoTheFirstLevelsOriginRoomWithTheRookieGuns()
     {
-        NewGame();
-        PlayMainLevel();
-        EnterDungeon();
+        Dungeon();
         MetalMindGameManager gm = MetalMindGameManager.GMInstance;
         Player player = MetalMindGameManager.PlayerSc;
         OriginDungRoom origin = MMDungeonGenerator.MMDGIns.OriginDungRoom;
@@ -148,7 +128,7 @@ public class StartTests
     [Fact]
     public void TheTurretsShotsBreakingTheMechEndTheRunBackAtTheBornPlaceAndSaveWhatIsLeft()
     {
-        Dungeon(3, metal: 120); // the merchant's room, with its turret, is next to the origin room
+        Dungeon(3, new MMArchiveData.MMArchive { SynMetalNum = 120 }); // the merchant's room, with its turret, is next to the origin room
         WalkTo(MMDungeonGenerator.MMDGIns.TheMerchantRoom);
         Player player = MetalMindGameManager.PlayerSc;
         var pool = MetalMindGameManager.GMInstance.EnermyProjectilePool;
@@ -173,8 +153,7 @@ public class StartTests
         Assert.Null(player.Weapon01);
         Assert.Null(MMDungeonGenerator.MMDGIns.OriginDungRoom);
         // back at the born place the archive is saved: the metal is lost with the run
-        var saved = (MMArchiveData.MMArchive)IOHelper.GetData(Application.persistentDataPath + "/Save/MMArchive.sav", typeof(MMArchiveData.MMArchive));
-        Assert.Equal(0, saved.SynMetalNum);
+        Assert.Equal(0, SavedArchive().SynMetalNum);
         NoErrors();
     }
 
@@ -182,13 +161,8 @@ public class StartTests
     public void TheLittleMapsTransferTakesThePlayerFromTheMerchantsRoomToTheOriginRoomsTransportMachine()
     {
         OriginDungRoom origin = Dungeon(3); // the merchant's room is next to the origin room
-        MerchantRoom merchant = WalkTo(MMDungeonGenerator.MMDGIns.TheMerchantRoom);
-        foreach (DungeonRoom room in new DungeonRoom[] { origin, merchant }) // the machines' opening clips end
-            room.MyTPM.BottomAnim.GetComponent<TPMachineAnimEvent>().EnterIdleState();
-        Press(KeyCode.Tab);
-        LittleMapRoom onMap = UnityEngine.Object.FindObjectsOfType<LittleMapRoom>().Single(m => m.RelativeDungRoom == origin);
-        Buttons.Click(onMap.MyLMTransfer.gameObject);
-        Wait(3f);
+        WalkTo(MMDungeonGenerator.MMDGIns.TheMerchantRoom);
+        TransferTo(origin);
         Player player = MetalMindGameManager.PlayerSc;
         Vector3 arrival = origin.MyTPM.TransportTrans.position;
         Assert.Same(origin, player.RelativeDungRoom);
@@ -200,9 +174,7 @@ public class StartTests
     [Fact]
     public void TheLittleMapMarksTheRoomThePlayerIsInAndDiscoversTheNextWhenHeWalksThroughTheDoor()
     {
-        NewGame();
-        PlayMainLevel();
-        EnterDungeon();
+        Dungeon();
         MMDungeonGenerator gen = MMDungeonGenerator.MMDGIns;
         Player player = MetalMindGameManager.PlayerSc;
         OriginDungRoom origin = gen.OriginDungRoom;

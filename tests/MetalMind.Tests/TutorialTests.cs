@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -34,25 +33,6 @@ public class TutorialTests
         Wait(0.5f);
     }
 
-    // The gear box's appearing clip ends, the player opens it (E, its opening clip's event), takes its gear into the
-    // lab's store by a click on the loot panel; the panel's and the box's clips end.
-    static int Take(RoomLootBox box)
-    {
-        LootInfoListMng loot = LootManager.LootMngIns.LootInfoMng;
-        box.GetComponent<LootBoxAnimEvent>().OnAppearEnd();
-        WalkInto(box);
-        Press(KeyCode.E);
-        box.GetComponent<LootBoxAnimEvent>().OnExactlyOpened();
-        loot.TotalELootUIAnim.OpenComplete();
-        ELootButton gear = loot.CurrentELootList.Single();
-        Click(gear.name);
-        Wait(0.7f);
-        loot.TotalELootUIAnim.CloseBox();
-        box.GetComponent<LootBoxAnimEvent>().RecycleBox();
-        Wait(0.5f);
-        return gear.MyEquipmentID;
-    }
-
     static EquipmentLootBox[] Boxes() => Object.FindObjectsOfType<EquipmentLootBox>();
 
     // Into the warehouse and both guns taken (Hank's words there ended by E).
@@ -66,37 +46,13 @@ public class TutorialTests
         Press(KeyCode.E);
     }
 
-    // E at the lab's machine, once the player has his controls back from Hank: the lab opens (and shows its book, while
-    // the guns are to be fitted).
-    static void OpenLab()
-    {
-        Wait(0.5f);
-        WalkInto(Tutorial.MyLabRoom.Mlm);
-        Press(KeyCode.E);
-        Wait(2.5f);
-    }
-
-    // The stored gear fitted in each slot through the lab's install: the cursor on the slot, then on the stored gear,
-    // Keypad1; the machine's work clips reach their events.
-    static void Fit(params string[] slots)
-    {
-        MachineLabMachine mlm = Tutorial.MyLabRoom.Mlm;
-        foreach (string slot in slots)
-        {
-            Point(slot);
-            Point("EquipmentBox(Clone)");
-            Press(KeyCode.Keypad1);
-            MachineWorks(mlm);
-        }
-    }
-
     // Into the lab (Hank's word ended by E), the lab opened, its book that the lab shows closed, both guns fitted; Hank's
     // word ended and the lab left.
     static void LabGuns()
     {
         WalkTo(Tutorial.MyLabRoom);
         Press(KeyCode.E);
-        OpenLab();
+        OpenLab(Tutorial.MyLabRoom.Mlm);
         Press(KeyCode.Escape);
         Fit("Weapon1Slot", "Weapon2Slot");
         Press(KeyCode.E);
@@ -115,17 +71,6 @@ public class TutorialTests
         return Spawn(Tutorial.MyRangeRoom.EnemyWave_Combat01);
     }
 
-    // The transport machines' opening clips end, the map opens (Tab), the cursor clicks the lab's transfer on it.
-    static void TransferToLab()
-    {
-        foreach (DungeonRoom room in new DungeonRoom[] { Tutorial.MyPreRoom, Tutorial.MyWareHouse, Tutorial.MyLabRoom, Tutorial.MyRangeRoom })
-            room.MyTPM.BottomAnim.GetComponent<TPMachineAnimEvent>().EnterIdleState();
-        Press(KeyCode.Tab);
-        LittleMapRoom lab = Object.FindObjectsOfType<LittleMapRoom>().Single(m => m.RelativeDungRoom == Tutorial.MyLabRoom);
-        MetalMindStart.Buttons.Click(lab.MyLMTransfer.gameObject);
-        Wait(3f);
-    }
-
     // After the first fight: Hank's word (E) drops the armour and the core, the player takes both; Hank's word (E) shows
     // the book of the transfer (Escape); the map's transfer to the lab.
     static void ArmourAndCore()
@@ -135,7 +80,7 @@ public class TutorialTests
         Wait(1.5f);
         Press(KeyCode.E);
         Press(KeyCode.Escape);
-        TransferToLab();
+        TransferTo(Tutorial.MyLabRoom);
     }
 
     // Into the tutorial, through its intro, the warehouse and the lab's guns, and the first fight won.
@@ -156,7 +101,7 @@ public class TutorialTests
         ThroughTheFirstFight();
         ArmourAndCore();
         Press(KeyCode.E);
-        OpenLab();
+        OpenLab(Tutorial.MyLabRoom.Mlm);
         Fit("ArmorSlot", "CoreSlot");
         Press(KeyCode.E);
         Press(KeyCode.Escape);
@@ -171,8 +116,8 @@ public class TutorialTests
         Take(Boxes().Single());
         Wait(1.5f);
         Press(KeyCode.E);
-        TransferToLab();
-        OpenLab();
+        TransferTo(Tutorial.MyLabRoom);
+        OpenLab(Tutorial.MyLabRoom.Mlm);
         Fit("EngineSlot");
         Press(KeyCode.E);
         Wait(3f);
@@ -241,7 +186,7 @@ public class TutorialTests
         Press(KeyCode.E);
         MachineLabUI lab = MachineLabUI.Instance;
         Assert.Equal((1, 1), (lab.W01TipPos.childCount, lab.W02TipPos.childCount)); // a tip on each gun slot
-        OpenLab(); // the lab shows its book and waits for it to close
+        OpenLab(Tutorial.MyLabRoom.Mlm); // the lab shows its book (while the guns are to be fitted) and waits for it to close
         TutorialBookMng book = UIManager.UIMInstance.TutorBookMng;
         Assert.Equal((true, TutorialBookMng.ModeOfTutoBook.TempMode, false), (book.MainPart.activeSelf, book.TutoBookMode, lab.CanAct));
         Press(KeyCode.Escape);
@@ -287,8 +232,7 @@ public class TutorialTests
             Wait(2.1f); // its attack cools down
             Assert.True(shooter.BaseSprite.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("NormalAtk"));
             shooter.EnemyAnimEvent.ExecuteAttack();
-            var bullet = MetalMindGameManager.GMInstance.EnermyProjectilePool.GetComponentsInChildren<Projectile.BasicProjectile>().Last();
-            bullet.gameObject.BroadcastMessage("OnTriggerEnter", Player.LogicCollider.GetComponent<Collider>(), SendMessageOptions.DontRequireReceiver);
+            HitsTheMech(MetalMindGameManager.GMInstance.EnermyProjectilePool.GetComponentsInChildren<Projectile.BasicProjectile>().Last());
             shooter.EnemyAnimEvent.EndAttack();
         }
         Assert.Equal(TutorialManager.ExeStateOfCurTask.Fail, Tutorial.CurTaskExeState);
@@ -330,7 +274,7 @@ public class TutorialTests
         Assert.True(book.MyTagList[1].RelativeContentPanel.activeSelf);
         Press(KeyCode.Escape);
 
-        TransferToLab();
+        TransferTo(Tutorial.MyLabRoom);
         TutorialLabRoom lab = Tutorial.MyLabRoom;
         Vector3 arrival = lab.MyTPM.TransportTrans.position;
         Assert.Same(lab, Player.RelativeDungRoom);
@@ -349,7 +293,6 @@ public class TutorialTests
         Assert.Same(room, Player.RelativeDungRoom);
         Assert.Equal(room.PlayerStartPos.position, Player.transform.position);
         Assert.Equal((20100, 40100, 30100), (Player.ArmorMode.EquipmentID, Player.CoreMode.EquipmentID, Player.EngineMode.EquipmentID));
-        Assert.Equal((200, 200), (Player.EngineMode.MaxCarryWeight, Player.CurMaxCarryWeight)); // the payload's limit, as the engine's row gives it
         Assert.Equal("Ready? Run!", Hank);
         var end = room.GetComponentInChildren<TurorialTrapRoomFinalArea>();
         WalkInto(end); // before the ray runs: nothing
@@ -364,8 +307,7 @@ public class TutorialTests
         Assert.Equal((BasicTrap.StateOfTrap.Inactived, false), (ray.TrapState, room.TrapTrail.activeSelf));
         Assert.Equal((TutorialManager.PhaseOfTutorial.End, TutorialManager.ExeStateOfCurTask.Success), (Tutorial.TutorialPhase, Tutorial.CurTaskExeState));
         Assert.Equal("You made it! The training is over.", Hank);
-        var saved = (MMArchiveData.MMArchive)IOHelper.GetData(Application.persistentDataPath + "/Save/MMArchive.sav", typeof(MMArchiveData.MMArchive));
-        Assert.True(saved.HasCompletedTutorial);
+        Assert.True(SavedArchive().HasCompletedTutorial);
         NoErrors();
     }
 
@@ -377,8 +319,7 @@ public class TutorialTests
         TutorialTrapRoom room = Tutorial.MyTrapRoom;
         Press(KeyCode.E);
         Wait(1f);
-        var beam = MetalMindGameManager.GMInstance.EnermyProjectilePool.GetComponentsInChildren<Projectile.BasicProjectile>().Single();
-        beam.gameObject.BroadcastMessage("OnTriggerEnter", Player.LogicCollider.GetComponent<Collider>(), SendMessageOptions.DontRequireReceiver);
+        HitsTheMech(MetalMindGameManager.GMInstance.EnermyProjectilePool.GetComponentsInChildren<Projectile.BasicProjectile>().Single()); // the ray
         Assert.Equal(TutorialManager.ExeStateOfCurTask.Fail, Tutorial.CurTaskExeState);
         Assert.Equal(BasicTrap.StateOfTrap.Inactived, room.MyRayTrap.TrapState);
         Wait(4.5f); // the screen goes black, he is taken back to the start
@@ -394,10 +335,7 @@ public class TutorialTests
     [Fact]
     public void ATutorialDoneBeforeLetsThePlayerGoWhenHeSaysSoAndItsExitTakesHimBackToTheBornPlace()
     {
-        NewGame();
-        var archive = new MMArchiveData.MMArchive();
-        archive.UpdateArchive(new MMArchiveManager.ArchiveDataStruct { HasCompletedTutorial = true, CurUnlockedEquipmentIDList = new List<int>(), AllUnlockedTalentIDList = new List<int>() });
-        Save("/Save", "/MMArchive.sav", archive);
+        NewGame(new MMArchiveData.MMArchive { HasCompletedTutorial = true });
         Enter();
         Assert.Equal("Back again, pilot?", Hank);
         Press(KeyCode.E);

@@ -116,7 +116,7 @@ public class IndependentPartComp : MonoBehaviour
 
     protected virtual void Update()
     {
-        if (RelativeBE.TotalState == Equipment.EquipmentState.InActive)
+        if (RelativeBE.TotalState == Equipment.EquipmentState.Locked)
         {
             return;
         }
