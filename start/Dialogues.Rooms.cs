@@ -20,7 +20,7 @@ namespace MetalMindStart
             VD.Dialogues["MerchantNPC"] = new List<VD.NodeData>
             {
                 Say("Merchant", "Welcome, traveller. Care to see my wares?", 1),
-                new VD.NodeData { isPlayer = true, comments = new[] { "Show me your goods.", "Not now." }, nextNodes = new[] { 2, 3 } },
+                Choose(("Show me your goods.", 2), ("Not now.", 3)),
                 Act("ShowGoods", -1),
                 Say("Merchant", "Come back any time.", -1),
                 Say("Merchant", "A fine choice.", -1),
@@ -37,7 +37,7 @@ namespace MetalMindStart
             {
                 Act("TowardPlayerAndTalk", 1),
                 Say("Rookie Engineer", "Overloaded, this machine might make gear. Shall I try?", 2),
-                new VD.NodeData { isPlayer = true, comments = new[] { "Go ahead.", "Not now." }, nextNodes = new[] { 3, 4 } },
+                Choose(("Go ahead.", 3), ("Not now.", 4)),
                 Act("EnterOverloadAnim", -1),
                 Say("Rookie Engineer", "Come back if you change your mind.", -1),
                 Act("TowardPlayerAndTalk", 7),
@@ -55,7 +55,7 @@ namespace MetalMindStart
             VD.Dialogues["EATestRobot"] = new List<VD.NodeData>
             {
                 Say("EA Robot", "Hello, pilot.", 1),
-                new VD.NodeData { isPlayer = true, comments = new[] { "Where do the pilots meet?", "Bye." }, nextNodes = new[] { 2, -1 } },
+                Choose(("Where do the pilots meet?", 2), ("Bye.", -1)),
                 Act("ShowCommunityLinkBoard", 3),
                 Say("EA Robot", "Here are our links.", -1),
             };

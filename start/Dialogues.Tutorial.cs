@@ -20,7 +20,7 @@ namespace MetalMindStart
                 Say("Hank", "Good. Your guns are in the warehouse next door.", 6),               // 5: the book closed
                 Act("LetPlayerGoOn", -1, Tutor),                                                 // 6
                 Say("Hank", "The boxes dropped two guns. Take both.", -1),                       // 7: in the warehouse
-                new VD.NodeData { isPlayer = true, comments = new[] { "Train me again.", "I know it all." }, nextNodes = new[] { 2, 6 } }, // 8
+                Choose(("Train me again.", 2), ("I know it all.", 6)),                           // 8
                 Say("Hank", "Now fit them in the lab next door.", -1),                           // 9: both guns taken
                 Say("Hank", "Back in the lab: fit the armour and the core.", -1),                // 10: transported to the lab
                 Say("Hank", "...", -1),                                                          // 11
@@ -35,7 +35,7 @@ namespace MetalMindStart
                 Act("DropArmorAndCoreLootBox", -1, Tutor),                                       // 20
                 Say("Hank", "Need the book again?", 23),                                         // 21: when spoken to
                 Act("ShowTutorBook_Transport", -1, Tutor),                                       // 22
-                new VD.NodeData { isPlayer = true, comments = new[] { "Show me the book.", "No, thanks." }, nextNodes = new[] { 24, -1 } }, // 23
+                Choose(("Show me the book.", 24), ("No, thanks.", -1)),                          // 23
                 Act("AloneShowTutorialBook", -1, Tutor),                                         // 24
                 Say("Hank", "Armour and core on. Back to the range.", -1),                       // 25
                 Say("Hank", "Well done. Here is an engine.", 30),                                // 26: the second fight won

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using VIDE_Data;
 
 namespace MetalMindStart
@@ -27,5 +28,9 @@ namespace MetalMindStart
         // A node that calls the method on the scripts of the object named (the dialogue's own when empty), then goes on.
         static VD.NodeData Act(string method, int next, string onObject = "") =>
             new VD.NodeData { actionMethod = method, actionObject = onObject, nextNodes = new[] { next } };
+
+        // The player's choice: his lines, each going on to its node.
+        static VD.NodeData Choose(params (string line, int next)[] choices) =>
+            new VD.NodeData { isPlayer = true, comments = choices.Select(c => c.line).ToArray(), nextNodes = choices.Select(c => c.next).ToArray() };
     }
 }

@@ -108,6 +108,15 @@ namespace MetalMindStart
             return Usable(npc, 6, "MyDialogue");
         }
 
+        // A radar with its search collider, looking for the layers of the mask within the radius (none given: the
+        // game assigns them, as it does the player's).
+        public static RadarDetecter Radar(RadarDetecter radar, int mask = 0, float radius = 0f)
+        {
+            (radar.TargetObjLayerMask, radar.SearchRadius) = (mask, radius);
+            radar.SearchCollider = radar.gameObject.AddComponent<SphereCollider>();
+            return radar;
+        }
+
         // A sound effect or music prefab, as the sound fields hold (an asset: the managers that live across scenes hold sounds).
         public static GameObject Sound() => Audio<SoundEffectObj>();
         static GameObject Audio<T>() where T : BasicAudioObj

@@ -20,8 +20,7 @@ namespace MetalMindStart
             var born = Wire(Inactive<BornPlace>("BornPlace"));
             born.MyTPM01 = Transporter(born, "TPM01");
             born.MyTPM02 = Transporter(born, "TPM02");
-            born.PlayerBornTrans = Child("PlayerBorn", born.transform).transform;
-            born.PlayerBornTrans.localPosition = new Vector3(2f, -3f, 0f);
+            born.PlayerBornTrans = Place(born, "PlayerBorn", new Vector3(2f, -3f, 0f));
             Entrance(born, "DungeonEntrance", LevelEntranceTriggerArea.TargetLevelOfEnter.Dungeon, new Vector3(-6f, 2f, 0f));
             Entrance(born, "TutorialEntrance", LevelEntranceTriggerArea.TargetLevelOfEnter.TutorialLevel, new Vector3(8f, 2f, 0f));
             var bornMng = Make<BornPlaceManager>("BornPlaceManager");

@@ -137,9 +137,7 @@ namespace MetalMindStart
             Child("BuffGroup", am.transform);
             (am.IfHasCallAnim, am.CampTag, am.CallBackType, am.FixedOriAtkDmg) = (false, Automata.TagOfCamp.Player, Automata.TypeOfCallBack.Mechanical, dmg);
             (am.IfSearchTargetBySelf, am.SearchEnerBreakTime) = (true, 0.5f);
-            am.Radar = Add<RadarDetecter>(Child("Radar", am.transform));
-            (am.Radar.TargetObjLayerMask, am.Radar.SearchRadius) = (1 << 12, 12f);
-            am.Radar.SearchCollider = am.Radar.gameObject.AddComponent<SphereCollider>();
+            am.Radar = Radar(Add<RadarDetecter>(Child("Radar", am.transform)), 1 << 12, 12f);
             var follow = am.MovementAction = Add<AutomataAttendantFollowAction>(Child("Follow", am.transform));
             follow.WorkOnInit = true;
             var atk = Add<AutomataP2PAtk>(Child("Atk", am.transform));
@@ -231,7 +229,7 @@ namespace MetalMindStart
             (player.OverHeatSoundPre, player.DissHeatSoundPre) = (Sound(), Sound());
             Wire(player);
             foreach (string n in new[] { "EnginePos", "ArmorPos", "CorePos", "BuffGroup", "AbilityInstGroup", "EquipmentLocPAbGroup" }) Child(n, player.transform);
-            player.MyRadar.SearchCollider = player.MyRadar.gameObject.AddComponent<SphereCollider>();
+            Radar(player.MyRadar);
             player.LogicCollider.AddComponent<AvaSelfCollDetecter>();
             player.BasePoint.gameObject.AddComponent<AvaSelfCollDetecter>();
             player.LogicCollider.AddComponent<BoxCollider>();

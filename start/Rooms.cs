@@ -21,8 +21,7 @@ namespace MetalMindStart
             level.BossRoomPreList.Add(BossRoom().gameObject);
             var end = Room<EndRoom>(DungeonRoom.ClassOfRoom.EndRoom);
             level.EndRoomPrefab = end.gameObject;
-            end.RelNPC = Part<BasicNPC>(end, "NPC");
-            end.RelNPC.InteractAreaSprite.AddComponent<SpriteCustomRender>();
+            end.RelNPC = NPC(Add<BasicNPC>(Child("NPC", end.transform)));
             level.LvSpecURPreList.Add(Doghouse().gameObject);
             level.LvSpecURNum = 1;
             gen.GeneralURPreList.Add(ER102().gameObject);
@@ -45,7 +44,7 @@ namespace MetalMindStart
         }
 
         // A child of the owner placed at its local position.
-        static Transform Place(Component owner, string name, Vector3 at)
+        public static Transform Place(Component owner, string name, Vector3 at)
         {
             var t = Child(name, owner.transform).transform;
             t.localPosition = at;
@@ -251,17 +250,25 @@ namespace MetalMindStart
         // (1 s) is over, it plays its fire state and shoots a bullet (15) every half second.
         static void Turret(DungeonRoom room, Vector3 at)
         {
+            var ab = Trap(room, "Turret", at, "Shoot", Mech.Bullet(15)).ab;
+            (ab.AbExeType, ab.KeepTime_AutoLoopHasKeepT, ab.TrapTargetAnimBName) = (TrapAbility.BasicTrapAbility.TypeOfAbExecution.AutoLoop_HasKeepTime, 0.5f, "Fire");
+        }
+
+        // A trap of the room at its place, in its trap group, with its animator and sprite, and its ability (named),
+        // whose core action launches the bullet from the trap, in the enemies' camp; how the ability works is the trap's.
+        public static (BasicTrap trap, TrapAbility.BasicTrapAbility ab, AbActTrapLaunchProjectile launch) Trap(DungeonRoom room, string name, Vector3 at, string ability, Projectile.BasicProjectile bullet)
+        {
             var group = Place(room, "Traps", Vector3.zero);
             room.TrapParentGroup.Add(group);
-            var turret = Add<BasicTrap>(Place(group, "Turret", at).gameObject);
-            turret.MyAnimator = turret.gameObject.AddComponent<Animator>();
-            turret.BaseSprite = turret.gameObject.AddComponent<SpriteRenderer>();
-            var ab = Add<TrapAbility.BasicTrapAbility>(Child("Shoot", turret.transform));
-            (ab.AbExeType, ab.KeepTime_AutoLoopHasKeepT, ab.TrapTargetAnimBName) = (TrapAbility.BasicTrapAbility.TypeOfAbExecution.AutoLoop_HasKeepTime, 0.5f, "Fire");
+            var trap = Add<BasicTrap>(Place(group, name, at).gameObject);
+            trap.MyAnimator = trap.gameObject.AddComponent<Animator>();
+            trap.BaseSprite = trap.gameObject.AddComponent<SpriteRenderer>();
+            var ab = Add<TrapAbility.BasicTrapAbility>(Child(ability, trap.transform));
             var launch = Add<AbActTrapLaunchProjectile>(ab.gameObject);
-            (launch.ProPre, launch.LaunchPos, launch.ProCamp) = (Mech.Bullet(15).gameObject, turret.transform, Projectile.BasicProjectile.CampOfProjectile.EnermyPro);
+            (launch.ProPre, launch.LaunchPos, launch.ProCamp) = (bullet.gameObject, trap.transform, Projectile.BasicProjectile.CampOfProjectile.EnermyPro);
             ab.TrapActions.Add(ab.CoreAction = launch);
-            turret.TrapAbilitiesList.Add(ab);
+            trap.TrapAbilitiesList.Add(ab);
+            return (trap, ab, launch);
         }
 
         // A breakable crate in the room's gizmos group (sorted and animated with the room), on the layer of breakable
@@ -289,18 +296,28 @@ namespace MetalMindStart
             (follow.KeepFollowTime, follow.MaxDisBeforeFail) = (2f, 20f);
             var chase = Ability<EnemyAbility.EnemyAb_ActThenKeepFollow>(scout, follow, "Chase", 0f);
             chase.KeepFollowAct = follow;
-            var launch = Add<AbActEnemyLaunchPro>(Child("Launch", scout.transform));
-            launch.TheProPre = Mech.Bullet(5).gameObject;
-            launch.AssignedLaunchPos = Place(scout, "Muzzle", new Vector3(0.5f, 0.5f, 0f));
-            var atk = Ability<EnemyAbility.EnemyNormalAtk>(scout, launch, "NormalAtk", 3f);
-            (atk.LaunchProAct, atk.IfForceFaceToTarget) = (launch, true);
-            var clips = scout.BaseSprite.GetComponent<EnemyAnimEvent>();
-            clips.NormalAtkAb = atk;
-            clips.AbActListRelatedWithAnimEvent.Add(follow);
-            scout.MyBT.RootTasks.AddRange(new Task[] { new ExeEnemyAbility { EnemyAbIndex = 0 },
-                new BtCdtCheckTargetDis { SearchedObjList = new SharedGameObjectList { Name = "SearchedObjList" }, AssignedDistance = 5f },
-                new BtCdtCheckEnemyAbCD { EnemyAbIndex = 1 }, new ExeEnemyAbility { EnemyAbIndex = 1 } });
+            scout.BaseSprite.GetComponent<EnemyAnimEvent>().AbActListRelatedWithAnimEvent.Add(follow);
+            scout.MyBT.RootTasks.Add(new ExeEnemyAbility { EnemyAbIndex = 0 });
+            Attack(scout, 5, 3f, 5f, new Vector3(0.5f, 0.5f, 0f));
             return scout;
+        }
+
+        // The enemy's attack, its next ability: its launch of a bullet (its damage given) from the muzzle at its place,
+        // facing the target, with its cool-down; its graph's tail: the distance check (the attack's range), the attack's
+        // cool-down check and the attack.
+        public static EnemyAbility.EnemyNormalAtk Attack(global::Enemy e, int dmg, float cd, float range, Vector3 muzzle)
+        {
+            var launch = Add<AbActEnemyLaunchPro>(Child("Launch", e.transform));
+            launch.TheProPre = Mech.Bullet(dmg).gameObject;
+            launch.AssignedLaunchPos = Place(e, "Muzzle", muzzle);
+            var atk = Ability<EnemyAbility.EnemyNormalAtk>(e, launch, "NormalAtk", cd);
+            (atk.LaunchProAct, atk.IfForceFaceToTarget) = (launch, true);
+            e.BaseSprite.GetComponent<EnemyAnimEvent>().NormalAtkAb = atk;
+            int index = e.MyAbilityList.Count - 1;
+            e.MyBT.RootTasks.AddRange(new Task[] {
+                new BtCdtCheckTargetDis { SearchedObjList = new SharedGameObjectList { Name = "SearchedObjList" }, AssignedDistance = range },
+                new BtCdtCheckEnemyAbCD { EnemyAbIndex = index }, new ExeEnemyAbility { EnemyAbIndex = index } });
+            return atk;
         }
 
         // An ability of the enemy beside its action, playing the body state named, with its cool-down.
@@ -335,9 +352,7 @@ namespace MetalMindStart
             e.LogicCollider.layer = 12;
             e.LogicCollider.AddComponent<SphereCollider>();
             e.HPBarPos = Place(e, "HPBarPos", new Vector3(0f, 1.5f, 0f));
-            e.MyRadar = Part<RadarDetecter>(e, "Radar");
-            e.MyRadar.TargetObjLayerMask = 1 << 10;
-            e.MyRadar.SearchCollider = e.MyRadar.gameObject.AddComponent<SphereCollider>();
+            e.MyRadar = Radar(Part<RadarDetecter>(e, "Radar"), 1 << 10);
             e.MyAgent = e.gameObject.AddComponent<UnityEngine.AI.NavMeshAgent>();
             e.MyBT = Wire(e.gameObject.AddComponent<BehaviorTree>());
             e.MyBT.SetVariable("SearchedObjList", new SharedGameObjectList { Value = new List<GameObject>() });

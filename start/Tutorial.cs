@@ -1,5 +1,3 @@
-using BehaviorDesigner.Runtime;
-using BehaviorDesigner.Runtime.Tasks;
 using UnityEngine;
 using static MetalMindStart.Inspector;
 using static MetalMindStart.MainLevel;
@@ -66,17 +64,7 @@ namespace MetalMindStart
         static TutorialTargetEnemy Target()
         {
             var target = Enemy<TutorialTargetEnemy>(1000);
-            var launch = Add<AbActEnemyLaunchPro>(Child("Launch", target.transform));
-            launch.TheProPre = Mech.Bullet(25).gameObject;
-            launch.AssignedLaunchPos = Child("Muzzle", target.transform).transform;
-            var atk = Add<EnemyAbility.EnemyNormalAtk>(launch.gameObject);
-            (atk.TargetBodyAnimStateName, atk.OriCDTime, atk.LaunchProAct, atk.IfForceFaceToTarget) = ("NormalAtk", 2f, launch, true);
-            atk.EnemyAbActionList.Add(launch);
-            target.MyAbilityList.Add(atk);
-            target.BaseSprite.GetComponent<EnemyAnimEvent>().NormalAtkAb = atk;
-            target.MyBT.RootTasks.AddRange(new Task[] {
-                new BtCdtCheckTargetDis { SearchedObjList = new SharedGameObjectList { Name = "SearchedObjList" }, AssignedDistance = 10f },
-                new BtCdtCheckEnemyAbCD { EnemyAbIndex = 0 }, new ExeEnemyAbility { EnemyAbIndex = 0 } });
+            Attack(target, 25, 2f, 10f, Vector3.zero);
             return target;
         }
 
@@ -85,27 +73,18 @@ namespace MetalMindStart
         // third action, the ray's shut-down sound, is played when the tutorial stops it.
         static BasicTrap RayTrap(DungeonRoom room)
         {
-            var group = Child("Traps", room.transform).transform;
-            room.TrapParentGroup.Add(group);
-            var trap = Add<BasicTrap>(Child("RayTrap", group));
-            trap.IfEnterWorkOnRoomActive = false;
-            trap.MyAnimator = trap.gameObject.AddComponent<Animator>();
-            trap.BaseSprite = trap.gameObject.AddComponent<SpriteRenderer>();
-            var ab = Add<TrapAbility.BasicTrapAbility>(Child("Ray", trap.transform));
-            (ab.AbExeType, ab.IfWaitForFirstBreak) = (TrapAbility.BasicTrapAbility.TypeOfAbExecution.AutoLoop_Once, false);
             var ray = Mech.Bullet(1000);
             (ray.ExtraOriProSpd, ray.ExtraOriProLifeTime) = (0f, 60f);
-            var cast = Add<AbActTrapLaunchProjectile>(ab.gameObject);
-            (cast.ProPre, cast.LaunchPos, cast.ProCamp) = (ray.gameObject, trap.transform, Projectile.BasicProjectile.CampOfProjectile.EnermyPro);
+            var (trap, ab, cast) = Trap(room, "RayTrap", Vector3.zero, "Ray", ray);
+            trap.IfEnterWorkOnRoomActive = false;
+            (ab.AbExeType, ab.IfWaitForFirstBreak) = (TrapAbility.BasicTrapAbility.TypeOfAbExecution.AutoLoop_Once, false);
             (cast.IfProFollowLaunchPos, cast.CanThroughTarget) = (true, true);
-            ab.TrapActions.Add(ab.CoreAction = cast);
             foreach (string sound in new[] { "Hum", "ShutDown" })
             {
                 var play = Add<AbActSpawnSoundEffect>(Child(sound, ab.transform));
                 (play.SFXPrefab, play.SpawnPos) = (Sound(), trap.transform);
                 ab.TrapActions.Add(play);
             }
-            trap.TrapAbilitiesList.Add(ab);
             return trap;
         }
 
