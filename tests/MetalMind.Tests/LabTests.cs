@@ -100,9 +100,7 @@ public class LabTests
     {
         MachineLabMachine mlm = EnterLab(Saved(data: 55));
         Player player = MetalMindGameManager.PlayerSc;
-        Point("Weapon1Slot");
-        Press(KeyCode.Keypad2);
-        MachineWorks(mlm);
+        Unload("Weapon1Slot");
         Click("TalentPoolTag");   // talents of 13 mass in all: 193 of the 200 carried, 40 of them shields
         for (int level = 0; level < 3; level++) HoldClick("Talent10001", 1.2f);
         HoldClick("Talent11001", 1.2f);
@@ -126,12 +124,10 @@ public class LabTests
     [Fact]
     public void HoldingFLongEnoughOnAStoredGearRecyclesItForMetalAndData()
     {
-        MachineLabMachine mlm = EnterLab();
+        EnterLab();
         MachineLabUI lab = MachineLabUI.Instance;
         CurrencyMng cash = CurrencyMng.CurrencyMngIns;
-        Point("Weapon1Slot");
-        Press(KeyCode.Keypad2);
-        MachineWorks(mlm);
+        Unload("Weapon1Slot");
         Point("EquipmentBox(Clone)");
 
         Hold(KeyCode.F, 1.5f);
@@ -149,11 +145,9 @@ public class LabTests
     [Fact]
     public void LeftShiftComparesAStoredGunWithTheOtherSlotAndPreviewsThePayloadWhileXTogglesThePropertyPanel()
     {
-        MachineLabMachine mlm = EnterLab();
+        EnterLab();
         MachineLabUI lab = MachineLabUI.Instance;
-        Point("Weapon1Slot");
-        Press(KeyCode.Keypad2);
-        MachineWorks(mlm);
+        Unload("Weapon1Slot");
         Point("EquipmentBox(Clone)");
         Text equippedName = lab.EquippedGearDetailPanel.DetailBoxList[0].TextList[0];
         RectTransform change = lab.WeightChangePartRect;   // the weight bar's part that the change takes, 100 wide for the 200 carried

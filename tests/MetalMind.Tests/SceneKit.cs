@@ -169,6 +169,14 @@ public static class SceneKit
         }
     }
 
+    // The lab's unload: the cursor on the slot, Keypad2; its gear goes to the store once the lab's machine has worked.
+    public static void Unload(string slot)
+    {
+        Point(slot);
+        Press(KeyCode.Keypad2);
+        MachineWorks(MachineLabUI.Instance.CurRelativeMLM);
+    }
+
     // The little map's transfer: the transport machines of the rooms found end their opening clips, the map opens (Tab),
     // the cursor clicks the room's transfer on it, and the player is carried there.
     public static void TransferTo(DungeonRoom room)
