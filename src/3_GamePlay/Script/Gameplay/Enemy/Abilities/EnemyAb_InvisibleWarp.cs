@@ -37,6 +37,8 @@ namespace EnemyAbility
         protected override void ExeAbilityFunc()
         {
             base.ExeAbilityFunc();
+            Act_HideSelf.OnHideCompleteEvent -= OnHideComplete;
+            Act_HideSelf.OnShowCompleteEvent -= OnShowComplete;
             Act_HideSelf.OnHideCompleteEvent += OnHideComplete;
             Act_HideSelf.OnShowCompleteEvent += OnShowComplete;
             switch (ExeWarpType)
