@@ -159,7 +159,8 @@ public class AbActBodyEq_Trans_Warp : BodyEqAbAction
         m_startPosArr[0] = MyPlayer.transform.position;
         m_startPosArr[1] = MyPlayer.transform.position + m_crossRight;
         m_startPosArr[2] = MyPlayer.transform.position - m_crossRight;
-        m_actuWorkDis = MaxTransportDis + addDis;
+        float _reqDis = m_ActuTransportDis;
+        m_actuWorkDis = _reqDis + addDis;
 
         float _minDis = m_actuWorkDis + 100f;
         int _minIndex = -1;
@@ -184,7 +185,7 @@ public class AbActBodyEq_Trans_Warp : BodyEqAbAction
             }
         }
 
-        m_ActuTransportDis = (_minIndex != -1) ? m_ActuTransportDis : MaxTransportDis;
+        m_ActuTransportDis = (_minIndex != -1) ? m_ActuTransportDis : _reqDis;
 
         // 距离校正
         if (_minIndex != -1)
@@ -200,7 +201,7 @@ public class AbActBodyEq_Trans_Warp : BodyEqAbAction
         }
         else
         {
-            m_ActuTransportDis = MaxTransportDis;
+            m_ActuTransportDis = _reqDis;
         }
 
 
