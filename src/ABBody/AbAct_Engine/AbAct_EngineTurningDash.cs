@@ -609,7 +609,7 @@ public class AbAct_EngineTurningDash : BodyEqAbAction
             // 无输入就是沿着原本方向
         }
 
-        m_CurDashVec = Vector3.RotateTowards(m_CurDashVec, m_InputDashVec, OriDashRotateSpd * Time.deltaTime, 0.0f);
+        m_CurDashVec = Vector3.RotateTowards(m_CurDashVec, m_InputDashVec, DashRotateSpd * Time.deltaTime, 0.0f);
     }
 
     protected virtual void EnterBrakeStage()
@@ -668,7 +668,10 @@ public class AbAct_EngineTurningDash : BodyEqAbAction
 
 
         // 刹车声音
-        BrakeSE = AudioManager.PlaySoundEffect(BrakeSEPre, this.transform.position);
+        if (AbActionState == StateOfAbAction.Running)
+        {
+            BrakeSE = AudioManager.PlaySoundEffect(BrakeSEPre, this.transform.position);
+        }
 
         // 持续冲刺循环音效的结束
         StopDashLoopSE();
