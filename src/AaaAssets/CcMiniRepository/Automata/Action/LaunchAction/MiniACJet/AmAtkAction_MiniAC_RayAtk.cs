@@ -45,6 +45,10 @@ public class AmAtkAction_MiniAC_RayAtk : AutomataP2PAtk {
     protected override void ActualP2PAtkFunc()
     {
         base.ActualP2PAtkFunc();
+        if (MiniACJet.CurTargetEnermy == null)
+        {
+            return;
+        }
         Vector3 m_ToTargetVec = (MiniACJet.CurTargetEnermy.transform.position - MiniACJet.transform.position).normalized;
         //发射球形子弹特效
         MiniACJet.SpawnEffectAnim(AtkEffectPre, MiniACJet.transform.position, m_ToTargetVec, Automata.TypeOfEffectRSort.CoverAm);
