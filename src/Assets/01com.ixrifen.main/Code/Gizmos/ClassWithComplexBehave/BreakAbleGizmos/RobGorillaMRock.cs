@@ -109,7 +109,7 @@ public class RobGorillaMRock : BreakAbleGizmos
     {
         if (other.gameObject.layer == 11)
         {
-            if(!(other.gameObject.CompareTag("Bunker") && other.gameObject.GetComponent<RobGorillaMRock>()))
+            if(MRockState != StateOfMRock.Static && !(other.gameObject.CompareTag("Bunker") && other.gameObject.GetComponent<RobGorillaMRock>()))
                 StopAndGetReady();//无论另一个障碍物是什么，都本身停止
         }
 
