@@ -15,6 +15,7 @@ public class GKK36Wreckage : BasicGizmos
     public float OffsetRadius = 3f;                                 //随机落点时生成的允许的偏离范围
     [Tooltip("移动时间")]
     public float MoveTime = 1.8f;                                      //移动时间
+    private float baseMoveTime = -1f;                               //未修正的移动时间
     [Tooltip("移动的基准距离")]
     public float MoveBaseDistance = 4.0f;                           //移动的基准距离，超过该距离加长运行时间
     [Tooltip("DrK36站立释放技能的位置")]
@@ -88,7 +89,11 @@ public class GKK36Wreckage : BasicGizmos
 
 
         //修正移动时间
-        MoveTime *= multiple;
+        if (baseMoveTime < 0f)
+        {
+            baseMoveTime = MoveTime;
+        }
+        MoveTime = baseMoveTime * multiple;
 
         transform.DOMove(TargetPosition, MoveTime).OnComplete(() =>
         {
