@@ -1097,6 +1097,11 @@ public class BasicTalentPAbBoxUI : MachineLabUIButton
             m_SpawnedPAbList.Clear();
         }
 
+        if (CurPAbLevel > 1)
+        {
+            m_Player.RemoveExtraMassFromTalentPool(DeltaMassEachLv * (CurPAbLevel - 1));
+        }
+
         CurPAbLevel = 0;
 
         if (PAbInstallType == TypeOfPAbInstall.ByLevelUpdate && LvPointBox)
@@ -1257,7 +1262,8 @@ public class BasicTalentPAbBoxUI : MachineLabUIButton
                         }
                         else
                         {
-                            CWBuffValue_ToBeChanged = LTWWhichEffectMaxCW.EffectValueList[i];
+                            CWBuffValue_BeforeActingPAb = (actionType == TypeOfAction.Install) ? 0f : LTWWhichEffectMaxCW.EffectValueList[i];
+                            CWBuffValue_ToBeChanged = (actionType == TypeOfAction.Uninstall) ? 0f : LTWWhichEffectMaxCW.EffectValueList[i];
                         }
                     }
                     break;
@@ -1341,7 +1347,7 @@ public class BasicTalentPAbBoxUI : MachineLabUIButton
         {
             WillOWAfterChangeCW = true;
             int diff = totalMass - totalMaxCW;
-            int unloadShield = diff / m_Player.PerShieldMass;
+            int unloadShield = (diff + m_Player.PerShieldMass - 1) / m_Player.PerShieldMass;
             if (unloadShield <= m_Player.ShieldValue)
             {
                 CanVoidOWByUnloadShield = true;
