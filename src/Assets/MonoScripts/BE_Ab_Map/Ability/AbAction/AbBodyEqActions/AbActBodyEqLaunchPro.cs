@@ -285,7 +285,8 @@ public class AbActBodyEqLaunchPro : BodyEqAbAction {
         AbActionState = StateOfAbAction.Running;
 
         int switchIndex = 0;
-        while(switchIndex < TargetLaunchNum) {
+        int launchNum = IfRandomLaunchNum ? Random.Range(TargetMinLaunchNum, TargetMaxLaunchNum + 1) : TargetLaunchNum;
+        while(switchIndex < launchNum) {
             GeneralOneByOneLaunchFunc();
             yield return new WaitForSeconds(OneByOneBreakTime);
             switchIndex++;
