@@ -301,6 +301,18 @@ public class IndeWeaponLikePart : IndependentPartComp
                 }
                 break;
         }
+
+        if (HasEnterLimArea)
+        {
+            if (dotResult_v >= 0)
+            {
+                HasEnterUpperLimArea = true;
+            }
+            else
+            {
+                HasEnterLowerLimArea = true;
+            }
+        }
     }
 
 
