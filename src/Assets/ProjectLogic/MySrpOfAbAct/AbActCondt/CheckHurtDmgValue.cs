@@ -24,7 +24,7 @@ namespace AbActCondt
             {
                 case TargetOfCheck.HurtedTarget:
                     if (MyPAb.TriggerActionType == BasicPassiveAbility.TypeOfTriggerAction.OnOwnerDmgAva
-                        && MyPAb.MainAction.AvaOwnerAtked)
+                        && MyPAb.MainAction.AvaOwnerAtked && MyPAb.MainAction.AvaOwnerAtked is Enemy)
                     {
                         float _dmgValue = (MyPAb.MainAction.AvaOwnerAtked as Enemy).FinalHurtVThisTime;
                         float _compValue = (MyPAb.MyAvaOwner.MaxShieldValue + MyPAb.MyAvaOwner.MaxStructValue) * CompareRate;
