@@ -199,6 +199,23 @@ public class MechTests
     }
 
     [Fact]
+    public void OnAMachineThatWritesDecimalsWithACommaTheArmoursShieldStillTakesAFifthOffAScoutsShot()
+    {
+        var machine = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try
+        {
+            ScoutShotHits(ShootingScout()); // the tables' decimals, such as the armour's 0.2, read as written
+            Assert.Equal((36, 100), (Mech.ShieldValue, Mech.StructValue));
+            NoErrors();
+        }
+        finally
+        {
+            System.Globalization.CultureInfo.CurrentCulture = machine;
+        }
+    }
+
+    [Fact]
     public void TheBossBlowKnocksTheMechBackWhichCantMoveUntilItsHitBackBuffEnds()
     {
         BossSwings(); // its blow meets the mech

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using PathologicalGames;
@@ -93,11 +94,11 @@ public class ELootButton : BasicSingleButton {
         Wdata.Name = tempEqData[2];
         Wdata.Mass = int.Parse(tempEqData[4]);
         Wdata.Dmg = int.Parse(tempEqData[5]);
-        Wdata.AtkSpd = float.Parse(tempEqData[6]);
-        Wdata.HeatIncr = float.Parse(tempEqData[9]);
-        Wdata.HeatTime = float.Parse(tempEqData[10]);
-        Wdata.RotateSpeed = float.Parse(tempEqData[12]);
-        Wdata.CritChance = float.Parse(tempEqData[13]);
+        Wdata.AtkSpd = float.Parse(tempEqData[6], CultureInfo.InvariantCulture);
+        Wdata.HeatIncr = float.Parse(tempEqData[9], CultureInfo.InvariantCulture);
+        Wdata.HeatTime = float.Parse(tempEqData[10], CultureInfo.InvariantCulture);
+        Wdata.RotateSpeed = float.Parse(tempEqData[12], CultureInfo.InvariantCulture);
+        Wdata.CritChance = float.Parse(tempEqData[13], CultureInfo.InvariantCulture);
         tempEqData = MetalMindGameManager.GMInstance.GetEDesByID(EID);
         Wdata.Description = tempEqData[3];
         Wdata.AbilityDescription = tempEqData[4];
@@ -109,7 +110,7 @@ public class ELootButton : BasicSingleButton {
         MachineLabUI.ArmorDataForUI Adata = new MachineLabUI.ArmorDataForUI();
         Adata.Name = tempEqData[2];
         Adata.Mass = int.Parse(tempEqData[4]);
-        Adata.VoidDamageRate = float.Parse(tempEqData[18]);
+        Adata.VoidDamageRate = float.Parse(tempEqData[18], CultureInfo.InvariantCulture);
         Adata.MaxSieldValue = int.Parse(tempEqData[16]);
         Adata.MaxStructValue = int.Parse(tempEqData[17]);
         Adata.CurrentStructValue = Adata.MaxStructValue;
@@ -128,8 +129,8 @@ public class ELootButton : BasicSingleButton {
         Edata.Name = tempEqData[2];
         Edata.Mass = int.Parse(tempEqData[4]);
         Edata.CarryWeight = int.Parse(tempEqData[19]);
-        Edata.MaxSpeed = float.Parse(tempEqData[20]);
-        Edata.MinSpeed = float.Parse(tempEqData[21]);
+        Edata.MaxSpeed = float.Parse(tempEqData[20], CultureInfo.InvariantCulture);
+        Edata.MinSpeed = float.Parse(tempEqData[21], CultureInfo.InvariantCulture);
         tempEqData = MetalMindGameManager.GMInstance.GetEDesByID(EID);
         Edata.Description = tempEqData[3];
         Edata.AbilityDescription = tempEqData[4];
@@ -144,8 +145,8 @@ public class ELootButton : BasicSingleButton {
         MachineLabUI.CoreDataForUI Cdata = new MachineLabUI.CoreDataForUI();
         Cdata.Name = tempEqData[2];
         Cdata.Mass = int.Parse(tempEqData[4]);
-        Cdata.ElecLimDelta = float.Parse(tempEqData[23]);
-        Cdata.ElecRecover = float.Parse(tempEqData[24]);
+        Cdata.ElecLimDelta = float.Parse(tempEqData[23], CultureInfo.InvariantCulture);
+        Cdata.ElecRecover = float.Parse(tempEqData[24], CultureInfo.InvariantCulture);
         tempEqData = MetalMindGameManager.GMInstance.GetEDesByID(EID);
         Cdata.Description = tempEqData[3];
         Cdata.AbilityDescription = tempEqData[4];

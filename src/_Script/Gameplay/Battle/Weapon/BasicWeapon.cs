@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using DG.Tweening;
 using Projectile;
@@ -305,14 +306,14 @@ namespace Weapon
         {
             base.InitData(weaponData);
             table_DmgPerHit = Int32.Parse(weaponData[6]); //每次的基础伤害
-            OriginAtkSpeed = float.Parse(weaponData[7]); //发射速率
+            OriginAtkSpeed = float.Parse(weaponData[7], CultureInfo.InvariantCulture); //发射速率
             table_ProLifeTime = 0; //弹道持续时间
             table_ProSpd = 0; //弹道速度
-            table_HeatInc = float.Parse(weaponData[8]); //热量增加值
-            OriOverheatTime = float.Parse(weaponData[9]); //满载热量后的过载时间
+            table_HeatInc = float.Parse(weaponData[8], CultureInfo.InvariantCulture); //热量增加值
+            OriOverheatTime = float.Parse(weaponData[9], CultureInfo.InvariantCulture); //满载热量后的过载时间
             table_AtkAccuracy = 0; //准确度
-            table_RotateSpd = float.Parse(weaponData[10]); //转速
-            table_CritChance = float.Parse(weaponData[11]); //暴击率
+            table_RotateSpd = float.Parse(weaponData[10], CultureInfo.InvariantCulture); //转速
+            table_CritChance = float.Parse(weaponData[11], CultureInfo.InvariantCulture); //暴击率
             table_HitForceV = 0;
             table_HitTime = 0; //武器击退时间
 

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 public class BasicArmor : BodyEquipment
@@ -76,7 +77,7 @@ public class BasicArmor : BodyEquipment
         base.InitData(data);
         OriMaxShieldValue = int.Parse(data[12]);
         OriMaxStructValue = int.Parse(data[13]);
-        MyShieldDmgVoidRate = float.Parse(data[14]);
+        MyShieldDmgVoidRate = float.Parse(data[14], CultureInfo.InvariantCulture);
 
         currentStructV = OriMaxStructValue;
 

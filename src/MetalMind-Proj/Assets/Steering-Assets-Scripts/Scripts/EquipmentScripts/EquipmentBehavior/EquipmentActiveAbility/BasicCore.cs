@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -20,8 +21,8 @@ public class BasicCore : Equipment
     {
         base.InitData(Data);
 
-        ExtraElecMaxLim = float.Parse(Data[19]);
-        ExtraElecRecover = float.Parse(Data[20]);
+        ExtraElecMaxLim = float.Parse(Data[19], CultureInfo.InvariantCulture);
+        ExtraElecRecover = float.Parse(Data[20], CultureInfo.InvariantCulture);
     }
 
     protected override void InitDescript(string[] Data)
