@@ -723,6 +723,12 @@ namespace Projectile
 
                             ifCheck = true;
                         }
+                        else
+                        {
+                            endPos = rayStartPositon + rayOrient * this.RayMaxDistance;
+                            this.CurrentImpactInfor.EndPosition = endPos;
+                            this.CurrentImpactInfor.ContinueBouncy = false;
+                        }
                     }
                 }
                 else
@@ -739,7 +745,7 @@ namespace Projectile
                         endPos = transform.position + rayOrient * 0.1f;  // sprite < projectile == 激光占据位置 > head
                         this.CurrentImpactInfor.ContinueBouncy = false;
                     }
-                    else
+                    else if (ifCheck)
                     {
                         this.CurrentImpactInfor.ContinueBouncy = true;
                         this.CurrentImpactInfor.EndPosition = endPos;
@@ -749,6 +755,12 @@ namespace Projectile
                         Vector3 nextbounceOrient = Vector3.Reflect(transform.right, this.CurrentImpactInfor.NextJumpOrient);
 
                         this.CurrentImpactInfor.NextJumpOrient = nextbounceOrient;   // 创建和此段弹道同方向的弹道
+                    }
+                    else
+                    {
+                        endPos = rayStartPositon + rayOrient * this.RayMaxDistance;
+                        this.CurrentImpactInfor.EndPosition = endPos;
+                        this.CurrentImpactInfor.ContinueBouncy = false;
                     }
                 }
 
