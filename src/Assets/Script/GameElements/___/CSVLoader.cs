@@ -24,7 +24,7 @@ public class CSVLoader
     }
     public static string[] GetDataById(int id, string[][] dataArray)
     {
-        for (int i = 1; i < dataArray.Length - 1; i++)
+        for (int i = 1; i < dataArray.Length; i++)
         {
             string findId = string.Format("\n{0}", id);
             if (dataArray[i][0] == findId)
