@@ -100,6 +100,14 @@ public class ESimpleDataInScene : EquipmentDetailTextBox
         }
     }
 
+    private void ClearCompareText()
+    {
+        for (int i = 0; i < CompareTextList.Count; i++)
+        {
+            CompareTextList[i].text = "";
+        }
+    }
+
     public void CompareWithTargetE(Equipment targetE)
     {
 
@@ -229,6 +237,7 @@ public class ESimpleDataInScene : EquipmentDetailTextBox
     public void CompareArmorProperty(MachineLabUI.ArmorDataForUI data)
     {
         ShowCompareText(true);
+        ClearCompareText();
         float massDistance = Mathf.Abs(TempArmorData.Mass - data.Mass);
         if (TempArmorData.Mass - data.Mass > 0)
         {
@@ -302,6 +311,7 @@ public class ESimpleDataInScene : EquipmentDetailTextBox
     public void CompareEngineProperty(MachineLabUI.EngineDataForUI data)
     {
         ShowCompareText(true);
+        ClearCompareText();
         float massDistance = Mathf.Abs(TempEngineData.Mass - data.Mass);
         if (TempEngineData.Mass - data.Mass > 0)
         {
@@ -375,6 +385,7 @@ public class ESimpleDataInScene : EquipmentDetailTextBox
     public void CompareCoreProperty(MachineLabUI.CoreDataForUI data)
     {
         ShowCompareText(true);
+        ClearCompareText();
         float massDistance = Mathf.Abs(TempCoreData.Mass - data.Mass);
         if (TempCoreData.Mass - data.Mass > 0)
         {
