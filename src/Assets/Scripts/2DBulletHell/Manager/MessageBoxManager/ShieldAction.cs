@@ -100,7 +100,7 @@ public class ShieldAction : BasicUI
                 }
                 else if (index >= MetalMindGameManager.PlayerSc.MaxShieldValue)
                 {
-                    index = MetalMindGameManager.PlayerSc.MaxShieldValue;
+                    index = MetalMindGameManager.PlayerSc.ShieldValue;
                 }
                 else if (index >= MetalMindGameManager.PlayerSc.ShieldValue)
                 {
