@@ -57,7 +57,7 @@ public class AbActRotateATrans : BasicAbAction
     protected void CheckClockToward()
     {
         int OriData = (int)ClockToward;
-        if (MyAvaOwner)
+        if (MyAvaOwner && IfChangeClockTowardByAvaFace)
         {
             //根据owner面向改变旋转方向
             switch (MyAvaOwner.CharaToward)
