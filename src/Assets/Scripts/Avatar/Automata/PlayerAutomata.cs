@@ -783,6 +783,7 @@ public class PlayerAutomata : BehavAvatar
     {
         for (int i = 0; i < SpecialActionsList.Count; i++)
         {
+            if (i != index) continue;
             SpecialActionsList[i].OnInitFunction();
             SpecialActionsList[i].OnExecute();
         }
