@@ -784,6 +784,7 @@ public class BasicWeaponFireAb : BasicAbility
                         }
                         break;
                     case TypeOfFinishFire.Suspend:
+                    case TypeOfFinishFire.CancelByNextCombo:
                         CompleteFireAb(stopType);
                         break;
                 }
@@ -862,12 +863,12 @@ public class BasicWeaponFireAb : BasicAbility
     //为当前过程读取队列连招数据
     protected void ActiveCurComboData()
     {
-        //若出现Index为-1或者按照下一段数值溢出队列Count时中断
+        //若出现Index为-1或者溢出队列Count时中断
         if (CurrentComboIndex < 0)
         {
             return;
         }
-        if (CurrentComboIndex + 1 > FireComboQueue.Count - 1)
+        if (CurrentComboIndex > FireComboQueue.Count - 1)
         {
             return;
         }
@@ -879,7 +880,7 @@ public class BasicWeaponFireAb : BasicAbility
         StopCurrentFire(TypeOfFinishFire.CancelByNextCombo);
 
         //确定目标连招数据
-        if (AutoEnterNextComboFlag)
+        if (AutoEnterNextComboFlag && CurrentComboIndex + 1 < FireComboQueue.Count)
         {
             CurComboFireData = FireComboQueue[CurrentComboIndex + 1];
             CurrentComboIndex += 1;
