@@ -254,7 +254,7 @@ public class BasicAvatar : BasicObj
     [HideInInspector]
     public float DmgRateToDotObjLowerLim=1f;
     [HideInInspector]
-    public float DmgRateToSDObjLowerLim=10f;
+    public float DmgRateToSDObjLowerLim=1f;
     [HideInInspector]
     public float ShutDownTimeRateLowerLim=0.1f;
 
@@ -2641,7 +2641,7 @@ public class BasicAvatar : BasicObj
 
     public virtual void EffectOnFlameDotDmgRate()
     {
-        tempFlameDotDmgRate = OriFlameDotDmgRate + GlobalFalmeDotDmgRate;
+        tempFlameDotDmgRate = OriFlameDotDmgRate * GlobalFalmeDotDmgRate;
 
         if(tempFlameDotDmgRate> FlameDotDmgRateUpperLim)
         {
@@ -2660,7 +2660,7 @@ public class BasicAvatar : BasicObj
     public virtual void EffectOnDmgRateToDotObj()
     {
 
-        tempDmgRateToDotObj = OriDmgRateToDotObj + GlobalDmgRateToDotObj;
+        tempDmgRateToDotObj = OriDmgRateToDotObj * GlobalDmgRateToDotObj;
 
         if (tempDmgRateToDotObj > DmgRateToDotObjUpperLim)
         {
@@ -2697,7 +2697,7 @@ public class BasicAvatar : BasicObj
 
     public virtual void EffectOnShutDownTimeRate()
     {
-        tempShutDownTimeRate = OriShutDownTimeRate + GlobalShutDownTimeRate;
+        tempShutDownTimeRate = OriShutDownTimeRate * GlobalShutDownTimeRate;
 
         if(tempShutDownTimeRate> ShutDownTimeRateUpperLim)
         {
@@ -2969,7 +2969,7 @@ public class BasicAvatar : BasicObj
         var tempGiz = tranform.GetComponent<BasicGizmos>();
         tempGiz.ChangeSortOrder(tempValue);
         var temPieceGiz = tempGiz as PiecesGizmos;
-        temPieceGiz.m_BounceTimeOnGround = 1;
+        if (temPieceGiz != null) temPieceGiz.m_BounceTimeOnGround = 1;
 
         return tempGiz;
     }
