@@ -145,6 +145,7 @@ public class BasicBreakableTrap : BasicTrap, IBreakableObj
         curHPRate = 1;
         CurBrokenProgIndex = 0;
         BreakState = StateOfBreak.Intact;
+        m_ExcuteFlag = false;
 
         if (IfFromSpawn)
             m_oriLocPos = transform.localPosition;
