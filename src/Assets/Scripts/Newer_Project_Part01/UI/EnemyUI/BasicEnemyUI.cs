@@ -35,7 +35,11 @@ public class BasicEnemyUI : BasicUI
     public override void OnDespawned()
     {
         base.OnDespawned();
-        
+        if (m_Timer != null)
+        {
+            StopCoroutine(m_Timer);
+            m_Timer = null;
+        }
     }
 
     public virtual void InitData(Enemy owner)
