@@ -20,7 +20,7 @@ public class PropertyTextUI : BasicPureInfoBoxUI
 
     protected override void Awake()
     {
-        base.Start();
+        base.Awake();
 
         ArmorBox = TextParent.Find("ArmorDetailPanel").GetComponent<EquipmentDetailTextBox>();
         ArmorBox.gameObject.SetActive(false);
