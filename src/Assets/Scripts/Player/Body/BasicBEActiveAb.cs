@@ -953,6 +953,25 @@ public class BasicBEActiveAb : BasicAbility
     {
         GeneralFuncOnSkillEnd();
         SkillReleaseState = StateOfSkillRelease.NotWorking;
+        if (SwitchAnimState == StateOfSwitchAnim.SwitchedState || SwitchAnimState == StateOfSwitchAnim.NegativeSwitch)
+        {
+            if (CanWalkAfterSwitch == false)
+            {
+                MyPlayerOwner.RecoverCanMoveByGo(this.gameObject);
+            }
+            if (CanRotWAfterSwitch == false)
+            {
+                MyPlayerOwner.RecoverRotWByGo(this.gameObject);
+            }
+            if (CanFlipBodyAfterSwitch == false)
+            {
+                MyPlayerOwner.RecoverFlipBodyByGo(this.gameObject);
+            }
+            if (CanAtkAfterSwitch == false)
+            {
+                MyPlayerOwner.RecoverCanFireByGo(this.gameObject);
+            }
+        }
         SwitchAnimState = StateOfSwitchAnim.Origin;
         if (PosSwitchAnimStateName != string.Empty && NegSwitchAnimStateName != string.Empty)
         {
