@@ -101,10 +101,13 @@ public class MainPauseMenu : MonoBehaviour
         tempTex.text = tempStr;
 
 
-        tempTex = HelpButton.RelText;
-        tempStr = UITextManager.PM_Primary_Help;
-        HelpButton.RelTextOnPEnter.text = tempStr;
-        tempTex.text = tempStr;
+        if (HelpButton)
+        {
+            tempTex = HelpButton.RelText;
+            tempStr = UITextManager.PM_Primary_Help;
+            HelpButton.RelTextOnPEnter.text = tempStr;
+            tempTex.text = tempStr;
+        }
 
 
         tempTex = QuitButton.RelText;
@@ -144,9 +147,12 @@ public class MainPauseMenu : MonoBehaviour
             == default(MetalMindGameManager.PartOfGame) ? false : true);
 
         //-TUTORIAL_VER_based
-        InsMenu.HelpButton.gameObject.SetActive
-            (MetalMindGameManager.GMInstance.GamePart
-            == MetalMindGameManager.PartOfGame.InTutorial ? false : true);
+        if (InsMenu.HelpButton)
+        {
+            InsMenu.HelpButton.gameObject.SetActive
+                (MetalMindGameManager.GMInstance.GamePart
+                == MetalMindGameManager.PartOfGame.InTutorial ? false : true);
+        }
 
         InsMenu.QuitButton.gameObject.SetActive(true);
         InsMenu.Background.SetActive(true);
