@@ -26,7 +26,7 @@ public class TalentBoxNonEntityPAb : BasicTalentPAbBoxUI
         //额外的质量增益
         m_Player.AddExtraMassFromTalentPool(DeltaMassOnInstall);
         //安装天赋需要货币
-        CurrencyMng.CurrencyMngIns.CostCurrency(CurrencyMng.TypeOfCurrency.SyntheticMetal, InstallCostCurrency);
+        CurrencyMng.CurrencyMngIns.CostCurrency(CurrencyMng.TypeOfCurrency.SecrectData, InstallCostCurrency);
 
         HasBeenInstalled = true;
         MachineLabUI.Instance.ScanInfoManager.UpdateInfoAfterEquiping();
