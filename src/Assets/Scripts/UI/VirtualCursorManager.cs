@@ -235,7 +235,7 @@ public class VirtualCursorManager : MonoBehaviour
     {
         if (VirtualCursorObj == null) { return Vector3.zero; }
 
-        Vector3 Temp_Pos = Camera.main.ScreenToWorldPoint(VirtualCursorObj.transform.localPosition - new Vector3(-m_ScreenW / 2, -m_ScreenH / 2, 0.0f));
+        Vector3 Temp_Pos = Camera.main.ScreenToWorldPoint(new Vector3(VirtualCursorObj.transform.localPosition.x / 1920 * m_ScreenW, VirtualCursorObj.transform.localPosition.y / 1080 * m_ScreenH, VirtualCursorObj.transform.localPosition.z) - new Vector3(-m_ScreenW / 2, -m_ScreenH / 2, 0.0f));
         Temp_Pos = new Vector3(Temp_Pos.x, Temp_Pos.y,0.0f);
 
         return Temp_Pos;
