@@ -410,6 +410,11 @@ public partial class Equipment : BasicObj
     public virtual void HideEquip()
     {
         ClearSpriteColorAnim();
+        if (SpriteAlpha != null)
+        {
+            SpriteAlpha.Kill(false);
+            SpriteAlpha = null;
+        }
         MySpriteRender.enabled = false;
         RelativePlayer.TriggerOnHideCompleteEvent();
         StopTrailEffect();
