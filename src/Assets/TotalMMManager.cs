@@ -38,6 +38,8 @@ public class TotalMMManager : MonoBehaviour
         switch(Application.systemLanguage)
         {
             case SystemLanguage.Chinese:
+            case SystemLanguage.ChineseSimplified:
+            case SystemLanguage.ChineseTraditional:
                 TitleInterfaceMng.TitleInfMngIns.OptionInterface.SubPage_GameSettingRoot.LanguageSelectFunc(0);
                 break;
             case SystemLanguage.English:

@@ -30,6 +30,17 @@ public class StartTests
     }
 
     [Fact]
+    public void OnAChineseMachineTheTitleFirstOpensInChinese()
+    {
+        NewGame();
+        System.Globalization.CultureInfo.CurrentUICulture = new System.Globalization.CultureInfo("zh-CN");
+        OpenTitle(); // no settings saved yet: the machine's language
+        Assert.Equal(TotalMMManager.LanguageOfGame.Chinese, TotalMMManager.TotalMMMng.GameLanguage);
+        Assert.Equal("开始游戏", TitleInterfaceMng.TitleInfMngIns.StartButton.RelText.text);
+        NoErrors();
+    }
+
+    [Fact]
     public void EscapeGoesBackFromTheOptionsSubPageAndPageToTheTitleWhereEscapeOrTheQuitButtonQuitsTheGame()
     {
         NewGame();

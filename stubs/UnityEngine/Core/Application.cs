@@ -7,8 +7,9 @@ using System.IO;
 
 namespace UnityEngine
 {
-    // The game has its texts in Chinese and English; any other language is Unknown here.
-    public enum SystemLanguage { Chinese, English, Unknown }
+    // The game has its texts in Chinese and English; any other language is Unknown here. Chinese is the older
+    // value: a Chinese system reports ChineseSimplified or ChineseTraditional.
+    public enum SystemLanguage { Chinese, ChineseSimplified, ChineseTraditional, English, Unknown }
 
     public static class Application
     {
@@ -36,7 +37,7 @@ namespace UnityEngine
             {
                 switch (CultureInfo.CurrentUICulture.TwoLetterISOLanguageName)
                 {
-                    case "zh": return SystemLanguage.Chinese;
+                    case "zh": return CultureInfo.CurrentUICulture.Name.Contains("Hant") || CultureInfo.CurrentUICulture.Name is "zh-TW" or "zh-HK" or "zh-MO" ? SystemLanguage.ChineseTraditional : SystemLanguage.ChineseSimplified;
                     case "en": return SystemLanguage.English;
                     default: return SystemLanguage.Unknown;
                 }
