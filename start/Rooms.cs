@@ -246,8 +246,8 @@ namespace MetalMindStart
             });
         }
 
-        // A turret of the room, in its trap group, which works while the player is in the room: once its first break
-        // (1 s) is over, it plays its fire state and shoots a bullet (15) every half second.
+        // A turret of the room, in its trap group, which works while the player is in the room: after each break
+        // (1 s), it plays its fire state and shoots a bullet (15), for its keep time (half a second).
         static void Turret(DungeonRoom room, Vector3 at)
         {
             var ab = Trap(room, "Turret", at, "Shoot", Mech.Bullet(15)).ab;

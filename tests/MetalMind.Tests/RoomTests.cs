@@ -251,7 +251,7 @@ public class RoomTests
     static string DoorIcon(DungeonRoom room) => Object.FindObjectsOfType<LittleMapRoom>().Single(r => r.RelativeDungRoom == room).SpawnedDoorIcon.name;
 
     [Fact]
-    public void TheMerchantRoomsTurretShootsThePlayerAfterItsFirstBreakAndAgainAfterEachKeepTimeAndStopsWhenHeLeaves()
+    public void TheMerchantRoomsTurretShootsThePlayerAfterItsFirstBreakAndAgainAfterEachKeepTimeAndBreakAndStopsWhenHeLeaves()
     {
         var origin = Dungeon(3); // the merchant's room is next to the origin room
         var room = MMDungeonGenerator.MMDGIns.TheMerchantRoom;
@@ -268,7 +268,10 @@ public class RoomTests
         int health = player.StructValue + player.ShieldValue;
         HitsTheMech(shot);
         Assert.Equal(health - 12, player.StructValue + player.ShieldValue); // 15 less the origin armour's shield void rate 0.2
-        Wait(0.5f);
+        Wait(0.5f); // its keep time is over: it breaks again
+        Assert.False(trap.MyAnimator.GetBool("Fire"));
+        Assert.Empty(pool.GetComponentsInChildren<Projectile.BasicProjectile>());
+        Wait(1f);
         Assert.Single(pool.GetComponentsInChildren<Projectile.BasicProjectile>()); // the next shot
 
         WalkTo(origin); // the player leaves

@@ -211,6 +211,7 @@ namespace TrapAbility
             switch (AbExeType)
             {
                 case TypeOfAbExecution.AutoLoop_Once:
+                case TypeOfAbExecution.AutoLoop_HasKeepTime:
                     AutoLoopBreakTimerAfterEndAb();
                     break;
             }
