@@ -85,8 +85,8 @@ public class BossIndieHPBar : BasicBattleInfoUI
 
         StructBar.fillAmount = (float)RelativeBoss.StructValue / MaxStructV;
         ShieldBar.fillAmount = (float)RelativeBoss.ShieldValue/ MaxShieldV;
-        StructEffectBar.fillAmount = StructBar.fillAmount;
-        ShieldEffectBar.fillAmount = ShieldBar.fillAmount;
+        if (StructEffectBar) StructEffectBar.fillAmount = StructBar.fillAmount;
+        if (ShieldEffectBar) ShieldEffectBar.fillAmount = ShieldBar.fillAmount;
         BossHitDownBar.fillAmount = RelativeBoss.CurHitDownV / RelativeBoss.HitDownMaxValue;
     }
     /// <summary>
