@@ -119,8 +119,8 @@ public class EnemyHPBar : BasicBattleInfoUI
         }
         StructBar.fillAmount = (float)RelativeEnemy.StructValue / MaxStructV;
         ShieldBar.fillAmount = (float)RelativeEnemy.ShieldValue / MaxShieldV;
-        StructEffectBar.fillAmount = StructBar.fillAmount;
-        ShieldEffectBar.fillAmount = ShieldBar.fillAmount;
+        if (StructEffectBar) StructEffectBar.fillAmount = StructBar.fillAmount;
+        if (ShieldEffectBar) ShieldEffectBar.fillAmount = ShieldBar.fillAmount;
     }
     /// <summary>
     /// 让血条不可见
