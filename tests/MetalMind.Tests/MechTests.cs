@@ -48,6 +48,7 @@ public class MechTests
         Assert.Equal((8, Projectile.BasicProjectile.CampOfProjectile.PlayerPro), (shot.CurProDmg, shot.ProjectileCamp));
         Assert.Equal(5f, gun.CurHeatValue); // the rookie bullet's heat
         Assert.Equal(0.05f, Boxes.WB02.HeatBarImage.fillAmount, 3); // the second gun's box shows it
+        Assert.Equal(0.622f, BattleInfoShowMng.BIMInstance.WeaponHUD.HeatHUD.fillAmount, 3); // so does the HUD by the mech, past its base 0.6
         Assert.Equal(BasicWeaponFireAb.WorkStateOfFire.NotWorking, gun.MyFireAb.FireWorkState);
         HitsTheMech(shot); // passing through its own mech: no harm
         Assert.Equal((40, 100), (Mech.ShieldValue, Mech.StructValue));

@@ -32,7 +32,7 @@ public class PlayerWeaponBattleHUD : MonoBehaviour
     {
         if (MyPlayer.CurrentWeapon)
         {
-            HeatHUD.fillAmount = 0.8f + MyPlayer.CurrentWeapon.CurHeatRate * (1 - HeatRateOffsetValue) * HeatRateFixRate;
+            HeatHUD.fillAmount = HeatRateOffsetValue + MyPlayer.CurrentWeapon.CurHeatRate * (1 - HeatRateOffsetValue) * HeatRateFixRate;
             HeatPin.fillAmount = MyPlayer.CurrentWeapon.CurHeatRate;
         }
         else
