@@ -983,6 +983,7 @@ public class TutorialManager : MonoBehaviour
     public void CombatWithTargetEnemyAgain()
     {
         TutorialPhase = PhaseOfTutorial.Combat01;
+        CurTaskExeState = ExeStateOfCurTask.Running;
         MyRangeRoom.SpawnEnemyForCombat();
         TutorialRob.ConvertToIdleTalkNode();
     }
