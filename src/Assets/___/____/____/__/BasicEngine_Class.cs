@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using Random = UnityEngine.Random;
 
@@ -116,9 +117,9 @@ public class BasicEngine : BodyEquipment
     protected override void InitData(string[] Data)
     {
         base.InitData(Data);
-        MaxCarryWeight = int.Parse(Data[15]);
-        MaxSpeed = float.Parse(Data[16]);
-        MinSpeed = float.Parse(Data[17]);
+        MaxCarryWeight = int.Parse(Data[15], CultureInfo.InvariantCulture);
+        MaxSpeed = float.Parse(Data[16], CultureInfo.InvariantCulture);
+        MinSpeed = float.Parse(Data[17], CultureInfo.InvariantCulture);
         OriginArmorMass = LootManager.LootMngIns.OriginArmorMass;
         FreeMassThresold = OriginArmorMass + Mass;
 
