@@ -488,6 +488,18 @@ public class EffectAnimObj :MonoBehaviour
 
     public virtual void DetachFromTargetAva()
     {       
+        if(LifeTimeSFX)
+        {
+            LifeTimeSFX.StopAndDespawnSFX();
+            LifeTimeSFX = null;
+        }
+
+        if(null != StretchAxisTw)
+        {
+            StretchAxisTw.Kill();
+            StretchAxisTw = null;
+        }
+
         if (m_EffectPool && m_EffectPool.IsSpawned(transform))
         {
             m_EffectPool.Despawn(transform);
