@@ -63,6 +63,8 @@ public class ParticleEffectGo : MonoBehaviour
         if (theObj.BaseSprite == null)
             return;
 
+        TheSyncObj = theObj;
+
         switch (RSortSyncType)
         {
             case TypeOfRenderSortSync.CoverTheObj:
