@@ -573,7 +573,7 @@ public class AvaWithIndeWeapon : BasicAvatar
     //BUFF效果：
     public override void EffectOnPerHitDamage()
     {
-        if (ClassType == TypeOfClass.Player)
+        if (ClassType == TypeOfClass.Player && CurrentWeapon)
         {
             CurrentWeapon.UpdatePerHitDamage();
         }
@@ -584,7 +584,7 @@ public class AvaWithIndeWeapon : BasicAvatar
     }
     public override void EffectOnAtkSpeed()
     {
-        if (BodyStruct == StructOfBody.WithIndieWeapon)
+        if (BodyStruct == StructOfBody.WithIndieWeapon && CurrentWeapon)
         {
             CurrentWeapon.UpdateAtkSpeed();
         }
@@ -595,7 +595,7 @@ public class AvaWithIndeWeapon : BasicAvatar
     }
     public override void EffectOnProSpeed()
     {
-        if (ClassType == TypeOfClass.Player)
+        if (ClassType == TypeOfClass.Player && CurrentWeapon)
         {
             CurrentWeapon.UpdateProSpeed();
         }
@@ -632,7 +632,7 @@ public class AvaWithIndeWeapon : BasicAvatar
     }
     public override void EffectOnHitForce()
     {
-        if (ClassType == TypeOfClass.Player)
+        if (ClassType == TypeOfClass.Player && CurrentWeapon)
         {
             CurrentWeapon.UpdateHitForce();
         }
@@ -643,7 +643,7 @@ public class AvaWithIndeWeapon : BasicAvatar
     }
     public override void EffectOnHitTime()
     {
-        if (ClassType == TypeOfClass.Player)
+        if (ClassType == TypeOfClass.Player && CurrentWeapon)
         {
             CurrentWeapon.UpdateHitTime();
         }
