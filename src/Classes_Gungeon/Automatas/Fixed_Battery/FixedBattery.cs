@@ -134,6 +134,7 @@ public class FixedBattery : Automata
         }
         else if (m_CurDeltaAngle <= 1f)
         {
+            m_curAimTime = 0;
             SearchedTargetFlag = false;
             TriggerAttack();
         }
