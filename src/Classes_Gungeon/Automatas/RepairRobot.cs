@@ -103,7 +103,7 @@ public class RepairRobot : Automata
             InMaxDis = false;
         }
 
-        if (IfNeedRepair && InMaxDis && AMTotalState != TotalStateOfAM.Idle)
+        if (IfNeedRepair && InMaxDis && (AMTotalState == TotalStateOfAM.Idle || AMTotalState == TotalStateOfAM.Working))
         {
             CanRepair = true;
         }
