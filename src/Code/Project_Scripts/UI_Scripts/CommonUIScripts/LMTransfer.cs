@@ -25,6 +25,7 @@ public class LMTransfer : MonoBehaviour
     public void InitData(LittleMapRoom lmr)
     {
         RelativeLMRoom = lmr;
+        MyTPM = null;
 
         if(RelativeLMRoom.RelativeDungRoom.MyTPM)
         {
