@@ -34,5 +34,6 @@ public class CurrencyHeapLoot : InteractiveObj
     {
         base.ActualInteractFunc();
         CurrencyMng.CurrencyMngIns.GetCurrency(CurrencyType, CurrencyNum);
+        gameObject.SetActive(false);
     }
 }
