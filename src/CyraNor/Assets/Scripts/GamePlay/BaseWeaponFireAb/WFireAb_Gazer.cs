@@ -39,10 +39,6 @@ public class WFireAb_Gazer : BasicWeaponFireAb
 
     protected void GazeTargetAndSwitchFireAct()
     {
-        if (m_HasLoadPowerPro)
-        {
-            return;
-        }
         // 武器装备中才进行检测
         if (MyWeaponOwner.TotalState != Equipment.EquipmentState.Active)
         {
@@ -106,7 +102,7 @@ public class WFireAb_Gazer : BasicWeaponFireAb
             // 瞄准计时器重置
             m_Timer = 0.0f;
         }
-        else
+        else if (!m_HasLoadPowerPro)
         {
             // 瞄准对象成功,进行计时
             m_Timer += Time.fixedDeltaTime;
