@@ -13,5 +13,9 @@ public class LTWPropByWeaponNum : LTWPropByCountLayers
         {
             base.CalculateEffectVByStage(targetCountNum);
         }
+        else
+        {
+            base.CalculateEffectVByStage(0);
+        }
     }
 }
