@@ -190,6 +190,7 @@ public class LTWPropertyPAb : BasicPassiveAbility
             {
                 MyAvaOwner.RemoveBuffByIns(m_SpawnedBuffList[i], Buff.TypeOfEnding.NaturalEnding);
             }
+            m_SpawnedBuffList.Clear();
         }
     }
 
