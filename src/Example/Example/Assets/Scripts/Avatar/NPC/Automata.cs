@@ -1270,6 +1270,10 @@ public class Automata : BasicAvatar
     {
         for (int i = 0; i < SpecialActionsList.Count; i++)
         {
+            if (i != index)
+            {
+                continue;
+            }
             SpecialActionsList[i].OnInitFunction();
             SpecialActionsList[i].OnExecute();
         }
