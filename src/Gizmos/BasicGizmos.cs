@@ -638,6 +638,10 @@ public class BreakAbleGizmos : BasicGizmos,IBreakableObj
     {
         if(other.gameObject.layer == 10 || other.gameObject.layer == 12)   // 10 表示 EnemyBullet  12表示 PlayerBullet
         {
+            if((DmgSourceLim == TypeOfDmgSourceLim.OnlyPlayer && other.gameObject.layer == 12) || (DmgSourceLim == TypeOfDmgSourceLim.OnlyEnemy && other.gameObject.layer == 10))
+            {
+                return;
+            }
             if(DamageTakingType == TypeOfDamageTaking.DestroyOnceTrigger)
             {
 
