@@ -61,18 +61,18 @@ public class LootEqDetailBox : EquipmentDetailTextBox
         float num3 = Mathf.Abs(MyWeaponData.AtkSpd - data.AtkSpd);
         if (MyWeaponData.AtkSpd - data.AtkSpd < 0)
         {
-            CompareTextList[1].color = Color.green;
-            CompareTextList[1].text = "+" + num3.ToString("F1");
+            CompareTextList[6].color = Color.green;
+            CompareTextList[6].text = "+" + num3.ToString("F1");
         }
         else if (MyWeaponData.AtkSpd - data.AtkSpd > 0f)
         {
-            CompareTextList[1].color = Color.red;
-            CompareTextList[1].text = "-" + num3.ToString();
+            CompareTextList[6].color = Color.red;
+            CompareTextList[6].text = "-" + num3.ToString();
         }
         else if (MyWeaponData.AtkSpd - data.AtkSpd == 0f)
         {
-            CompareTextList[1].color = Color.yellow;
-            CompareTextList[1].text = "--";
+            CompareTextList[6].color = Color.yellow;
+            CompareTextList[6].text = "--";
         }
         float num4 = Mathf.Abs(MyWeaponData.CritChance - data.CritChance);
         if (MyWeaponData.CritChance - data.CritChance > 0f)

@@ -151,18 +151,18 @@ public class ESimpleDataInScene : EquipmentDetailTextBox
         float atkSpdDistance = Mathf.Abs(TempWeaponData.AtkSpd - data.AtkSpd);
         if (TempWeaponData.AtkSpd - data.AtkSpd < 0)
         {
-            CompareTextList[1].color = Color.green;
-            CompareTextList[1].text = "+" + atkSpdDistance.ToString("F1");
+            CompareTextList[6].color = Color.green;
+            CompareTextList[6].text = "+" + atkSpdDistance.ToString("F1");
         }
         else if (TempWeaponData.AtkSpd - data.AtkSpd > 0)
         {
-            CompareTextList[1].color = Color.red;
-            CompareTextList[1].text = "-" + atkSpdDistance.ToString();
+            CompareTextList[6].color = Color.red;
+            CompareTextList[6].text = "-" + atkSpdDistance.ToString();
         }
         else if (TempWeaponData.AtkSpd - data.AtkSpd == 0)
         {
-            CompareTextList[1].color = Color.yellow;
-            CompareTextList[1].text = "--";
+            CompareTextList[6].color = Color.yellow;
+            CompareTextList[6].text = "--";
         }
 
 
