@@ -39,6 +39,7 @@ public class ScanInfoEBox : BasicSingleButton
     public virtual void AssignRelativeData(int EID)
     {
         this.EID = EID;
+        m_ICONPath = "Test/";
         List<string> tempStrList = new List<string>();
 
         if (EID != 0)
