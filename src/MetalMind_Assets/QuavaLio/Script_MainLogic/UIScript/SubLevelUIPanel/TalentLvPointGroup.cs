@@ -27,6 +27,13 @@ public class TalentLvPointGroup : MonoBehaviour
     public void InitLvPointGroup(BasicTalentPAbBoxUI talentBox)
     {
         //销毁原有节点
+        for (int i = 0; i < LitImgList.Count; i++)
+        {
+            if (UIPool.IsSpawned(LitImgList[i].transform))
+            {
+                UIPool.Despawn(LitImgList[i].transform);
+            }
+        }
         for (int i = 0; i < ButtomImgList.Count; i++)
         {
             if (UIPool.IsSpawned(ButtomImgList[i].transform))
