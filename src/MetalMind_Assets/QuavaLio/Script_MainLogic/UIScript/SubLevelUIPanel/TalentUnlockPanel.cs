@@ -85,6 +85,11 @@ public class TalentUnlockPanel : MonoBehaviour
     }
 
 
+    protected void OnDestroy()
+    {
+        UITextManager.UITextDefIns.OnLangChangeEvent -= UpdateUIText;
+    }
+
     protected void UpdateUIText()
     {
         Text_GeneralArea.text = UITextManager.Gen;
