@@ -228,6 +228,8 @@ public class PiecesGizmos : BasicGizmos {
         }
         else {
             m_TargetMoveTime = Random.Range (CurGizmovementOption.MinMoveTime, CurGizmovementOption.MaxMoveTime);
+
+            m_CurrentOri = transform.up;
         }
 
         BaseSprite.sortingOrder = -5;
