@@ -123,6 +123,7 @@ public class MechTests
         Shot();
         Press(KeyCode.Mouse1);
         Assert.Equal(0f, gun.CurHeatValue); // 30% of the full heat vented
+        Assert.False(Boxes.ActiveCoolDisableAnim.enabled); // no refusal's tip
         Assert.Single(Mech.VEffectTrans_Center.GetComponentsInChildren<EffectAnimObj>()); // the vent's effect on the mech
         Assert.True(Boxes.PlayerDissHeatCDImg.enabled);
         Shot();

@@ -784,7 +784,7 @@ public class Player : AvaWithIndeWeapon
             !IsShutDown && PlayerTotalActPermitState == PlayerTotalActPermit.Free)
         {
             SpecialKeyAction();
-            HoldSpecialKeyAction();
+            if (!Input.GetMouseButtonDown(1)) { HoldSpecialKeyAction(); }
         }
     }
 
@@ -2167,7 +2167,7 @@ public class Player : AvaWithIndeWeapon
         if(future>CurMaxCarryWeight)
             {
             int extra =future - CurMaxCarryWeight;
-            finalShieldCount -= extra;
+            finalShieldCount = Mathf.Max(0, shieldNum - Mathf.CeilToInt((float)extra / PerShieldMass));
             }
         else
             {
