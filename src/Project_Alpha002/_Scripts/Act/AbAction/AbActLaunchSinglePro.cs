@@ -44,7 +44,7 @@ public class AbActLaunchSinglePro : AbActLaunchProjectile
 
     protected override bool CheckSpecificExtraCond()
     {
-        bool CondFlag = false;
+        bool CondFlag = LaunchPosAndVecType == TypeOfLaunchPosAndVec.ByCustom;
         if (LaunchPosAndVecType == TypeOfLaunchPosAndVec.ByPassiveWay && RelativePAb)
         {
             switch (PAbProLaunchVecType)
