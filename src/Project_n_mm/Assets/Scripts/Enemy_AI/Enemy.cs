@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class Enemy : BehavAvatar
@@ -66,19 +67,19 @@ public class Enemy : BehavAvatar
         //這傢伙的Ability list在unity inspector上直接拖上去
         
         m_tableData = MetalMindGameManager.GMInstance.GetEnermyDataByID(EnermyID);
-        AlarmRange = float.Parse(m_tableData[3]);
-        StartAttackingRange = float.Parse(m_tableData[4]);
-        StopDistance = float.Parse(m_tableData[5]);
+        AlarmRange = float.Parse(m_tableData[3], CultureInfo.InvariantCulture);
+        StartAttackingRange = float.Parse(m_tableData[4], CultureInfo.InvariantCulture);
+        StopDistance = float.Parse(m_tableData[5], CultureInfo.InvariantCulture);
         if (StartAttackingRange < StopDistance) //攻擊范圍要大於等於停止距離
         {
             StartAttackingRange = StopDistance;
         }
-        OriMoveSpeed = float.Parse(m_tableData[6]);
-        TowardSpeed = float.Parse(m_tableData[7]);
-        OriAimRotateSpd = float.Parse(m_tableData[8]);
+        OriMoveSpeed = float.Parse(m_tableData[6], CultureInfo.InvariantCulture);
+        TowardSpeed = float.Parse(m_tableData[7], CultureInfo.InvariantCulture);
+        OriAimRotateSpd = float.Parse(m_tableData[8], CultureInfo.InvariantCulture);
         MaxShieldValue = int.Parse(m_tableData[9]);
         MaxStructValue = int.Parse(m_tableData[10]);
-        ShieldDmgVoidRate = float.Parse(m_tableData[11]);
+        ShieldDmgVoidRate = float.Parse(m_tableData[11], CultureInfo.InvariantCulture);
 
         InitDetectData();
 
