@@ -48,7 +48,7 @@ public class AbActChangeElecV : BasicAbAction
             {
                 if (IfNeedEnoughElec)
                 {
-                    if (MyPlayer.ElectricityValue < (MyPlayer.CurElecMaxLim * DeltaElecV))
+                    if (MyPlayer.ElectricityValue < (DeltaElecType == TypeOfDeltaV.ByFixedValue ? DeltaElecV : MyPlayer.CurElecMaxLim * DeltaElecV))
                     {
                         ifPassExecuteCheck = false;
                     }
