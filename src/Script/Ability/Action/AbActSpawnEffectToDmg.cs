@@ -146,6 +146,7 @@ public class AbActSpawnEffectToDmg : BasicAbAction
         base.ExecuteAction();
 
         //根据实际情况，匹配不同的参数
+        FinalHpRateV = RateAboutDmg;
         if (TheTaretAva.ClassType == BasicAvatar.TypeOfClass.Enemy)
         {
             Enemy MyEnemy = TheTaretAva as Enemy;
