@@ -22,7 +22,10 @@ public class AbActToggleEneAimLaser : BasicAbAction
 
     protected override void ExecuteAction()
     {
-        MyEnemy.IndieWeaponObj.StartAimLaser();
+        if (TargetToggle)
+            MyEnemy.IndieWeaponObj.StartAimLaser();
+        else
+            MyEnemy.IndieWeaponObj.CancleAimLaser();
     }
     public override void SuspendAction()
     {
