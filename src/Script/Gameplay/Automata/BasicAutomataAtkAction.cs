@@ -129,7 +129,7 @@ public class BasicAutomataAtkAction : BasicAutomataAction
 
     public virtual void TriggerAttack() {
 
-        if (m_CanTriggerAtk && RelativeAutomata.AMTotalState == Automata.TotalStateOfAM.Idle || IgnoreCurAnimState) {
+        if (m_CanTriggerAtk && (RelativeAutomata.AMTotalState == Automata.TotalStateOfAM.Idle || IgnoreCurAnimState)) {
             //1.检查攻击条件
             IfPassAtkCondtThisTime = CheckAmAtkCondition();
             if (!IfPassAtkCondtThisTime) {
