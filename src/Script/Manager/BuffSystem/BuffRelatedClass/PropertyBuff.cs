@@ -280,13 +280,13 @@ public class PropertyBuff : Buff
                 TargetPlayer.EffectOnChargeTime();
                 break;
             case TypeOfProperty.DmgRateToDotObj:
-                CalculateActualValueByPlus();
+                CalculateActualValueByMulti();
                 TargetAvatar.GlobalDmgRateToDotObj *= ActualEffectValue;
                 TargetAvatar.EffectOnDmgRateToDotObj();
                 break;
             case TypeOfProperty.DmgRateToSDObj:
                 CalculateActualValueByPlus();
-                TargetAvatar.GlobalDmgRateToShutDownObj *= ActualEffectValue;
+                TargetAvatar.GlobalDmgRateToShutDownObj += ActualEffectValue;
                 TargetAvatar.EffectOnDmgRateToSDObj();
                 break;
             case TypeOfProperty.AAbStrength:
@@ -518,7 +518,7 @@ public class PropertyBuff : Buff
                 TargetAvatar.EffectOnDmgRateToDotObj();
                 break;
             case TypeOfProperty.DmgRateToSDObj:
-                TargetAvatar.GlobalDmgRateToShutDownObj /= ActualEffectValue;
+                TargetAvatar.GlobalDmgRateToShutDownObj -= ActualEffectValue;
                 TargetAvatar.EffectOnDmgRateToSDObj();
                 break;
             case TypeOfProperty.AAbStrength:
@@ -587,9 +587,9 @@ public class PropertyBuff : Buff
             m_SpawnedBuffStateNode.ChangeText(CurSuperposTimes.ToString());
         }
         RefreshBuff();
+        RecoverTargetAvaProperty();
         //更新效果值
         EffectValue = CurSuperposTimes * m_EachLayerEffectValue;
-        RecoverTargetAvaProperty();
         UpdateTargetAvaProperty();
         if (TargetAvatar.ClassType == BasicAvatar.TypeOfClass.Player)
         {
