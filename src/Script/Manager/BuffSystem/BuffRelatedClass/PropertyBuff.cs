@@ -92,7 +92,7 @@ public class PropertyBuff : Buff
             EffectValue = sourceC.EffectValue;
             DurationTime = sourceC.DurationTime;
         }
-        if (durationTime <= 0)
+        if (DurationTime <= 0)
         {
             DurationTime = 0.5f;
         }
@@ -113,7 +113,7 @@ public class PropertyBuff : Buff
             m_EachLayerEffectValue = sourceC.EffectValue;
             DurationTime = sourceC.DurationTime;
         }
-        if (durationTime <= 0)
+        if (DurationTime <= 0)
         {
             DurationTime = 0.5f;
         }

@@ -28,7 +28,7 @@ public class SpecialStateBuff : Buff
             SpecialStateType = sourceC.SpecialStateType;
             DurationTime = sourceC.DurationTime;
         }
-        if (durationTime <= 0)
+        if (DurationTime <= 0)
         {
             DurationTime = 0.5f;
         }
