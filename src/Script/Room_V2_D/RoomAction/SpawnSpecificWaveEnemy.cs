@@ -265,15 +265,22 @@ namespace RoomActions {
             SpawnedEnemyThisWave.Clear();
             InitCurCanUseSpawnTrans();
             for (int i = 0; i < FinalEnemySpawnInfo.Count; i++) {
-                CurSpawningEnemyIndex++;
                 if (FinalEnemySpawnInfo[i].Pos != null) {
                     if(FinalEnemySpawnInfo[i].EnemyID != 0) {
+                        CurSpawningEnemyIndex++;
                         SpawnEnemyShowEffect(FinalEnemySpawnInfo[i].Pos.position, RelativeRoom, FinalEnemySpawnInfo[i].EnemyID);
                     }
                 }
                 //记录 目标生成时间
                 float time = i < SpawnInfoByWaveLv.Count - 1 ? SpawnBreakBaseTime : 0;
                 yield return new WaitForSeconds(time);
+            }
+            if (IsSpawning && CurSpawningEnemyIndex <= 0) {
+                if (OnSpawnCompletedEvent != null) {
+                    OnSpawnCompletedEvent();
+                    OnSpawnCompletedEvent = null;
+                }
+                OnSpawnWaveEnemyCompleted();
             }
         }
 
