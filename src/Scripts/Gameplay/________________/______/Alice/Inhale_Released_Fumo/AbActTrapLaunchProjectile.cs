@@ -232,7 +232,7 @@ public class AbActTrapLaunchProjectile : BasicAbAction
                 LaunchOneGeneralPro(m_LaunchPos, m_ProOir);
                 break;
             case ProTypeOfLaunch.LaserRayPro:
-                LaunchLaserRayPro(LaunchPos.position, LaunchPos.right);
+                LaunchLaserRayPro(m_LaunchPos, m_ProOir);
                 break;
         }
 
