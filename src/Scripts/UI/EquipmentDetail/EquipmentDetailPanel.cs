@@ -1,5 +1,6 @@
 using Pixeye.Unity;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using Color = UnityEngine.Color;
@@ -447,11 +448,11 @@ public class EquipmentDetailPanel : MonoBehaviour
         tempEqData = MetalMindGameManager.GMInstance.GetEDataByID(EID);
         MyWData.Mass = int.Parse(tempEqData[5]);
         MyWData.Dmg = int.Parse(tempEqData[6]);
-        MyWData.AtkSpd = float.Parse(tempEqData[7]);
-        MyWData.HeatIncr = float.Parse(tempEqData[8]);
-        MyWData.HeatTime = float.Parse(tempEqData[9]);
-        MyWData.RotateSpeed = float.Parse(tempEqData[10]);
-        MyWData.CritChance = float.Parse(tempEqData[11]);
+        MyWData.AtkSpd = float.Parse(tempEqData[7], CultureInfo.InvariantCulture);
+        MyWData.HeatIncr = float.Parse(tempEqData[8], CultureInfo.InvariantCulture);
+        MyWData.HeatTime = float.Parse(tempEqData[9], CultureInfo.InvariantCulture);
+        MyWData.RotateSpeed = float.Parse(tempEqData[10], CultureInfo.InvariantCulture);
+        MyWData.CritChance = float.Parse(tempEqData[11], CultureInfo.InvariantCulture);
 
         tempEqData = MetalMindGameManager.GMInstance.GetEDesByID(EID);
         MyWData.Name = tempEqData[2];
@@ -465,7 +466,7 @@ public class EquipmentDetailPanel : MonoBehaviour
     {
         tempEqData = MetalMindGameManager.GMInstance.GetEDataByID(EID);
         MyAData.Mass = int.Parse(tempEqData[5]);
-        MyAData.VoidDamageRate = float.Parse(tempEqData[14]);
+        MyAData.VoidDamageRate = float.Parse(tempEqData[14], CultureInfo.InvariantCulture);
         MyAData.MaxSieldValue = int.Parse(tempEqData[12]);
         MyAData.MaxStructValue = int.Parse(tempEqData[13]);
         
@@ -493,8 +494,8 @@ public class EquipmentDetailPanel : MonoBehaviour
         tempEqData = MetalMindGameManager.GMInstance.GetEDataByID(EID);
         MyEData.Mass = int.Parse(tempEqData[5]);
         MyEData.CarryWeight = int.Parse(tempEqData[15]);
-        MyEData.MaxSpeed = float.Parse(tempEqData[16]);
-        MyEData.MinSpeed = float.Parse(tempEqData[17]);
+        MyEData.MaxSpeed = float.Parse(tempEqData[16], CultureInfo.InvariantCulture);
+        MyEData.MinSpeed = float.Parse(tempEqData[17], CultureInfo.InvariantCulture);
 
         tempEqData = MetalMindGameManager.GMInstance.GetEDesByID(EID);
         MyEData.Name = tempEqData[2];
@@ -509,8 +510,8 @@ public class EquipmentDetailPanel : MonoBehaviour
     {
         tempEqData = MetalMindGameManager.GMInstance.GetEDataByID(EID);
         MyCData.Mass = int.Parse(tempEqData[5]);
-        MyCData.ElecLimDelta = float.Parse(tempEqData[19]); 
-        MyCData.ElecRecover = float.Parse(tempEqData[20]);
+        MyCData.ElecLimDelta = float.Parse(tempEqData[19], CultureInfo.InvariantCulture); 
+        MyCData.ElecRecover = float.Parse(tempEqData[20], CultureInfo.InvariantCulture);
 
         tempEqData = MetalMindGameManager.GMInstance.GetEDesByID(EID);
         MyCData.Name = tempEqData[2];
