@@ -374,7 +374,7 @@ public class LootInfoListMng : MonoBehaviour
                 {
                     case 1:
 
-                        if (pl.Weapon02.EquipmentID != 0)
+                        if (pl.Weapon02 && pl.Weapon02.EquipmentID != 0)
                         {
                             m_curEquippedWpDetailBoxIndex = 2;
                             EquippedEDteailPanel.ShowEqDetailInfo(pl.Weapon02.EquipmentID, Equipment.EquipmentType.Weapon);
@@ -382,7 +382,7 @@ public class LootInfoListMng : MonoBehaviour
                         }
                         break;
                     case 2:
-                        if (pl.Weapon01.EquipmentID != 0)
+                        if (pl.Weapon01 && pl.Weapon01.EquipmentID != 0)
                         {
                             m_curEquippedWpDetailBoxIndex = 1;
                             EquippedEDteailPanel.ShowEqDetailInfo(pl.Weapon01.EquipmentID, Equipment.EquipmentType.Weapon);
@@ -881,7 +881,7 @@ public class LootInfoListMng : MonoBehaviour
         //清除之前的列表项
         if (PlayersChipPAbIDList.Count != 0)
         {
-            for (int i = 0; i < ChipPAbListParent.childCount; i++)
+            for (int i = ChipPAbListParent.childCount - 1; i >= 0; i--)
             {
                 UIPool.Despawn(ChipPAbListParent.GetChild(i));
             }
