@@ -1426,6 +1426,7 @@ public class DungeonRoom : MonoBehaviour
     {
         bool continueIterate = true;
         RandomRoomGroundPos = targetPos;
+        m_curDecideTimes = 0;
         while (continueIterate == true && m_curDecideTimes < m_maxDecideTimes) {
             m_curDecideTimes += 1;
 
@@ -1448,6 +1449,10 @@ public class DungeonRoom : MonoBehaviour
                     }
                     else {
                         continueIterate = true;
+                        if (m_curDecideTimes >= m_maxDecideTimes) {
+                            continueIterate = false;
+                            RandomRoomGroundPos = targetPos;
+                        }
                     }
                 }
                 else {
