@@ -1173,6 +1173,7 @@ namespace Projectile
 
         public virtual void UpdateProDmgByRate(TypeOfProExtraRate extraRateType, float rate)
         {
+            float prevDmgRate = DmgExtraChangeRate;
             if (rate > 0) {
                 switch (extraRateType) {
                     case TypeOfProExtraRate.Increase:
@@ -1186,13 +1187,15 @@ namespace Projectile
                 }
             }
 
-            CurPropRate_Dmg *= DmgExtraChangeRate;
-            tempProDmg = Mathf.RoundToInt(CurProDmg * DmgExtraChangeRate);
+            float stepDmgRate = prevDmgRate != 0 ? DmgExtraChangeRate / prevDmgRate : DmgExtraChangeRate;
+            CurPropRate_Dmg *= stepDmgRate;
+            tempProDmg = Mathf.RoundToInt(CurProDmg * stepDmgRate);
             CurProDmg = CheckCurDmgInLimit(tempProDmg);
         }
 
         public virtual void UpdateProSpdByRate(TypeOfProExtraRate extraRateType, float rate)
         {
+            float prevSpdRate = SpdExtraChangeRate;
             if (rate > 0) {
                 switch (extraRateType) {
                     case TypeOfProExtraRate.Increase:
@@ -1206,7 +1209,8 @@ namespace Projectile
                 }
             }
 
-            tempProSpd = CurProSpd * SpdExtraChangeRate;
+            float stepSpdRate = prevSpdRate != 0 ? SpdExtraChangeRate / prevSpdRate : SpdExtraChangeRate;
+            tempProSpd = CurProSpd * stepSpdRate;
             CurProSpd = CheckCurSpdInLimit(tempProSpd);
 
         }
@@ -2462,7 +2466,7 @@ namespace Projectile
                         break;
                     }
                     if (i == ColliderList.Count) {
-                        backvec = isXRepeat ? Vector3.right : Vector3.right;
+                        backvec = isXRepeat ? Vector3.up : Vector3.right;
                         PassiveBounce(backvec);
                     }
                     break;
@@ -2551,7 +2555,7 @@ namespace Projectile
                     excludeAddedWeaponAva = other.gameObject.GetComponent<AvaSelfCollDetecter>().RelativeAva;
                     int otherAvaMask = 1 << excludeAddedWeaponAva.gameObject.layer;
                     isTargetFlag = (otherAvaMask & TargetLayer) == otherAvaMask;
-                    int curOwnerMask = 1 << RelativeAvatar.gameObject.layer;
+                    int curOwnerMask = RelativeAvatar ? 1 << RelativeAvatar.gameObject.layer : 0;
                 }
             } else {
                 int otherAvaMask = 1 << other.gameObject.layer;
