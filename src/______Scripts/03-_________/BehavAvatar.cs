@@ -1186,6 +1186,7 @@ public class BehavAvatar : BasicAvatar
     {
         base.BeHealed(sourceObj,healType,value);//继承父类的函数体
         //获得药剂时，药剂的数值直接加入生命值或者加甲
+        bool lastShieldIsZero = ShieldValue == 0;
         switch (healType)
         {
             case TypeOfDmgOrHeal.Normal:
@@ -1195,23 +1196,23 @@ public class BehavAvatar : BasicAvatar
                 }
                 else
                 {
-                    if (ShieldValue == 0)
-                    {
-                        OnGetShieldVFromZero();
-                    }
-
                     int structGap = MaxStructValue - StructValue;
                     RecoverStruct(structGap);
                     RecoverShield(value - structGap);
+
+                    if (lastShieldIsZero)
+                    {
+                        OnGetShieldVFromZero();
+                    }
                 }
                 break;
             case TypeOfDmgOrHeal.OnlyShield:
-                if (ShieldValue == 0)
+                RecoverShield(value);
+
+                if (lastShieldIsZero)
                 {
                     OnGetShieldVFromZero();
                 }
-
-                RecoverShield(value);
 
                 break;
             case TypeOfDmgOrHeal.OnlyStruct:
@@ -1520,7 +1521,7 @@ public class BehavAvatar : BasicAvatar
     /// </summary>
     public virtual void GetReadyToWork()
     {
-        if(MyAgent.isOnNavMesh==false)
+        if(MyAgent && MyAgent.isOnNavMesh==false)
         {
             Debug.Log("!!---------Enemy: " + name + " 不在NavMesh表面，准备失败");
             return;
