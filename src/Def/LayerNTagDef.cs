@@ -4,7 +4,7 @@ namespace Defination
     {
         public const string Default = "Default";
         public const string TransparentFX = "TransparentFX";
-        public const string IgnoreRaycast = "IgnoreRaycast";
+        public const string IgnoreRaycast = "Ignore Raycast";
         public const string Water = "Water";
         public const string UI = "UI";
         public const string Projectile = "Projectile";
