@@ -30,7 +30,7 @@ public class Act_BodyEqPlayTargetAnim : BodyEqAbAction
 
        if(IndiePAnimStateName!=string.Empty)
         {
-            RelativeBodyEq.PlayBodyTargetStateAnim(IndiePAnimStateName, IndiePAnimStateProcess);
+            RelativeBodyEq.IndiePartObj.PlayTargetStateAnim(IndiePAnimStateName, IndiePAnimStateProcess);
         }
     }
 
