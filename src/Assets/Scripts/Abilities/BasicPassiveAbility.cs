@@ -660,7 +660,7 @@ public class BasicPassiveAbility : BasicAbility
                 MyPlayerOwner.RemoveOnEquipOneWeapon(this);
                 break;
             case TypeOfTriggerAction.OnPlayerWKeepFiring:
-                MyPlayerOwner.AddOnWeaponKeepFiring(this);
+                MyPlayerOwner.RemoveOnWeaponKeepFiring(this);
                 break;
         }
     }
