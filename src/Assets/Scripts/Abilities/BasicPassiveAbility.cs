@@ -650,6 +650,9 @@ public class BasicPassiveAbility : BasicAbility
             case TypeOfTriggerAction.OnPlayerFullElec:
                 MyPlayerOwner.RemoveOnLastFullElecPAb(this);
                 break;
+            case TypeOfTriggerAction.OnPlayerWeaponCharge:
+                MyPlayerOwner.RemoveOnWeaponChargePAb(this);
+                break;
             case TypeOfTriggerAction.OnPlayerMoveForSecs:
                 MyPlayerOwner.RemoveOnMoveForSecsPAb(this);
                 break;
