@@ -1178,9 +1178,9 @@ public class BasicPassiveAbility : BasicAbility
                         m_ToggleWorkCheckFlag = false;
                         IfHasToggledWork = true;
                     }
-
-                    ContinueWorkTimer();
                 }
+
+                ContinueWorkTimer();
                 break;
 
             case TypeOfWorkStyle.NegativeToggleWork:
@@ -1190,9 +1190,9 @@ public class BasicPassiveAbility : BasicAbility
                     IfHasToggledWork = false;
 
                     FailAllMyActions();
-
-                    ContinueWorkTimer();
                 }
+
+                ContinueWorkTimer();
                 break;
         }
 
