@@ -37,6 +37,7 @@ public class AbActElecWrath : AbActP2PAtkEnermyInArea
 
     protected virtual void SpawnCurrentEffect()
     {
+        ClearAllCurrentEffect();
         if (NeedAtMaxElec)
         {
             if (MyPlayer.ElectricityValue<MyPlayer.CurElecMaxLim)
@@ -44,7 +45,6 @@ public class AbActElecWrath : AbActP2PAtkEnermyInArea
                 return;
             }
         }
-        ClearAllCurrentEffect();
 
         for (int i=0;i<TargetObjList.Count;i++)
         {
