@@ -58,6 +58,15 @@ public class URPortal_Up: UnderRoomPortal
         return base.CheckInteractCondition() && subCheck;
     }
 
+    public override void ActualInteractFunc()
+    {
+        if (UsingCondition == ConditionForUsing.Currency)
+        {
+            CurrencyMng.CurrencyMngIns.CostCurrency(CostCurrencyType, CostCurrencyNum);
+        }
+        base.ActualInteractFunc();
+    }
+
     protected override void Update()
     {
         base.Update();
