@@ -46,7 +46,7 @@ public class BtCdtCheckHP : BtCdtEnemyCondition {
         }
         else
         {
-            m_TargetValue = (int)(m_valueThisTime * TargetValue);
+            m_TargetValue = (int)((TargetValueType == TypeOfTargetValue.Shield ? MyEnemy.MaxShieldValue : MyEnemy.MaxStructValue) * TargetValue);
         }
 
         switch (OperateType)
