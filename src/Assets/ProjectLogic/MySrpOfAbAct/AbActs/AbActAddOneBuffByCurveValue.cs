@@ -66,9 +66,9 @@ public class AbActAddOneBuffByCurveValue : BasicAbAction
     {
         base.ExecuteAction();
 
-        if (m_lastTimeAddedBuff)
+        if (m_lastTimeAddedBuff && m_lastTimeAddedBuff.TargetAvatar)
         {
-            MyPlayer.RemoveBuffByIns(m_lastTimeAddedBuff, Buff.TypeOfEnding.NaturalEnding);
+            m_lastTimeAddedBuff.TargetAvatar.RemoveBuffByIns(m_lastTimeAddedBuff, Buff.TypeOfEnding.NaturalEnding);
             m_lastTimeAddedBuff = null;
         }
 
