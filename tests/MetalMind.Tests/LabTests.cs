@@ -181,11 +181,25 @@ public class LabTests
 
         Assert.Equal(1, tech.TechUpgradeProcess[4]);
         Assert.Equal(15, CurrencyMng.CurrencyMngIns.HammondEmblemNum);
-        Assert.Equal("能源扩容", tech.DetailPanel.NameText.text);
+        Assert.Equal("Power Expansion", tech.DetailPanel.NameText.text); // in the game's language, English here
         Assert.Contains(">5<", tech.DetailPanel.BaseDesText.text);
         Press(KeyCode.Escape);
         Assert.False(tech.RootNode.gameObject.activeInHierarchy);
         Assert.Equal(UIManager.TotalModuleOfUI.Null, UIManager.UIMInstance.CurUITotalModule);
+
+        // switched to Chinese in the pause menu's settings, the descriptions are Chinese
+        Press(KeyCode.Escape);
+        Click("SettingButton");
+        Click("Btn_GameSetting");
+        Click("LanguageSelector");
+        Click("中文");
+        Press(KeyCode.Escape);
+        Press(KeyCode.Escape);
+        Click("LeftButton"); // keeps the change
+        Press(KeyCode.Escape);
+        Press(KeyCode.E);
+        Point("EnergyTech");
+        Assert.Equal("能源扩容", tech.DetailPanel.NameText.text);
         NoErrors();
     }
 

@@ -62,7 +62,8 @@ public class TechUpgradeManager : MonoBehaviour, IUnlockFunction
 
     private void OnChangeLanguage()
     {
-        var rr = CSVLoader.ReadCSVAsync("CSV/TextData/CN/TechUpgrade_CN");
+        string lang = TotalMMManager.TotalMMMng.GameLanguage == TotalMMManager.LanguageOfGame.English ? "EN" : "CN";
+        var rr = CSVLoader.ReadCSVAsync("CSV/TextData/" + lang + "/TechUpgrade_" + lang);
         rr.completed += (ao) =>
         {
             m_DesDataStore = CSVLoader.ReadFromTextAsset(rr.asset as TextAsset);
