@@ -256,6 +256,9 @@ public class LTWPropByCountLayers : LTWPropertyPAb
             case TypeOfLTWPropWork.LayersByCurShieldV:
                 CalculateEffectVByStage(MyPlayerOwner.ShieldValue);
                 break;
+            case TypeOfLTWPropWork.LayersByCurStructV:
+                CalculateEffectVByStage(MyPlayerOwner.StructValue);
+                break;
             case TypeOfLTWPropWork.LayersByKillEnemy:
                 CalculateEffectVByStage(MyPlayerOwner.KilledEnemyCount);
                 break;
