@@ -358,7 +358,7 @@ public class PropertyBuff : Buff
                     }
                     else
                     {
-                        ActualEffectValue = 0;
+                        ActualEffectValue = 0.01f;
                     }
                 }
                 break;
@@ -371,7 +371,7 @@ public class PropertyBuff : Buff
                     }
                     else
                     {
-                        ActualEffectValue = 0;
+                        ActualEffectValue = 0.01f;
                     }
                 }
                 else
