@@ -381,10 +381,11 @@ public class RadarDetecter : MonoBehaviour
             {
                 FinalTargetObjList.Clear();
                 FinalTargetDistanceList.Clear();
-                if (UpdateTargetEvent != null)
-                {
-                    UpdateTargetEvent(FinalTargetObjList, FinalTargetDistanceList);
-                }
+            }
+
+            if (UpdateTargetEvent != null)
+            {
+                UpdateTargetEvent(FinalTargetObjList, FinalTargetDistanceList);
             }
         }
     }
