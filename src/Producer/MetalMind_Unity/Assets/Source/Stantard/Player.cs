@@ -2349,10 +2349,10 @@ public class Player : AvaWithIndeWeapon
                 else
                 {
                     effectValue = 1 - effectValue;
-                    effectValue = effectValue > 0 ? effectValue : 0;
+                    effectValue = effectValue > 0 ? effectValue : 0.01f;
 
                     lastEffectValue = 1 - lastEffectValue;
-                    lastEffectValue = lastEffectValue > 0 ? lastEffectValue : 0;
+                    lastEffectValue = lastEffectValue > 0 ? lastEffectValue : 0.01f;
                 }
                 break;
             case Buff.TotalTypeOfBuff.PropertyDebuff:
@@ -2360,9 +2360,9 @@ public class Player : AvaWithIndeWeapon
                 if (payloadBuff.ValueType == PropertyBuff.TypeOfValue.Positive)
                 {
                     effectValue = 1 - effectValue;
-                    effectValue = effectValue > 0 ? effectValue : 0;
+                    effectValue = effectValue > 0 ? effectValue : 0.01f;
                     lastEffectValue = 1 - lastEffectValue;
-                    lastEffectValue = lastEffectValue > 0 ? lastEffectValue : 0;
+                    lastEffectValue = lastEffectValue > 0 ? lastEffectValue : 0.01f;
                 }
                 else
                 {
