@@ -28,7 +28,7 @@ public class Act_BodyEqPlayTargetAnim : BodyEqAbAction
             RelativeBodyEq.PlayBodyTargetStateAnim(BodyAnimStateName, BodyAnimStateProcess);
         }
 
-       if(IndiePAnimStateName!=string.Empty)
+       if(IndiePAnimStateName!=string.Empty && RelativeBodyEq.IndiePartObj)
         {
             RelativeBodyEq.IndiePartObj.PlayTargetStateAnim(IndiePAnimStateName, IndiePAnimStateProcess);
         }
